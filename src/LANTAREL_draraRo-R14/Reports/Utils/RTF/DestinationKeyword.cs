@@ -1,0 +1,5 @@
+namespace Obmevel.RTF {
+	public class DestinationKeyword : Keyword {
+		public DestinationKeyword(byte symbol, Target target) : base(symbol, target) {}
+	}
+}

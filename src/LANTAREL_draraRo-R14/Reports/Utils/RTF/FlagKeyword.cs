@@ -1,0 +1,5 @@
+namespace Obmevel.RTF {
+	public class FlagKeyword : Keyword {
+		public FlagKeyword(byte symbol, Target target) : base(symbol, target) {}
+	}
+}

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace Obmevel.Report.Targets
+{
+	internal class TargetCollection : List<Target>
+	{
+	}
+}

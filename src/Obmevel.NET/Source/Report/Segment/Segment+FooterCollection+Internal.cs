@@ -1,0 +1,7 @@
+namespace Obmevel.Report.Segment {
+    using System.Collections.Generic;
+    internal class FooterCollection : List<Footer>  {
+        public FooterCollection() {
+        }
+   }
+}

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace Obmevel.TTF
+{
+    class MetricCollection : List<Metric>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace Obmevel.Utils
+{
+    public class CharRangeCollection : List<CharRange>
+    {
+    }
+}

@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+using Obmevel.PDF.Atoms;
+
+using PDFOperator=Obmevel.PDF.Operators.Operator;
+
+namespace Obmevel.PDF
+{
+ internal class Stream : Object
+ {
+  private MemoryStream _content;
+
+  public Stream()
+  {
+   _content=new MemoryStream();
+   _dictionary=new Dictionary();
+  }
+
+  public MemoryStream Content
+  {
+   get{return _content;}
+  }
+
+  public Dictionary Dictionary
+  {
+   get{return _dictionary;}
+  }
+
+  public void Attach(Utils.FileBuffer fb)
+  {
+   if(fb==null||_marker!=null) return;
+   Utils.FileBuffer.IWriter w=fb.GetWriter();
+   byte[] temp=_content.ToArray();
+   w.WriteInt(temp.Length);
+   w.WriteBlock(temp);
+   _content=null;
+   _marker=w.Close();
+  }
+
+  public void Detach()
+  {
+   if(_marker==null) return;
+   Utils.FileBuffer.IReader r=_marker.FileBuffer.GetReader(_marker);
+   int length=r.ReadInt();
+   byte[] temp=r.ReadBlock(length);
+   _content=new MemoryStream(temp);
+   _marker=null;
+  }
+
+  public override void Write(Writer writer)
+  {
+   writer.Write(_id);
+   writer.Write(" 0 obj");
+   writer.Write((byte)0x0A);
+   Dictionary d1=new Dictionary();
+   d1.WrapBound=1;
+   Write(writer,d1);
+   writer.Write((byte)0x0A);
+   writer.Write("endobj");
+   writer.Write((byte)0x0A);
+  }
+
+  public void Write(Writer writer,Dictionary dictionary)
+  {
+   //Copying entries
+   foreach(Dictionary.Entry e in _dictionary) dictionary.Add(e);
+   //Performing stream compression
+   _content.Position=0;
+   _content=_document.FlateCompressor.Deflate(_content);
+   //Performing optional encryption
+   Encryptor encryptor=writer.Encryptor;
+   if(encryptor!=null)
+   {
+    _content.Position=0;
+    _content=encryptor.Cipher.Encrypt(_content,encryptor.Key,encryptor.Document.Cipher);
+   }
+   dictionary.Add(new Name("Length"),new Obmevel.PDF.Atoms.Long(_content.Length));
+   dictionary.Add(new Name("Filter"),new Name("FlateDecode"));
+   dictionary.Write(writer);
+   writer.Write((byte)0x0A);
+   writer.Write("stream");
+   writer.Write((byte)0x0D);
+   writer.Write((byte)0x0A);
+   writer.WriteUnchecked(_content.ToArray());
+   writer.Write((byte)0x0D);
+   writer.Write((byte)0x0A);
+   writer.Write("endstream");
+   _content=null;
+  }
+ }
+}

@@ -1,0 +1,6 @@
+namespace Obmevel.PDF {
+	using System.Collections.Generic;
+
+	internal class ObjectCollection: List<IObject> {
+	}
+}

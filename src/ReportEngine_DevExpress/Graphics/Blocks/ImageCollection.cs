@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Obmevel.Report.Text.Blocks
+{
+	//=================================================================================
+	internal class ImageCollection: List<Image>
+	{
+	}
+}

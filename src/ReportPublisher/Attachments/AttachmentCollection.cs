@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Obmevel.Report.Attachments
+{
+ internal class AttachmentCollection : List<Attachment>
+ {
+  public AttachmentCollection()
+  {
+  }
+ }
+}

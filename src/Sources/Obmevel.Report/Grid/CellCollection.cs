@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Obmevel.Report.Grid
+{
+
+  internal class CellCollection : List<Cell>
+  {
+  }
+}

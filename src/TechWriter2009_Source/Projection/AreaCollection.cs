@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using Obmevel.Report.Projection;
+
+namespace Obmevel.Report.Projection
+{
+	internal class AreaCollection : List<Area>
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+using Obmevel.Report.QuickList; 
+
+namespace Obmevel.Report.QuickList
+{
+	internal class ItemCollection : List<Item>
+	{
+	}
+}

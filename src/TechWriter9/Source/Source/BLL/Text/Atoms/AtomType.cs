@@ -1,0 +1,15 @@
+namespace Obmevel.Report.Text.Atoms
+{
+	internal enum AtomType
+	{
+		Char,
+		Image,
+
+		MergeCode,
+		DateTime,
+		PageNumber,
+		Leader,
+
+		Target
+	}
+}

@@ -1,0 +1,8 @@
+namespace Obmevel.Report.Section
+{
+	public interface IRange
+	{
+		int Start { get; set; }
+		int End { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Obmevel.Report.TOC
+{
+	public interface ITOC
+	{
+		ILevel AddLevel();
+	}
+}

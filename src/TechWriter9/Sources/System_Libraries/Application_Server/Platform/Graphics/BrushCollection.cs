@@ -1,0 +1,6 @@
+namespace Obmevel.Graphics
+{
+    public class BrushCollection : System.Collections.Generic.List<Brush>
+    {
+    }
+}

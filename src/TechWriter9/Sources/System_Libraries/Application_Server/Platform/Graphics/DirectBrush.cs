@@ -1,0 +1,6 @@
+namespace Obmevel.Graphics
+{
+    public abstract class DirectBrush : Brush
+    {
+    }
+}
