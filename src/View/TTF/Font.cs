@@ -3,7 +3,6 @@ using System;
 using Obmevel;
 using Obmevel.Utils;
 using Obmevel.Graphics;
-using Obmevel.Graphics.Native;
 
 namespace Obmevel.TTF
 {
