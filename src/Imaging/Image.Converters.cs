@@ -88,7 +88,7 @@ namespace Obmevel.Graphics
 				unsafe private static Bitmap ToNative(int width, int height, byte[] data)
 				{
 					Bitmap bitmap = new Bitmap(width, height);
-					BitmapData bd = bitmap.LockBits(new Rectangle(0, 0, width, height),
+					BitmapData bd = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, width, height),
 						ImageLockMode.WriteOnly, PixelFormat.Format24bppRgb);
 
 					byte* pHead = (byte*)(void*)bd.Scan0;
@@ -212,7 +212,7 @@ namespace Obmevel.Graphics
 				unsafe private static Bitmap ToNative(int width, int height, byte[] data)
 				{
 					Bitmap bitmap = new Bitmap(width, height);
-					BitmapData bd = bitmap.LockBits(new Rectangle(0, 0, width, height),
+					BitmapData bd = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, width, height),
 						ImageLockMode.WriteOnly, PixelFormat.Format24bppRgb);
 
 					byte* pHead = (byte*)(void*)bd.Scan0;
@@ -423,7 +423,7 @@ namespace Obmevel.Graphics
 				unsafe private static Bitmap ToNative(int width, int height, byte[] data, int level, bool invert)
 				{
 					Bitmap bitmap = new Bitmap(width, height);
-					BitmapData bd = bitmap.LockBits(new Rectangle(0, 0, width, height),
+					BitmapData bd = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, width, height),
 						ImageLockMode.WriteOnly, PixelFormat.Format24bppRgb);
 
 					byte* pHead = (byte*)(void*)bd.Scan0;

@@ -2,7 +2,7 @@ namespace Obmevel.Utils
 {
 	using System;
 
-	public static class Defs
+	public static partial class Defs
 	{
 		/// <summary>
 		/// Code of null character (0)

@@ -526,7 +526,7 @@ namespace Obmevel.Graphics
 					Pen oldPen = _pen;
 					float penSize = _fontSize / 10f;
 					Color penColor = Colors.Black;
-					if (_brush.Type == BrushType.Solid)
+					if (_brush.Type == BrushType.SolidColor)
 						penColor = ((SolidColorBrush)_brush).Color;
 
 					if ((_font.Style & FontStyle.DoubleUnderline) == FontStyle.DoubleUnderline)
@@ -571,7 +571,7 @@ namespace Obmevel.Graphics
 					Pen oldPen = _pen;
 					float penSize = _fontSize / 10f;
 					Color penColor = Colors.Black;
-					if (_brush.Type == BrushType.Solid)
+					if (_brush.Type == BrushType.SolidColor)
 						penColor = ((SolidColorBrush)_brush).Color;
 
 					if ((_font.Style & FontStyle.DoubleStrikeout) == FontStyle.DoubleStrikeout)

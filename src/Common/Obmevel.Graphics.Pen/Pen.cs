@@ -1,5 +1,4 @@
 using System;
-using Obmevel.Cache;
 
 namespace Obmevel.Graphics
 {

@@ -207,7 +207,7 @@ namespace Obmevel.Graphics
 				
 				data = new byte[width * height * 3];
 				
-				bitmapData = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+				bitmapData = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
 				
 				p = (byte *) (void *) bitmapData.Scan0;
 				
@@ -367,7 +367,7 @@ namespace Obmevel.Graphics
 			}
 			
 			if(original == false) {
-				if(_preferences.Converter.Type == Converters.Type.None) {
+				if(_preferences.Converter.Type == Converters.ConverterType.RGB) {
 					if(_nativeImage == null) {
 						_nativeImage = _preferences.Converter.ToNative(this);
 					}

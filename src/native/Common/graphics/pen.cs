@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Obmevel.Collections;
 using Obmevel.Utils;
 
 namespace Obmevel.Graphics

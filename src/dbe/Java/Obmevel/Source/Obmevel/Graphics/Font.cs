@@ -291,10 +291,10 @@ namespace Obmevel.Graphics
 				return _nativeFont;
 			}
 			System.Drawing.FontStyle style = System.Drawing.FontStyle.Regular;
-			if ((_style & Graphics.FontStyle.Bold) == Graphics.FontStyle.Bold) {
+			if ((_style & FontStyle.Bold) == FontStyle.Bold) {
 				style |= System.Drawing.FontStyle.Bold;
 			}
-			if ((_style & Graphics.FontStyle.Italic) == Graphics.FontStyle.Italic) {
+			if ((_style & FontStyle.Italic) == FontStyle.Italic) {
 				style |= System.Drawing.FontStyle.Italic;
 			}
 			SecurityPermission sp = new SecurityPermission(SecurityPermissionFlag.UnmanagedCode);

@@ -1,0 +1,8 @@
+namespace Obmevel.Graphics
+{
+  public enum MatrixOrder
+  {
+    Prepend,
+    Append
+  }
+}

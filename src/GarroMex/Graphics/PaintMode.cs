@@ -1,0 +1,10 @@
+namespace Obmevel.Graphics
+{
+  public enum PaintMode
+  {
+    Stroke,
+    Fill,
+    FillStroke,
+    Clip
+  }
+}

@@ -1,0 +1,10 @@
+namespace Obmevel.WMF
+{
+  internal enum ObjectType
+  {
+    Default,
+    Brush,
+    Font,
+    Image
+  }
+}

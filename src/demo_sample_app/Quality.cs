@@ -1,0 +1,9 @@
+namespace Obmevel.Graphics
+{
+  public enum Quality
+  {
+    Low,
+    Medium,
+    High
+  }
+}

@@ -1,0 +1,9 @@
+namespace Obmevel.Graphics
+{
+  public enum LineCap
+  {
+    Flat,
+    Round,
+    Square
+  }
+}

@@ -1,0 +1,9 @@
+namespace Obmevel.Graphics
+{
+  public enum LineJoin
+  {
+    Miter,
+    Round,
+    Bevel
+  }
+}
