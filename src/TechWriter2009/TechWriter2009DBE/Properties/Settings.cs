@@ -1,0 +1,52 @@
+using System.Configuration;
+
+namespace Jaltetor.TechWriter.Properties
+{
+  /// <summary>
+  /// The user's settings of TechWriter (kept in the user's user.config).
+  /// </summary>
+  public sealed class Settings : ApplicationSettingsBase
+  {
+    private static Settings mDefault = (Settings)Synchronized(new Settings());
+
+    public static Settings Default
+    {
+      get { return mDefault; }
+    }
+
+    [UserScopedSetting]
+    [DefaultSettingValue("True")]
+    public bool CheckForUpdates
+    {
+      get { return (bool)this["CheckForUpdates"]; }
+      set { this["CheckForUpdates"] = value; }
+    }
+
+    [UserScopedSetting]
+    [DefaultSettingValue("")]
+    public string RegisteredUser
+    {
+      get { return (string)this["RegisteredUser"]; }
+      set { this["RegisteredUser"] = value; }
+    }
+
+    [UserScopedSetting]
+    [DefaultSettingValue("")]
+    public string RegisteredEmail
+    {
+      get { return (string)this["RegisteredEmail"]; }
+      set { this["RegisteredEmail"] = value; }
+    }
+
+    /// <summary>
+    /// The address that answers with the number of the newest release (for example "9.2.0.0").
+    /// </summary>
+    [UserScopedSetting]
+    [DefaultSettingValue("http://localhost:8765/techwriter/database/version.txt")]
+    public string UpdateAddress
+    {
+      get { return (string)this["UpdateAddress"]; }
+      set { this["UpdateAddress"] = value; }
+    }
+  }
+}

@@ -1,0 +1,102 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Jaltetor.TechWriter;
+using Xunit;
+
+namespace TechWriter.Tests
+{
+  public class StartTests
+  {
+    static void Main(string[] args)
+    {
+      // Host for ExceptionOnWindowThreadShowsExceptionDialog: starts the program and throws on its window's thread.
+      var timer = new Timer { Interval = 500 };
+      timer.Tick += delegate
+      {
+        if (Application.OpenForms.OfType<MainForm>().Any(f => f.Visible))
+        {
+          timer.Stop();
+          throw new InvalidOperationException("thrown on the window's thread");
+        }
+      };
+      timer.Start();
+      ProgramMain(args);
+    }
+
+    static void ProgramMain(params string[] args)
+    {
+      typeof(MainForm).Assembly.GetType("Jaltetor.TechWriter.Program")
+        .GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { args });
+    }
+
+    [Fact]
+    public void StartOpensMainWindow()
+    {
+      using (var program = Run.TechWriter())
+      {
+        try { Assert.True(Run.WaitForWindow("TechWriter for Databases")); }
+        finally { program.Kill(); }
+      }
+    }
+
+    [Fact]
+    public void CommandLineWithoutProjectPrintsUsage()
+    {
+      var result = Run.ToEnd(Run.TechWriter("/commandline"));
+      Assert.Equal(1, result.Item1);
+      Assert.Contains("Usage: TechWriter2009Console projectFile [/build:outputType] [/refresh]", result.Item3);
+    }
+
+    [Fact]
+    public void UpdateFailedShowsUpdateDialog()
+    {
+      string shown = null;
+      Run.WithForms(() => ProgramMain("/update:failed"), form =>
+      {
+        if (form is UpdateDialog)
+        {
+          shown = string.Join("|", form.Controls.OfType<Label>().Select(l => l.Text));
+          form.Close();
+        }
+        else if (form is MainForm && form.Visible) form.Close();
+      });
+      Assert.Contains("Update of TechWriter Database failed.", shown);
+    }
+
+    [Fact]
+    public void ExceptionOnWindowThreadShowsExceptionDialog()
+    {
+      using (var host = Run.Start("mono", typeof(StartTests).Assembly.Location))
+      {
+        try { Assert.True(Run.WaitForWindow("TechWriter Error"), host.HasExited ? host.StandardError.ReadToEnd() : ""); }
+        finally { if (!host.HasExited) host.Kill(); }
+      }
+    }
+
+    [Fact]
+    public void CheckForUpdatesShowsNewerRelease()
+    {
+      using (var server = Run.Start("python3", System.IO.Path.Combine(Run.Root, "stubs", "update_server.py"), "8766", "99.0.0.0"))
+      {
+        try
+        {
+          System.Threading.Thread.Sleep(1000);
+          Jaltetor.TechWriter.Properties.Settings.Default.UpdateAddress = "http://localhost:8766/version.txt";
+          string shown = null;
+          using (var form = new MainForm())
+          {
+            form.StopSplash();
+            Run.WithForms(() => form.CheckForUpdates(true), f =>
+            {
+              if (f is UpdateDialog) { shown = string.Join("|", f.Controls.OfType<Label>().Select(l => l.Text)); f.Close(); }
+            });
+          }
+          Assert.Contains("Version 99.0.0.0", shown);
+        }
+        finally { server.Kill(); }
+      }
+    }
+  }
+}
