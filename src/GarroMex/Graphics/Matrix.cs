@@ -155,7 +155,7 @@ namespace Obmevel.Graphics
 				throw new ArgumentNullException("matrix");
 			}
 			
-			if(order == MatrixOrder.Prepend) {
+			if(order == MatrixOrder.Append) {
 				m11 = _m11;
 				m12 = _m12;
 				m21 = _m21;
