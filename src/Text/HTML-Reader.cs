@@ -53,8 +53,8 @@ namespace Obmevel.Report.Text {
             string name      = font.Name;
             float  size      = font.Size;
             FontStyle style  = font.Style;
-            Color  color     = Colors.Black;
-            if(brush.Type == BrushType.Solid) {
+            Color  color     = Obmevel.Graphics.Colors.Black;
+            if(brush.Type == BrushType.SolidColor) {
                 color = ((SolidColorBrush)brush).Color;
             }
 
@@ -224,7 +224,7 @@ namespace Obmevel.Report.Text {
                                         if(temp_ == "right")  { alignment_ = ImageAlignment.Right;  }
 
                                         if(image_.GetPhotoFactor() < 25) {
-                                            image_.Preferences.Compressor = Image.Compressors.Flate;
+                                            image_.Preferences.Compressor = Obmevel.Graphics.Image.Compressors.Flate;
                                         }
 
                                         text.AddContent(image_, new Size(width_, height_), alignment_, hyperlink_);

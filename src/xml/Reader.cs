@@ -3,7 +3,7 @@ using System.Data;
 using System.Globalization;
 using System.Xml;
 using Obmevel.Graphics;
-using Obmevel.Graphics.Image.Compressors;
+using static Obmevel.Graphics.Image.Compressors;
 using Obmevel.Utils;
 using Obmevel.Report.Data;
 using Obmevel.Report.Data.Commands;

@@ -1,9 +1,9 @@
 using System;
 using System.Xml;
 using Obmevel.Graphics;
-using Obmevel.Graphics.Image;
-using Obmevel.Graphics.Image.Converters;
-using Obmevel.Graphics.Image.Compressors;
+using static Obmevel.Graphics.Image;
+using static Obmevel.Graphics.Image.Converters;
+using static Obmevel.Graphics.Image.Compressors;
 using Obmevel.Report.Shapes;
 using Converter = Obmevel.Utils.Converter;
 

@@ -58,7 +58,7 @@ namespace Obmevel.XPS
         public string GetExtension()
         {
             if (_transparentColor == null &&
-                _image.Preferences.Compressor.Type == Obmevel.Graphics.Image.CompressorType.JPEG)
+                _image.Preferences.Compressor.Type == Obmevel.Graphics.Image.Compressors.CompressorType.JPEG)
             {
                 return ".jpg";
             }
@@ -81,7 +81,7 @@ namespace Obmevel.XPS
                 image.MakeTransparent(_transparentColor.ToNative());
                 image.Save(stream, ImageFormat.Png);
             }
-            else if (_image.Preferences.Compressor.Type == Obmevel.Graphics.Image.CompressorType.JPEG)
+            else if (_image.Preferences.Compressor.Type == Obmevel.Graphics.Image.Compressors.CompressorType.JPEG)
             {
                 ImageCodecInfo jpgEncoder = Obmevel.Graphics.Image.GetEncoderInfo("image/jpeg");
                 Encoder        encoder    = Encoder.Quality;

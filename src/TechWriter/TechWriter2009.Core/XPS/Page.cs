@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Obmevel.Graphics;
-using Obmevel.Utils.FileBuffer;
+using static Obmevel.Utils.FileBuffer;
 
 namespace Obmevel.XPS
 {

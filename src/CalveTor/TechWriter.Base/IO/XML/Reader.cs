@@ -8,9 +8,9 @@ namespace Obmevel.Report.IO.XML
     using Obmevel;
     using Obmevel.Collections;
     using Obmevel.Graphics;
-    using Obmevel.Graphics.Image;
-    using Obmevel.Graphics.Image.Compressors;
-    using Obmevel.Graphics.Image.Converters;
+    using static Obmevel.Graphics.Image;
+    using static Obmevel.Graphics.Image.Compressors;
+    using static Obmevel.Graphics.Image.Converters;
     using Obmevel.Report;
     using Obmevel.Report.Index;
     using Obmevel.Report.TOC;

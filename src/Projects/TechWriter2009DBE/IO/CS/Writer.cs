@@ -4049,7 +4049,7 @@ namespace Obmevel.Report.IO.CS
 		{
 			string result = FormatValue(font.Name) + ", " + FormatValue(font.Size);
 
-			if (font.Style != FontStyle.Normal)
+			if (font.Style != FontStyle.Regular)
 			{
 				result += ", ";
 				string join = "";

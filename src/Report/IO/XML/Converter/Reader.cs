@@ -6,9 +6,9 @@ using System.Xml;
 
 using Obmevel.IO;
 using Obmevel.Graphics;
-using Obmevel.Graphics.Image;
-using Obmevel.Graphics.Image.Converters;
-using Obmevel.Graphics.Image.Compressors;
+using static Obmevel.Graphics.Image;
+using static Obmevel.Graphics.Image.Converters;
+using static Obmevel.Graphics.Image.Compressors;
 
 using Obmevel.Utils;
 

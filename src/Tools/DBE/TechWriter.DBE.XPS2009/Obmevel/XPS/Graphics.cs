@@ -390,7 +390,7 @@ namespace Obmevel.XPS {
         private bool SaveBrush(Obmevel.Graphics.Brush brush) {
             if(brush == null)
                 return true;
-            if(brush.Type == BrushType.Solid) {
+            if(brush.Type == BrushType.SolidColor) {
                 _writer.SetAttribute("Fill", ((SolidColorBrush)brush).Color.ToHex());
                 return true;
             }
@@ -684,7 +684,7 @@ namespace Obmevel.XPS {
 
                     float underlineWidth = _fontSize / 10.0f;
                     Obmevel.Graphics.Color color = Colors.Black;
-                    if(_brush.Type == BrushType.Solid) {
+                    if(_brush.Type == BrushType.SolidColor) {
                         color = ((SolidColorBrush)_brush).Color;
                     }
 
@@ -728,7 +728,7 @@ namespace Obmevel.XPS {
 
                     float strikeoutWidth = _fontSize / 10.0f;
                     Obmevel.Graphics.Color color = Colors.Black;
-                    if(_brush.Type == BrushType.Solid) {
+                    if(_brush.Type == BrushType.SolidColor) {
                         color = ((SolidColorBrush)_brush).Color;
                     }
 

@@ -4,8 +4,8 @@ using System.Resources;
 using System.Xml;
 
 using Obmevel.Graphics;
-using Obmevel.Graphics.Image.Compressors;
-using Obmevel.Graphics.Image.Converters;
+using static Obmevel.Graphics.Image.Compressors;
+using static Obmevel.Graphics.Image.Converters;
 using Obmevel.IO.Zip;
 using Obmevel.Utils;
 using Obmevel.Utils.File;

@@ -7,9 +7,9 @@ using System.Drawing;
 using System.Drawing.Imaging;
 
 using Obmevel.Graphics;
-using Obmevel.Graphics.Image;
-using Obmevel.Graphics.Image.Converters;
-using Obmevel.Graphics.Image.Compressors;
+using static Obmevel.Graphics.Image;
+using static Obmevel.Graphics.Image.Converters;
+using static Obmevel.Graphics.Image.Compressors;
 using Obmevel.Report;
 using Obmevel.Report.Flow;
 using Obmevel.Report.List;
