@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Obmevel.PDF;
 
 namespace Obmevel.Graphics
 {
