@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -13,22 +12,13 @@ namespace TechWriter.Tests
   // Checks Obmevel.TTF.Font against fontconfig (fc-match, fc-query) and fonttools (ttx) on Debian's DejaVu fonts.
   public class TrueTypeFontTests
   {
-    static string Run(string exe, string args)
-    {
-      var info = new ProcessStartInfo(exe, args) { UseShellExecute = false, RedirectStandardOutput = true };
-      using (var process = Process.Start(info))
-      {
-        string output = process.StandardOutput.ReadToEnd();
-        process.WaitForExit();
-        return output;
-      }
-    }
+    static string Output(string program, params string[] args) { return Run.ToEnd(Run.Start(program, args), 60).Item2; }
 
-    static string FontFile(string pattern) { return Run("fc-match", "-f %{file} \"" + pattern + "\""); }
+    static string FontFile(string pattern) { return Output("fc-match", "-f", "%{file}", pattern); }
 
-    static string PostScriptName(string file) { return Run("fc-query", "-f %{postscriptname} \"" + file + "\""); }
+    static string PostScriptName(string file) { return Output("fc-query", "-f", "%{postscriptname}", file); }
 
-    static XElement Ttx(string file, string table) { return XDocument.Parse(Run("ttx", "-q -o - -t " + table + " \"" + file + "\"")).Root; }
+    static XElement Ttx(string file, string table) { return XDocument.Parse(Output("ttx", "-q", "-o", "-", "-t", table, file)).Root; }
 
     [Fact]
     public void InstalledFontMeasuresAsTtxReports()
