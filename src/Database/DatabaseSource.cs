@@ -1676,6 +1676,40 @@ namespace Jaltetor.TechWriter.Database
       }
     }
 
+    public virtual void ParseComments(string comments, DatabaseColumn column)
+    {
+      if (comments != null)
+      {
+        CommentBlock commentBlock = CommentBlock.Parse(comments,
+            this.CommentModel);
+        column.Description = commentBlock.Summary;
+      }
+    }
+
+    public virtual void ParseComments(string comments,
+        DatabaseParameter parameter)
+    {
+      if (comments != null)
+      {
+        CommentBlock commentBlock = CommentBlock.Parse(comments,
+            this.CommentModel);
+        parameter.Description = commentBlock.Summary;
+      }
+    }
+
+    public string FormatComments(DatabaseColumn column, CommentModel model,
+        bool summaryOnly)
+    {
+      if (column.Description == null || column.Description.Nodes.Count == 0)
+      {
+        return null;
+      }
+
+      CommentBlock commentBlock = new CommentBlock();
+      commentBlock.Summary = column.Description;
+      return commentBlock.Format(model, summaryOnly);
+    }
+
     public string FormatComments(DatabaseTable item, CommentModel model,
         bool summaryOnly)
     {

@@ -225,7 +225,7 @@ namespace Jaltetor.TechWriter.Database
             }
         }
 
-        private static String GetStringProperty(Properties properties, String name)
+        private static String GetStringProperty(Microsoft.Office.Interop.Access.Dao.Properties properties, String name)
         {
             try
             {
@@ -237,7 +237,7 @@ namespace Jaltetor.TechWriter.Database
             }
         }
 
-        private static Int32 GetIntegerProperty(Properties properties, String name)
+        private static Int32 GetIntegerProperty(Microsoft.Office.Interop.Access.Dao.Properties properties, String name)
         {
             try
             {

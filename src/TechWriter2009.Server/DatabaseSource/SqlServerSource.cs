@@ -350,12 +350,11 @@ namespace Jaltetor.TechWriter.Database
 
                 cmd.Parameters.AddWithValue("Schema", Schema);
                 reader = cmd.ExecuteReader();
-                DatabaseTable tbl;
                 while (reader.Read())
                 {
                     if (!reader.IsDBNull(0))
                     {
-                        tbl = new DatabaseTable(reader.GetString(0));
+                        DatabaseTable tbl = new DatabaseTable(reader.GetString(0));
                         tables.Add(tbl);
                     }
                 }

@@ -23,5 +23,7 @@ namespace Jaltetor.TechWriter.Database
         BeforeRow = 2,
         BeforeStatement = 3,
         InsteadOf = 4,
+        // SQL Server's AFTER triggers fire once for each statement.
+        After = AfterStatement,
     }
 }

@@ -175,7 +175,7 @@ namespace Jaltetor.TechWriter.Database
 
 			foreach (var procedure in this.Procedures)
 			{
-				var augmentedProcedure = ApplyAnnotations(procedure, this.ProcedureItems, dictionary, procedure.Title);
+				var augmentedProcedure = ApplyAnnotations(procedure, ProcedureItems, dictionary, procedure.Title);
 
 				if (augmentedProcedure.Description != null)
 				{

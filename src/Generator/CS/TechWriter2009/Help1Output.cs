@@ -1,0 +1,10 @@
+namespace Jaltetor.TechWriter.Common
+{
+    /// <summary>
+    /// Makes an HTML Help 1 (.chm) file from the build's DocBook. A project file may name it among its outputs;
+    /// how it publishes is not written yet (the outputs' issue writes it), so it can't be made.
+    /// </summary>
+    public abstract class Help1Output : Output
+    {
+    }
+}
