@@ -1,8 +1,11 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
+using Jaltetor.TechWriter.Common;
+using Jaltetor.TechWriter.Database;
 
 namespace Jaltetor.TechWriter
 {
@@ -13,6 +16,7 @@ namespace Jaltetor.TechWriter
   {
     private Form mSplash;
     private MenuStrip mMenu;
+    private DatabaseProject mProject;
 
     public MainForm()
     {
@@ -23,15 +27,49 @@ namespace Jaltetor.TechWriter
     public MainForm(string projectFile)
       : this()
     {
+      if (!OpenProject(projectFile))
+      {
+        MessageBox.Show(this, "The project " + projectFile + " could not be opened: it is missing or is not a " +
+          "TechWriter project file.", "TechWriter", MessageBoxButtons.OK, MessageBoxIcon.Error);
+      }
     }
 
     /// <summary>
     /// The console build: opens the project, refreshes its sources when asked and builds the
-    /// named output (or all of them), all within the constructor.
+    /// named output (or all of them), all within the constructor. Errors are thrown to the
+    /// console's exception handler, which prints them.
     /// </summary>
     public MainForm(string projectFile, string outputType, bool refresh)
     {
       InitializeComponent();
+      if (!OpenProject(projectFile))
+      {
+        throw new InvalidDataException("The project " + projectFile + " could not be opened: it is missing or is not a " +
+          "TechWriter project file.");
+      }
+      if (refresh)
+      {
+        foreach (Source source in mProject.Sources)
+        {
+          Console.WriteLine("Refreshing source " + source.Name);
+          source.Load(mProject);
+        }
+      }
+      TechWriterLicense license = new TechWriterLicense();
+      if (outputType == null)
+      {
+        Console.WriteLine("Building all outputs");
+        mProject.Build(license, false);
+      }
+      else
+      {
+        Console.WriteLine("Building output " + outputType);
+        if (!mProject.Build(license, outputType, false))
+        {
+          throw new ArgumentException("The project has no output named " + outputType + ".");
+        }
+      }
+      Console.WriteLine("Build succeeded: output in " + mProject.OutputPath);
     }
 
     private void InitializeComponent()
@@ -41,12 +79,72 @@ namespace Jaltetor.TechWriter
       StartPosition = FormStartPosition.CenterScreen;
 
       mMenu = new MenuStrip();
+      ToolStripMenuItem file = new ToolStripMenuItem("&File");
+      file.DropDownItems.Add("&Open...", null, delegate { OpenProject(); });
+      file.DropDownItems.Add("&Save", null, delegate { SaveProject(false); });
+      file.DropDownItems.Add("Save &As...", null, delegate { SaveProject(true); });
+      mMenu.Items.Add(file);
       ToolStripMenuItem help = new ToolStripMenuItem("&Help");
       help.DropDownItems.Add("Check for &Updates", null, delegate { CheckForUpdates(false); });
       help.DropDownItems.Add("&About", null, delegate { MessageBox.Show(this, VersionText, "About TechWriter"); });
       mMenu.Items.Add(help);
       Controls.Add(mMenu);
       MainMenuStrip = mMenu;
+    }
+
+    /// <summary>
+    /// Opens the project file; tells whether it could be read.
+    /// </summary>
+    public bool OpenProject(string path)
+    {
+      DatabaseProject project = File.Exists(path) ? DatabaseProject.Open(path) : null;
+      if (project == null)
+      {
+        return false;
+      }
+      mProject = project;
+      Text = mProject.Name + " - TechWriter for Databases";
+      return true;
+    }
+
+    private void OpenProject()
+    {
+      using (OpenFileDialog dialog = new OpenFileDialog())
+      {
+        dialog.Filter = "TechWriter projects (*.xml)|*.xml|All files (*.*)|*.*";
+        if (dialog.ShowDialog(this) == DialogResult.OK && !OpenProject(dialog.FileName))
+        {
+          MessageBox.Show(this, dialog.FileName + " is not a TechWriter project file.", "TechWriter",
+            MessageBoxButtons.OK, MessageBoxIcon.Error);
+        }
+      }
+    }
+
+    /// <summary>
+    /// Saves the project to its file, or to a file the user picks when asked to or when it has none.
+    /// </summary>
+    private void SaveProject(bool saveAs)
+    {
+      if (mProject == null)
+      {
+        return;
+      }
+      string path = mProject.Path;
+      if (saveAs || path == null)
+      {
+        using (SaveFileDialog dialog = new SaveFileDialog())
+        {
+          dialog.Filter = "TechWriter projects (*.xml)|*.xml|All files (*.*)|*.*";
+          dialog.FileName = path;
+          if (dialog.ShowDialog(this) != DialogResult.OK)
+          {
+            return;
+          }
+          path = dialog.FileName;
+        }
+      }
+      mProject.Save(path);
+      Text = mProject.Name + " - TechWriter for Databases";
     }
 
     private static string VersionText
