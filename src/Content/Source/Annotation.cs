@@ -573,6 +573,7 @@ namespace Jaltetor.TechWriter.Common
             this.ItemName = fields[2];
             this.ParentType = fields[3];
             this.ParentName = fields[4];
+            this.Text = fields[6];
             try
             {
                 this.AnnotationType = (AnnotationType)Enum.Parse(typeof(AnnotationType), fields[5]);
@@ -583,7 +584,7 @@ namespace Jaltetor.TechWriter.Common
             }
             if (this.AnnotationType == AnnotationType.Remarks)
             {
-                CommentBlock comment = CommentBlock.FromPlainText("placeholder\r\n" + fields[6]);
+                CommentBlock comment = CommentBlock.FromPlainText("placeholder\r\n\r\n" + fields[6]);
                 this.Xml = comment.Remarks;
             }
             else

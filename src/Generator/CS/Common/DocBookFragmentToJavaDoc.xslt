@@ -1,13 +1,13 @@
 <?xml version="1.0" encoding="utf-8"?>
 <!-- A comment block (the DocBook article that CommentBlock writes) to JavaDoc: the summary and
-     remarks as text (paragraphs apart by <p>), then @param, @column, @enum, @return and @example tags. -->
+     remarks as text (paragraphs apart by a blank line), then @param, @column, @enum, @return and @example tags. -->
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform" xmlns:d="http://docbook.org/ns/docbook">
   <xsl:output method="text"/>
 
   <xsl:template match="/d:article">
     <xsl:apply-templates select="d:section[@*[local-name()='role'] = 'summary']"/>
-    <xsl:if test="d:section[@*[local-name()='role'] = 'remarks']">
-      <xsl:text>&#13;&#10;&lt;p&gt;</xsl:text>
+    <xsl:if test="d:section[@*[local-name()='role'] = 'remarks'][node()]">
+      <xsl:text>&#13;&#10;&#13;&#10;</xsl:text>
       <xsl:apply-templates select="d:section[@*[local-name()='role'] = 'remarks']"/>
     </xsl:if>
     <xsl:for-each select="d:section/d:section">
@@ -31,7 +31,7 @@
   </xsl:template>
 
   <xsl:template match="d:para">
-    <xsl:if test="preceding-sibling::d:para"><xsl:text>&#13;&#10;&lt;p&gt;</xsl:text></xsl:if>
+    <xsl:if test="preceding-sibling::d:para"><xsl:text>&#13;&#10;&#13;&#10;</xsl:text></xsl:if>
     <xsl:apply-templates/>
   </xsl:template>
 

@@ -6,7 +6,7 @@
   <xsl:output method="text"/>
 
   <xsl:template match="/d:article">
-    <xsl:for-each select="d:section">
+    <xsl:for-each select="d:section[node()]">
       <xsl:if test="position() &gt; 1"><xsl:text>&#13;&#10;&#13;&#10;</xsl:text></xsl:if>
       <xsl:apply-templates select="."/>
     </xsl:for-each>

@@ -5,7 +5,7 @@
   <xsl:output method="xml" omit-xml-declaration="yes"/>
 
   <xsl:template match="/d:article">
-    <xsl:apply-templates select="d:section"/>
+    <xsl:apply-templates select="d:section[node()]"/>
   </xsl:template>
 
   <xsl:template match="d:section[@*[local-name()='role'] = 'params' or @*[local-name()='role'] = 'enums' or @*[local-name()='role'] = 'columns']">

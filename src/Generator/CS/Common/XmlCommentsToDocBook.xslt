@@ -23,7 +23,7 @@
     </d:section>
   </xsl:template>
 
-  <xsl:template match="/xml/*"/>
+  <xsl:template match="/xml/*" priority="-1"/>
 
   <!-- Content with paragraphs, code or lists keeps them; other content becomes one paragraph. -->
   <xsl:template name="blocks">
