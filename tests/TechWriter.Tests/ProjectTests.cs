@@ -15,7 +15,7 @@ namespace TechWriter.Tests
   public class ProjectTests
   {
     /// <summary>Copies the sample project into a new folder and returns the copy's path.</summary>
-    static string SampleCopy()
+    internal static string SampleCopy()
     {
       string folder = Path.Combine(Path.GetTempPath(), "tw-" + Guid.NewGuid().ToString("N"));
       Directory.CreateDirectory(folder);
