@@ -1,8 +1,8 @@
 namespace Obmevel.PDF {
 	using System;
 	using Obmevel.Graphics;
-	using Obmevel.Graphics.Image.Compressors;
-	using Obmevel.Graphics.Image.Converters;
+	using static Obmevel.Graphics.Image.Compressors;
+	using static Obmevel.Graphics.Image.Converters;
 	using Obmevel.PDF.Atoms;
 
 	internal class Image: Object {

@@ -11,6 +11,8 @@ namespace Obmevel.PDF
  internal class Stream : Object
  {
   private MemoryStream _content;
+  private Dictionary _dictionary;
+  private Utils.FileBuffer.IMarker _marker;
 
   public Stream()
   {

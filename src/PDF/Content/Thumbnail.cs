@@ -4,9 +4,9 @@ using System.IO;
 
 using Obmevel.PDF.Atoms;
 using Obmevel.Graphics;
-using Obmevel.Graphics.Image;
-using Obmevel.Graphics.Image.Compressors;
-using Obmevel.Graphics.Image.Converters;
+using static Obmevel.Graphics.Image;
+using static Obmevel.Graphics.Image.Compressors;
+using static Obmevel.Graphics.Image.Converters;
 
 namespace Obmevel.PDF
 {

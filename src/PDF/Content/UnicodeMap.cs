@@ -6,7 +6,6 @@ using System.Text;
 using Obmevel.PDF.Atoms;
 
 using XWriter=Obmevel.PDF.Writer;
-using StringBuilder=Obmevel.Utils.StringBuilder;
 using Converter=Obmevel.Utils.Converter;
 
 namespace Obmevel.PDF

@@ -10,10 +10,10 @@ namespace Obmevel.PDF {
         private string _name;
         private string _mimeType;
         private string _description;
-        private Stream _content;
+        private System.IO.Stream _content;
         private FileSpecification _fs;
 
-        public Attachment(int index, string name, string mimeType, string description, Stream content) {
+        public Attachment(int index, string name, string mimeType, string description, System.IO.Stream content) {
             if (name == null) throw new ArgumentNullException("name");
             if (content == null) throw new ArgumentNullException("content");
 

@@ -13,7 +13,7 @@ namespace Obmevel.PDF {
             Encrypt(inputStream, outputStream, key, type);
             return outputStream;
         }
-        public MemoryStream Encrypt(Stream stream, byte[] key, CipherType type) {
+        public MemoryStream Encrypt(System.IO.Stream stream, byte[] key, CipherType type) {
             if (stream == null) throw new ArgumentNullException("stream");
             if (key == null) throw new ArgumentNullException("key");
 
@@ -21,7 +21,7 @@ namespace Obmevel.PDF {
             Encrypt(stream, outputStream, key, type);
             return outputStream;
         }
-        public static void Encrypt(Stream input, Stream output, byte[] key, CipherType type) {
+        public static void Encrypt(System.IO.Stream input, System.IO.Stream output, byte[] key, CipherType type) {
             if (input == null) throw new ArgumentNullException("input");
             if (output == null) throw new ArgumentNullException("output");
             if (key == null) throw new ArgumentNullException("key");

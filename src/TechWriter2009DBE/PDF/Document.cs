@@ -125,7 +125,7 @@ namespace Obmevel.PDF {
 
             _attachments.Add(new Attachment(++_indexes[4], name, mimeType, description, new MemoryStream(buffer)));
         }
-        public void AttachFile(Stream stream, string name, string mimeType, string description) {
+        public void AttachFile(System.IO.Stream stream, string name, string mimeType, string description) {
             if (stream == null) throw new ArgumentNullException("stream");
             if (name == null) throw new ArgumentNullException("name");
 
@@ -283,7 +283,7 @@ namespace Obmevel.PDF {
             fs.Close();
         }
 
-        public void Generate(Stream stream) {
+        public void Generate(System.IO.Stream stream) {
             if (stream == null) throw new ArgumentNullException("stream");
 
             string v = "1.4";

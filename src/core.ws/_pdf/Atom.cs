@@ -539,7 +539,7 @@ namespace Obmevel.PDF.Atoms
 	/// </summary>
 	internal class Rectangle : IAtom
 	{
-		private Graphics.Rectangle _bounds;
+		private Obmevel.Graphics.Rectangle _bounds;
 
 		/// <summary>
 		/// Creates an instance of the Rectangle with the specified parameters.
@@ -558,7 +558,7 @@ namespace Obmevel.PDF.Atoms
 		/// </param>
 		public Rectangle(float x, float y, float width, float height)
 		{
-			_bounds = new Graphics.Rectangle(x, y, width, height);
+			_bounds = new Obmevel.Graphics.Rectangle(x, y, width, height);
 		}
 
 		/// <summary>
@@ -567,7 +567,7 @@ namespace Obmevel.PDF.Atoms
 		/// <param name="bounds">
 		/// A Rectangle object with bound coordinates.
 		/// </param>
-		public Rectangle(Graphics.Rectangle bounds)
+		public Rectangle(Obmevel.Graphics.Rectangle bounds)
 		{
 			if (bounds == null)
 				throw new ArgumentNullException("bounds");

@@ -394,7 +394,7 @@ namespace Obmevel.PDF.Operators
 				_empty = false;
 			}
 		}
-		public void Transform(Graphics.Matrix matrix)
+		public void Transform(Obmevel.Graphics.Matrix matrix)
 		{
 			if (matrix == null)
 				throw new ArgumentNullException("matrix");
@@ -415,7 +415,7 @@ namespace Obmevel.PDF.Operators
 		private float _fontSize;
 		private bool _bold, _italic;
 		private int _referenceIndex;
-		private Graphics.Matrix _matrix;
+		private Obmevel.Graphics.Matrix _matrix;
 		private float _posX, _posY;
 
 		private float _fillR, _fillG, _fillB;

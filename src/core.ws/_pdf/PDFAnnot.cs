@@ -9,7 +9,7 @@ namespace Obmevel.PDF
 	/// </summary>
 	internal class Annot : Object
 	{
-		private Graphics.Rectangle _rectangle;
+		private Obmevel.Graphics.Rectangle _rectangle;
 		private Action _action;
 
 		/// <summary>
@@ -21,7 +21,7 @@ namespace Obmevel.PDF
 		/// <param name="action">
 		/// An Action object that indicates what to do.
 		/// </param>
-		public Annot(Graphics.Rectangle rectangle, Action action)
+		public Annot(Obmevel.Graphics.Rectangle rectangle, Action action)
 		{
 			if (rectangle == null)
 				throw new ArgumentNullException("rectangle");
@@ -43,7 +43,7 @@ namespace Obmevel.PDF
 		/// <returns>
 		/// True, if the parameters have been merged with the annot.
 		/// </returns>
-		public bool TryMerge(Graphics.Rectangle rectangle, Action action)
+		public bool TryMerge(Obmevel.Graphics.Rectangle rectangle, Action action)
 		{
 			if (rectangle == null)
 				throw new ArgumentNullException("rectangle");

@@ -1,5 +1,4 @@
 using System;
-using Obmevel.IO;
 using Obmevel.Utils;
 
 namespace Obmevel.PDF

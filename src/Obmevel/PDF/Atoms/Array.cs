@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Obmevel.Drawing;
 
 namespace Obmevel.PDF.Atoms
 {

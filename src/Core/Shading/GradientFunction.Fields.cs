@@ -1,0 +1,7 @@
+namespace Obmevel.PDF
+{
+  partial class GradientFunction
+  {
+    private Obmevel.Graphics.ColorBlend _blend;
+  }
+}
