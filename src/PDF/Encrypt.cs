@@ -19,12 +19,22 @@ namespace Obmevel.PDF
         private string      _owner;
         // Пароль пользователя.
         private string      _user;
+        // The file identifier (the trailer's /ID), which the keys depend on.
+        private byte[]      _fileId;
 
         // ---------------------------
         public Encrypt(string owner, string user)
         {
             _owner      = owner;
             _user       = user;
+        }
+
+        public byte[] FileId
+        {
+            get
+            {
+                return _fileId;
+            }
         }
 
         // -----------------
@@ -34,6 +44,12 @@ namespace Obmevel.PDF
             if (encryptor == null)
             {
                 throw new ArgumentNullException("encryptor");
+            }
+
+            _fileId = new byte[16];
+            using (RandomNumberGenerator random = RandomNumberGenerator.Create())
+            {
+                random.GetBytes(_fileId);
             }
 
             // User Key.
@@ -164,6 +180,7 @@ namespace Obmevel.PDF
             writer_.Write((byte)(privileges >> 8));
             writer_.Write((byte)(privileges >> 16));
             writer_.Write((byte)(privileges >> 24));
+            writer_.Write(_fileId);
             stream.Position = 0;
             byte[] masterKey = md5.ComputeHash(stream);
             for (i = 0; i < 50; i++)
@@ -172,7 +189,10 @@ namespace Obmevel.PDF
             }
             encryptor.MasterKey = masterKey;
 
-            hashKey = md5.ComputeHash(Padding);
+            stream = new MemoryStream();
+            stream.Write(Padding, 0, Padding.Length);
+            stream.Write(_fileId, 0, _fileId.Length);
+            hashKey = md5.ComputeHash(stream.ToArray());
 
             stream = cipher.Encrypt(hashKey, masterKey, CipherType.Default);
             for (j = 1; j < 20; j++)

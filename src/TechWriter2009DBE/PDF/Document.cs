@@ -385,6 +385,11 @@ namespace Obmevel.PDF {
                 r = new Reference(encrypt);
                 r.Write(writer);
                 writer.Write((byte)'\n');
+                writer.Write("/ID [");
+                new Literal(encrypt.FileId).Write(writer);
+                new Literal(encrypt.FileId).Write(writer);
+                writer.Write("]");
+                writer.Write((byte)'\n');
             }
             writer.Write(">>");
             writer.Write((byte)'\n');
