@@ -48,7 +48,7 @@ namespace TechWriter.Tests
       Tool(0, "pdftoppm", "-r", "72", "-singlefile", file, file);
       byte[] ppm = File.ReadAllBytes(file + ".ppm");   // P6 612 792 255, then RGB rows
       int start = ppm.Length - 612 * 792 * 3;
-      return (x, y) => ppm.Skip(start + (y * 612 + x) * 3).Take(3).ToArray();
+      return (x, y) => { int i = start + (y * 612 + x) * 3; return new[] { ppm[i], ppm[i + 1], ppm[i + 2] }; };
     }
 
     [Fact]
