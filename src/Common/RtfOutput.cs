@@ -21,8 +21,8 @@ namespace Jaltetor.TechWriter.Common
 		private string mImagePath;
 		private XmlNamespaceManager mNsMgr;
 		private RtfParagraphStyle mSubheadingStyle;
-		private RtfParagraphStyle[] mHeadingStyles = new RtfParagraphStyle[] { RtfParagraphStyle.STYLE_HEADING_1, 
-			RtfParagraphStyle.STYLE_HEADING_2, RtfParagraphStyle.STYLE_HEADING_3, null };
+		private RtfParagraphStyle[] mHeadingStyles = new RtfParagraphStyle[] { RtfParagraphStyle.StyleHeading1, 
+			RtfParagraphStyle.StyleHeading2, RtfParagraphStyle.StyleHeading3, null };
 		private RtfParagraphStyle[] mTocStyles = new RtfParagraphStyle[4];
 		private RtfParagraphStyle mTitleStyle;
 		private RtfParagraphStyle mTocTitleStyle;
@@ -48,38 +48,38 @@ namespace Jaltetor.TechWriter.Common
 
 			// Paragraph Styles
 			// ---------------------------------------------
-			mNormalStyle = RtfParagraphStyle.STYLE_NORMAL;
+			mNormalStyle = RtfParagraphStyle.StyleNormal;
 			mNormalStyle.SetIndentLeft(18);
 			mNormalStyle.SetSpacingBefore(5);
 			mNormalStyle.SetSpacingAfter(4);
 			mNormalStyle.SetFontName("Arial");
 			mNormalStyle.Size = 9;
 
-			mListStyle = new RtfParagraphStyle("List", "Arial", 9, Font.NORMAL, Color.BLACK);
+			mListStyle = new RtfParagraphStyle("List", "Arial", 9, Font.NORMAL, BaseColor.Black);
 			mListStyle.SetIndentLeft(18);
 			mListStyle.SetSpacingBefore(0);
 			mListStyle.SetSpacingAfter(0);
 
-			mExampleStyle = new RtfParagraphStyle("Example", "Arial", 9, Font.NORMAL, Color.BLACK);
+			mExampleStyle = new RtfParagraphStyle("Example", "Arial", 9, Font.NORMAL, BaseColor.Black);
 			mExampleStyle.SetIndentLeft(18);
 
-			mTitleStyle = new RtfParagraphStyle("Title", "Arial", 20, Font.BOLD, Color.BLACK);
+			mTitleStyle = new RtfParagraphStyle("Title", "Arial", 20, Font.BOLD, BaseColor.Black);
 
-			mTocTitleStyle = new RtfParagraphStyle("TocTitle", "Arial", 14, Font.BOLD, Color.BLACK);
+			mTocTitleStyle = new RtfParagraphStyle("TocTitle", "Arial", 14, Font.BOLD, BaseColor.Black);
 			mTocTitleStyle.SetAlignment(Element.ALIGN_RIGHT);
 			mTocTitleStyle.SetSpacingAfter(9);
 
-			mTableStyle = new RtfParagraphStyle("Table", "Arial", 9, Font.NORMAL, Color.BLACK);
-			mTableCellStyle = new RtfParagraphStyle("Table Cell", "Arial", 9, Font.NORMAL, Color.BLACK);
+			mTableStyle = new RtfParagraphStyle("Table", "Arial", 9, Font.NORMAL, BaseColor.Black);
+			mTableCellStyle = new RtfParagraphStyle("Table Cell", "Arial", 9, Font.NORMAL, BaseColor.Black);
 
-			mFooterRightStyle = new RtfParagraphStyle("Footer Right", "Arial", 9, Font.NORMAL, Color.BLACK);
+			mFooterRightStyle = new RtfParagraphStyle("Footer Right", "Arial", 9, Font.NORMAL, BaseColor.Black);
 			mFooterRightStyle.SetAlignment(Element.ALIGN_RIGHT);
-			mFooterStyle = new RtfParagraphStyle("Footer", "Arial", 9, Font.NORMAL, Color.BLACK);
+			mFooterStyle = new RtfParagraphStyle("Footer", "Arial", 9, Font.NORMAL, BaseColor.Black);
 
-			mSubheadingStyle = new RtfParagraphStyle("Subheading", "Arial", 10, Font.BOLD, Color.BLACK);
+			mSubheadingStyle = new RtfParagraphStyle("Subheading", "Arial", 10, Font.BOLD, BaseColor.Black);
 			mSubheadingStyle.SetSpacingBefore(9);
 
-			mHeadingStyles[3] = new RtfParagraphStyle("Heading 4", "Arial", 11, Font.BOLD, Color.BLACK);
+			mHeadingStyles[3] = new RtfParagraphStyle("Heading 4", "Arial", 11, Font.BOLD, BaseColor.Black);
 
 			foreach (RtfParagraphStyle style in mHeadingStyles)
 			{
@@ -90,7 +90,7 @@ namespace Jaltetor.TechWriter.Common
 			for (int i = 0; i < mTocStyles.Length; i++)
 			{
 				mTocStyles[i] = new RtfParagraphStyle("TOC " + (i + 1),
-					"Arial", 9, Font.NORMAL, Color.BLACK);
+					"Arial", 9, Font.NORMAL, BaseColor.Black);
 				mTocStyles[i].SetIndentLeft(i * 9);
 			}
 		}
@@ -162,30 +162,30 @@ namespace Jaltetor.TechWriter.Common
 				widths[i] = Convert.ToInt32(width.Substring(0, width.Length - 1));
 
 				tableCell = new RtfCell(new Paragraph(heading.InnerText, mTableCellStyle));
-				tableCell.BackgroundColor = Color.LIGHT_GRAY;
+				tableCell.BackgroundColor = BaseColor.LightGray;
 				tableCell.VerticalAlignment = Element.ALIGN_TOP;
 				borders = new RtfBorderGroup();
 
 				if (mIncludeTableCellBorders || i == 0)
 				{
 					borders.AddBorder(Rectangle.LEFT_BORDER, RtfBorder.BORDER_SINGLE,
-						1, Color.BLACK);
+						1, BaseColor.Black);
 				}
 
 				if (mIncludeTableCellBorders || i == cols.Count - 1)
 				{
 					borders.AddBorder(Rectangle.RIGHT_BORDER, RtfBorder.BORDER_SINGLE,
-						1, Color.BLACK);
+						1, BaseColor.Black);
 				}
 
 				if (mIncludeTableCellBorders)
 				{
 					borders.AddBorder(Rectangle.BOTTOM_BORDER, RtfBorder.BORDER_SINGLE,
-						1, Color.BLACK);
+						1, BaseColor.Black);
 				}
 
 				borders.AddBorder(Rectangle.TOP_BORDER, RtfBorder.BORDER_SINGLE,
-					1, Color.BLACK);
+					1, BaseColor.Black);
 
 				tableCell.SetBorders(borders);
 
@@ -252,25 +252,25 @@ namespace Jaltetor.TechWriter.Common
 					if (mIncludeTableCellBorders || j == 0)
 					{
 						borders.AddBorder(Rectangle.LEFT_BORDER, RtfBorder.BORDER_SINGLE,
-							1, Color.BLACK);
+							1, BaseColor.Black);
 					}
 
 					if (mIncludeTableCellBorders || j == rowWords.Count - 1)
 					{
 						borders.AddBorder(Rectangle.RIGHT_BORDER, RtfBorder.BORDER_SINGLE,
-							1, Color.BLACK);
+							1, BaseColor.Black);
 					}
 
 					if (mIncludeTableCellBorders || i == bottom)
 					{
 						borders.AddBorder(Rectangle.BOTTOM_BORDER, RtfBorder.BORDER_SINGLE,
-							1, Color.BLACK);
+							1, BaseColor.Black);
 					}
 
 					if (mIncludeTableCellBorders)
 					{
 						borders.AddBorder(Rectangle.TOP_BORDER, RtfBorder.BORDER_SINGLE,
-							1, Color.BLACK);
+							1, BaseColor.Black);
 					}
 
 					wordCell.SetBorders(borders);
@@ -357,7 +357,7 @@ namespace Jaltetor.TechWriter.Common
 		{
 			Paragraph para = new Paragraph(string.Empty, mExampleStyle);
 			para.Clear();
-			para.Add(RtfDirectContent.DIRECT_SOFT_LINEBREAK);
+			para.Add(RtfDirectContent.DirectSoftLinebreak);
 			if (contents.ChildNodes.Count == 1 && contents.ChildNodes[0].LocalName == "para")
 			{
 				RenderNodes(para, contents.ChildNodes[0].ChildNodes);
@@ -425,7 +425,7 @@ namespace Jaltetor.TechWriter.Common
 				{
 					if (node.Name == "lb")
 					{
-						para.Add(RtfDirectContent.DIRECT_SOFT_LINEBREAK);
+						para.Add(RtfDirectContent.DirectSoftLinebreak);
 					}
 				}
 				else if (node.NodeType == XmlNodeType.Element)
@@ -701,7 +701,7 @@ namespace Jaltetor.TechWriter.Common
 				}
 
 				doc.Open();
-				doc.SetPageSize(PageSize.LETTER);
+				doc.SetPageSize(PageSize.Letter);
 				doc.SetMargins(54, 54, 54, 54);
 
 				XmlDocument xdoc = new XmlDocument();
