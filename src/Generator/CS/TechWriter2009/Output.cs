@@ -69,7 +69,25 @@ namespace Jaltetor.TechWriter.Common
         /// </summary>
         public virtual void LaunchViewer()
         {
-            Process.Start(Path.Combine(mOutputFolder, mFileName));
+            OpenWithViewer(Path.Combine(mOutputFolder, mFileName));
+        }
+
+        /// <summary>
+        /// Opens a file with the system's viewer: the shell on Windows, xdg-open elsewhere (Mono's shell
+        /// execute can't open documents there).
+        /// </summary>
+        protected static void OpenWithViewer(string path)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                ProcessStartInfo info = new ProcessStartInfo("xdg-open", "\"" + path + "\"");
+                info.UseShellExecute = false;
+                Process.Start(info);
+            }
+            else
+            {
+                Process.Start(path);
+            }
         }
 
         /// <summary>

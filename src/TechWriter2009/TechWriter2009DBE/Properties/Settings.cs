@@ -48,5 +48,17 @@ namespace Jaltetor.TechWriter.Properties
       get { return (string)this["UpdateAddress"]; }
       set { this["UpdateAddress"] = value; }
     }
+
+    /// <summary>
+    /// The HTML Help compiler the Help 1 output runs on its project (hhc.exe of HTML Help Workshop on
+    /// Windows; chmcmd of Free Pascal on Linux): a program on the PATH or its full path.
+    /// </summary>
+    [UserScopedSetting]
+    [DefaultSettingValue("chmcmd")]
+    public string HelpCompiler
+    {
+      get { return (string)this["HelpCompiler"]; }
+      set { this["HelpCompiler"] = value; }
+    }
   }
 }
