@@ -18,6 +18,8 @@ namespace Jaltetor.TechWriter
     private MenuStrip mMenu;
     private DatabaseProject mProject;
 
+    private const string ProjectFilter = "TechWriter projects (*.xml)|*.xml|All files (*.*)|*.*";
+
     public MainForm()
     {
       InitializeComponent();
@@ -29,8 +31,7 @@ namespace Jaltetor.TechWriter
     {
       if (!OpenProject(projectFile))
       {
-        MessageBox.Show(this, "The project " + projectFile + " could not be opened: it is missing or is not a " +
-          "TechWriter project file.", "TechWriter", MessageBoxButtons.OK, MessageBoxIcon.Error);
+        MessageBox.Show(this, CannotOpen(projectFile), "TechWriter", MessageBoxButtons.OK, MessageBoxIcon.Error);
       }
     }
 
@@ -44,8 +45,7 @@ namespace Jaltetor.TechWriter
       InitializeComponent();
       if (!OpenProject(projectFile))
       {
-        throw new InvalidDataException("The project " + projectFile + " could not be opened: it is missing or is not a " +
-          "TechWriter project file.");
+        throw new InvalidDataException(CannotOpen(projectFile));
       }
       if (refresh)
       {
@@ -92,10 +92,15 @@ namespace Jaltetor.TechWriter
       MainMenuStrip = mMenu;
     }
 
+    private static string CannotOpen(string path)
+    {
+      return "The project " + path + " could not be opened: it is missing or is not a TechWriter project file.";
+    }
+
     /// <summary>
     /// Opens the project file; tells whether it could be read.
     /// </summary>
-    public bool OpenProject(string path)
+    private bool OpenProject(string path)
     {
       DatabaseProject project = File.Exists(path) ? DatabaseProject.Open(path) : null;
       if (project == null)
@@ -111,17 +116,16 @@ namespace Jaltetor.TechWriter
     {
       using (OpenFileDialog dialog = new OpenFileDialog())
       {
-        dialog.Filter = "TechWriter projects (*.xml)|*.xml|All files (*.*)|*.*";
+        dialog.Filter = ProjectFilter;
         if (dialog.ShowDialog(this) == DialogResult.OK && !OpenProject(dialog.FileName))
         {
-          MessageBox.Show(this, dialog.FileName + " is not a TechWriter project file.", "TechWriter",
-            MessageBoxButtons.OK, MessageBoxIcon.Error);
+          MessageBox.Show(this, CannotOpen(dialog.FileName), "TechWriter", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
       }
     }
 
     /// <summary>
-    /// Saves the project to its file, or to a file the user picks when asked to or when it has none.
+    /// Saves the project to its file, or to a file the user picks (Save As).
     /// </summary>
     private void SaveProject(bool saveAs)
     {
@@ -130,11 +134,11 @@ namespace Jaltetor.TechWriter
         return;
       }
       string path = mProject.Path;
-      if (saveAs || path == null)
+      if (saveAs)
       {
         using (SaveFileDialog dialog = new SaveFileDialog())
         {
-          dialog.Filter = "TechWriter projects (*.xml)|*.xml|All files (*.*)|*.*";
+          dialog.Filter = ProjectFilter;
           dialog.FileName = path;
           if (dialog.ShowDialog(this) != DialogResult.OK)
           {
