@@ -101,10 +101,7 @@ namespace Jaltetor.TechWriter.Common
             project.Append("Display compile progress=No\r\nFull-text search=Yes\r\nLanguage=0x409 English (United States)\r\n");
             project.Append("Title=" + (title == null ? name : title.InnerText) + "\r\n\r\n[FILES]\r\n");
             foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
-            {
-                if (Path.GetExtension(file) != ".hhc" && Path.GetExtension(file) != ".hhk")
-                    project.Append(file.Substring(folder.Length + 1) + "\r\n");
-            }
+                project.Append(file.Substring(folder.Length + 1) + "\r\n");
             File.WriteAllText(Path.Combine(folder, name + ".hhp"), project.ToString());
 
             StringBuilder contents = new StringBuilder();
