@@ -229,7 +229,7 @@ def checks(db, p):
                   "WHERE k.contype = 'c' AND n.nspname = %s ORDER BY c.relname, k.conname", (schema_of(p['@schema']),))
   return [resultset([('TABLE_NAME', NVARCHAR), ('CONSTRAINT_NAME', NVARCHAR), ('CHECK_CLAUSE', NVARCHAR)], rows)]
 
-VIEWS = ("SELECT c.relname, 'CREATE VIEW ' || quote_ident(c.relname) || E' AS\\n' || pg_get_viewdef(c.oid, true), c.oid "
+VIEWS = ("SELECT c.relname, 'CREATE VIEW ' || quote_ident(c.relname) || E' AS\\n' || rtrim(pg_get_viewdef(c.oid, true), ';'), c.oid "
          "FROM pg_class c JOIN pg_namespace n ON n.oid = c.relnamespace WHERE n.nspname = %s AND c.relkind IN ('v','m') "
          "ORDER BY c.relname")
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Data.OleDb;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -38,7 +37,7 @@ namespace Jaltetor.TechWriter.Database
     {
       string[] files = Directory.GetFiles(folder, "*.sas7bdat");
       if (files.Length == 0)
-        throw new DataException("No SAS data sets found in " + folder + ".");
+        throw new FileNotFoundException("No SAS data sets (*.sas7bdat) in " + folder + ".");
       Array.Sort(files, StringComparer.OrdinalIgnoreCase);
 
       List<DatabaseTable> tables = new List<DatabaseTable>();
@@ -81,7 +80,7 @@ namespace Jaltetor.TechWriter.Database
           readstat_set_variable_handler(parser, onVariable);
           int error = readstat_parse_sas7bdat(parser, file, IntPtr.Zero);
           if (error != 0)
-            throw new DataException(Path.GetFileName(file) + ": " + Text(readstat_error_message(error)));
+            throw new IOException(Path.GetFileName(file) + ": " + Text(readstat_error_message(error)));
         }
         finally
         {

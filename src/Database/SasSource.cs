@@ -46,8 +46,8 @@ namespace Jaltetor.TechWriter.Database
     }
 
     /// <summary>
-    /// Reads the data sets of the folder as tables, by the names of their files. Their
-    /// variables (columns) are not read: nothing here reads the data set format.
+    /// Reads the data sets of the folder as tables, their variables as columns (see
+    /// SasDataSetReader).
     /// </summary>
     public override void Load(ISettings settings)
     {
@@ -69,14 +69,13 @@ namespace Jaltetor.TechWriter.Database
             new DirectoryNotFoundException(this.mDataSource));
       }
 
-      List<string> files = new List<string>(
-          Directory.GetFiles(this.mDataSource, "*.sas7bdat"));
-      files.Sort(StringComparer.OrdinalIgnoreCase);
-
-      this.Tables = new List<DatabaseTable>();
-      foreach (string file in files)
+      try
       {
-        this.Tables.Add(new DatabaseTable(Path.GetFileNameWithoutExtension(file)));
+        this.Tables = SasDataSetReader.FindTables(this, this.mDataSource);
+      }
+      catch (IOException e)
+      {
+        throw new DataException("Connection failed.", e);
       }
       this.Views = new List<DatabaseView>();
       this.Procedures = new List<DatabaseProcedure>();
