@@ -112,6 +112,13 @@ namespace TechWriter.Tests
     }
 
     [Fact]
+    public void OracleSourceFailsWithoutOracleClient()
+    {
+      var source = new OracleSource { DataSource = "127.0.0.1/XE", UserName = "scott", Password = "tiger" };
+      Assert.Equal("Connection failed.", Assert.Throws<DataException>(() => source.Load(null)).Message);
+    }
+
+    [Fact]
     public void SasSourceLoadsDataSets()
     {
       string folder = Path.Combine(Path.GetTempPath(), "tw-sas-" + Guid.NewGuid().ToString("N"));
