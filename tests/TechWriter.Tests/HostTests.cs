@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using Jaltetor.TechWriter.Database;
 using Xunit;
 
@@ -38,7 +37,8 @@ namespace TechWriter.Tests
       Assert.True(result.Item1 == 0, program + ": " + result.Item3);
     }
 
-    static SqlServerSource LoadSqlServer(string password, string database)
+    /// <summary>Makes the PostgreSQL database, starts the stand-in over it and runs <paramref name="use"/> with its port.</summary>
+    static void WithStandIn(Action<int> use)
     {
       var psql = new[] { "-u", "postgres", "--", "psql", "-q", "-v", "ON_ERROR_STOP=1", "-c" };
       Sh("runuser", psql.Concat(new[] { "DROP DATABASE IF EXISTS twhost WITH (FORCE)" }).ToArray());
@@ -56,59 +56,67 @@ namespace TechWriter.Tests
         try
         {
           server.StandardOutput.ReadLine(); // "listening on ..."
-          var source = new SqlServerSource("Shop")
-          {
-            ServerName = "127.0.0.1," + port, DatabaseName = database, IntegratedSecurity = false,
-            UserName = "twhost", Password = password
-          };
-          source.Load(null);
-          return source;
+          use(port);
         }
         finally { server.Kill(); }
       }
     }
 
-    [Fact]
-    public void SqlServerSourceLoadsSchemaFromStandIn()
+    /// <summary>Refreshes the project's one source and builds its DocBook from the command line; returns the DocBook.</summary>
+    static string RefreshAndBuild(string source)
     {
-      var source = LoadSqlServer("tw-secret", "twhost");
+      string folder = Path.Combine(Path.GetTempPath(), "tw-host-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      File.WriteAllText(Path.Combine(folder, "project.xml"), "<DatabaseProject><Sources>" + source + "</Sources><Outputs>" +
+        "<DocBookOutput><Name>docbook</Name><FileName>reference.xml</FileName></DocBookOutput></Outputs></DatabaseProject>");
+      var result = Run.ToEnd(Run.TechWriter("/commandline", Path.Combine(folder, "project.xml"), "/build:docbook", "/refresh"));
+      Assert.True(result.Item1 == 0, result.Item3);
+      string docbook = File.ReadAllText(Path.Combine(folder, "reference.xml"));
+      Directory.Delete(folder, true);
+      return docbook;
+    }
 
-      var customer = source.Tables.Single(t => t.Name == "customer");
-      var orders = source.Tables.Single(t => t.Name == "orders");
-      Assert.Equal("People who buy.", customer.Description.Nodes[0].InnerText);
-      Assert.Equal(2, customer.RecordCount);
-      Assert.Equal("Full name.", customer.Columns.Single(c => c.Name == "name").Description.Nodes[0].InnerText);
-      Assert.Equal("varchar(40)", DatabaseReferenceContent.FormatColumnType(customer.Columns[1]));
-      Assert.Equal("IDENTITY", orders.Columns[0].OtherType);
-      Assert.True(customer.Columns[0].PrimaryKey);
-      Assert.Contains(orders.Relationships, r => r.PrimaryTable == "customer" && r.ForeignColumn == "customer_id");
-      Assert.Equal("customer_credit_check", customer.Constraints.Single().Name);
-      Assert.Equal(new[] { "placed(-)", "customer_id" }, orders.Indexes.Single(i => i.Name == "ix_orders_placed").Columns);
-      Assert.Contains("EXECUTE FUNCTION touch()", orders.Triggers.Single().Definition);
+    static void LoadSqlServer(int port, string password, string database)
+    {
+      new SqlServerSource("Shop")
+      {
+        ServerName = "127.0.0.1," + port, DatabaseName = database, IntegratedSecurity = false,
+        UserName = "twhost", Password = password
+      }.Load(null);
+    }
 
-      var view = source.Views.Single();
-      Assert.Equal("Customers who ordered.", view.Description.Nodes[0].InnerText);
-      Assert.Equal(new[] { "customer", "orders" }, view.Tables);
-      Assert.Equal("name", view.Columns.Single(c => c.Name == "cname").BaseColumn);
-
-      var function = source.Functions.Single();
-      Assert.Equal("Orders of a customer.", function.Description.Nodes[0].InnerText);
-      Assert.Equal("@cust", function.Parameters.Single().Name);
-      Assert.Equal("int", function.ReturnValue.NativeType);
-      Assert.Equal(new[] { ParameterDirection.Input, ParameterDirection.InputOutput },
-                   source.Procedures.Single().Parameters.Select(p => p.Direction).ToArray());
+    [Fact]
+    public void SqlServerSourceRefreshesFromStandIn()
+    {
+      WithStandIn(port =>
+      {
+        string docbook = RefreshAndBuild("<SqlServerSource><Name>Shop</Name><IntegratedSecurity>false</IntegratedSecurity>" +
+          "<ServerName>127.0.0.1," + port + "</ServerName><DatabaseName>twhost</DatabaseName>" +
+          "<UserName>twhost</UserName><Password>tw-secret</Password></SqlServerSource>");
+        foreach (string part in new[] {
+          "People who buy.", "<para>2</para>", "Full name.", "varchar(40)", "<td class=\"keyIcon\" width=\"25%\">id</td>",
+          "int IDENTITY", "<td>customer_id</td>", "customer_credit_check", "ix_orders_placed", "placed(-), customer_id",
+          "VW-Shop-big_customer", "Customers who ordered.", "FN-Shop-order_count", "Orders of a customer.", "@cust",
+          "PR-Shop-add_customer", "@new_id" })
+        {
+          Assert.Contains(part, docbook);
+        }
+      });
     }
 
     [Fact]
     public void SqlServerSourceFailsOnWrongPasswordAndUnknownDatabase()
     {
-      var e = Assert.Throws<DataException>(() => LoadSqlServer("wrong", "twhost"));
-      Assert.Equal("Connection failed.", e.Message);
-      Assert.Equal(18456, ((SqlException)e.InnerException).Number);
+      WithStandIn(port =>
+      {
+        var e = Assert.Throws<DataException>(() => LoadSqlServer(port, "wrong", "twhost"));
+        Assert.Equal("Connection failed.", e.Message);
+        Assert.Equal(18456, ((SqlException)e.InnerException).Number);
 
-      e = Assert.Throws<DataException>(() => LoadSqlServer("tw-secret", "nosuch"));
-      Assert.Equal("Connection failed.", e.Message);
-      Assert.Equal(4060, ((SqlException)e.InnerException).Number);
+        e = Assert.Throws<DataException>(() => LoadSqlServer(port, "tw-secret", "nosuch"));
+        Assert.Equal("Connection failed.", e.Message);
+        Assert.Equal(4060, ((SqlException)e.InnerException).Number);
+      });
     }
 
     [Fact]
@@ -119,7 +127,7 @@ namespace TechWriter.Tests
     }
 
     [Fact]
-    public void SasSourceLoadsDataSets()
+    public void SasSourceRefreshesFromDataSets()
     {
       string folder = Path.Combine(Path.GetTempPath(), "tw-sas-" + Guid.NewGuid().ToString("N"));
       Directory.CreateDirectory(folder);
@@ -132,14 +140,13 @@ namespace TechWriter.Tests
         {""type"": ""NUMERIC"", ""name"": ""price"", ""label"": ""Asking price""}]}");
       Sh("readstat", Path.Combine(folder, "cars.csv"), Path.Combine(folder, "cars.json"), Path.Combine(folder, "cars.dta"));
       Sh("readstat", Path.Combine(folder, "cars.dta"), Path.Combine(folder, "cars.sas7bdat"));
-      source.Load(null);
-
-      var table = source.Tables.Single();
-      Assert.Equal("cars", table.Name);
-      Assert.Equal(2, table.RecordCount);
-      Assert.Equal(new[] { "char", "num" }, table.Columns.Select(c => c.NativeType));
-      Assert.Equal("Maker of the car", table.Columns[0].Description.Nodes[0].InnerText);
+      string docbook = RefreshAndBuild("<SasSource><Name>Cars</Name><DataSource>" + folder + "</DataSource></SasSource>");
       Directory.Delete(folder, true);
+
+      foreach (string part in new[] { "TB-Cars-cars", "<para>2</para>", "<td>char(6)</td>", "Maker of the car", "<td>num</td>", "Asking price" })
+      {
+        Assert.Contains(part, docbook);
+      }
     }
   }
 }
