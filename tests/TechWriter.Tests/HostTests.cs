@@ -120,10 +120,12 @@ namespace TechWriter.Tests
     }
 
     [Fact]
-    public void OracleSourceFailsWithoutOracleClient()
+    public void OracleAndAccessSourcesFailWithoutTheirEngines()
     {
-      var source = new OracleSource { DataSource = "127.0.0.1/XE", UserName = "scott", Password = "tiger" };
-      Assert.Equal("Connection failed.", Assert.Throws<DataException>(() => source.Load(null)).Message);
+      var oracle = new OracleSource { DataSource = "127.0.0.1/XE", UserName = "scott", Password = "tiger" };
+      Assert.Equal("Connection failed.", Assert.Throws<DataException>(() => oracle.Load(null)).Message);
+      var access = new AccessSource { AccessFile = Path.Combine(Run.Root, "shop.mdb") };
+      Assert.Equal("Connection failed.", Assert.Throws<DataException>(() => access.Load(null)).Message);
     }
 
     [Fact]
