@@ -10,7 +10,7 @@
 #   /usr/bin/python3 stubs/sqlserver_standin.py [port=1433] [pghost=127.0.0.1] [pgport=5432]
 #
 # The source's server setting is then "127.0.0.1,<port>".
-import re, socket, struct, sys, threading
+import os, re, socket, struct, sys, threading
 import psycopg2
 
 PG = {}
@@ -124,10 +124,10 @@ def columns(db, p, identity):
           ('numeric_precision', TINYINT), ('numeric_scale', INT)]
   return [resultset(cols + ([('is_identity', INT)] if identity else []), rows)]
 
-def tables(db, p):
+def tables(db, p, sql=None, text=None):
   return [resultset([('table_name', NVARCHAR)], tables_of(db, p))]
 
-def rowcounts(db, p):
+def rowcounts(db, p, sql=None, text=None):
   rows = []
   for (name,) in tables_of(db, p):
     rows.append((name, db.query('SELECT count(*) FROM %s.%s' % (db.ident(schema_of(p['@schema'])), db.ident(name)))[0][0]))
@@ -140,7 +140,7 @@ def tables_of(db, p):
 EXTPROP = re.compile(r"fn_listextendedproperty\('ms_description', 'user', @schema, '(\w+)', (@\w+|null), (null|'column')")
 KINDS = {'table': "('r','p')", 'view': "('v','m')"}
 
-def descriptions(db, p, sql):
+def descriptions(db, p, sql, text=None):
   level1, name, level2 = EXTPROP.search(sql).groups()
   schema = schema_of(p['@schema'])
   if level2 == "'column'":
@@ -161,8 +161,8 @@ def descriptions(db, p, sql):
   cols = [('objtype', NVARCHAR), ('objname', NVARCHAR), ('name', NVARCHAR), ('value', NVARCHAR)]
   return [resultset(cols, rows)]
 
-def helptrigger(db, p):
-  schema, name = split_name(next(v for k, v in p.items() if k != '@stmt' and k != '@params'))
+def helptrigger(db, p, sql=None, text=None):
+  schema, name = split_name(p.get('@table') or p['@view'])
   rows = []
   for tg, owner, kind in db.query("SELECT tg.tgname, pg_get_userbyid(c.relowner), tg.tgtype FROM pg_trigger tg "
                                   "JOIN pg_class c ON c.oid = tg.tgrelid JOIN pg_namespace n ON n.oid = c.relnamespace "
@@ -175,7 +175,7 @@ def helptrigger(db, p):
           ('isinsert', INT), ('isafter', INT), ('isinsteadof', INT), ('trigger_schema', NVARCHAR)]
   return [resultset(cols, rows)]
 
-def helptext(db, p):
+def helptext(db, p, sql=None, text=None):
   schema, name = split_name(p['@objname'])
   found = db.query("SELECT pg_get_triggerdef(tg.oid, true) || E';\\n' || pg_get_functiondef(tg.tgfoid) FROM pg_trigger tg "
                    "JOIN pg_class c ON c.oid = tg.tgrelid JOIN pg_namespace n ON n.oid = c.relnamespace "
@@ -191,7 +191,7 @@ def helptext(db, p):
   lines = [(line,) for line in found[0][0].splitlines(True)]
   return [resultset([('Text', NVARCHAR)], lines)]
 
-def helpindex(db, p):
+def helpindex(db, p, sql=None, text=None):
   schema, name = split_name(p['@table'])
   rows = []
   for index, clustered, unique, primary, keys in db.query(
@@ -205,14 +205,14 @@ def helpindex(db, p):
   cols = [('index_name', NVARCHAR), ('index_description', NVARCHAR), ('index_keys', NVARCHAR)]
   return [resultset(cols, rows)]
 
-def primarykeys(db, p):
+def primarykeys(db, p, sql=None, text=None):
   rows = db.query("SELECT c.relname, a.attname FROM pg_constraint k JOIN pg_class c ON c.oid = k.conrelid "
                   "JOIN pg_namespace n ON n.oid = k.connamespace CROSS JOIN LATERAL unnest(k.conkey) WITH ORDINALITY u(attnum, ord) "
                   "JOIN pg_attribute a ON a.attrelid = k.conrelid AND a.attnum = u.attnum "
                   "WHERE k.contype = 'p' AND n.nspname = %s ORDER BY c.relname, u.ord", (schema_of(p['@schema']),))
   return [resultset([('TABLE_NAME', NVARCHAR), ('COLUMN_NAME', NVARCHAR)], rows)]
 
-def foreignkeys(db, p):
+def foreignkeys(db, p, sql=None, text=None):
   rows = db.query("SELECT c.relname, a.attname, pc.relname, pa.attname FROM pg_constraint k JOIN pg_class c ON c.oid = k.conrelid "
                   "JOIN pg_class pc ON pc.oid = k.confrelid JOIN pg_namespace n ON n.oid = k.connamespace "
                   "CROSS JOIN LATERAL unnest(k.conkey, k.confkey) u(fk, pk) "
@@ -223,7 +223,7 @@ def foreignkeys(db, p):
           ('PRIMARY_COLUMN_NAME', NVARCHAR)]
   return [resultset(cols, rows)]
 
-def checks(db, p):
+def checks(db, p, sql=None, text=None):
   rows = db.query("SELECT c.relname, k.conname, pg_get_expr(k.conbin, k.conrelid) FROM pg_constraint k "
                   "JOIN pg_class c ON c.oid = k.conrelid JOIN pg_namespace n ON n.oid = k.connamespace "
                   "WHERE k.contype = 'c' AND n.nspname = %s ORDER BY c.relname, k.conname", (schema_of(p['@schema']),))
@@ -233,11 +233,11 @@ VIEWS = ("SELECT c.relname, 'CREATE VIEW ' || quote_ident(c.relname) || E' AS\\n
          "FROM pg_class c JOIN pg_namespace n ON n.oid = c.relnamespace WHERE n.nspname = %s AND c.relkind IN ('v','m') "
          "ORDER BY c.relname")
 
-def views(db, p):
+def views(db, p, sql=None, text=None):
   rows = [(name, text) for name, text, oid in db.query(VIEWS, (schema_of(p['@schema']),))]
   return [resultset([('table_name', NVARCHAR), ('view_definition', NVARCHAR)], rows)]
 
-def viewtables(db, p):
+def viewtables(db, p, sql=None, text=None):
   rows = db.query("SELECT DISTINCT current_database(), vn.nspname, v.relname, current_database(), tn.nspname, t.relname "
                   "FROM pg_depend d JOIN pg_rewrite r ON r.oid = d.objid JOIN pg_class v ON v.oid = r.ev_class "
                   "JOIN pg_namespace vn ON vn.oid = v.relnamespace JOIN pg_class t ON t.oid = d.refobjid "
@@ -248,7 +248,7 @@ def viewtables(db, p):
   cols = [(n, NVARCHAR) for n in ('VIEW_CATALOG', 'VIEW_SCHEMA', 'VIEW_NAME', 'TABLE_CATALOG', 'TABLE_SCHEMA', 'TABLE_NAME')]
   return [resultset(cols, rows)]
 
-def routines(db, p, sql):
+def routines(db, p, sql, text=None):
   kind = 'p' if "routine_type = 'procedure'" in sql else 'f'
   rows = db.query("SELECT DISTINCT ON (p.proname) p.proname, pg_get_functiondef(p.oid), %s FROM pg_proc p "
                   "JOIN pg_namespace n ON n.oid = p.pronamespace WHERE n.nspname = %s AND p.prokind = %s "
@@ -258,7 +258,7 @@ def routines(db, p, sql):
   cols = [('ROUTINE_NAME', NVARCHAR), ('ROUTINE_DEFINITION', NVARCHAR), ('ROUTINE_TYPE', NVARCHAR)]
   return [resultset(cols, rows)]
 
-def parameters(db, p):
+def parameters(db, p, sql=None, text=None):
   schema, name = schema_of(p.get('@owner')), p.get('@name')
   found = db.query("SELECT p.proargnames, p.proargmodes, coalesce(p.proallargtypes, p.proargtypes::oid[]), p.prorettype, "
                    "p.prokind FROM pg_proc p JOIN pg_namespace n ON n.oid = p.pronamespace "
@@ -284,7 +284,7 @@ def parameters(db, p):
   rows = [(db.database, p.get('@owner'), name, pos, mode, result, 'NO', pname, dtype) for pos, mode, result, pname, dtype in rows]
   return [resultset(cols, rows)]
 
-def schemas(db, p):
+def schemas(db, p, sql=None, text=None):
   rows = db.query("SELECT DISTINCT CASE n.nspname WHEN 'public' THEN 'dbo' ELSE n.nspname END AS name FROM pg_namespace n "
                   "WHERE n.nspname NOT IN ('pg_catalog', 'information_schema') AND n.nspname NOT LIKE 'pg\\_%%' AND "
                   "(EXISTS (SELECT 1 FROM pg_class c WHERE c.relnamespace = n.oid AND c.relkind IN ('r','p','v','m')) OR "
@@ -322,9 +322,9 @@ def fmtonly(db, p, sql, text):
 STATEMENTS = [
   ('from information_schema.tables', tables),
   ('from sysindexes', rowcounts),
-  ('is_identity from information_schema.columns', lambda db, p: columns(db, p, True)),
-  ('from information_schema.columns', lambda db, p: columns(db, p, False)),
-  ('fn_listextendedproperty', None),
+  ('is_identity from information_schema.columns', lambda db, p, sql, text: columns(db, p, True)),
+  ('from information_schema.columns', lambda db, p, sql, text: columns(db, p, False)),
+  ('fn_listextendedproperty', descriptions),
   ('exec sp_helptrigger', helptrigger),
   ('exec sp_helptext', helptext),
   ('exec sp_helpindex', helpindex),
@@ -333,23 +333,17 @@ STATEMENTS = [
   ('information_schema.check_constraints', checks),
   ('from information_schema.views', views),
   ('information_schema.view_table_usage', viewtables),
-  ('information_schema.routines', None),
+  ('information_schema.routines', routines),
   ('information_schema.parameters', parameters),
   ('select distinct schema_name(o.uid)', schemas),
-  ('set fmtonly on', None),
+  ('set fmtonly on', fmtonly),
 ]
 
 def answer(db, text, params):
   sql = ' '.join(text.lower().split())
   for key, handler in STATEMENTS:
     if key in sql:
-      if key == 'fn_listextendedproperty':
-        return descriptions(db, params, sql)
-      if key == 'information_schema.routines':
-        return routines(db, params, sql)
-      if key == 'set fmtonly on':
-        return fmtonly(db, params, sql, text)
-      return handler(db, params)
+      return handler(db, params, sql, text)
   raise SqlError(102, "Incorrect syntax near '%s'." % text[:40], 15)
 
 
@@ -527,7 +521,6 @@ class Session:
 
 
 def main():
-  import os
   port = int(sys.argv[1]) if len(sys.argv) > 1 else 1433
   PG['host'] = sys.argv[2] if len(sys.argv) > 2 else '127.0.0.1'
   PG['port'] = int(sys.argv[3]) if len(sys.argv) > 3 else 5432
