@@ -9,7 +9,7 @@
 #
 #   /usr/bin/python3 stubs/sqlserver_standin.py [port=1433] [pghost=127.0.0.1] [pgport=5432]
 #
-# The source's server setting is then "127.0.0.1,<port>".
+# The source's server setting is then "127.0.0.1,<port>". STANDIN_LOG=<file> logs each statement received.
 import os, re, socket, struct, sys, threading
 import psycopg2
 
