@@ -95,17 +95,17 @@ def sqltype(typname, typmod):
   if typname == 'numeric':
     if typmod < 0:
       return 'numeric', None, 38, 0
-    return 'numeric', None, ((typmod - 4) >> 16) & 0xFFFF, (typmod - 4) & 0xFFFF
+    return 'numeric', None, min(((typmod - 4) >> 16) & 0xFFFF, 255), (typmod - 4) & 0xFFFF
   if typname in ('varchar', 'bpchar'):
     return ('varchar' if typname == 'varchar' else 'char'), (typmod - 4 if typmod >= 0 else -1), None, None
   other = {'text': ('text', 2147483647), 'bytea': ('varbinary', -1), 'bool': ('bit', None),
            'date': ('date', None), 'timestamp': ('datetime2', None), 'timestamptz': ('datetimeoffset', None),
            'time': ('time', None), 'uuid': ('uniqueidentifier', None), 'xml': ('xml', -1)}
-  name, size = other.get(typname, (typname, None))
+  name, size = other.get(typname, (None, None))  # others: PostgreSQL's own name
   return name, size, None, None
 
 COLUMNS = """SELECT c.relname, a.attname, pg_get_expr(d.adbin, d.adrelid), NOT a.attnotnull, t.typname, a.atttypmod,
-  a.attidentity <> '' FROM pg_attribute a JOIN pg_class c ON c.oid = a.attrelid
+  a.attidentity <> '', format_type(a.atttypid, NULL) FROM pg_attribute a JOIN pg_class c ON c.oid = a.attrelid
   JOIN pg_namespace n ON n.oid = c.relnamespace JOIN pg_type t ON t.oid = a.atttypid
   LEFT JOIN pg_attrdef d ON d.adrelid = a.attrelid AND d.adnum = a.attnum
   WHERE n.nspname = %s AND c.relkind IN ('r','p','v','m') AND a.attnum > 0 AND NOT a.attisdropped
@@ -113,10 +113,11 @@ COLUMNS = """SELECT c.relname, a.attname, pg_get_expr(d.adbin, d.adrelid), NOT a
 
 def columns(db, p, identity):
   rows = []
-  for table, col, default, nullable, typname, typmod, ident in db.query(COLUMNS, (schema_of(p['@schema']),)):
+  for table, col, default, nullable, typname, typmod, ident, formatted in db.query(COLUMNS, (schema_of(p['@schema']),)):
     if default is not None and default.startswith('nextval('):
       ident, default = True, None
     name, size, prec, scale = sqltype(typname, typmod)
+    name = name or formatted
     rows.append([table, col, default, 'YES' if nullable else 'NO', name, size, prec, scale] +
                 ([1 if ident else 0] if identity else []))
   cols = [('table_name', NVARCHAR), ('column_name', NVARCHAR), ('column_default', NVARCHAR),
@@ -130,7 +131,10 @@ def tables(db, p, sql=None, text=None):
 def rowcounts(db, p, sql=None, text=None):
   rows = []
   for (name,) in tables_of(db, p):
-    rows.append((name, db.query('SELECT count(*) FROM %s.%s' % (db.ident(schema_of(p['@schema'])), db.ident(name)))[0][0]))
+    try:
+      rows.append((name, db.query('SELECT count(*) FROM %s.%s' % (db.ident(schema_of(p['@schema'])), db.ident(name)))[0][0]))
+    except psycopg2.Error:  # a table the login may not read has no count
+      rows.append((name, None))
   return [resultset([('table_name', NVARCHAR), ('rowcnt', BIGINT)], rows)]
 
 def tables_of(db, p):
@@ -274,9 +278,9 @@ def parameters(db, p, sql=None, text=None):
         continue
       position += 1
       pname = '@' + (names[i] if names and names[i] else 'p%d' % position)
-      rows.append((position, {'i': 'IN', 'v': 'IN', 'o': 'OUT', 'b': 'INOUT'}[mode], 'NO', pname, sqltype(typenames[oid], -1)[0]))
+      rows.append((position, {'i': 'IN', 'v': 'IN', 'o': 'OUT', 'b': 'INOUT'}[mode], 'NO', pname, (sqltype(typenames[oid], -1)[0] or typenames[oid])))
     if kind == 'f' and not set(modes) & set('ob'):
-      rettype = 'table' if 't' in modes else sqltype(typenames[rettype], -1)[0]
+      rettype = 'table' if 't' in modes else (sqltype(typenames[rettype], -1)[0] or typenames[rettype])
       rows.insert(0, (0, 'OUT', 'YES', '', rettype))
   cols = [('SPECIFIC_CATALOG', NVARCHAR), ('SPECIFIC_SCHEMA', NVARCHAR), ('SPECIFIC_NAME', NVARCHAR),
           ('ORDINAL_POSITION', INT), ('PARAMETER_MODE', NVARCHAR), ('IS_RESULT', NVARCHAR), ('AS_LOCATOR', NVARCHAR),
@@ -488,7 +492,7 @@ class Session:
       self.send(out + (b'\x79' + struct.pack('<i', 0) + done(0, None, 0xFE) if rpc else done()))
     except SqlError as e:
       self.send(error(e.number, e.message, e.klass) + (done(0x02, None, 0xFE) if rpc else done(0x02)))
-    except psycopg2.Error as e:
+    except Exception as e:
       self.send(error(50000, str(e).strip(), 16) + (done(0x02, None, 0xFE) if rpc else done(0x02)))
 
   def serve(self):
@@ -506,8 +510,8 @@ class Session:
         elif kind == 0x03:
           try:
             text, params = self.rpc(payload)
-          except SqlError as e:
-            self.send(error(e.number, e.message, e.klass) + done(0x02, None, 0xFE))
+          except Exception as e:
+            self.send(error(getattr(e, 'number', 8016), str(e), 16) + done(0x02, None, 0xFE))
             continue
           self.run(text, params, True)
         elif kind == 0x06:
