@@ -41,10 +41,10 @@ namespace TechWriter.Tests
     static void WithStandIn(Action<int> use)
     {
       var psql = new[] { "-u", "postgres", "--", "psql", "-q", "-v", "ON_ERROR_STOP=1", "-c" };
-      Sh("runuser", psql.Concat(new[] { "DROP DATABASE IF EXISTS twhost WITH (FORCE)" }).ToArray());
-      Sh("runuser", psql.Concat(new[] { "DROP ROLE IF EXISTS twhost" }).ToArray());
-      Sh("runuser", psql.Concat(new[] { "CREATE ROLE twhost LOGIN PASSWORD 'tw-secret'" }).ToArray());
-      Sh("runuser", psql.Concat(new[] { "CREATE DATABASE twhost OWNER twhost" }).ToArray());
+      Sh("/usr/sbin/runuser", psql.Concat(new[] { "DROP DATABASE IF EXISTS twhost WITH (FORCE)" }).ToArray());
+      Sh("/usr/sbin/runuser", psql.Concat(new[] { "DROP ROLE IF EXISTS twhost" }).ToArray());
+      Sh("/usr/sbin/runuser", psql.Concat(new[] { "CREATE ROLE twhost LOGIN PASSWORD 'tw-secret'" }).ToArray());
+      Sh("/usr/sbin/runuser", psql.Concat(new[] { "CREATE DATABASE twhost OWNER twhost" }).ToArray());
       Sh("psql", "-q", "-v", "ON_ERROR_STOP=1", "postgresql://twhost:tw-secret@127.0.0.1/twhost", "-c", Database);
 
       var listener = new TcpListener(IPAddress.Loopback, 0);
