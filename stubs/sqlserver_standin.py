@@ -305,20 +305,23 @@ def fmtonly(db, p, sql, text):
     raise SqlError(208, "Invalid object name.")
   action = db.query('SELECT ev_action::text FROM pg_rewrite WHERE ev_class = %s', (oid,))[0][0]
   base = {}
-  for resno, resname, tbl, col in re.findall(r':resno (\d+) :resname (\S+) :ressortgroupref \d+ :resorigtbl (\d+) :resorigcol (\d+)', action):
-    base[int(resno)] = (resname, int(tbl), int(col))
-  cols = [(base[k][0], NVARCHAR) for k in sorted(base)]
+  for resno, tbl, col in re.findall(r':resno (\d+) :resname (?:\\.|[^\s\\])+ :ressortgroupref \d+ :resorigtbl (\d+) :resorigcol (\d+)', action):
+    base[int(resno)] = (int(tbl), int(col))
+  cols = db.query('SELECT attnum, attname FROM pg_attribute WHERE attrelid = %s AND attnum > 0 AND NOT attisdropped '
+                  'ORDER BY attnum', (oid,))
   tables, colinfo = [], b''
-  for k in sorted(base):
-    resname, tbl, col = base[k]
-    if tbl:
-      table, column = db.query('SELECT c.relname, a.attname FROM pg_attribute a JOIN pg_class c ON c.oid = a.attrelid '
-                               'WHERE a.attrelid = %s AND a.attnum = %s', (tbl, col))[0]
+  for k, (attnum, attname) in enumerate(cols, 1):
+    tbl, col = base.get(attnum, (0, 0))
+    found = tbl and db.query('SELECT c.relname, a.attname FROM pg_attribute a JOIN pg_class c ON c.oid = a.attrelid '
+                             'WHERE a.attrelid = %s AND a.attnum = %s', (tbl, col))
+    if found:
+      table, column = found[0]
       if table not in tables:
         tables.append(table)
       colinfo += bytes([k, tables.index(table) + 1, 0x20]) + bvarchar(column)
     else:
       colinfo += bytes([k, 0, 0x04])
+  cols = [(attname, NVARCHAR) for attnum, attname in cols]
   tabname = b''.join(b'\x01' + usvarchar(t) for t in tables)
   out = colmetadata(cols) + b'\xa4' + struct.pack('<H', len(tabname)) + tabname + b'\xa5' + struct.pack('<H', len(colinfo)) + colinfo
   return [(out, None)]
