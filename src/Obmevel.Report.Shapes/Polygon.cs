@@ -2,7 +2,6 @@ namespace Obmevel.Report.Shapes
 {
     using System;
 
-    using Obmevel.Diagnostics;
     using Obmevel.Graphics;
     using Obmevel.Report.Projection;
     using Obmevel.Report.Projection.Shapes;

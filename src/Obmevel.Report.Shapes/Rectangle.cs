@@ -2,7 +2,6 @@ using System;
 
 namespace Obmevel.Report.Shapes
 {
-    using Obmevel.Diagnostics;
     using Obmevel.Graphics;
     using Obmevel.Report.Projection;
     using Obmevel.Report.Projection.Shapes;

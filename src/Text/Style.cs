@@ -1,7 +1,7 @@
 using System;
 using Obmevel.Graphics;
 
-namespace Obmevel.Report {
+namespace Obmevel.Report.Text {
 
     /// <summary>
     /// Represents a text style.

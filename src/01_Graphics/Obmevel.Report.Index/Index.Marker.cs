@@ -1,5 +1,4 @@
 using System;
-using Obmevel.Grammar;
 using Obmevel.Graphics;
 
 namespace Obmevel.Report.Index 

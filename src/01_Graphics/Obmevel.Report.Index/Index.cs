@@ -1,5 +1,4 @@
 using System;
-using Obmevel.Grammar;
 
 namespace Obmevel.Report.Index 
 {

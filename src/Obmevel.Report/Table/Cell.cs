@@ -3,9 +3,7 @@ namespace Obmevel.Report.Table
     using System;
     using System.Collections.Generic;
 
-    using Obmevel.Diagnostics;
     using Obmevel.Report.Projection;
-    using Obmevel.Report.Projection.Table;
     using Obmevel.Report.QuickList;
     using Obmevel.Report.QuickTable;
     using Obmevel.Report.QuickText;

@@ -6,7 +6,6 @@ using Obmevel.Utils;
 using Obmevel.Graphics;
 using Obmevel.Report;
 using Obmevel.Report.IO;
-using Obmevel.Report.Native;
 using Obmevel.Report.Projection;
 
 namespace Obmevel.Report

@@ -77,7 +77,7 @@ namespace Obmevel.Report.Collectors
 			AddBrush(polygon.Brush);
 		}
 
-		public override void Process(Rectangle rectangle)
+		public override void Process(Shapes.Rectangle rectangle)
 		{
 			AddBrush(rectangle.Brush);
 		}
@@ -92,7 +92,7 @@ namespace Obmevel.Report.Collectors
 			AddBrush(pie.Brush);
 		}
 
-		public override void Process(Path path)
+		public override void Process(Shapes.Path path)
 		{
 			AddBrush(path.Brush);
 		}

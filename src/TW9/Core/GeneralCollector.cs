@@ -378,7 +378,7 @@ namespace Obmevel.Report.Collectors
 			ProcessBrush(label.Brush);
 		}
 
-		public override void Process(Line line)
+		public override void Process(Shapes.Line line)
 		{
 			AddPen(line.Pen);
 		}
@@ -394,7 +394,7 @@ namespace Obmevel.Report.Collectors
 			ProcessBrush(polygon.Brush);
 		}
 
-		public override void Process(Rectangle rectangle)
+		public override void Process(Shapes.Rectangle rectangle)
 		{
 			AddPen(rectangle.Pen);
 			ProcessBrush(rectangle.Brush);
@@ -417,7 +417,7 @@ namespace Obmevel.Report.Collectors
 			ProcessBrush(pie.Brush);
 		}
 
-		public override void Process(Path path)
+		public override void Process(Shapes.Path path)
 		{
 			AddPen(path.Pen);
 			ProcessBrush(path.Brush);

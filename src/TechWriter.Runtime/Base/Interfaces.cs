@@ -45,11 +45,11 @@ namespace Obmevel.Report
     IText AddText(float left, float top);
     IText AddText(float left, float top, float angle);
     
-    IImage AddImage(Image image, float left, float top);
-    IImage AddImage(Image image, float left, float top, float angle);
+    IImage AddImage(Obmevel.Graphics.Image image, float left, float top);
+    IImage AddImage(Obmevel.Graphics.Image image, float left, float top, float angle);
     
-    IMetafile AddMetafile(Metafile metafile, float left, float top);
-    IMetafile AddMetafile(Metafile metafile, float left, float top, float angle);
+    IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile, float left, float top);
+    IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile, float left, float top, float angle);
     
     IRule AddRule(float left, float top);
     IRule AddRule(float left, float top, float angle);
@@ -236,12 +236,12 @@ namespace Obmevel.Report.Band
     bool Stretch { get; set;}
 
     IQuickText AddQuickText(string text);
-    IQuickImage AddQuickImage(Image image);
+    IQuickImage AddQuickImage(Obmevel.Graphics.Image image);
     IQuickList AddQuickList();
     IQuickTable AddQuickTable();
     IText AddText();
-    IImage AddImage(Image image);
-    IMetafile AddMetafile(Metafile metafile);
+    IImage AddImage(Obmevel.Graphics.Image image);
+    IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile);
     IRule AddRule();
     IGap AddGap();
     IGroup AddGroup();
@@ -290,12 +290,12 @@ namespace Obmevel.Report.Band
     void SetBackground(string value);
     
     IQuickText AddQuickText(string text);
-    IQuickImage AddQuickImage(Image image);
+    IQuickImage AddQuickImage(Obmevel.Graphics.Image image);
     IQuickList AddQuickList();
     IQuickTable AddQuickTable();
     IText AddText();
-    IImage AddImage(Image image);
-    IMetafile AddMetafile(Metafile metafile);
+    IImage AddImage(Obmevel.Graphics.Image image);
+    IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile);
     IRule AddRule();
     IGap AddGap();
     IGroup AddGroup();
@@ -336,12 +336,12 @@ namespace Obmevel.Report.Band
     void SetBackground(string value);
     
     IQuickText AddQuickText(string text);
-    IQuickImage AddQuickImage(Image image);
+    IQuickImage AddQuickImage(Obmevel.Graphics.Image image);
     IQuickList AddQuickList();
     IQuickTable AddQuickTable();
     IText AddText();
-    IImage AddImage(Image image);
-    IMetafile AddMetafile(Metafile metafile);
+    IImage AddImage(Obmevel.Graphics.Image image);
+    IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile);
     IRule AddRule();
     IGap AddGap();
     IGroup AddGroup();
@@ -382,12 +382,12 @@ namespace Obmevel.Report.Band
     void SetBackground(string value);
     
     IQuickText AddQuickText(string text);
-    IQuickImage AddQuickImage(Image image);
+    IQuickImage AddQuickImage(Obmevel.Graphics.Image image);
     IQuickList AddQuickList();
     IQuickTable AddQuickTable();
     IText AddText();
-    IImage AddImage(Image image);
-    IMetafile AddMetafile(Metafile metafile);
+    IImage AddImage(Obmevel.Graphics.Image image);
+    IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile);
     IRule AddRule();
     IGap AddGap();
     IGroup AddGroup();
@@ -461,12 +461,12 @@ namespace Obmevel.Report.Flow
     void AddRowBreak();
 
     IQuickText AddQuickText(string text);
-    IQuickImage AddQuickImage(Image image);
+    IQuickImage AddQuickImage(Obmevel.Graphics.Image image);
     IQuickList AddQuickList();
     IQuickTable AddQuickTable();
     IText AddText();
-    IImage AddImage(Image image);
-    IMetafile AddMetafile(Metafile metafile);
+    IImage AddImage(Obmevel.Graphics.Image image);
+    IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile);
     IRule AddRule();
     IGap AddGap();
     IGroup AddGroup();
@@ -585,12 +585,12 @@ namespace Obmevel.Report.Grid
     void SetBackground(string value);
     
     IQuickText AddQuickText(string text);
-    IQuickImage AddQuickImage(Image image);
+    IQuickImage AddQuickImage(Obmevel.Graphics.Image image);
     IQuickList AddQuickList();
     IQuickTable AddQuickTable();
     IText AddText();
-    IImage AddImage(Image image);
-    IMetafile AddMetafile(Metafile metafile);
+    IImage AddImage(Obmevel.Graphics.Image image);
+    IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile);
     IRule AddRule();
     IGap AddGap();
     IGroup AddGroup();
@@ -705,12 +705,12 @@ namespace Obmevel.Report.List
     bool KeepWithNext { get; set;}
 
     IQuickText AddQuickText(string text);
-    IQuickImage AddQuickImage(Image image);
+    IQuickImage AddQuickImage(Obmevel.Graphics.Image image);
     IQuickList AddQuickList();
     IQuickTable AddQuickTable();
     IText AddText();
-    IImage AddImage(Image image);
-    IMetafile AddMetafile(Metafile metafile);
+    IImage AddImage(Obmevel.Graphics.Image image);
+    IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile);
     IRule AddRule();
     IGap AddGap();
     IGroup AddGroup();
@@ -972,12 +972,12 @@ namespace Obmevel.Report.QuickTable
     int ColSpan { get; set;}
 
     IQuickText AddQuickText(string text);
-    IQuickImage AddQuickImage(Image image);
+    IQuickImage AddQuickImage(Obmevel.Graphics.Image image);
     IQuickList AddQuickList();
     IQuickTable AddQuickTable();
     IText AddText();
-    IImage AddImage(Image image);
-    IMetafile AddMetafile(Metafile metafile);
+    IImage AddImage(Obmevel.Graphics.Image image);
+    IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile);
     IRule AddRule();
     IGap AddGap();
     IGroup AddGroup();
@@ -1010,7 +1010,7 @@ namespace Obmevel.Report.QuickTable
 
     IContainerCell AddCell();
     ITextCell AddCell(string text);
-    IImageCell AddCell(Image image);
+    IImageCell AddCell(Obmevel.Graphics.Image image);
 
   } // Interface IDivider
 
@@ -1023,7 +1023,7 @@ namespace Obmevel.Report.QuickTable
 
     IContainerCell AddCell();
     ITextCell AddCell(string text);
-    IImageCell AddCell(Image image);
+    IImageCell AddCell(Obmevel.Graphics.Image image);
 
   } // Interface IFooter
 
@@ -1036,7 +1036,7 @@ namespace Obmevel.Report.QuickTable
 
     IContainerCell AddCell();
     ITextCell AddCell(string text);
-    IImageCell AddCell(Image image);
+    IImageCell AddCell(Obmevel.Graphics.Image image);
 
   } // Interface IHeader
   
@@ -1102,7 +1102,7 @@ namespace Obmevel.Report.QuickTable
 
     IContainerCell AddCell();
     ITextCell AddCell(string text);
-    IImageCell AddCell(Image image);
+    IImageCell AddCell(Obmevel.Graphics.Image image);
 
   } // Interface IRow
   

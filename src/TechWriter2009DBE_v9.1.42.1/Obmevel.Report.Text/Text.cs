@@ -4,13 +4,12 @@ using Obmevel.Report.Targets;
 using Obmevel.Report.Projection.Text;
 using Obmevel.Report.Projection;
 using System;
-using Obmevel.Report.Projection.Handling;
 
 namespace Obmevel.Report.Text
 {
 	#region Text class
 
-	internal class Text : DecoratedBlock, IText
+	internal partial class Text : DecoratedBlock, IText
 	{
 		#region Static fields
 

@@ -1,7 +1,6 @@
 using System;
 using Obmevel;
 using Obmevel.Graphics;
-using Obmevel.Diagnostics;
 
 using Obmevel.Report.Projection;
 

@@ -4,7 +4,6 @@ using Obmevel.Report;
 using Obmevel.Report.Text;
 using Obmevel.Report.Text.Blocks;
 using Obmevel.Report.Projection;
-using Obmevel.Report.Native;
 
 namespace Obmevel.Report.Text
 {

@@ -1,7 +1,6 @@
 using System;
 using Obmevel.Graphics;
 using Obmevel.Report.Projection;
-using Obmevel.Report.Serialization;
 
 namespace Obmevel.Report.Table
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Obmevel.Report.Serialization;
 
 namespace Obmevel.Report.Text.Atoms
 {

@@ -1,6 +1,5 @@
 using System;
 using Obmevel.Graphics;
-using Obmevel.Report.Serialization;
 
 namespace Obmevel.Report.Text.Blocks
 {

@@ -10,7 +10,6 @@ using Obmevel.Report.Projection.List;
 using Obmevel.Report.QuickList;
 using Obmevel.Report.QuickTable;
 using Obmevel.Report.QuickText;
-using Obmevel.Report.Sitex;
 using Obmevel.Report.Table;
 using Obmevel.Report.TOC;
 using Obmevel.Report.Text;

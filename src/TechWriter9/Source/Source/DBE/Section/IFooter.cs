@@ -21,11 +21,11 @@ namespace Obmevel.Report.Section
 		IText AddText(float left, float top);
 		IText AddText(float left, float top, float angle);
 
-		IImage AddImage(Image image, float left, float top);
-		IImage AddImage(Image image, float left, float top, float angle);
+		IImage AddImage(Obmevel.Graphics.Image image, float left, float top);
+		IImage AddImage(Obmevel.Graphics.Image image, float left, float top, float angle);
 
-		IMetafile AddMetafile(Metafile metafile, float left, float top);
-		IMetafile AddMetafile(Metafile metafile, float left, float top, float angle);
+		IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile, float left, float top);
+		IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile, float left, float top, float angle);
 
 		IRule AddRule(float left, float top);
 		IRule AddRule(float left, float top, float angle);

@@ -38,13 +38,13 @@ namespace Obmevel.Report.Segment
 		void SetBackground(string value);
 
 		IQuickText AddQuickText(string text);
-		IQuickImage AddQuickImage(Image image);
+		IQuickImage AddQuickImage(Obmevel.Graphics.Image image);
 		IQuickList AddQuickList();
 		IQuickTable AddQuickTable();
 
 		IText AddText();
-		IImage AddImage(Image image);
-		IMetafile AddMetafile(Metafile metafile);
+		IImage AddImage(Obmevel.Graphics.Image image);
+		IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile);
 		IRule AddRule();
 		IGap AddGap();
 		IGroup AddGroup();

@@ -39,13 +39,13 @@ namespace Obmevel.Report.Segment
 		ISegment AddSegment();
 
 		IQuickText AddQuickText(string text);
-		IQuickImage AddQuickImage(Image image);
+		IQuickImage AddQuickImage(Obmevel.Graphics.Image image);
 		IQuickList AddQuickList();
 		IQuickTable AddQuickTable();
 
 		IText AddText();
-		IImage AddImage(Image image);
-		IMetafile AddMetafile(Metafile metafile);
+		IImage AddImage(Obmevel.Graphics.Image image);
+		IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile);
 		IRule AddRule();
 		IGap AddGap();
 		IGroup AddGroup();

@@ -53,17 +53,17 @@ namespace Obmevel.Report.Text
 		void AddContent(string text, Hyperlink hyperlink);
 		void AddContent(string text, Style style, Hyperlink hyperlink);
 
-		void AddContent(Image image);
-		void AddContent(Image image, Size size);
-		void AddContent(Image image, Report.Indents indents);
-		void AddContent(Image image, ImageAlignment alignment);
+		void AddContent(Obmevel.Graphics.Image image);
+		void AddContent(Obmevel.Graphics.Image image, Size size);
+		void AddContent(Obmevel.Graphics.Image image, Obmevel.Report.Indents indents);
+		void AddContent(Obmevel.Graphics.Image image, ImageAlignment alignment);
 
-		void AddContent(Image image, Report.Indents indents, ImageAlignment alignment);
-		void AddContent(Image image, Size size, ImageAlignment alignment);
-		void AddContent(Image image, Size size, Report.Indents indents, ImageAlignment alignment);
+		void AddContent(Obmevel.Graphics.Image image, Obmevel.Report.Indents indents, ImageAlignment alignment);
+		void AddContent(Obmevel.Graphics.Image image, Size size, ImageAlignment alignment);
+		void AddContent(Obmevel.Graphics.Image image, Size size, Obmevel.Report.Indents indents, ImageAlignment alignment);
 		
-		void AddContent(Image image, Size size, ImageAlignment alignment, Hyperlink hyperlink);
-		void AddContent(Image image, Size size, Report.Indents indents, ImageAlignment alignment, Hyperlink hyperlink);
+		void AddContent(Obmevel.Graphics.Image image, Size size, ImageAlignment alignment, Hyperlink hyperlink);
+		void AddContent(Obmevel.Graphics.Image image, Size size, Obmevel.Report.Indents indents, ImageAlignment alignment, Hyperlink hyperlink);
 
 		void AddRichContent(char[] text);
 		void AddRichContent(string text);

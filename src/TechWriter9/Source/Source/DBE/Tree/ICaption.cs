@@ -40,13 +40,13 @@ namespace Obmevel.Report.Tree
 		bool KeepSolid { get; set; }
 
 		IQuickText AddQuickText(string text);
-		IQuickImage AddQuickImage(Image image);
+		IQuickImage AddQuickImage(Obmevel.Graphics.Image image);
 		IQuickList AddQuickList();
 		IQuickTable AddQuickTable();
 
 		IText AddText();
-		IImage AddImage(Image image);
-		IMetafile AddMetafile(Metafile metafile);
+		IImage AddImage(Obmevel.Graphics.Image image);
+		IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile);
 		IRule AddRule();
 		IGap AddGap();
 		IGroup AddGroup();

@@ -1,12 +1,6 @@
 using System;
 using Obmevel.Utils;
-using Obmevel.Report.Graph;
-using Obmevel.Report.Compute;
-using Obmevel.Report.Enums;
-using Obmevel.Report.Runtime;
-using Obmevel.Report.Modules;
 using Obmevel.Report.QuickText;
-using DCompute = Obmevel.Report.DCompute;
 
 namespace Obmevel.Report.Projection.QuickText {
   /// <summary>

@@ -1,9 +1,4 @@
-using Obmevel.Report.Graph;
-using Obmevel.Report.Enums;
-using Obmevel.Report.Runtime;
-using Obmevel.Report.Modules;
 using Obmevel.Report.Projection;
-using Obmevel.Report.Contract;
 using Obmevel.Graphics;
 
 namespace Obmevel.Report.Projection.Rule {

@@ -1,10 +1,5 @@
-using Obmevel.Report.Graph;
-using Obmevel.Report.Enums;
-using Obmevel.Report.Runtime;
-using Obmevel.Report.Modules;
 using Obmevel.Report.Shapes;
 using Obmevel.Report.Projection;
-using Obmevel.Report.Contract;
 using Obmevel.Graphics;
 
 namespace Obmevel.Report.Projection.Shapes {

@@ -1,11 +1,6 @@
 using System;
-using Obmevel.Report.Graph;
-using Obmevel.Report.Enums;
-using Obmevel.Report.Runtime;
-using Obmevel.Report.Modules;
 using Obmevel.Report.Shapes;
 using Obmevel.Report.Projection;
-using Obmevel.Report.Contract;
 using Obmevel.Graphics;
 using Obmevel;
 

@@ -1,10 +1,5 @@
-using Obmevel.Report.Graph;
-using Obmevel.Report.Enums;
-using Obmevel.Report.Runtime;
-using Obmevel.Report.Modules;
 using Obmevel.Report.Shapes;
 using Obmevel.Report.Projection;
-using Obmevel.Report.Contract;
 using Obmevel.Graphics;
 
 namespace Obmevel.Report.Projection.Shapes {
@@ -12,13 +7,13 @@ namespace Obmevel.Report.Projection.Shapes {
   /// The area contains data from a rectangle on a page
   /// </summary>
   internal class RectangleArea: Area {
-    private Rectangle _rectangle;
+    private Obmevel.Report.Shapes.Rectangle _rectangle;
     
     /// <summary>
     /// Constructor
     /// </summary>
     /// <param name="rectangle">Rectangle</param>
-    public RectangleArea(Rectangle rectangle): base() {
+    public RectangleArea(Obmevel.Report.Shapes.Rectangle rectangle): base() {
       _rectangle = rectangle;
     }
     public override void Draw(Obmevel.Graphics.IGraphics graphics) {
