@@ -13,6 +13,7 @@ namespace Obmevel.Report.Projection.Text
 		private Obmevel.Report.Text.Text _text;
 		private LineCollection _lines;
 		private FrameCollection _frames;
+		private FileBuffer.IMarker _marker;
 
 		private int _firstLineIndex;
 		private float _offsetY;

@@ -10,6 +10,7 @@ namespace Obmevel.Report.Projection.QuickText {
     private Obmevel.Graphics.Font _font;
     private Obmevel.Graphics.Brush _brush;
     private LineCollection _lines;
+    private FileBuffer.IMarker _marker;
     private float _offsetX;
     private float _offsetY;
     private int _number;
