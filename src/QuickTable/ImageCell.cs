@@ -199,10 +199,10 @@ namespace Obmevel.Report.QuickTable
 			{
 				switch (_alignment.Vertical)
 				{
-				case Alignment.Middle:
+				case Obmevel.Report.Alignment.Middle:
 					((ImageArea)area).OffsetY = (area.Scene.Height - (((float)_image.Height) / ((float)_image.Width)) * area.Scene.Width) / 2;
 					break;
-				case Alignment.Bottom:
+				case Obmevel.Report.Alignment.Bottom:
 					((ImageArea)area).OffsetY = area.Scene.Height - (((float)_image.Height) / ((float)_image.Width)) * area.Scene.Width;
 					break;
 				}

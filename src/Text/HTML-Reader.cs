@@ -68,14 +68,14 @@ namespace Obmevel.Report.Text {
 
             bool wordEnd_ = true;
             while(true) {
-                Element element_ = reader_.Next();
+                Obmevel.HTML.Element element_ = reader_.Next();
                 if(element_ == null) {
                     stringReader_.Close();
                     return;
                 }
 
                 switch(element_.Type) {
-                    case ElementType.Content: {
+                    case Obmevel.HTML.ElementType.Content: {
                         string text_ = ((Content)element_).Text;
 
                         if(string.IsNullOrEmpty(text_)) {
@@ -86,7 +86,7 @@ namespace Obmevel.Report.Text {
                         wordEnd_ = false;
                         break;
                     }
-                    case ElementType.WhiteSpace: {
+                    case Obmevel.HTML.ElementType.WhiteSpace: {
                         if(wordEnd_) {
                             break;
                         }
@@ -95,7 +95,7 @@ namespace Obmevel.Report.Text {
                         wordEnd_ = true;
                         break;
                     }
-                    case ElementType.StartTag: {
+                    case Obmevel.HTML.ElementType.StartTag: {
                         StartTag startTag_ = (StartTag)element_;
 
                         string name_ = startTag_.Name.ToLower();
@@ -130,7 +130,7 @@ namespace Obmevel.Report.Text {
                                 }
 
                                 try {
-                                    string temp_ = startTag_.GetAttribute("size", null);
+                                    string temp_ = startTag_.GetAttribute("size", (string)null);
                                     if(temp_ != null) {
                                         switch(temp_[0]) {
                                             case '+': {
@@ -182,7 +182,7 @@ namespace Obmevel.Report.Text {
                                 break;
                             }
                             case 5: {
-                                string href_ = startTag_.GetAttribute("href", null);
+                                string href_ = startTag_.GetAttribute("href", (string)null);
                                 if(href_ == null) {
                                     break;
                                 }
@@ -202,13 +202,13 @@ namespace Obmevel.Report.Text {
                             }
                             case 8: {
                                 try {
-                                    string reference_ = startTag_.GetAttribute("src", null);
+                                    string reference_ = startTag_.GetAttribute("src", (string)null);
                                     if(reference_ != null) {
-                                        Image image_ = null;
+                                        Obmevel.Graphics.Image image_ = null;
                                         if(text.Report.PathResolver != null) {
-                                            image_ = new Image(text.Report.PathResolver.Resolve(reference_));
+                                            image_ = new Obmevel.Graphics.Image(text.Report.PathResolver.Resolve(reference_));
                                         } else {
-                                            image_ = new Image(reference_);
+                                            image_ = new Obmevel.Graphics.Image(reference_);
                                         }
 
                                         float width_  = Converter.PixelsToPoints(startTag_.GetAttribute("width",  image_.Width));
@@ -238,7 +238,7 @@ namespace Obmevel.Report.Text {
 
                         break;
                     }
-                    case ElementType.EndTag: {
+                    case Obmevel.HTML.ElementType.EndTag: {
                         EndTag endTag_ = (EndTag)element_;
 
                         string name_ = endTag_.Name.ToLower();

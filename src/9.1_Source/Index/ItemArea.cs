@@ -16,7 +16,7 @@ namespace Obmevel.Report.Projection.Index
     {
       if (_width <= 0 || _height <= 0) return;
 
-      Text.Style style = _item.Level.Style;
+      Obmevel.Report.Text.Style style = _item.Level.Style;
       graphics.Font = style.Font;
       graphics.Brush = style.Brush;
       graphics.CharSpacing = style.CharSpacing;
@@ -57,7 +57,7 @@ namespace Obmevel.Report.Projection.Index
     {
       if (_width <= 0 || _height <= 0) return;
 
-      Text.Style style = _marker.Index.Alphabet.Style;
+      Obmevel.Report.Text.Style style = _marker.Index.Alphabet.Style;
       graphics.Font = style.Font;
       graphics.Brush = style.Brush;
       graphics.CharSpacing = style.CharSpacing;

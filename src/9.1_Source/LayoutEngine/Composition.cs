@@ -53,7 +53,7 @@ namespace Obmevel.Report.Projection
       get
       {
         if (_empty) return true;
-        foreach (Projection.Area area in _content)
+        foreach (Obmevel.Report.Projection.Area area in _content)
         {
           if (!area.Empty) return false;
         }
@@ -118,7 +118,7 @@ namespace Obmevel.Report.Projection
       }
 
       // Draw content
-      foreach (Projection.Area area in _content)
+      foreach (Obmevel.Report.Projection.Area area in _content)
       {
         if (((Area)area).RotationAngle == 0)
         {
@@ -153,13 +153,13 @@ namespace Obmevel.Report.Projection
       {
         // Align all areas to their left inner boundaries
         float left = composition.Scene.Left;
-        foreach (Projection.Area area in composition.Content)
+        foreach (Obmevel.Report.Projection.Area area in composition.Content)
         {
           area.Left = left + area.Spacings.Left;
         }
 
         // Position in the center if required (division margins are the same)
-        foreach (Projection.Area area in composition.Content)
+        foreach (Obmevel.Report.Projection.Area area in composition.Content)
         {
           float width = composition.Scene.Width - area.Spacings.Left - area.Spacings.Right;
           switch (alignment.Horizontal)
@@ -181,7 +181,7 @@ namespace Obmevel.Report.Projection
       {
         float total_eraser = composition.Scene.Width;
         float left = composition.Scene.Left;
-        foreach (Projection.Area area in composition.Content)
+        foreach (Obmevel.Report.Projection.Area area in composition.Content)
         {
           left += area.Spacings.Left;
           area.Left = left;
@@ -191,7 +191,7 @@ namespace Obmevel.Report.Projection
         if (alignment.Horizontal == Alignment.Justify && total > 1)
           total_eraser = (total_eraser / (total - 1));
         int index = 0;
-        foreach (Projection.Area area in composition.Content)
+        foreach (Obmevel.Report.Projection.Area area in composition.Content)
         {
           switch (alignment.Horizontal)
           {
@@ -223,7 +223,7 @@ namespace Obmevel.Report.Projection
       {
         float total_eraser = composition.Scene.Height;
         float top = composition.Scene.Top;
-        foreach (Projection.Area area in composition.Content)
+        foreach (Obmevel.Report.Projection.Area area in composition.Content)
         {
           top += area.Spacings.Top;
           area.Top = top;
@@ -233,7 +233,7 @@ namespace Obmevel.Report.Projection
         if (alignment.Vertical == Alignment.Justify && total > 1)
           total_eraser = (total_eraser / (total - 1));
         int index = 0;
-        foreach (Projection.Area area in composition.Content)
+        foreach (Obmevel.Report.Projection.Area area in composition.Content)
         {
           switch (alignment.Vertical)
           {
@@ -256,13 +256,13 @@ namespace Obmevel.Report.Projection
       {
         // Align all areas to inner top boundaries
         float top = composition.Scene.Top;
-        foreach (Projection.Area area in composition.Content)
+        foreach (Obmevel.Report.Projection.Area area in composition.Content)
         {
           area.Top = top + area.Spacings.Top;
         }
 
         // Position in the center or bottom if required (division margins are the same)
-        foreach (Projection.Area area in composition.Content)
+        foreach (Obmevel.Report.Projection.Area area in composition.Content)
         {
           float height = composition.Scene.Height - area.Spacings.Top - area.Spacings.Bottom;
           switch (alignment.Vertical)

@@ -38,7 +38,7 @@ namespace Obmevel.Report.Projection.List
       float y = p.Y;
 
       bool first = true;
-      foreach (Projection.Area area in _content)
+      foreach (Obmevel.Report.Projection.Area area in _content)
       {
         if (first && _showBullet)
         {

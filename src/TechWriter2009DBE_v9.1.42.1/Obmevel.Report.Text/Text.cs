@@ -493,7 +493,7 @@ namespace Obmevel.Report.Text
 
 		public Destination GetDestination()
 		{
-			Obmevel.Graphics.PointF point = _firstBody.ClientToView(0, 0);
+			Obmevel.Graphics.Point point = _firstBody.ClientToView(0, 0);
 
 			return new Destination(_firstBody.Page, 0, point.Y + _firstBody.Scene.Top);
 		}
@@ -2283,7 +2283,7 @@ Finish:
 		{
 			// Leave constant frame indent if the unit is opened.
 
-			if (body.Frames.Count > 0 && ((Blocks.IFrame)body.Frames[0]).Type == FrameType.Frame)
+			if (body.Frames.Count > 0 && ((Blocks.IFrame)body.Frames[0]).Type == FrameType.Image)
 				first = false;
 
 			foreach (Blocks.Line currentLine in body.Lines)

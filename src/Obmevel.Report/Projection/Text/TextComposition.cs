@@ -112,7 +112,7 @@ namespace Obmevel.Report.Projection.Text
 						else graphics.StartHyperlink(hyperlink.Reference);
 					}
 				}
-				if (frame.Type == FrameType.Character)
+				if (((IFrame)frame).Type == FrameType.Char)
 				{
 					var cf = (CharFrame)frame;
 					var sx = left + cf.Indents.Left + _text.Indents.Left;
@@ -141,7 +141,7 @@ namespace Obmevel.Report.Projection.Text
 					var imgy = top + imgf.Y + imgf.Indents.Top;
 					var w = imgf.Width - imgf.Indents.Left - imgf.Indents.Right;
 					var h = imgf.Height - imgf.Indents.Top - imgf.Indents.Bottom;
-					if (imgf.Alignment == ImageAlignment.Left) imgx += _text.Indents.Left;
+					if (imgf.Alignment == FrameAlignment.Left) imgx += _text.Indents.Left;
 					else imgx = imgx + _scene.Width - imgf.Width - _text.Indents.Right;
 					graphics.DrawImage(imgf.Value, imgx, imgy, w, h);
 					if (graphics.HyperlinkStarted) graphics.HyperlinkArea(imgx, imgy, w, h);
@@ -399,7 +399,7 @@ namespace Obmevel.Report.Projection.Text
 										case UnitType.Separator:
 										{
 											var sep = (Separator)unit;
-											if (sep.Type == SeparatorType.Tab)
+											if (((ISeparator)sep).Type == SeparatorType.Tab)
 											{
 												var sep_tab = (TabSeparator)sep;
 												if (!(sep_tab.Width > 0f)) break;
@@ -620,7 +620,7 @@ namespace Obmevel.Report.Projection.Text
 					case UnitType.Separator:
 					{
 						var sep = (Separator)unit;
-						var type = sep.Type;
+						var type = ((ISeparator)sep).Type;
 						writer.WriteInt((int)type);
 						if (type == SeparatorType.Tab)
 						{

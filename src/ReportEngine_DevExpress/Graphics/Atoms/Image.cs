@@ -6,7 +6,7 @@ namespace Obmevel.Report.Text.Atoms
 	//=================================================================================
 	internal class Image: Atom
 	{
-		public Image(Obmevel.Graphics.Image value, Size size, Indents indents, ImageAlignment alignment, Hyperlink hyperlink): 
+		public Image(Obmevel.Graphics.Image value, Size size, Obmevel.Report.Indents indents, ImageAlignment alignment, Hyperlink hyperlink): 
 			base(Text.DefaultStyle, hyperlink)
 		{
 			_value= value;
@@ -25,7 +25,7 @@ namespace Obmevel.Report.Text.Atoms
 		public Size Size {
 			get { return _size; }
 		}
-		public Indents Indents {
+		public Obmevel.Report.Indents Indents {
 			get { return _indents; }
 		}
 		public ImageAlignment Alignment {
@@ -35,7 +35,7 @@ namespace Obmevel.Report.Text.Atoms
 		//=========================================================================
 		private Obmevel.Graphics.Image _value;
 		private Size _size;
-		private Indents _indents;
+		private Obmevel.Report.Indents _indents;
 		private ImageAlignment _alignment;
 	}
 }

@@ -5,7 +5,7 @@ namespace Obmevel.Report.Text.Blocks
 	//=================================================================================
 	internal class CharFrame: Frame, IFrame
 	{
-		public CharFrame(Style style, Hyperlink hyperlink, char value, Indents indents):
+		public CharFrame(Style style, Hyperlink hyperlink, char value, Obmevel.Report.Indents indents):
 		    base(style, hyperlink, indents, FrameAlignment.Left)
 		{
 			_value= value;

@@ -7,7 +7,7 @@ namespace Obmevel.Report.Text.Blocks
 	//=================================================================================
 	internal abstract class Frame: Unit
 	{
-		public Frame(Style style, Hyperlink hyperlink, Indents indents, FrameAlignment alignment): base(style, hyperlink)
+		public Frame(Style style, Hyperlink hyperlink, Obmevel.Report.Indents indents, FrameAlignment alignment): base(style, hyperlink)
 		{
 			_indents= indents;
 			_alignment= alignment;
@@ -17,7 +17,7 @@ namespace Obmevel.Report.Text.Blocks
 		public override UnitType Type {
 			get { return UnitType.Frame; }
 		}
-		public Indents Indents {
+		public Obmevel.Report.Indents Indents {
 			get { return _indents; }
 		}
 		public FrameAlignment Alignment {
@@ -29,7 +29,7 @@ namespace Obmevel.Report.Text.Blocks
 		}
 
 		//=========================================================================
-		protected Indents _indents;
+		protected Obmevel.Report.Indents _indents;
 		protected FrameAlignment _alignment;
 		protected float _y;
 	}

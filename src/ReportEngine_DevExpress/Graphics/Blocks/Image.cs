@@ -6,7 +6,7 @@ namespace Obmevel.Report.Text.Blocks
 	//=================================================================================
 	internal class Image: Unit
 	{
-		public Image(Hyperlink hyperlink, Obmevel.Graphics.Image value, Indents indents, ImageAlignment alignment):
+		public Image(Hyperlink hyperlink, Obmevel.Graphics.Image value, Obmevel.Report.Indents indents, ImageAlignment alignment):
 		    base(Text.DefaultStyle, hyperlink)
 		{
 			_value= value;
@@ -21,7 +21,7 @@ namespace Obmevel.Report.Text.Blocks
 		public Obmevel.Graphics.Image Value {
 			get { return _value; }
 		}
-		public Indents Indents {
+		public Obmevel.Report.Indents Indents {
 			get { return _indents; }
 		}
 		public ImageAlignment Alignment {
@@ -30,7 +30,7 @@ namespace Obmevel.Report.Text.Blocks
 
 		//=========================================================================
 		private Obmevel.Graphics.Image _value;
-		private Indents _indents;
+		private Obmevel.Report.Indents _indents;
 		private ImageAlignment _alignment;
 	}
 }

@@ -5,7 +5,7 @@ namespace Obmevel.Report.Text.Blocks
 	//=================================================================================
 	internal class ImageFrame: Frame, IFrame
 	{
-		public ImageFrame(Hyperlink hyperlink, Obmevel.Graphics.Image value, Indents indents, FrameAlignment alignment):
+		public ImageFrame(Hyperlink hyperlink, Obmevel.Graphics.Image value, Obmevel.Report.Indents indents, FrameAlignment alignment):
 		    base(Text.DefaultStyle, hyperlink, indents, alignment)
 		{
 			_value= value;

@@ -19,6 +19,7 @@ namespace Obmevel.Report
 		public float GetValue(string key, float defaultValue) { return (float) GetValue(key, (object) defaultValue); }
 		public bool GetValue(string key, bool defaultValue) { return (bool) GetValue(key, (object) defaultValue); }
 		public Color GetValue(string key, Color defaultValue) { return (Color) GetValue(key, (object) defaultValue); }
+		public T GetValue<T>(string key, T defaultValue) { return (T) GetValue(key, (object) defaultValue); }
 
 		public void SetValue(string key, object value)
 		{

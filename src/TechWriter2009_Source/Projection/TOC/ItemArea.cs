@@ -102,13 +102,13 @@ namespace Obmevel.Report.Projection.TOC
 			char leader = ' ';
 			switch (_item.Level.Leader)
 			{
-				case Obmevel.Report.TOC.LeaderFormat.Dots:
+				case Obmevel.Report.LeaderFormat.Dots:
 					leader = '.';
 					break;
-				case Obmevel.Report.TOC.LeaderFormat.Dashes:
+				case Obmevel.Report.LeaderFormat.Dashes:
 					leader = '-';
 					break;
-				case Obmevel.Report.TOC.LeaderFormat.Lines:
+				case Obmevel.Report.LeaderFormat.Lines:
 					leader = '_';
 					break;
 			}

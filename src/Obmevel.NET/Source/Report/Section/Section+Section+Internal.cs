@@ -483,7 +483,7 @@ namespace Obmevel.Report.Section {
                     }
                 }
                 MeasureResult result = element.Measure(page, graphics, measureMode);
-                if (result != MeasureResult.Complete) {
+                if (result != MeasureResult.Ok) {
                     if (result == MeasureResult.PageBreak)
                         elementIndex++;
                     measureMode = MeasureMode.Normal;

@@ -717,13 +717,13 @@ namespace Obmevel.Report
 
           int absoluteIndex = 0;
 
-          foreach (Page page in _projection.Pages)
+          foreach (Projection.Page page in _projection.Pages)
           {
             pdfDocument.AddPage(page.Width, page.Height);
             page.AbsoluteIndex = absoluteIndex++;
           }
 
-          foreach (Page page in _projection.Pages)
+          foreach (Projection.Page page in _projection.Pages)
           {
             PDF.IPage pdfPage = ((PDF.IPageCollection)pdfDocument)[page.AbsoluteIndex];
             page.Draw(pdfPage.Graphics);
@@ -806,7 +806,7 @@ namespace Obmevel.Report
 
           int absoluteIndex = 0;
 
-          foreach (Page page in _projection.Pages)
+          foreach (Projection.Page page in _projection.Pages)
           {
             xpsDocument.AddPage(page.Width, page.Height);
             page.AbsoluteIndex = absoluteIndex++;
@@ -823,7 +823,7 @@ namespace Obmevel.Report
             }
           }
 
-          foreach (Page page in _projection.Pages)
+          foreach (Projection.Page page in _projection.Pages)
           {
             XPS.IPage xpsPage = ((XPS.IPageCollection)xpsDocument)[page.AbsoluteIndex];
             page.Draw(xpsPage.Graphics);
