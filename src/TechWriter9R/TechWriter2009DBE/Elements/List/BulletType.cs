@@ -1,4 +1,4 @@
-namespace Obmevel.Report.List
+namespace Obmevel.Report
 {
   /// <summary>
   /// The kind of bullet of list items: signs, numbers, letters, or a custom character.
@@ -21,4 +21,4 @@ namespace Obmevel.Report.List
 
   } // Enum BulletType
 
-} // Namespace Obmevel.Report.List
+} // Namespace Obmevel.Report
