@@ -78,12 +78,16 @@ namespace TechWriter.Tests
     [Fact]
     public void CheckForUpdatesShowsNewerRelease()
     {
-      using (var server = Run.Start("python3", System.IO.Path.Combine(Run.Root, "stubs", "update_server.py"), "8766", "99.0.0.0"))
+      var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+      listener.Start();
+      var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port.ToString();
+      listener.Stop();
+      using (var server = Run.Start("python3", System.IO.Path.Combine(Run.Root, "stubs", "update_server.py"), port, "99.0.0.0"))
       {
         try
         {
           System.Threading.Thread.Sleep(1000);
-          Jaltetor.TechWriter.Properties.Settings.Default.UpdateAddress = "http://localhost:8766/version.txt";
+          Jaltetor.TechWriter.Properties.Settings.Default.UpdateAddress = "http://localhost:" + port + "/version.txt";
           string shown = null;
           using (var form = new MainForm())
           {

@@ -6,8 +6,6 @@ using System.Security.Cryptography.X509Certificates;
 using Obmevel.Report.Attachments;
 using Obmevel.Report.Bookmarks;
 using Obmevel.Report.Collectors;
-using Obmevel.Report.Dates;
-using Obmevel.Report.Fields;
 using Obmevel.Report.Headings;
 using Obmevel.Report.Index;
 using Obmevel.Report.IO.CS;
@@ -15,7 +13,6 @@ using Obmevel.Report.IO.PlainText;
 using Obmevel.Report.IO.VB;
 using Obmevel.Report.IO.XML;
 using Obmevel.Report.Projection;
-using Obmevel.Report.Resolvers;
 using Obmevel.Report.Section;
 using Obmevel.Report.TOC;
 using Obmevel.Report.Targets;
@@ -720,13 +717,13 @@ namespace Obmevel.Report
 
           int absoluteIndex = 0;
 
-          foreach (Page page in _projection.Pages)
+          foreach (Projection.Page page in _projection.Pages)
           {
             pdfDocument.AddPage(page.Width, page.Height);
             page.AbsoluteIndex = absoluteIndex++;
           }
 
-          foreach (Page page in _projection.Pages)
+          foreach (Projection.Page page in _projection.Pages)
           {
             PDF.IPage pdfPage = ((PDF.IPageCollection)pdfDocument)[page.AbsoluteIndex];
             page.Draw(pdfPage.Graphics);
@@ -809,7 +806,7 @@ namespace Obmevel.Report
 
           int absoluteIndex = 0;
 
-          foreach (Page page in _projection.Pages)
+          foreach (Projection.Page page in _projection.Pages)
           {
             xpsDocument.AddPage(page.Width, page.Height);
             page.AbsoluteIndex = absoluteIndex++;
@@ -826,7 +823,7 @@ namespace Obmevel.Report
             }
           }
 
-          foreach (Page page in _projection.Pages)
+          foreach (Projection.Page page in _projection.Pages)
           {
             XPS.IPage xpsPage = ((XPS.IPageCollection)xpsDocument)[page.AbsoluteIndex];
             page.Draw(xpsPage.Graphics);

@@ -1,12 +1,6 @@
 using System;
 using Obmevel.Utils;
-using Obmevel.Report.Graph;
-using Obmevel.Report.Compute;
-using Obmevel.Report.Enums;
-using Obmevel.Report.Runtime;
-using Obmevel.Report.Modules;
 using Obmevel.Report.QuickText;
-using DCompute = Obmevel.Report.DCompute;
 
 namespace Obmevel.Report.Projection.QuickText {
   /// <summary>
@@ -16,6 +10,7 @@ namespace Obmevel.Report.Projection.QuickText {
     private Obmevel.Graphics.Font _font;
     private Obmevel.Graphics.Brush _brush;
     private LineCollection _lines;
+    private FileBuffer.IMarker _marker;
     private float _offsetX;
     private float _offsetY;
     private int _number;

@@ -1,0 +1,154 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Jaltetor.TechWriter.Database;
+using Xunit;
+
+namespace TechWriter.Tests
+{
+  /// <summary>
+  /// Sources refreshed from their hosts: SQL Server through stubs/sqlserver_standin.py over a PostgreSQL
+  /// database made here, SAS over data sets made here with readstat.
+  /// </summary>
+  public class HostTests
+  {
+    const string Database = @"
+      CREATE TABLE customer (id serial PRIMARY KEY, name varchar(40) NOT NULL, credit numeric(10,2) CHECK (credit >= 0));
+      CREATE TABLE orders (id int GENERATED ALWAYS AS IDENTITY PRIMARY KEY, customer_id int NOT NULL REFERENCES customer(id), placed timestamp);
+      CREATE INDEX ix_orders_placed ON orders (placed DESC, customer_id);
+      COMMENT ON TABLE customer IS 'People who buy.';
+      COMMENT ON COLUMN customer.name IS 'Full name.';
+      CREATE VIEW big_customer AS SELECT c.id, c.name AS cname FROM customer c JOIN orders o ON o.customer_id = c.id;
+      COMMENT ON VIEW big_customer IS 'Customers who ordered.';
+      CREATE FUNCTION order_count(cust int) RETURNS int LANGUAGE sql AS 'SELECT count(*)::int FROM orders WHERE customer_id = cust';
+      COMMENT ON FUNCTION order_count(int) IS 'Orders of a customer.';
+      CREATE PROCEDURE add_customer(cname varchar, INOUT new_id int) LANGUAGE sql AS 'INSERT INTO customer(name) VALUES (cname) RETURNING id';
+      CREATE FUNCTION touch() RETURNS trigger LANGUAGE plpgsql AS 'BEGIN NEW.placed := now(); RETURN NEW; END';
+      CREATE TRIGGER orders_touch BEFORE INSERT ON orders FOR EACH ROW EXECUTE FUNCTION touch();
+      INSERT INTO customer(name, credit) VALUES ('Ann', 500), ('Bob', 5);";
+
+    static void Sh(string program, params string[] args)
+    {
+      var result = Run.ToEnd(Run.Start(program, args), 60);
+      Assert.True(result.Item1 == 0, program + ": " + result.Item3);
+    }
+
+    /// <summary>Makes the PostgreSQL database, starts the stand-in over it and runs <paramref name="use"/> with its port.</summary>
+    static void WithStandIn(Action<int> use)
+    {
+      var psql = new[] { "-u", "postgres", "--", "psql", "-q", "-v", "ON_ERROR_STOP=1", "-c" };
+      Sh("/usr/sbin/runuser", psql.Concat(new[] { "DROP DATABASE IF EXISTS twhost WITH (FORCE)" }).ToArray());
+      Sh("/usr/sbin/runuser", psql.Concat(new[] { "DROP ROLE IF EXISTS twhost" }).ToArray());
+      Sh("/usr/sbin/runuser", psql.Concat(new[] { "CREATE ROLE twhost LOGIN PASSWORD 'tw-secret'" }).ToArray());
+      Sh("/usr/sbin/runuser", psql.Concat(new[] { "CREATE DATABASE twhost OWNER twhost" }).ToArray());
+      Sh("psql", "-q", "-v", "ON_ERROR_STOP=1", "postgresql://twhost:tw-secret@127.0.0.1/twhost", "-c", Database);
+
+      var listener = new TcpListener(IPAddress.Loopback, 0);
+      listener.Start();
+      int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+      listener.Stop();
+      using (var server = Run.Start("/usr/bin/python3", Path.Combine(Run.Root, "stubs", "sqlserver_standin.py"), port.ToString()))
+      {
+        try
+        {
+          server.StandardOutput.ReadLine(); // "listening on ..."
+          use(port);
+        }
+        finally { server.Kill(); }
+      }
+    }
+
+    /// <summary>Refreshes the project's one source and builds its DocBook from the command line; returns the DocBook.</summary>
+    static string RefreshAndBuild(string source)
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "tw-host-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      File.WriteAllText(Path.Combine(folder, "project.xml"), "<DatabaseProject><Sources>" + source + "</Sources><Outputs>" +
+        "<DocBookOutput><Name>docbook</Name><FileName>reference.xml</FileName></DocBookOutput></Outputs></DatabaseProject>");
+      var result = Run.ToEnd(Run.TechWriter("/commandline", Path.Combine(folder, "project.xml"), "/build:docbook", "/refresh"));
+      Assert.True(result.Item1 == 0, result.Item3);
+      string docbook = File.ReadAllText(Path.Combine(folder, "reference.xml"));
+      Directory.Delete(folder, true);
+      return docbook;
+    }
+
+    static void LoadSqlServer(int port, string password, string database)
+    {
+      new SqlServerSource("Shop")
+      {
+        ServerName = "127.0.0.1," + port, DatabaseName = database, IntegratedSecurity = false,
+        UserName = "twhost", Password = password
+      }.Load(null);
+    }
+
+    [Fact]
+    public void SqlServerSourceRefreshesFromStandIn()
+    {
+      WithStandIn(port =>
+      {
+        string docbook = RefreshAndBuild("<SqlServerSource><Name>Shop</Name><IntegratedSecurity>false</IntegratedSecurity>" +
+          "<ServerName>127.0.0.1," + port + "</ServerName><DatabaseName>twhost</DatabaseName>" +
+          "<UserName>twhost</UserName><Password>tw-secret</Password></SqlServerSource>");
+        foreach (string part in new[] {
+          "People who buy.", "<para>2</para>", "Full name.", "varchar(40)", "<td class=\"keyIcon\" width=\"25%\">id</td>",
+          "int IDENTITY", "<td>customer_id</td>", "customer_credit_check", "ix_orders_placed", "placed(-), customer_id",
+          "VW-Shop-big_customer", "Customers who ordered.", "FN-Shop-order_count", "Orders of a customer.", "@cust",
+          "PR-Shop-add_customer", "@new_id" })
+        {
+          Assert.Contains(part, docbook);
+        }
+      });
+    }
+
+    [Fact]
+    public void SqlServerSourceFailsOnWrongPasswordAndUnknownDatabase()
+    {
+      WithStandIn(port =>
+      {
+        var e = Assert.Throws<DataException>(() => LoadSqlServer(port, "wrong", "twhost"));
+        Assert.Equal("Connection failed.", e.Message);
+        Assert.Equal(18456, ((SqlException)e.InnerException).Number);
+
+        e = Assert.Throws<DataException>(() => LoadSqlServer(port, "tw-secret", "nosuch"));
+        Assert.Equal("Connection failed.", e.Message);
+        Assert.Equal(4060, ((SqlException)e.InnerException).Number);
+      });
+    }
+
+    [Fact]
+    public void OracleAndAccessSourcesFailWithoutTheirEngines()
+    {
+      var oracle = new OracleSource { DataSource = "127.0.0.1/XE", UserName = "scott", Password = "tiger" };
+      Assert.Equal("Connection failed.", Assert.Throws<DataException>(() => oracle.Load(null)).Message);
+      var access = new AccessSource { AccessFile = Path.Combine(Run.Root, "shop.mdb") };
+      Assert.Equal("Connection failed.", Assert.Throws<DataException>(() => access.Load(null)).Message);
+    }
+
+    [Fact]
+    public void SasSourceRefreshesFromDataSets()
+    {
+      string folder = Path.Combine(Path.GetTempPath(), "tw-sas-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      var source = new SasSource { DataSource = folder };
+      Assert.Equal("Connection failed.", Assert.Throws<DataException>(() => source.Load(null)).Message);
+
+      File.WriteAllText(Path.Combine(folder, "cars.csv"), "make,price\nVolvo,25000.5\nFiat,12000\n");
+      File.WriteAllText(Path.Combine(folder, "cars.json"), @"{""type"": ""STATA"", ""variables"": [
+        {""type"": ""STRING"", ""name"": ""make"", ""label"": ""Maker of the car""},
+        {""type"": ""NUMERIC"", ""name"": ""price"", ""label"": ""Asking price""}]}");
+      Sh("readstat", Path.Combine(folder, "cars.csv"), Path.Combine(folder, "cars.json"), Path.Combine(folder, "cars.dta"));
+      Sh("readstat", Path.Combine(folder, "cars.dta"), Path.Combine(folder, "cars.sas7bdat"));
+      string docbook = RefreshAndBuild("<SasSource><Name>Cars</Name><DataSource>" + folder + "</DataSource></SasSource>");
+      Directory.Delete(folder, true);
+
+      foreach (string part in new[] { "TB-Cars-cars", "<para>2</para>", "<td>char(6)</td>", "Maker of the car", "<td>num</td>", "Asking price" })
+      {
+        Assert.Contains(part, docbook);
+      }
+    }
+  }
+}
