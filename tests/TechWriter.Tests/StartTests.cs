@@ -102,5 +102,13 @@ namespace TechWriter.Tests
         finally { server.Kill(); }
       }
     }
+
+    [Fact]
+    public void SavedSettingsKeepTheirDefaults()
+    {
+      Jaltetor.TechWriter.Properties.Settings.Default.Save();
+      Jaltetor.TechWriter.Properties.Settings.Default.Reload();
+      Assert.Equal("chmcmd", Jaltetor.TechWriter.Properties.Settings.Default.HelpCompiler);
+    }
   }
 }

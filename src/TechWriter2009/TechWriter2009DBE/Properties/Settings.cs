@@ -14,6 +14,19 @@ namespace Jaltetor.TechWriter.Properties
       get { return mDefault; }
     }
 
+    /// <summary>
+    /// Saves the settings. Mono's settings provider writes a setting that still has its default value as
+    /// empty, so each is given its value first (else a check for updates would empty HelpCompiler).
+    /// </summary>
+    public override void Save()
+    {
+      foreach (SettingsProperty property in Properties)
+      {
+        this[property.Name] = this[property.Name];
+      }
+      base.Save();
+    }
+
     [UserScopedSetting]
     [DefaultSettingValue("True")]
     public bool CheckForUpdates
