@@ -79,6 +79,16 @@ namespace TechWriter.Tests
       return shown;
     }
 
+    /// <summary>Answers Mono's file dialog with the path.</summary>
+    static Action<Form> FileDialog(string path)
+    {
+      return dialog =>
+      {
+        All<ComboBox>(dialog).First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+        All<Button>(dialog).First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+      };
+    }
+
     [Fact]
     public void SourcePageIsNotFinishedWithAnEmptyRequiredField()
     {
@@ -134,6 +144,22 @@ namespace TechWriter.Tests
         description.Text = "Every book with its author.";
         Assert.Empty(Messages(() => Click(form, "&Outputs", "&Build All")));
         Assert.Contains("Every book with its author.", File.ReadAllText(Path.Combine(folder, "output.xml")));
+      }
+    }
+
+    [Fact]
+    public void AnnotationsExportedAsXmlImportBackAndBuild()
+    {
+      string folder;
+      using (var form = Open(out folder))
+      {
+        string file = Path.Combine(folder, "annotations.xml");
+        Assert.Empty(Messages(() => Click(form, "&Annotations", "Export X&ML", "XmlComments"), FileDialog(file)));
+        Assert.Empty(Messages(() => Click(form, "&Annotations", "Import &XML..."), FileDialog(file)));
+        Assert.Empty(Messages(() => Click(form, "&Outputs", "&Build All")));
+        string docBook = File.ReadAllText(Path.Combine(folder, "output.xml"));
+        Assert.Contains("Library Database Reference", docBook);
+        Assert.Contains("Name under which the author publishes.", docBook);
       }
     }
 

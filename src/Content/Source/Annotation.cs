@@ -445,13 +445,15 @@ namespace Jaltetor.TechWriter.Common
                     CommentBlock comment = CommentBlock.Parse(annotationNode.InnerXml, model);
                     Annotation annotation = new Annotation("Sources", string.Empty, AnnotationType.Description);
                     annotation.Xml = comment.Summary;
+                    project.Annotations.Add(annotation);
                     attribute = (XmlAttribute)annotationNode.Attributes["title"];
                     if (attribute != null)
                     {
                         annotation = new Annotation("Sources", string.Empty, AnnotationType.Title);
                         annotation.Text = attribute.Value;
+                        project.Annotations.RemoveAll(a => a.Key == annotation.Key);
+                        project.Annotations.Add(annotation);
                     }
-                    project.Annotations.Add(annotation);
                 }
                 Dictionary<string, Source> sources = Source.ListToDictionary(project.Sources);
                 XmlNodeList nodes = root.SelectNodes("Source");
@@ -488,6 +490,7 @@ namespace Jaltetor.TechWriter.Common
                         {
                             annotation = new Annotation(typeAttribute.Value, name, AnnotationType.Title);
                             annotation.Text = titleAttribute.Value;
+                            sources[attribute.Value].Annotations.RemoveAll(a => a.Key == annotation.Key);
                             sources[attribute.Value].Annotations.Add(annotation);
                         }
                         annotation = new Annotation(typeAttribute.Value, name, AnnotationType.Description);
