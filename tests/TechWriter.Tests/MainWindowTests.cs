@@ -132,6 +132,22 @@ namespace TechWriter.Tests
     }
 
     [Fact]
+    public void SourceAddedWithoutItsServerShowsWhyAndStays()
+    {
+      string folder;
+      using (var form = Open(out folder))
+      {
+        List<string> shown = Messages(() => Click(form, "&Sources", "&Add", "&Oracle..."), dialog =>
+        {
+          All<TextBox>(dialog).Single(t => t.Name == "mDataSource").Text = "Shop";
+          All<Button>(dialog).Single(b => b.Text == "OK").PerformClick();
+        });
+        Assert.StartsWith("Connection failed.", shown.Single());
+        Select(form, "Sample", "Shop");
+      }
+    }
+
+    [Fact]
     public void AnnotationEditedInTheWindowIsInTheBuiltDocBook()
     {
       string folder;
