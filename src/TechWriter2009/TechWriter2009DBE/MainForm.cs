@@ -21,6 +21,7 @@ namespace Jaltetor.TechWriter
   {
     private const string ProgramName = "TechWriter for Databases";
     private const string ProjectFilter = "TechWriter projects (*.xml)|*.xml|All files (*.*)|*.*";
+    private const string CsvFilter = "CSV files (*.csv)|*.csv", XmlFilter = "XML files (*.xml)|*.xml";
 
     /// <summary>
     /// The kinds of source the Sources/Add menu offers, each with the page that sets it up.
@@ -171,12 +172,12 @@ namespace Jaltetor.TechWriter
         Item("&Refresh", delegate { RefreshSource(SelectedSource()); }),
         Item("Re&move", delegate { Source s = SelectedSource(); Remove(mProject.Sources, s, s.Name); })));
       mMenu.Items.Add(Menu("&Annotations",
-        Item("Import &CSV...", delegate { Import(Annotation.Import, "CSV files (*.csv)|*.csv"); }),
-        Item("Import &XML...", delegate { Import(Annotation.ImportXml, "XML files (*.xml)|*.xml"); }),
-        Item("&Export CSV...", ExportCsv),
-        PerModel("Export X&ML", ExportXml),
+        Item("Import &CSV...", delegate { WithFile(false, CsvFilter, path => { Annotation.Import(mProject, path); AnnotationsChanged(); }); }),
+        Item("Import &XML...", delegate { WithFile(false, XmlFilter, path => { Annotation.ImportXml(mProject, path); AnnotationsChanged(); }); }),
+        Item("&Export CSV...", delegate { WithFile(true, CsvFilter, path => Annotation.Export(mProject, path)); }),
+        PerModel("Export X&ML", model => WithFile(true, XmlFilter, path => ExportXml(model, path))),
         PerModel("&Write Script", WriteScript),
-        Item("&Minimize", Minimize),
+        Item("&Minimize", delegate { mProject.Sources.ForEach(source => source.MinimizeAnnotations()); AnnotationsChanged(); }),
         Item("Remove Mis&matched...", RemoveMismatched)));
       mMenu.Items.Add(Menu("&Outputs", addOutput,
         Item("Re&move", delegate { Output o = SelectedOutput(); Remove(mProject.Outputs, o, o.Name); }),
@@ -233,10 +234,7 @@ namespace Jaltetor.TechWriter
       catch (Exception e)
       {
         string message = e.Message;
-        for (Exception inner = e.InnerException; inner != null; inner = inner.InnerException)
-        {
-          message += Environment.NewLine + inner.Message;
-        }
+        for (Exception inner = e.InnerException; inner != null; inner = inner.InnerException) message += Environment.NewLine + inner.Message;
         MessageBox.Show(this, message, "TechWriter", MessageBoxButtons.OK, MessageBoxIcon.Error);
       }
       finally
@@ -256,21 +254,13 @@ namespace Jaltetor.TechWriter
     private bool OpenProject(string path)
     {
       DatabaseProject project = File.Exists(path) ? DatabaseProject.Open(path) : null;
-      if (project == null)
-      {
-        return false;
-      }
-      ShowProject(project);
-      return true;
+      if (project != null) ShowProject(project);
+      return project != null;
     }
 
     private void OpenProject()
     {
-      string path = ConfirmDiscard() ? AskFile(false, ProjectFilter) : null;
-      if (path != null && !OpenProject(path))
-      {
-        throw new InvalidDataException(CannotOpen(path));
-      }
+      if (ConfirmDiscard()) WithFile(false, ProjectFilter, path => { if (!OpenProject(path)) throw new InvalidDataException(CannotOpen(path)); });
     }
 
     /// <summary>
@@ -279,10 +269,7 @@ namespace Jaltetor.TechWriter
     private bool SaveProject(bool saveAs)
     {
       string path = saveAs || mProject.Path == null ? AskFile(true, ProjectFilter) : mProject.Path;
-      if (path == null)
-      {
-        return false;
-      }
+      if (path == null) return false;
       mProject.Save(path);
       ShowProject(mProject);
       return true;
@@ -290,10 +277,7 @@ namespace Jaltetor.TechWriter
 
     private bool ConfirmDiscard()
     {
-      if (mProject == null || !mProject.IsDirty)
-      {
-        return true;
-      }
+      if (mProject == null || !mProject.IsDirty) return true;
       switch (MessageBox.Show(this, "Save the changes to " + (mProject.Name ?? "the new project") + "?", "TechWriter", MessageBoxButtons.YesNoCancel))
       {
         case DialogResult.Yes: return SaveProject(false);
@@ -309,6 +293,12 @@ namespace Jaltetor.TechWriter
         dialog.Filter = filter;
         return dialog.ShowDialog(this) == DialogResult.OK ? dialog.FileName : null;
       }
+    }
+
+    private void WithFile(bool save, string filter, Action<string> use)
+    {
+      string path = AskFile(save, filter);
+      if (path != null) use(path);
     }
 
     private void SetDirty()
@@ -391,30 +381,22 @@ namespace Jaltetor.TechWriter
 
     private Source SelectedSource()
     {
-      if (Selected.Source == null)
-      {
-        throw new InvalidOperationException("Select a source (or an item of it) in the tree first.");
-      }
+      if (Selected.Source == null) throw new InvalidOperationException("Select a source (or an item of it) in the tree first.");
       return Selected.Source;
     }
 
     private Output SelectedOutput()
     {
       Output output = SelectedObject() as Output;
-      if (output == null)
-      {
-        throw new InvalidOperationException("Select an output in the tree first.");
-      }
+      if (output == null) throw new InvalidOperationException("Select an output in the tree first.");
       return output;
     }
 
     private void RenameSelected()
     {
       object selected = SelectedObject();
-      if (selected is Source || selected is Output)
-      {
-        mTree.SelectedNode.Text = selected is Source ? ((Source)selected).Name : ((Output)selected).Name;
-      }
+      if (selected is Source) mTree.SelectedNode.Text = ((Source)selected).Name;
+      if (selected is Output) mTree.SelectedNode.Text = ((Output)selected).Name;
     }
 
     /// <summary>
@@ -483,10 +465,7 @@ namespace Jaltetor.TechWriter
     private void Annotate(AnnotationType type, string text, DocBookFragment xml)
     {
       Target target = Selected;
-      if (mShowing || target.Type == null)
-      {
-        return;
-      }
+      if (mShowing || target.Type == null) return;
       List<Annotation> annotations = target.Source == null ? mProject.Annotations : target.Source.Annotations;
       Annotation annotation = target.ParentType == null ? new Annotation(target.Type, target.Name, type) :
         new Annotation(target.Type, target.Name, target.ParentType, target.Top.Name, type);
@@ -573,10 +552,7 @@ namespace Jaltetor.TechWriter
         ShowProject(mProject);
       }
       string warning = ((DatabaseSource)source).Warning;
-      if (warning != null)
-      {
-        MessageBox.Show(this, warning, source.Name, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-      }
+      if (warning != null) MessageBox.Show(this, warning, source.Name, MessageBoxButtons.OK, MessageBoxIcon.Warning);
     }
 
     private void Remove<T>(List<T> list, T item, string name)
@@ -589,36 +565,17 @@ namespace Jaltetor.TechWriter
       }
     }
 
-    private void Import(Action<ISettings, string> import, string filter)
+    private void AnnotationsChanged()
     {
-      string path = AskFile(false, filter);
-      if (path != null)
-      {
-        import(mProject, path);
-        SetDirty();
-        ShowSelected();
-      }
-    }
-
-    private void ExportCsv()
-    {
-      string path = AskFile(true, "CSV files (*.csv)|*.csv");
-      if (path != null)
-      {
-        Annotation.Export(mProject, path);
-      }
+      SetDirty();
+      ShowSelected();
     }
 
     /// <summary>
     /// Writes the annotations of the project and its sources as XML comments of the model, which Import XML reads.
     /// </summary>
-    private void ExportXml(CommentModel model)
+    private void ExportXml(CommentModel model, string path)
     {
-      string path = AskFile(true, "XML files (*.xml)|*.xml");
-      if (path == null)
-      {
-        return;
-      }
       using (XmlWriter writer = XmlWriter.Create(path, new XmlWriterSettings { Indent = true }))
       {
         Dictionary<string, Annotation> map = Annotation.ListToDictionary(mProject.Annotations);
@@ -630,10 +587,7 @@ namespace Jaltetor.TechWriter
         comment.Summary = Annotation.GetXml(map, new Annotation(Source.SourceItems, "", AnnotationType.Description), null);
         comment.FormatToXml(model, false, writer);
         writer.WriteEndElement();
-        foreach (Source source in mProject.Sources)
-        {
-          source.WriteAnnotationsToXml(mProject, writer, model);
-        }
+        mProject.Sources.ForEach(source => source.WriteAnnotationsToXml(mProject, writer, model));
         writer.WriteEndElement();
       }
     }
@@ -644,24 +598,13 @@ namespace Jaltetor.TechWriter
     private void WriteScript(CommentModel model)
     {
       DatabaseSource source = (DatabaseSource)SelectedSource();
-      string path = AskFile(true, "Scripts (*.sql;*.bas;*.sas)|*.sql;*.bas;*.sas|All files (*.*)|*.*");
-      if (path != null)
+      WithFile(true, "Scripts (*.sql;*.bas;*.sas)|*.sql;*.bas;*.sas|All files (*.*)|*.*", path =>
       {
         using (StreamWriter writer = new StreamWriter(path))
         {
           source.WriteAnnotationsToScript(writer, model);
         }
-      }
-    }
-
-    private void Minimize()
-    {
-      foreach (Source source in mProject.Sources)
-      {
-        source.MinimizeAnnotations();
-      }
-      SetDirty();
-      ShowSelected();
+      });
     }
 
     private void RemoveMismatched()
@@ -669,24 +612,20 @@ namespace Jaltetor.TechWriter
       string list = "";
       foreach (Source source in mProject.Sources)
       {
-        foreach (Annotation annotation in source.GetMismatchedAnnotations())
+        foreach (Annotation a in source.GetMismatchedAnnotations())
         {
-          list += Environment.NewLine + source.Name + ": " + annotation.ItemType + " " + annotation.ItemName + " (" + annotation.AnnotationType + ")";
+          list += Environment.NewLine + source.Name + ": " + a.ItemType + " " + a.ItemName + " (" + a.AnnotationType + ")";
         }
       }
       if (list.Length == 0)
       {
         MessageBox.Show(this, "Every annotation belongs to an item of its source.", "TechWriter");
       }
-      else if (MessageBox.Show(this, "These annotations belong to items their source no longer has; remove them?" + Environment.NewLine + list,
+      else if (MessageBox.Show(this, "These annotations belong to items their source no longer has; remove them?" + list,
         "TechWriter", MessageBoxButtons.YesNo) == DialogResult.Yes)
       {
-        foreach (Source source in mProject.Sources)
-        {
-          source.GetMismatchedAnnotations().ForEach(annotation => source.Annotations.Remove(annotation));
-        }
-        SetDirty();
-        ShowSelected();
+        mProject.Sources.ForEach(source => source.GetMismatchedAnnotations().ForEach(a => source.Annotations.Remove(a)));
+        AnnotationsChanged();
       }
     }
 
@@ -699,10 +638,7 @@ namespace Jaltetor.TechWriter
       List<Type> kinds = new List<Type>();
       foreach (XmlArrayItemAttribute item in typeof(DatabaseProject).GetProperty("Outputs").GetCustomAttributes(typeof(XmlArrayItemAttribute), true))
       {
-        if (!item.Type.IsAbstract)
-        {
-          kinds.Add(item.Type);
-        }
+        if (!item.Type.IsAbstract) kinds.Add(item.Type);
       }
       kinds.Sort((a, b) => string.CompareOrdinal(a.Name, b.Name));
       return kinds;
@@ -714,10 +650,7 @@ namespace Jaltetor.TechWriter
     private void AddOutput(Type kind)
     {
       string label = kind.Name.Replace("Output", ""), name = label;
-      for (int i = 2; mProject.Outputs.Exists(o => name.Equals(o.Name, StringComparison.OrdinalIgnoreCase)); i++)
-      {
-        name = label + " " + i;
-      }
+      for (int i = 2; mProject.Outputs.Exists(o => name.Equals(o.Name, StringComparison.OrdinalIgnoreCase)); i++) name = label + " " + i;
       Output output = (Output)(kind.GetConstructor(new[] { typeof(string), typeof(string) }) != null ?
         Activator.CreateInstance(kind, name, mProject.Name ?? name) : Activator.CreateInstance(kind));
       output.Name = name;
@@ -734,20 +667,10 @@ namespace Jaltetor.TechWriter
     /// </summary>
     private void Build(string outputName)
     {
-      if (mProject.Path == null && !SaveProject(true))
-      {
-        return;
-      }
+      if (mProject.Path == null && !SaveProject(true)) return;
       mStatus.Text = "Building...";
       Refresh();
-      if (outputName == null)
-      {
-        mProject.Build(mLicense, mViewAfterBuild.Checked);
-      }
-      else
-      {
-        mProject.Build(mLicense, outputName, mViewAfterBuild.Checked);
-      }
+      mProject.Build(mLicense, outputName, mViewAfterBuild.Checked);
       mStatus.Text = "Built " + (outputName ?? "all outputs") + " into " + mProject.OutputPath;
     }
 
