@@ -271,7 +271,8 @@ namespace Jaltetor.TechWriter
       string path = saveAs || mProject.Path == null ? AskFile(true, ProjectFilter) : mProject.Path;
       if (path == null) return false;
       mProject.Save(path);
-      ShowProject(mProject);
+      UpdateTitle();
+      mTree.Nodes[0].Text = mProject.Name;
       return true;
     }
 
@@ -323,10 +324,12 @@ namespace Jaltetor.TechWriter
     }
 
     /// <summary>
-    /// Shows the project: its title, the tree of its sources, their items and its outputs, and its options.
+    /// Shows the project: its title, the tree of its sources, their items and its outputs (the node selected
+    /// before staying selected), and its options.
     /// </summary>
     private void ShowProject(DatabaseProject project)
     {
+      string selected = mTree.SelectedNode == null ? null : mTree.SelectedNode.FullPath;
       mProject = project;
       UpdateTitle();
       mOptions.Bind(mProject);
@@ -358,8 +361,18 @@ namespace Jaltetor.TechWriter
       root.Expand();
       outputs.Expand();
       mTree.EndUpdate();
-      mTree.SelectedNode = root;
+      mTree.SelectedNode = Find(mTree.Nodes, selected) ?? root;
       ShowSelected();
+    }
+
+    private static TreeNode Find(TreeNodeCollection nodes, string path)
+    {
+      foreach (TreeNode node in nodes)
+      {
+        TreeNode found = node.FullPath == path ? node : Find(node.Nodes, path);
+        if (found != null) return found;
+      }
+      return null;
     }
 
     private static TreeNode AddNode(TreeNodeCollection nodes, string text, Target target)
