@@ -234,7 +234,10 @@ namespace Jaltetor.TechWriter
       catch (Exception e)
       {
         string message = e.Message;
-        for (Exception inner = e.InnerException; inner != null; inner = inner.InnerException) message += Environment.NewLine + inner.Message;
+        for (Exception inner = e.InnerException; inner != null; inner = inner.InnerException)
+        {
+          if (!message.Contains(inner.Message)) message += Environment.NewLine + inner.Message;
+        }
         MessageBox.Show(this, message, "TechWriter", MessageBoxButtons.OK, MessageBoxIcon.Error);
       }
       finally
