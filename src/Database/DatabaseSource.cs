@@ -1644,6 +1644,7 @@ namespace Jaltetor.TechWriter.Database
 
       if (newItem.ReturnValue != null)
       {
+        newItem.ReturnValue = item.ReturnValue.Clone() as DatabaseParameter;
         annotation = new Annotation(ParameterItems, string.Empty,
             itemType, newItem.Name, AnnotationType.Description);
         newItem.ReturnValue.Description = Annotation.GetXml(annotationMap, 

@@ -111,6 +111,18 @@ namespace TechWriter.Tests
     }
 
     [Fact]
+    public void AnnotationOfAReturnValueLeavesTheCachedFunctionAlone()
+    {
+      DatabaseSource source = Library(DatabaseProject.Open(SampleCopy()));
+      DatabaseProcedure function = source.Functions[0];
+      var annotation = new Annotation("Parameters", "", "Functions", function.Name, AnnotationType.Description) { Xml = new DocBookFragment("How many books.") };
+      DatabaseProcedure annotated = source.ApplyAnnotations(function, "Functions",
+        Annotation.ListToDictionary(new List<Annotation> { annotation }), function.Title);
+      Assert.Equal("How many books.", Text(annotated.ReturnValue.Description));
+      Assert.Equal("", Text(function.ReturnValue.Description));
+    }
+
+    [Fact]
     public void AnnotationsExportToCsvAndImportBack()
     {
       DatabaseProject project = DatabaseProject.Open(SampleCopy());
