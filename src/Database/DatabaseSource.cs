@@ -193,6 +193,8 @@ namespace Jaltetor.TechWriter.Database
     {
       this.mTables = new List<DatabaseTable>();
       this.mViews = new List<DatabaseView>();
+      this.mProcedures = new List<DatabaseProcedure>();
+      this.mFunctions = new List<DatabaseProcedure>();
       this.mDescription = new DocBookFragment();
     }
 

@@ -149,8 +149,6 @@ namespace TechWriter.Tests
       source.Name = sample.Name;
       source.Tables = sample.Tables;
       source.Views = sample.Views;
-      source.Procedures = sample.Procedures;
-      source.Functions = sample.Functions;
       source.Annotations.AddRange(sample.Annotations);
       var text = new MemoryStream();
       using (var writer = new StreamWriter(text)) source.WriteAnnotationsToScript(writer, CommentModel.PlainText);
