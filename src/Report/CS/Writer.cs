@@ -28,7 +28,7 @@ namespace Obmevel.Report.IO.CS
     }
     partial class ContentSymbol : Symbol
     {
-      public ContentSymbol(string name, int id, Symbol[] content)
+      public ContentSymbol(string name, int id, params Symbol[] content)
         : base(name, id)
       {
         _content = content;

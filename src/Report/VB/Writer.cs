@@ -1,9 +1,7 @@
-using Obmevel.Report.VB;
 using Obmevel.Report.Grid;
 using Obmevel.Report.Text;
 using Obmevel.Report.Table;
 using Obmevel.Report.Tree;
-using Obmevel.Report.Document;
 using Obmevel.Report.Projection;
 using Obmevel.Report.IO;
 
@@ -35,7 +33,7 @@ namespace Obmevel.Report.IO.VB
     }
     partial class ContentSymbol : Symbol
     {
-      public ContentSymbol(string name, int id, Symbol[] content)
+      public ContentSymbol(string name, int id, params Symbol[] content)
         : base(name, id)
       {
         _content = content;

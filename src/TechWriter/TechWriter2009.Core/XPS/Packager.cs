@@ -91,7 +91,7 @@ namespace Obmevel.XPS
             // uncompressed size
             WriteUInt(item.Size);
 
-            byte[] nameBytes = Encoding.ASCII.GetBytes(item.Name);
+            byte[] nameBytes = System.Text.Encoding.ASCII.GetBytes(item.Name);
 
             // file name length
             WriteUShort((ushort)nameBytes.Length);
@@ -139,7 +139,7 @@ namespace Obmevel.XPS
                 // uncompressed size
                 WriteUInt(item.Size);
 
-                byte[] nameBytes = Encoding.ASCII.GetBytes(item.Name);
+                byte[] nameBytes = System.Text.Encoding.ASCII.GetBytes(item.Name);
 
                 // file name length
                 WriteUShort((ushort)nameBytes.Length);

@@ -25,7 +25,7 @@ namespace Obmevel.XPS
             }
             
             _stream             = stream;
-            _writer             = new XmlTextWriter(_stream, Encoding.UTF8);
+            _writer             = new XmlTextWriter(_stream, System.Text.Encoding.UTF8);
             _writer.Formatting  = Formatting.Indented;
             _writer.IndentChar  = '\t';
             _writer.Indentation = 1;

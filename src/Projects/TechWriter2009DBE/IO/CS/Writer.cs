@@ -22,7 +22,6 @@ using Obmevel.Report.Flow;
 using Obmevel.Report.List;
 using Obmevel.Report.Tree;
 using Obmevel.Report.Shapes;
-using Obmevel.Report.Special;
 using Obmevel.Report.TOC;
 using Obmevel.Report.Index;
 
@@ -695,7 +694,7 @@ namespace Obmevel.Report.IO.CS
 			_writer.WriteLine(objectName + ".Style = style" + _gc.Styles[pn.Style] + ";");
 			if (pn.Template != "{0}")
 				_writer.WriteLine(objectName + ".Template = " + FormatValue(pn.Template) + ";");
-			if (pn.Format != PageNumberFormat.Number)
+			if (pn.Format != PageNumberFormat.Decimal)
 				_writer.WriteLine(objectName + ".Format = Obmevel.Report.PageNumberFormat." + pn.Format.ToString() + ";");
 			SavePageNumberAlignment(objectName + ".Alignment", pn.Alignment);
 			if (pn.First != 1)
@@ -844,7 +843,7 @@ namespace Obmevel.Report.IO.CS
 			_writer.WriteLine("Obmevel.Report.Section.IDecoration " + name + " = " + sectionName + ".AddDecoration();");
 			if (decoration.Rear)
 				_writer.WriteLine(name + ".Rear = " + FormatValue(true) + ";");
-			if (decoration.MasterRange != MasterRange.Page)
+			if (decoration.MasterRange != MasterRange.All)
 				_writer.WriteLine(name + ".MasterRange = Obmevel.Report.MasterRange." + decoration.MasterRange.ToString() + ";");
 			foreach (Range range in decoration.Ranges)
 				SaveRange(name, range);
@@ -1391,7 +1390,7 @@ namespace Obmevel.Report.IO.CS
 			if (text.Height.Type != HeightType.Auto)
 				SaveHeight(name, text.Height);
 			_writer.WriteLine(name + ".Style = style" + _gc.Styles[text.Style] + ";");
-			if (text.Heading != TextHeading.None)
+			if (text.Heading != TextHeading.Normal)
 				_writer.WriteLine(name + ".Heading = Obmevel.Report.TextHeading." + text.Heading.ToString() + ";");
 			if (text.Interval != 0)
 				_writer.WriteLine(name + ".Interval = " + FormatValue(text.Interval) + ";");

@@ -526,18 +526,18 @@ namespace Obmevel.XPS {
             if(pen == null)
                 return;
 
-            _writer.SetAttribute("Stroke", _pen.Color.ToHex());
+            _writer.SetAttribute("Stroke", pen.Color.ToHex());
 
-            if(_pen.Width != 1.0f)
-                _writer.SetAttribute("StrokeThickness", _pen.Width);
-            if(_pen.Style != PenStyle.Solid) {
-                float[] pattern = _pen.GetStylePattern();
+            if(pen.Width != 1.0f)
+                _writer.SetAttribute("StrokeThickness", pen.Width);
+            if(pen.Style != DashStyle.Solid) {
+                float[] pattern = pen.GetStylePattern();
 
                 CharBuffer buffer = new CharBuffer();
 
                 int index = pattern.Length;
                 for(int i = 0; i < index; i++) {
-                    buffer.Add(Converter.ToString(Converter.PointsToPixels(pattern[i] / _pen.Width), 3));
+                    buffer.Add(Converter.ToString(Converter.PointsToPixels(pattern[i] / pen.Width), 3));
                     if(i < index - 1) {
                         buffer.Add(" ");
                     }
@@ -545,15 +545,15 @@ namespace Obmevel.XPS {
                 _writer.SetAttribute("StrokeDashArray", buffer.ToString());
             }
 
-            if(_pen.Cap != PenCap.Flat) {
-                string cap = _pen.Cap.ToString();
+            if(pen.Cap != LineCap.Flat) {
+                string cap = pen.Cap.ToString();
                 _writer.SetAttribute("StrokeStartLineCap", cap);
                 _writer.SetAttribute("StrokeEndLineCap", cap);
             }
-            if(_pen.Join != PenJoin.Miter)
-                _writer.SetAttribute("StrokeLineJoin", _pen.Join.ToString());
-            if(_pen.MiterLimit != 10.0f)
-                _writer.SetAttribute("StrokeMiterLimit", _pen.MiterLimit);
+            if(pen.Join != LineJoin.Miter)
+                _writer.SetAttribute("StrokeLineJoin", pen.Join.ToString());
+            if(pen.MiterLimit != 10.0f)
+                _writer.SetAttribute("StrokeMiterLimit", pen.MiterLimit);
         }
         private void ClipPath() {
             if(_freshState) {

@@ -497,7 +497,7 @@ internal partial class Writer : Visitor
 		this._writer.WriteLine(objectName + " = New Obmevel.Report.Section.PageNumbering()");
 		this._writer.WriteLine(objectName + ".Style = style" + this._gc.Styles[pn.Style]);
 		if (pn.Template != "{0}") this._writer.WriteLine(objectName + ".Template = " + this.FormatValue(pn.Template));
-		if (pn.Format != PageNumberFormat.Arabic) this._writer.WriteLine(objectName + ".Format = Obmevel.Report.PageNumberFormat." + pn.Format.ToString());
+		if (pn.Format != PageNumberFormat.Decimal) this._writer.WriteLine(objectName + ".Format = Obmevel.Report.PageNumberFormat." + pn.Format.ToString());
 		this.SavePageNumberAlignment(objectName + ".Alignment", pn.Alignment);
 		if (pn.First != 1) this._writer.WriteLine(objectName + ".First = " + this.FormatValue(pn.First));
 		this._writer.WriteLine(objectName + ".Continue = " + this.FormatValue(pn.Continue));
@@ -600,7 +600,7 @@ internal partial class Writer : Visitor
 		this._writer.WriteLine();
 		this._writer.WriteLine("Dim " + name + " As Obmevel.Report.Section.IDecoration = " + parentName + ".AddDecoration()");
 		if (decoration.Rear) this._writer.WriteLine(name + ".Rear = " + this.FormatValue(true));
-		if (decoration.MasterRange != MasterRange.Decoration) this._writer.WriteLine(name + ".MasterRange = Obmevel.Report.MasterRange." + decoration.MasterRange.ToString());
+		if (decoration.MasterRange != MasterRange.All) this._writer.WriteLine(name + ".MasterRange = Obmevel.Report.MasterRange." + decoration.MasterRange.ToString());
 		foreach (Range range in decoration.Ranges)
 			this.SaveRange(name, range);
 	}
