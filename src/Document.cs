@@ -351,7 +351,7 @@ namespace Obmevel.XPS
 				writer.StartElement("Relationship");
 				writer.SetAttribute("Id", "rId3");
 				writer.SetAttribute("Type", "http://schemas.openxmlformats.org/package/2006/relationships/metadata/thumbnail");
-				writer.SetAttribute("Target", "docProps/thumbnail.png");
+				writer.SetAttribute("Target", "docProps/thumbnail" + new Image(0, 0, _thumbnail, null).GetExtension());
 				writer.EndElement();
 			}
 
@@ -729,7 +729,7 @@ namespace Obmevel.XPS
 				writer.SetAttribute("Id", "rId"+(_indexes[0]+_indexes[1]+pageNo).ToString());
 				writer.SetAttribute("Type", "http://schemas.openxmlformats.org/package/2006/relationships/metadata/thumbnail");
 				writer.SetAttribute("Target", "../Resources/Thumbnails/thumbnail" +
-					pageNo.ToString() + ".png");
+					pageNo.ToString() + new Image(0, 0, page.Thumbnail, null).GetExtension());
 				writer.EndElement();
 			}
 

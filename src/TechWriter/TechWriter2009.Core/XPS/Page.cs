@@ -196,7 +196,9 @@ namespace Obmevel.XPS
             {
                 return;
             }
-            const int tailLength     = 0x1a;
+            // the markup's line breaks are the platform's (\r\n on Windows, where "\r\n\t</Canvas>\r\n</FixedPage>" is 0x1a bytes)
+            int nl = System.Environment.NewLine.Length;
+            int tailLength = 0x16 + 2 * nl;
 
             // target stream
             System.IO.MemoryStream target = new System.IO.MemoryStream();
@@ -267,7 +269,7 @@ namespace Obmevel.XPS
             _stream.Position = marker;
             _stream.Read(footer, 0, tailLength);
             _stream.Position = marker;
-            _stream.Write(target.ToArray(), 12, (int)target.Length - 12 - 13);
+            _stream.Write(target.ToArray(), 10 + nl, (int)target.Length - (10 + nl) - (9 + 2 * nl));
             _stream.Write(footer, 0, tailLength);
         }
 
