@@ -128,13 +128,28 @@ namespace TechWriter.Tests
       }
     }
 
+    // A section with a canvas, whose recorded drawing the code writers read back opcode by opcode.
+    static void AddCanvas(Report report)
+    {
+      ICanvas canvas = report.AddSection().AddCanvas();
+      canvas.SetHeight("60");
+      canvas.Font = new Obmevel.Graphics.Font("DejaVu Sans", 10);
+      canvas.Brush = new Obmevel.Graphics.SolidColorBrush(new Obmevel.Graphics.Color(255, 0, 0));
+      canvas.DrawString(10, 10, "Canvas text");
+      canvas.Pen = new Obmevel.Graphics.Pen(new Obmevel.Graphics.Color(0, 0, 255), 2);
+      canvas.DrawRectangle(5, 5, 100, 30);
+      canvas.StartHyperlink("http://localhost/");
+      canvas.DrawString(200, 10, "link");
+      canvas.EndHyperlink();
+    }
+
     // The generated code, put in a program's Main and compiled (mcs; VB by the .NET SDK's vbc, Debian having no
     // vbnc), publishes the same PDF text as the report it was generated from.
     [Theory, InlineData(FileFormat.CS), InlineData(FileFormat.VB)]
     public void GeneratedProgramPublishesTheSameReport(FileFormat format)
     {
       string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "Publish" + format + "-" + Guid.NewGuid())).FullName;
-      string code = Encoding.Unicode.GetString(Publish(format, r => r.ImageSaver = new ImageSaver(dir))).TrimStart('\uFEFF');
+      string code = Encoding.Unicode.GetString(Publish(format, r => { AddCanvas(r); r.ImageSaver = new ImageSaver(dir); })).TrimStart('\uFEFF');
       string engine = Path.Combine(Run.Bin, "Obmevel.Report.dll"), exe = Path.Combine(dir, "Program.exe");
       File.Copy(engine, Path.Combine(dir, "Obmevel.Report.dll"));
       string source = Path.Combine(dir, "Program." + format);
@@ -153,10 +168,12 @@ namespace TechWriter.Tests
           "-vbruntime*", "-sdkpath:/usr/lib/mono/4.8-api", "-out:" + exe, "-r:" + engine, "-r:System.Drawing.dll", source);
       }
       Tool("mono", exe, Path.Combine(dir, "generated.pdf"));
-      ReportExample.Program.Build().Publish(Path.Combine(dir, "original.pdf"), FileFormat.PDF);
+      Report report = ReportExample.Program.Build();
+      AddCanvas(report);
+      report.Publish(Path.Combine(dir, "original.pdf"), FileFormat.PDF);
 
       string original = Tool("pdftotext", "-layout", Path.Combine(dir, "original.pdf"), "-");
-      Assert.Contains("Table Customers", original);
+      Assert.Matches(@"Table Customers(.|\n)*Canvas text +link", original);
       Assert.Equal(original, Tool("pdftotext", "-layout", Path.Combine(dir, "generated.pdf"), "-"));
     }
   }
