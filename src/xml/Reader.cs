@@ -5,16 +5,11 @@ using System.Xml;
 using Obmevel.Graphics;
 using static Obmevel.Graphics.Image.Compressors;
 using Obmevel.Utils;
-using Obmevel.Report.Data;
-using Obmevel.Report.Data.Commands;
-using Obmevel.Report.Objects;
-using Obmevel.Report.Objects.Shapes;
-using Obmevel.Report.Objects.Plugins;
 using Obmevel.Report.Text;
-using Obmevel.Report.Structure;
 
 namespace Obmevel.Report.IO.XML
 {
+	using Image = Obmevel.Graphics.Image;
 	internal partial class Reader
 	{
 		private void LoadBrush(string category, PropertyCollection properties, string[] values)
@@ -127,9 +122,9 @@ namespace Obmevel.Report.IO.XML
 							LoadMatrix(category + "Transform", path + "Transform", properties);
 							break;
 						case BrushType.Texture:
-							properties.SetValue(category + "Source", GetAttribute(path + "Source", properties.GetValue(category + "Source", null)));
-							properties.SetValue(category + "Converter", GetAttribute(path + "Converter", properties.GetValue(category + "Converter", null)));
-							properties.SetValue(category + "Compressor", GetAttribute(path + "Compressor", properties.GetValue(category + "Compressor", null)));
+							properties.SetValue(category + "Source", GetAttribute(path + "Source", properties.GetValue(category + "Source", (string)null)));
+							properties.SetValue(category + "Converter", GetAttribute(path + "Converter", properties.GetValue(category + "Converter", (string)null)));
+							properties.SetValue(category + "Compressor", GetAttribute(path + "Compressor", properties.GetValue(category + "Compressor", (string)null)));
 							properties.SetValue(category + "Angle", GetAttribute(path + "Angle", properties.GetValue(category + "Angle", 0f)));
 							properties.SetValue(category + "ScaleX", GetAttribute(path + "ScaleX", properties.GetValue(category + "ScaleX", 1f)));
 							properties.SetValue(category + "ScaleY", GetAttribute(path + "ScaleY", properties.GetValue(category + "ScaleY", 1f)));
@@ -137,9 +132,9 @@ namespace Obmevel.Report.IO.XML
 							properties.SetValue(category + "OffsetY", GetAttribute(path + "OffsetY", properties.GetValue(category + "OffsetY", 0f)));
 							break;
 						case BrushType.TextureDirect:
-							properties.SetValue(category + "Source", GetAttribute(path + "Source", properties.GetValue(category + "Source", null)));
-							properties.SetValue(category + "Converter", GetAttribute(path + "Converter", properties.GetValue(category + "Converter", null)));
-							properties.SetValue(category + "Compressor", GetAttribute(path + "Compressor", properties.GetValue(category + "Compressor", null)));
+							properties.SetValue(category + "Source", GetAttribute(path + "Source", properties.GetValue(category + "Source", (string)null)));
+							properties.SetValue(category + "Converter", GetAttribute(path + "Converter", properties.GetValue(category + "Converter", (string)null)));
+							properties.SetValue(category + "Compressor", GetAttribute(path + "Compressor", properties.GetValue(category + "Compressor", (string)null)));
 							LoadMatrix(category + "Transform", properties, Converter.Split(GetAttribute(path + "Transform", null)));
 							LoadMatrix(category + "Transform", path + "Transform", properties);
 							break;
@@ -178,7 +173,7 @@ namespace Obmevel.Report.IO.XML
 			category += ".";
 			if (properties.ContainsKey(category + "Id"))
 			{
-				string sId = properties.GetValue(category + "Id", null);
+				string sId = properties.GetValue(category + "Id", (string)null);
 				return _linkedBrushes[sId];
 			}
 			if (properties.ContainsKey(category + "Type"))
@@ -262,9 +257,9 @@ namespace Obmevel.Report.IO.XML
 						break;
 					case BrushType.Texture:
 						{
-							string source = properties.GetValue(category + "Source", null);
-							Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(properties.GetValue(category + "Converter", null)));
-							Compressor compressor = LoadImageCompressor(Converter.Split(properties.GetValue(category + "Compressor", null)));
+							string source = properties.GetValue(category + "Source", (string)null);
+							Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(properties.GetValue(category + "Converter", (string)null)));
+							Compressor compressor = LoadImageCompressor(Converter.Split(properties.GetValue(category + "Compressor", (string)null)));
 							Image image = GetImage(source, converter, compressor);
 							float angle = properties.GetValue(category + "Angle", 0f);
 							float scaleX = properties.GetValue(category + "ScaleX", 1f);
@@ -275,9 +270,9 @@ namespace Obmevel.Report.IO.XML
 						}
 					case BrushType.TextureDirect:
 						{
-							string source = properties.GetValue(category + "Source", null);
-							Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(properties.GetValue(category + "Converter", null)));
-							Compressor compressor = LoadImageCompressor(Converter.Split(properties.GetValue(category + "Compressor", null)));
+							string source = properties.GetValue(category + "Source", (string)null);
+							Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(properties.GetValue(category + "Converter", (string)null)));
+							Compressor compressor = LoadImageCompressor(Converter.Split(properties.GetValue(category + "Compressor", (string)null)));
 							Image image = GetImage(source, converter, compressor);
 							Matrix transformation = GetMatrix(category + "Transform", properties);
 							return new TextureDirectBrush(image, transformation);
@@ -386,7 +381,7 @@ namespace Obmevel.Report.IO.XML
 			category += ".";
 			if (properties.ContainsKey(category + "Id"))
 			{
-				string sId = properties.GetValue(category + "Id", null);
+				string sId = properties.GetValue(category + "Id", (string)null);
 				return _linkedPens[sId];
 			}
 			if (properties.ContainsKey(category + "Color")
@@ -503,7 +498,7 @@ namespace Obmevel.Report.IO.XML
 				}
 			}
 			TextAlignment alignment = GetTextAlignment("Alignment", properties);
-			Indents indents = GetTextIndents("Indents", properties);
+			Text.Indents indents = GetTextIndents("Indents", properties);
 			Tabs tabs = GetTextTabs("Tabs", properties);
 			Borders borders = GetBorders("Borders", properties);
 			Spacings spacings = GetSpacings("Spacings", properties);

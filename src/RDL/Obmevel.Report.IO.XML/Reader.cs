@@ -9,6 +9,7 @@ using Converter = Obmevel.Utils.Converter;
 
 namespace Obmevel.Report.IO.XML
 {
+	using Image = Obmevel.Graphics.Image;
 	internal partial class Reader
 	{
 		/// <summary>

@@ -15,7 +15,7 @@ namespace Obmevel.Report.IO.XML
         private Dictionary<string, Brush> _linkedBrushes;
         private Dictionary<string, Font> _linkedFonts;
         private Dictionary<Color, Brush> _brushes;
-        private Dictionary<string, Metafile> _metafiles;
+        private Dictionary<string, Graphics.Metafile> _metafiles;
         private Dictionary<string, IContainer> _containers;
         private Dictionary<string, Obmevel.Report.Text.Style> _styles;
         private Dictionary<string, Obmevel.Report.Text.Pattern> _textPatterns;

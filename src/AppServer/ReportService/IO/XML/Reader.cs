@@ -12,21 +12,6 @@ using Obmevel.Utils;
 
 namespace Obmevel.Report.IO.XML {
 	internal partial class Reader {
-		private XmlTextReader _reader;
-
-		private static Dictionary<string, short> _segmentFooterSymbols;
-		private static Dictionary<string, short> _quickTextSymbols;
-		private static Dictionary<string, short> _quickImageSymbols;
-		private static Dictionary<string, short> _quickListSymbols;
-
-		private static Dictionary<string, short> _quickTableSymbols;
-		private static Dictionary<string, short> _quickTableHeaderSymbols;
-		private static Dictionary<string, short> _quickTableFooterSymbols;
-		private static Dictionary<string, short> _quickTableDividerSymbols;
-		private static Dictionary<string, short> _quickTableRowSymbols;
-		private static Dictionary<string, short> _quickTableTextCellSymbols;
-		private static Dictionary<string, short> _quickTableImageCellSymbols;
-
 		private void LoadSegmentFooter(Obmevel.Report.Segment.IFooter footer) {
 			footer.Layout = (Layout)Enum.Parse(typeof(Layout), GetAttribute("Layout", "Vertical"));
 			footer.Repeat = GetAttribute("Repeat", footer.Repeat);

@@ -6,7 +6,6 @@ namespace Obmevel.Report.IO.XML
     using System.Drawing.Imaging;
     using System.Xml;
     using Obmevel;
-    using Obmevel.Collections;
     using Obmevel.Graphics;
     using static Obmevel.Graphics.Image;
     using static Obmevel.Graphics.Image.Compressors;
@@ -14,7 +13,6 @@ namespace Obmevel.Report.IO.XML
     using Obmevel.Report;
     using Obmevel.Report.Index;
     using Obmevel.Report.TOC;
-    using Obmevel.Resources;
     using Obmevel.Utils;
     using Converter = Obmevel.Utils.Converter;
 

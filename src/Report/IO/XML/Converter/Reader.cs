@@ -4,7 +4,6 @@ using System.Data;
 using System.Xml;
 
 
-using Obmevel.IO;
 using Obmevel.Graphics;
 using static Obmevel.Graphics.Image;
 using static Obmevel.Graphics.Image.Converters;
@@ -16,6 +15,9 @@ using Obmevel.Report.Text;
 
 namespace Obmevel.Report.IO.XML
 {
+	using Converter = Obmevel.Utils.Converter;
+	using Image = Obmevel.Graphics.Image;
+	using Metafile = Obmevel.Graphics.Metafile;
 	/// <summary>
 	/// Предоставляет методы для чтения документа в формате XML.
 	/// </summary>
@@ -294,7 +296,7 @@ namespace Obmevel.Report.IO.XML
 				image.Background = background;
 		}
 
-		private Converter LoadImageConverter(string[] values)
+		private Graphics.Image.Converters.Converter LoadImageConverter(string[] values)
 		{
 			if (values == null || values.Length == 0)
 				return Converters.RGB;
@@ -336,7 +338,7 @@ namespace Obmevel.Report.IO.XML
 			return Compressors.JPEG;
 		}
 
-		private Image GetImage(string source, Converter converter, Compressor compressor)
+		private Image GetImage(string source, Graphics.Image.Converters.Converter converter, Compressor compressor)
 		{
 			HashKey key = new HashKey(source, converter, compressor);
 			if (_images.ContainsKey(key))
@@ -549,7 +551,7 @@ namespace Obmevel.Report.IO.XML
 									case 7: LoadQuickText(group.AddQuickText(GetAttribute("Content", null))); break;
 									case 8:
 										string file = GetAttribute("Source", null);
-										Converter imgQuickConverter = LoadImageConverter(Converter.Split(GetAttribute("Converter", null)));
+										Graphics.Image.Converters.Converter imgQuickConverter = LoadImageConverter(Converter.Split(GetAttribute("Converter", null)));
 										Compressor imgQuickCompressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor", null)));
 										Image image = GetImage(file, imgQuickConverter, imgQuickCompressor);
 										LoadQuickImage(group.AddQuickImage(image));
@@ -559,7 +561,7 @@ namespace Obmevel.Report.IO.XML
 									case 11: LoadText(group.AddText()); break;
 									case 12:
 										string source = GetAttribute("Source", null);
-										Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter", null)));
+										Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter", null)));
 										Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor", null)));
 										Image src = GetImage(source, converter, compressor);
 										LoadImage(group.AddImage(src));
@@ -638,7 +640,7 @@ namespace Obmevel.Report.IO.XML
 								case 2: LoadQuickText(chain.AddQuickText(GetAttribute("Content", null))); break;
 								case 3:
 									string file = GetAttribute("Source", null);
-									Converter imgQuickConverter = LoadImageConverter(Converter.Split(GetAttribute("Converter", null)));
+									Graphics.Image.Converters.Converter imgQuickConverter = LoadImageConverter(Converter.Split(GetAttribute("Converter", null)));
 									Compressor imgQuickCompressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor", null)));
 									Image image = GetImage(file, imgQuickConverter, imgQuickCompressor);
 									LoadQuickImage(chain.AddQuickImage(image));
@@ -648,7 +650,7 @@ namespace Obmevel.Report.IO.XML
 								case 6: LoadText(chain.AddText()); break;
 								case 7:
 									string source = GetAttribute("Source", null);
-									Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter", null)));
+									Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter", null)));
 									Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor", null)));
 									Image src = GetImage(source, converter, compressor);
 									LoadImage(chain.AddImage(src));

@@ -6,12 +6,8 @@ using System.Xml;
 using Obmevel.Graphics;
 using static Obmevel.Graphics.Image.Compressors;
 using static Obmevel.Graphics.Image.Converters;
-using Obmevel.IO.Zip;
 using Obmevel.Utils;
-using Obmevel.Utils.File;
 
-using Obmevel.Report.Reserve;
-using Obmevel.Report.Reserve.DataSources;
 using Obmevel.Report.QuickTable;
 using Obmevel.Report.Text;
 using SR = Obmevel.Report;
@@ -453,7 +449,7 @@ namespace Obmevel.Report.IO.XML {
             int count = values.Length;
             if (count == 0) { return; }
 
-            SR.Text.Tabs item = (SR.Text.Tabs)properties.GetValue(category, null);
+            SR.Text.Tabs item = (SR.Text.Tabs)properties.GetValue(category, (object)null);
             if (item == null) { item = new SR.Text.Tabs(); }
             properties.SetValue(category, item);
 
@@ -472,7 +468,7 @@ namespace Obmevel.Report.IO.XML {
         private void LoadTextTabs(string category, string path, PropertyCollection properties) {
             if (path != "") { path += "."; }
 
-            SR.Text.Tabs item = (SR.Text.Tabs)properties.GetValue(category, null);
+            SR.Text.Tabs item = (SR.Text.Tabs)properties.GetValue(category, (object)null);
             if (item == null) { item = new SR.Text.Tabs(); }
 
             if (ContainsAttribute(path + "Offset")) { item.Default.Offset = GetAttribute(path + "Offset", item.Default.Offset); properties.SetValue(category, item); }
@@ -527,7 +523,7 @@ namespace Obmevel.Report.IO.XML {
         /// <param name="properties">The properties.</param>
         /// <returns>SR.Text.Tabs</returns>
         private SR.Text.Tabs GetTextTabs(string category, PropertyCollection properties) {
-            return (Obmevel.Report.Text.Tabs)properties.GetValue(category, null);
+            return (Obmevel.Report.Text.Tabs)properties.GetValue(category, (object)null);
         }
 
         /// <summary>

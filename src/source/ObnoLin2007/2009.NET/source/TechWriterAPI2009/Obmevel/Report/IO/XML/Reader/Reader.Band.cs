@@ -1,28 +1,16 @@
 using System;
 using System.Windows;
-using System.Windows.Forms;
 using System.Xml;
 using System.ComponentModel;
 using static Obmevel.Graphics.Image;
 using ImageConverter = Obmevel.Graphics.Image.Converters.Converter;
 using static Obmevel.Graphics.Image.Compressors;
-using Obmevel.Graphics.Objects;
-using Obmevel.Graphics.Objects.Converters;
-using Obmevel.Graphics.Objects.Rotations;
-using Obmevel.Graphics.Objects.Compressors;
-using Obmevel.Report.Barcode;
-using Obmevel.Report.Barcode.Symbologies;
-using Obmevel.Report.Barcode.Renderers;
 using Obmevel.Report.Band;
 using Obmevel.Report.Table;
-using Obmevel.Report.Source;
-using Obmevel.Report.Source.Address;
-using Obmevel.Report.Source.Blob;
-using Obmevel.Report.Source.Lookup;
-using Obmevel.Report.Source.Reproduce;
 using Obmevel.Utils;
 
 namespace Obmevel.Report.IO.XML {
+	using Image = Obmevel.Graphics.Image;
     internal partial class Reader {
         #region Private methods
         private void LoadBand(IBand band) {
