@@ -20,11 +20,17 @@ namespace Obmevel.Report.IO.XML
     private static readonly string[] HorizontalSides = { "Left", "Right" };
     private static readonly string[] CornerNames = { "TopLeft", "TopRight", "BottomLeft", "BottomRight" };
 
+    // Set when a read of element content has left the reader on the node after it.
+    private bool _current;
+
     // Moves to the next element or end element; an element outside the vocabulary is an error.
     private bool Next()
     {
-      while (_reader.Read())
+      bool current = _current;
+      _current = false;
+      while (current ? !_reader.EOF : _reader.Read())
       {
+        current = false;
         if (_reader.NodeType == XmlNodeType.Element)
         {
           if (!_vocabulary.Contains(_reader.Name)) throw Error("Unknown element <" + _reader.Name + ">", null);

@@ -297,11 +297,9 @@ namespace Obmevel.Report.IO.XML
 			string description = GetAttribute("Description", (string)null);
 			MemoryStream o = new MemoryStream();
 			byte[] buffer = new byte[100000];
-			while (!_reader.EOF && _reader.Name == "Attachment")
-			{
-				int count = _reader.ReadBase64(buffer, 0, buffer.Length);
-				if (count > 0) o.Write(buffer, 0, count);
-			}
+			int count;
+			while ((count = _reader.ReadElementContentAsBase64(buffer, 0, buffer.Length)) > 0) o.Write(buffer, 0, count);
+			_current = true;
 			o.Position = 0;
 			o = _flateCompressor.Inflate(o);
 			_report.AttachFile(o, name, mimeType, description);
@@ -337,11 +335,9 @@ namespace Obmevel.Report.IO.XML
 			MemoryStream o = new MemoryStream();
 			byte[] buffer = new byte[100000];
 			string name = type.ToString();
-			while (!_reader.EOF && _reader.Name == name)
-			{
-				int count = _reader.ReadBase64(buffer, 0, buffer.Length);
-				if (count > 0) o.Write(buffer, 0, count);
-			}
+			int count;
+			while ((count = _reader.ReadElementContentAsBase64(buffer, 0, buffer.Length)) > 0) o.Write(buffer, 0, count);
+			_current = true;
 			if (type != ResourceType.Image)
 			{
 				o.Position = 0;

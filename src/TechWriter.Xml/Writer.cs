@@ -37,8 +37,8 @@ namespace Obmevel.Report.IO.XML
     public void Write(XmlWriter writer)
     {
       string sections = Buffer(delegate { _report.Process(this); });
-      string styles = Buffer(delegate { foreach (Text.Style style in _styles) WriteStyle(style); });
-      string brushes = Buffer(delegate { for (int i = 0; i < _brushes.Count; i++) WriteBrush(_brushes[i]); });
+      string styles = Buffer(delegate { Start("Styles"); foreach (Text.Style style in _styles) WriteStyle(style); End(); });
+      string brushes = Buffer(delegate { Start("Brushes"); for (int i = 0; i < _brushes.Count; i++) WriteBrush(_brushes[i]); End(); });
       _writer = writer;
       _writer.WriteStartElement("Report");
       WriteInfo();
