@@ -807,6 +807,71 @@ namespace Obmevel.Report.IO.XML
 
     #endregion
 
+    #region Canvas
+
+    // The canvas instructions, by opcode, as the reader's canvas elements: each attribute with the
+    // kind of value the recording holds (f float, i int, b bool, s string, p points, m paint mode,
+    // c optional colour); @font, @brush, @pen and @image are indexes into the report's lists.
+    private static readonly string[] CanvasForms = {
+      null, "Font @font", "ResetFont", "Brush @brush", "ResetBrush", "Pen @pen", "ResetPen", "TextPosition X:f Y:f",
+      "CharSpacing Value:f", "AlternateFill Value:b", "SaveClip X:f Y:f Width:f Height:f", "RestoreClip", "SaveState",
+      "RestoreState", "Transform M11:f M12:f M21:f M22:f OffsetX:f OffsetY:f", "StartHyperlink Reference:s",
+      "StartHyperlink PageIndex:i X:f Y:f", "PauseHyperlink", "ResumeHyperlink", "EndHyperlink",
+      "HyperlinkArea X:f Y:f Width:f Height:f", "DrawString X:f Y:f Text:s", "DrawSpacing Value:f",
+      "DrawRectangle X:f Y:f Width:f Height:f Mode:m", "DrawRoundRect X:f Y:f Width:f Height:f EW:f EH:f Mode:m",
+      "DrawLine X1:f Y1:f X2:f Y2:f", "DrawLines Points:p", "DrawPolygon Points:p Mode:m",
+      "DrawEllipse X:f Y:f Width:f Height:f Mode:m", "DrawArc X:f Y:f Width:f Height:f StartAngle:f EndAngle:f Mode:m",
+      "DrawPie X:f Y:f Width:f Height:f StartAngle:f EndAngle:f Mode:m",
+      "DrawChord X:f Y:f Width:f Height:f StartAngle:f EndAngle:f Mode:m", "DrawCurve Points:p Tension:f",
+      "DrawClosedCurve Points:p Tension:f Mode:m", "DrawBezier X1:f Y1:f X2:f Y2:f X3:f Y3:f X4:f Y4:f",
+      "DrawBeziers Points:p Mode:m", "StartShape Mode:m", "MoveTo X:f Y:f", "LineTo X:f Y:f",
+      "CurveTo X1:f Y1:f X2:f Y2:f X3:f Y3:f", "ClosePath", "EndShape",
+      "DrawImage @image X:f Y:f Width:f Height:f TransparentColor:c Alpha:f" };
+
+    public override void Process(Canvas canvas)
+    {
+      Start("Canvas", canvas, "Width Height " + Box);
+      Canvas.Reader reader = new Canvas.Reader(canvas.Stream);
+      reader.Stream.Position = 0;
+      for (int instruction = reader.ReadByte(); instruction > 0; instruction = reader.ReadByte())
+      {
+        string[] form = CanvasForms[instruction].Split(' ');
+        Start(form[0]);
+        for (int i = 1; i < form.Length; i++)
+        {
+          string[] part = form[i].Split(':');
+          switch (part.Length == 1 ? part[0] : part[1])
+          {
+            case "@font":
+              Graphics.Font font = _report.Fonts[reader.ReadInt()];
+              Attribute("Name", font.Name);
+              Attribute("Size", font.Size);
+              Attribute("Style", FontValue(font, FontVariant.Normal).Substring(Join(font.Name, font.Size).Length).TrimStart(',', ' '));
+              FontSource("", font);
+              break;
+            case "@brush":
+              Graphics.Brush brush = _report.Brushes[reader.ReadInt()];
+              Attribute(brush is Graphics.SolidColorBrush ? "Color" : "Reference", brush);
+              break;
+            case "@pen": PenAttributes(_report.Pens[reader.ReadInt()]); break;
+            case "@image": ImageSource(_report.Images[reader.ReadInt()]); break;
+            case "f": Attribute(part[0], reader.ReadFloat()); break;
+            case "i": Attribute(part[0], reader.ReadInt()); break;
+            case "b": Attribute(part[0], reader.ReadBoolean()); break;
+            case "s": Attribute(part[0], reader.ReadString()); break;
+            case "p": Attribute(part[0], reader.ReadPoints()); break;
+            case "m": Attribute(part[0], (Graphics.PaintMode)reader.ReadByte()); break;
+            case "c": if (reader.ReadBoolean()) Attribute(part[0], reader.ReadColor()); break;
+          }
+        }
+        End();
+      }
+    }
+
+    public override void Exit(Canvas canvas) { End(); }
+
+    #endregion
+
     #region Shapes
 
     public override void Process(Label label)
