@@ -219,13 +219,13 @@ namespace Obmevel.Report.IO.XML
       throw new NotSupportedException("Report XML: no form for " + value.GetType().FullName);
     }
 
-    private string Id(object value, string prefix, Action add)
+    private string Id(object value, string prefix, Action<string> add)
     {
       string id;
       if (_ids.TryGetValue(value, out id)) return id;
       id = prefix + (_ids.Count + 1);
       _ids.Add(value, id);
-      add();
+      add(id);
       return id;
     }
 
@@ -273,11 +273,11 @@ namespace Obmevel.Report.IO.XML
 
     private string Resource(string kind, object value, bool deflate, Func<MemoryStream> data)
     {
-      return Id(value, kind.ToLowerInvariant(), delegate
+      return Id(value, kind.ToLowerInvariant(), delegate(string id)
       {
         MemoryStream stream = data();
         stream.Position = 0;
-        _resources.Add(new string[] { kind, kind.ToLowerInvariant() + (_ids.Count) });
+        _resources.Add(new string[] { kind, id });
         _data.Add(deflate ? new Compression.Flate.Deflater.Engine().Deflate(stream).ToArray() : stream.ToArray());
       });
     }
@@ -846,7 +846,8 @@ namespace Obmevel.Report.IO.XML
               Graphics.Font font = _report.Fonts[reader.ReadInt()];
               Attribute("Name", font.Name);
               Attribute("Size", font.Size);
-              Attribute("Style", FontValue(font, FontVariant.Normal).Substring(Join(font.Name, font.Size).Length).TrimStart(',', ' '));
+              string style = FontValue(font, FontVariant.Normal).Substring(Join(font.Name, font.Size).Length).TrimStart(',', ' ');
+              Attribute("Style", style.Length == 0 ? null : style);
               FontSource("", font);
               break;
             case "@brush":
