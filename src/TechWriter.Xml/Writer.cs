@@ -157,7 +157,7 @@ namespace Obmevel.Report.IO.XML
           foreach (string corner in new string[] { "TopLeft", "TopRight", "BottomLeft", "BottomRight" })
           {
             Corner c = (Corner)Get(borders.Corners, corner);
-            if (c != null && (c.Pen != null || c.Radius != 0)) Attribute(name + ".Corners." + corner, c.Pen == null ? Number(c.Radius) : Format(c.Pen) + ", " + Number(c.Radius));
+            if (c != null && c.Pen != null) Attribute(name + ".Corners." + corner, Join(c.Pen.Color, c.Pen.Width, c.Pen.Style, c.Radius));
           }
         return;
       }
@@ -720,7 +720,7 @@ namespace Obmevel.Report.IO.XML
 
     public override void Exit(Flow.Flow flow) { End(); }
 
-    public override void Process(Flow.Column column) { Start("Column", column, Frame); }
+    public override void Process(Flow.Column column) { Start("Column", column, "Width " + Frame); }
 
     public override void Exit(Flow.Column column) { End(); }
 

@@ -106,6 +106,9 @@ namespace TechWriter.Tests
       var group = section.AddGroup();
       group.AddText().AddContent("Group text");
       group.AddDummy();
+      group.Borders = new Borders(new Pen(new Color(0, 0, 255), 1), 4);
+      group.Borders.Top = new Border(new Pen(new Color(0, 255, 0), 2));
+      group.Spacings = new Spacings(1, 2, 3, 4);
       group.Background = new Background(new RadialGradientBrush(new Color(255, 255, 0), new Color(0, 255, 0), 0));
       section.AddChain().AddText().AddContent("Chain text");
       var band = section.AddBand();
