@@ -35,7 +35,7 @@ namespace Obmevel.Report.IO.XML
                 || properties.ContainsKey(category + "Glyph") || properties.ContainsKey(category + "Indent") || properties.ContainsKey(category + "OffsetX")
                 || properties.ContainsKey(category + "OffsetY"))
             {
-                List.BulletType type = (List.BulletType)Enum.Parse(typeof(List.BulletType), properties.GetValue(category + "Type", "BlackCircle"));
+                BulletType type = (BulletType)Enum.Parse(typeof(BulletType), properties.GetValue(category + "Type", "BlackCircle"));
                 Text.Style style = GetStyle(properties.GetValue(category + "Style", (string)null));
                 List.Bullets bullets = new List.Bullets(type, style);
                 bullets.Template = properties.GetValue(category + "Template", bullets.Template);
