@@ -487,14 +487,12 @@ namespace Obmevel.Report.IO.XML
     public override void Process(QuickTable.QuickTable table)
     {
       Start("QuickTable", table, "KeepSolid Stretch " + Box);
-      foreach (float width in table.Columns) Leaf("Column", width, null, "Width");
-    }
-
-    private void Leaf(string name, object value, object unused, string attribute)
-    {
-      Start(name);
-      Attribute(attribute, value);
-      End();
+      foreach (float width in table.Columns)
+      {
+        Start("Column");
+        Attribute("Width", width);
+        End();
+      }
     }
 
     public override void Exit(QuickTable.QuickTable table) { End(); }
