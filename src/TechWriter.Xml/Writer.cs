@@ -14,8 +14,8 @@ namespace Obmevel.Report.IO.XML
   // opens an element in Process and closes it in Exit. Attributes take the reader's compact forms
   // ("Spacings" = "left, right, top, bottom", pens as "color, width, style, cap, join, miter limit");
   // brushes other than solid colours and text styles go to the <Brushes> and <Styles> lists and are
-  // referred to by id; images, metafiles and embedded fonts go to <Resources>, base64 (fonts and
-  // metafiles deflated), as the reader loads them.
+  // referred to by id; images, metafiles and embedded fonts go to <Resources>, base64 (fonts,
+  // metafiles and attachments deflated), as the reader loads them.
   internal class Writer : Visitor
   {
     private Report _report;
@@ -64,11 +64,7 @@ namespace Obmevel.Report.IO.XML
       _writer.WriteRaw(brushes);
       _writer.WriteRaw(styles);
       Start("Bookmarks");
-      foreach (Bookmarks.Level level in ((Bookmarks.Bookmarks)_report.Bookmarks).Levels)
-      {
-        Start("Level", null, "Opened", level);
-        End();
-      }
+      foreach (Bookmarks.Level level in ((Bookmarks.Bookmarks)_report.Bookmarks).Levels) Leaf("Level", level, "Opened");
       End();
       _writer.WriteRaw(sections);
       End();
