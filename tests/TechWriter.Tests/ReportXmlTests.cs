@@ -46,7 +46,9 @@ namespace TechWriter.Tests
       report.Bookmarks.AddLevel(true);
       report.AttachFile(new MemoryStream(new byte[] { 1, 2, 3, 4 }), "data.bin", "application/octet-stream", "four bytes");
       ISection section = report.AddSection();
-      section.PageNumbering = new PageNumbering { Template = "-{0}-" };
+      section.PageNumbering = new PageNumbering { Template = "-{0}-", Format = PageNumberFormat.BigRoman };
+      section.PageSize = PageSizes.A4;
+      section.PageBorders = new Borders(new Pen(new Color(0, 0, 0)));
       section.LineNumbering = new Obmevel.Report.Section.LineNumbering();
       IHeader header = section.AddHeader();
       header.Height = 40;
@@ -91,6 +93,8 @@ namespace TechWriter.Tests
       text.LineNumbering = new Obmevel.Report.Text.LineNumbering();
       text.FirstLetter = new FirstLetter();
       text.Background = new Background(new TextureBrush(Dot(), 0, 1, 1, 0, 0));
+      text.Alignment = new TextAlignment(Alignment.Center, Alignment.Middle);
+      text.Indents = new Obmevel.Report.Text.Indents(5, 6, 7);
       section.AddQuickText("Quick text");
       section.AddQuickImage(Dot());
       section.AddQuickList().AddItem("Quick item");
@@ -99,9 +103,11 @@ namespace TechWriter.Tests
       quickTable.Header.AddCell("Quick head");
       var quickRow = quickTable.AddRow();
       quickRow.AddCell("Quick cell"); quickRow.AddCell(Dot()); quickRow.AddCell().AddQuickText("Quick container cell");
-      section.AddImage(Dot());
+      var image = section.AddImage(Dot());
+      image.Alpha = 0.5f;
+      image.Height = new RelativeHeight(20, 5, 50);
       if (metafile) section.AddMetafile(Wmf());
-      section.AddRule();
+      section.AddRule().Pen = new Pen(new Color(1, 2, 3), 3, DashStyle.Dash);
       section.AddGap();
       var group = section.AddGroup();
       group.AddText().AddContent("Group text");
@@ -183,6 +189,9 @@ namespace TechWriter.Tests
         "ContainerCell Text Image Metafile Rule Gap Group Dummy Chain Band Table Grid Flow ColumnBreak RowBreak List Tree Site Canvas Rotator " +
         "Container Condition Stretcher PageBreak TOC Index Label Line Polyline Polygon Rectangle Ellipse Arc Pie Path").Split(' '))
         Assert.Matches("<" + kind + "[ >]", xml);
+      foreach (string value in new[] { "Alpha=\"0.5\"", "Height=\"20% [5, 50]\"", "Style=\"Dash\"", "Format=\"BigRoman\"", "PageSize=\"595, 842\"",
+        "Alignment=\"Center, Middle\" Indents=\"5, 6, 7\"", "Borders.Corners.TopLeft=\"#0000FF, 1, Solid, 4\"", "Type=\"RadialGradient\"" })
+        Assert.Contains(value, xml);
     }
 
     [Fact]
@@ -193,7 +202,7 @@ namespace TechWriter.Tests
       string text = PdfText(report);
       Assert.Equal(text, PdfText(loaded));
       foreach (string line in new[] { "Header text", "Label text", "bold and italic linked", "Quick cell", "Band footer",
-        "Grid A", "Canvas text", "Condition text", "Segment footer", "Page panel text", "Stationery text", "-2-" })
+        "Grid A", "Canvas text", "Condition text", "Segment footer", "Page panel text", "Stationery text", "-II-" })
         Assert.Contains(line, text);
     }
 
