@@ -412,15 +412,12 @@ namespace Obmevel.Report.IO.XML
     public override void Exit(Section.Section section) { End(); }
 
     public override void Process(Section.Header header) { Start("Header", header, "Height Repeat"); }
-
     public override void Exit(Section.Header header) { End(); }
 
     public override void Process(Section.Footer footer) { Start("Footer", footer, "Height Repeat"); }
-
     public override void Exit(Section.Footer footer) { End(); }
 
     public override void Process(Section.Stationery stationery) { Start("Stationery", stationery, "Repeat"); }
-
     public override void Exit(Section.Stationery stationery) { End(); }
 
     public override void Process(Section.Decoration decoration)
@@ -432,19 +429,15 @@ namespace Obmevel.Report.IO.XML
     public override void Exit(Section.Decoration decoration) { End(); }
 
     public override void Process(Section.Page page) { Start("Page", page, "Blank Width Height " + Box); }
-
     public override void Exit(Section.Page page) { End(); }
 
     public override void Process(Segment.Segment segment) { Start("Segment", segment, "Stretch " + Frame); }
-
     public override void Exit(Segment.Segment segment) { End(); }
 
     public override void Process(Segment.Header header) { Start("Header", header, "Layout Repeat Height " + Frame); }
-
     public override void Exit(Segment.Header header) { End(); }
 
     public override void Process(Segment.Footer footer) { Start("Footer", footer, "Layout Repeat Height " + Frame); }
-
     public override void Exit(Segment.Footer footer) { End(); }
 
     #endregion
@@ -477,7 +470,6 @@ namespace Obmevel.Report.IO.XML
     public override void Exit(QuickList.QuickList list) { End(); }
 
     public override void Process(QuickList.Item item) { Start("Item", item, "Content KeepSolid KeepWithNext"); }
-
     public override void Exit(QuickList.Item item) { End(); }
 
     public override void Process(QuickTable.QuickTable table)
@@ -494,19 +486,15 @@ namespace Obmevel.Report.IO.XML
     public override void Exit(QuickTable.QuickTable table) { End(); }
 
     public override void Process(QuickTable.Header header) { Start("Header", header, "Repeat Height"); }
-
     public override void Exit(QuickTable.Header header) { End(); }
 
     public override void Process(QuickTable.Footer footer) { Start("Footer", footer, "Repeat Height"); }
-
     public override void Exit(QuickTable.Footer footer) { End(); }
 
     public override void Process(QuickTable.Divider divider) { Start("Divider", divider, "Inner Height"); }
-
     public override void Exit(QuickTable.Divider divider) { End(); }
 
     public override void Process(QuickTable.Row row) { Start("Row", row, "KeepSolid KeepWithNext Height"); }
-
     public override void Exit(QuickTable.Row row) { End(); }
 
     public override void Process(QuickTable.TextCell cell)
@@ -527,7 +515,6 @@ namespace Obmevel.Report.IO.XML
     public override void Exit(QuickTable.ImageCell cell) { End(); }
 
     public override void Process(QuickTable.ContainerCell cell) { Start("ContainerCell", cell, "ColSpan " + Frame); }
-
     public override void Exit(QuickTable.ContainerCell cell) { End(); }
 
     #endregion
@@ -631,99 +618,75 @@ namespace Obmevel.Report.IO.XML
     public override void Exit(Rule rule) { End(); }
 
     public override void Process(Gap gap) { Start("Gap", gap, "Height"); }
-
     public override void Exit(Gap gap) { End(); }
 
     public override void Process(Group group) { Start("Group", group, "Layout Width Height KeepSolid " + Frame); }
-
     public override void Exit(Group group) { End(); }
 
     public override void Process(Chain chain) { Start("Chain", chain, null); }
-
     public override void Exit(Chain chain) { End(); }
 
     public override void Process(Band.Band band) { Start("Band", band, "Width Height KeepSolid Stretch " + Frame); }
-
     public override void Exit(Band.Band band) { End(); }
 
     public override void Process(Band.Header header) { Start("Header", header, "Layout Repeat Height " + Frame); }
-
     public override void Exit(Band.Header header) { End(); }
 
     public override void Process(Band.Footer footer) { Start("Footer", footer, "Layout Repeat Height " + Frame); }
-
     public override void Exit(Band.Footer footer) { End(); }
 
     public override void Process(Band.Divider divider) { Start("Divider", divider, "Layout Inner Height " + Frame); }
-
     public override void Exit(Band.Divider divider) { End(); }
 
     public override void Process(Table.Table table) { Start("Table", table, "Width Height KeepSolid Stretch " + Box); }
-
     public override void Exit(Table.Table table) { End(); }
 
     public override void Process(Table.Header header) { Start("Header", header, "Repeat Height Spacings"); }
-
     public override void Exit(Table.Header header) { End(); }
 
     public override void Process(Table.Footer footer) { Start("Footer", footer, "Repeat Height Spacings"); }
-
     public override void Exit(Table.Footer footer) { End(); }
 
     public override void Process(Table.Divider divider) { Start("Divider", divider, "Inner Height Spacings"); }
-
     public override void Exit(Table.Divider divider) { End(); }
 
     public override void Process(Table.Row row) { Start("Row", row, "KeepSolid KeepWithNext Height Spacings"); }
-
     public override void Exit(Table.Row row) { End(); }
 
     public override void Process(Table.Cell cell) { Start("Cell", cell, "Width Height " + Frame); }
-
     public override void Exit(Table.Cell cell) { End(); }
 
     public override void Process(Grid.Grid grid) { Start("Grid", grid, "Width Height KeepSolid Stretch " + Box); }
-
     public override void Exit(Grid.Grid grid) { End(); }
 
     public override void Process(Grid.Column column) { Start("Column", column, "Width Spacings"); }
-
     public override void Exit(Grid.Column column) { End(); }
 
     public override void Process(Grid.Header header) { Start("Header", header, "Repeat Height Spacings"); }
-
     public override void Exit(Grid.Header header) { End(); }
 
     public override void Process(Grid.Footer footer) { Start("Footer", footer, "Repeat Height Spacings"); }
-
     public override void Exit(Grid.Footer footer) { End(); }
 
     public override void Process(Grid.Divider divider) { Start("Divider", divider, "Inner Height Spacings"); }
-
     public override void Exit(Grid.Divider divider) { End(); }
 
     public override void Process(Grid.Row row) { Start("Row", row, "KeepSolid KeepWithNext Height Spacings"); }
-
     public override void Exit(Grid.Row row) { End(); }
 
     public override void Process(Grid.Cell cell) { Start("Cell", cell, "ColSpan RowSpan Height Alignment Borders Paddings Background"); }
-
     public override void Exit(Grid.Cell cell) { End(); }
 
     public override void Process(Flow.Flow flow) { Start("Flow", flow, "Width Height KeepSolid " + Frame); }
-
     public override void Exit(Flow.Flow flow) { End(); }
 
     public override void Process(Flow.Column column) { Start("Column", column, "Width " + Frame); }
-
     public override void Exit(Flow.Column column) { End(); }
 
     public override void Process(Flow.ColumnBreak columnBreak) { Start("ColumnBreak"); }
-
     public override void Exit(Flow.ColumnBreak columnBreak) { End(); }
 
     public override void Process(Flow.RowBreak rowBreak) { Start("RowBreak"); }
-
     public override void Exit(Flow.RowBreak rowBreak) { End(); }
 
     public override void Process(List.List list)
@@ -735,31 +698,24 @@ namespace Obmevel.Report.IO.XML
     public override void Exit(List.List list) { End(); }
 
     public override void Process(List.Item item) { Start("Item", item, "KeepSolid KeepWithNext"); }
-
     public override void Exit(List.Item item) { End(); }
 
     public override void Process(Tree.Tree tree) { Start("Tree", tree, "Width Height KeepSolid " + Box); }
-
     public override void Exit(Tree.Tree tree) { End(); }
 
     public override void Process(Tree.Node node) { Start("Node", node, "Indent Interval KeepSolid Lines"); }
-
     public override void Exit(Tree.Node node) { End(); }
 
     public override void Process(Tree.Caption caption) { Start("Caption", caption, "Layout KeepSolid Width Height " + Frame); }
-
     public override void Exit(Tree.Caption caption) { End(); }
 
     public override void Process(Site site) { Start("Site", site, "Width Height " + Box); }
-
     public override void Exit(Site site) { End(); }
 
     public override void Process(Rotator rotator) { Start("Rotator", rotator, "Width Height Backward " + Frame); }
-
     public override void Exit(Rotator rotator) { End(); }
 
     public override void Process(Container container) { Start("Container", container, "Name Width Height " + Frame); }
-
     public override void Exit(Container container) { End(); }
 
     public override void Process(Condition condition)
@@ -771,15 +727,12 @@ namespace Obmevel.Report.IO.XML
     public override void Exit(Condition condition) { End(); }
 
     public override void Process(Stretcher stretcher) { Start("Stretcher", stretcher, "Clearance"); }
-
     public override void Exit(Stretcher stretcher) { End(); }
 
     public override void Process(Dummy dummy) { Start("Dummy"); }
-
     public override void Exit(Dummy dummy) { End(); }
 
     public override void Process(PageBreak pageBreak) { Start("PageBreak"); }
-
     public override void Exit(PageBreak pageBreak) { End(); }
 
     public override void Process(TOC.TOC toc)
@@ -877,31 +830,24 @@ namespace Obmevel.Report.IO.XML
     public override void Exit(Label label) { End(); }
 
     public override void Process(Line line) { Start("Line", line, "X1 Y1 X2 Y2 Pen"); }
-
     public override void Exit(Line line) { End(); }
 
     public override void Process(Polyline polyline) { Start("Polyline", polyline, "Points Pen"); }
-
     public override void Exit(Polyline polyline) { End(); }
 
     public override void Process(Polygon polygon) { Start("Polygon", polygon, "Points Pen Brush"); }
-
     public override void Exit(Polygon polygon) { End(); }
 
     public override void Process(Shapes.Rectangle rectangle) { Start("Rectangle", rectangle, "X Y Width Height Radius Angle Pen Brush"); }
-
     public override void Exit(Shapes.Rectangle rectangle) { End(); }
 
     public override void Process(Ellipse ellipse) { Start("Ellipse", ellipse, "X Y Width Height Angle Pen Brush"); }
-
     public override void Exit(Ellipse ellipse) { End(); }
 
     public override void Process(Arc arc) { Start("Arc", arc, "X Y Width Height StartAngle EndAngle Angle Pen"); }
-
     public override void Exit(Arc arc) { End(); }
 
     public override void Process(Pie pie) { Start("Pie", pie, "X Y Width Height StartAngle EndAngle Angle Pen Brush"); }
-
     public override void Exit(Pie pie) { End(); }
 
     public override void Process(Shapes.Path path)
