@@ -5,7 +5,6 @@ using System.Drawing.Imaging;
 
 using System.Xml;
 using System.Collections.Generic;
-using System.Windows.Forms;
 
 using Obmevel.Graphics;
 using Obmevel.Utils;
