@@ -92,7 +92,8 @@ namespace Jaltetor.TechWriter.Common
             pageNumber.Alignment = TextAlignment.Right;
             pageNumber.AddPageNumber(PageNumberFormat.Decimal, mNormal);
 
-            if ((license.LicenseType == LicenseType.Trial) || (license.LicenseType == LicenseType.Beta))
+            bool trial = (license.LicenseType == LicenseType.Trial) || (license.LicenseType == LicenseType.Beta);
+            if (trial)
             {
                 IDecoration watermark = section.AddDecoration();
                 watermark.Rear = true;
@@ -108,11 +109,14 @@ namespace Jaltetor.TechWriter.Common
                 watermark.AddImage(new Image(flat), 156, 321);
             }
 
-            // the title page and the contents
+            // the title page (with the trial notice) and the contents
             section.AddGap().SetHeight("200");
             IText titleText = section.AddText();
             titleText.Alignment = TextAlignment.Right;
             titleText.AddContent(report.Info.Title, mTitle);
+            if (trial)
+                AddText(section, mNormal).AddContent("This document was created with the trial version of TechWriter.  " +
+                    "This notice is removed once a valid license is purchased.  Visit www.vendor.example for purchase options.", mNormal);
             section.AddPageBreak();
             AddText(section, mHeadings[1]).AddContent(textMap == null ? "Table of Contents" : textMap["ReferenceTableOfContents"], mHeadings[1]);
             Obmevel.Report.TOC.ITOC toc = section.AddTOC();
@@ -120,7 +124,7 @@ namespace Jaltetor.TechWriter.Common
             {
                 Obmevel.Report.TOC.ILevel tocLevel = toc.AddLevel();
                 tocLevel.Style = mNormal;
-                tocLevel.Indents = new Obmevel.Report.Indents(level * 12, 0, 0, 0);
+                tocLevel.Indents = new Obmevel.Report.Indents(level * 12, 18, 0, 0);
                 tocLevel.Leader = LeaderFormat.Dots;
             }
 
