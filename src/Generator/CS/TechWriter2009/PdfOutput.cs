@@ -3,6 +3,7 @@ namespace Jaltetor.TechWriter.Common
     using System;
     using System.Collections.Generic;
     using System.IO;
+    using System.Text.RegularExpressions;
     using System.Xml;
     using Obmevel.Graphics;
     using Obmevel.Report;
@@ -131,8 +132,6 @@ namespace Jaltetor.TechWriter.Common
             XmlNode preface = book.SelectSingleNode("d:book/d:preface", mNsMgr);
             if (preface != null)
                 RenderTopic(section, preface, 0);
-            foreach (XmlNode chapter in book.SelectNodes("d:book/d:chapter", mNsMgr))
-                RenderTopic(section, chapter, 0);
             foreach (XmlNode part in book.SelectNodes("d:book/d:part", mNsMgr))
                 RenderPart(section, part, 0);
 
@@ -210,7 +209,7 @@ namespace Jaltetor.TechWriter.Common
                         {
                             if (i > 0)
                                 listing.AddLineBreak();
-                            listing.AddContent(lines[i].Replace(' ', '\u00A0'), mCode);
+                            listing.AddContent(Regex.Replace(lines[i], "^ | (?= )", "\u00A0"), mCode); // keeps the indents and runs of spaces
                         }
                         break;
                     case "itemizedlist":
