@@ -193,6 +193,8 @@ namespace Jaltetor.TechWriter.Database
     {
       this.mTables = new List<DatabaseTable>();
       this.mViews = new List<DatabaseView>();
+      this.mProcedures = new List<DatabaseProcedure>();
+      this.mFunctions = new List<DatabaseProcedure>();
       this.mDescription = new DocBookFragment();
     }
 
@@ -1644,6 +1646,7 @@ namespace Jaltetor.TechWriter.Database
 
       if (newItem.ReturnValue != null)
       {
+        newItem.ReturnValue = item.ReturnValue.Clone() as DatabaseParameter;
         annotation = new Annotation(ParameterItems, string.Empty,
             itemType, newItem.Name, AnnotationType.Description);
         newItem.ReturnValue.Description = Annotation.GetXml(annotationMap, 
