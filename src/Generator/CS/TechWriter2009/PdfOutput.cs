@@ -161,7 +161,7 @@ namespace Jaltetor.TechWriter.Common
         }
 
         /// <summary>
-        /// A topic on a new page: its heading (a target for the links to it), its blocks, then its sections.
+        /// A topic on a new page: its heading (a target for the links to it), then its blocks.
         /// </summary>
         private void RenderTopic(ISection section, XmlNode topic, int depth)
         {
@@ -180,9 +180,6 @@ namespace Jaltetor.TechWriter.Common
                     heading.AddTarget(id.Value);
             }
             RenderBlocks(section, topic.SelectNodes("*", mNsMgr));
-
-            foreach (XmlNode part in topic.SelectNodes("d:section | d:refentry", mNsMgr))
-                RenderTopic(section, part, depth + 1);
         }
 
         /// <summary>
