@@ -24,6 +24,9 @@ namespace Obmevel.Report
     Background Background { get; set; }
     void SetBackground(string value);
 
+    /// <summary>A System.Drawing.Graphics whose drawing (in points) goes onto the canvas.</summary>
+    System.Drawing.Graphics CreateGraphics();
+
   } // Interface ICanvas
 
 } // Namespace Obmevel.Report

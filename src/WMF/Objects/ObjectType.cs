@@ -5,6 +5,7 @@ namespace Obmevel.WMF
     Default,
     Brush,
     Font,
-    Image
+    Image,
+    Pen
   }
 }
