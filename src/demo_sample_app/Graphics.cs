@@ -149,8 +149,10 @@ namespace Obmevel.Graphics
 					_font = value;
 					if (_font != null)
 					{
+						// In world units (points here): Mono's libgdiplus draws a font sized in points too big on a printer
 						_nativeFont = _font.ToNative();
-						_fontSize = _nativeFont.SizeInPoints;
+						_nativeFont = new System.Drawing.Font(_nativeFont.FontFamily, _nativeFont.SizeInPoints, _nativeFont.Style, System.Drawing.GraphicsUnit.World);
+						_fontSize = _nativeFont.Size;
 
 						int fontAscent = _nativeFont.FontFamily.GetCellAscent(_nativeFont.Style);
 						int fontDescent = _nativeFont.FontFamily.GetCellDescent(_nativeFont.Style);

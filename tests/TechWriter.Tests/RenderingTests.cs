@@ -1,0 +1,184 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Obmevel.Report;
+using Obmevel.Report.Section;
+using Xunit;
+
+namespace TechWriter.Tests
+{
+  /// <summary>
+  /// Metafiles, canvas drawing, the GDI+ renderer and printing (issue 12): what is drawn is read back from
+  /// the PDF (pdftotext, pdftoppm) or from the bitmap or the printed file.
+  /// </summary>
+  public class RenderingTests
+  {
+    static string Tool(string program, params string[] args)
+    {
+      var run = Run.ToEnd(Run.Start(program, args), 120);
+      Assert.True(run.Item1 == 0, program + ": " + run.Item3);
+      return run.Item2;
+    }
+
+    static string Publish(Report report)
+    {
+      string pdf = Path.Combine(Path.GetTempPath(), "Rendering-" + Guid.NewGuid() + ".pdf");
+      report.Publish(pdf, FileFormat.PDF);
+      return pdf;
+    }
+
+    // Bounds (x, y, right, bottom) of the pixels of a page, rendered at 72 dpi, that match.
+    static Rectangle Ink(Bitmap page, Func<Color, bool> match)
+    {
+      var at = Enumerable.Range(0, page.Width * page.Height).Where(i => match(page.GetPixel(i % page.Width, i / page.Width))).ToList();
+      if (at.Count == 0) return Rectangle.Empty;
+      return Rectangle.FromLTRB(at.Min(i => i % page.Width), at.Min(i => i / page.Width), at.Max(i => i % page.Width) + 1, at.Max(i => i / page.Width) + 1);
+    }
+
+    static Bitmap Render(string pdf)
+    {
+      Tool("pdftoppm", "-r", "72", "-f", "1", "-l", "1", "-png", pdf, pdf);
+      return new Bitmap(Directory.GetFiles(Path.GetDirectoryName(pdf), Path.GetFileName(pdf) + "-*1.png").Single());
+    }
+
+    // xMin, yMin, xMax, yMax (points) of a word on the first page.
+    static float[] Word(string pdf, string word)
+    {
+      var m = Regex.Match(Tool("pdftotext", "-bbox", "-f", "1", "-l", "1", pdf, "-"), "<word xMin=\"([\\d.]+)\" yMin=\"([\\d.]+)\" xMax=\"([\\d.]+)\" yMax=\"([\\d.]+)\">" + word + "<");
+      Assert.True(m.Success, word);
+      return Enumerable.Range(1, 4).Select(i => float.Parse(m.Groups[i].Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+    }
+
+    static bool Red(Color c) { return c.R > 200 && c.G < 60 && c.B < 60; }
+    static bool Blue(Color c) { return c.R < 60 && c.G < 60 && c.B > 200; }
+    static bool Green(Color c) { return c.R < 60 && c.G > 200 && c.B < 60; }
+
+    // A placeable WMF of 2 x 1 inch (1440 units an inch); each record is its function and parameters, in words.
+    static MemoryStream Wmf(params short[][] records)
+    {
+      var stream = new MemoryStream();
+      var w = new BinaryWriter(stream);
+      short[] header = { unchecked((short)0xCDD7), unchecked((short)0x9AC6), 0, 0, 0, 2880, 1440, 1440, 0, 0 };
+      foreach (short v in header) w.Write(v);
+      w.Write(header.Aggregate((a, b) => (short)(a ^ b)));
+      w.Write((short)1); w.Write((short)9); w.Write((short)0x300);
+      w.Write(9 + records.Sum(r => r.Length + 2) + 3); w.Write((short)4); w.Write(records.Max(r => r.Length + 2)); w.Write((short)0);
+      foreach (short[] r in records) { w.Write(r.Length + 2); foreach (short v in r) w.Write(v); }
+      w.Write(3); w.Write((short)0);
+      return stream;
+    }
+
+    // Text bytes as words, zero-padded to n bytes.
+    static short[] Bytes(string text, int n)
+    {
+      byte[] b = System.Text.Encoding.ASCII.GetBytes(text.PadRight(n, '\0'));
+      return Enumerable.Range(0, n / 2).Select(i => (short)(b[2 * i] | b[2 * i + 1] << 8)).ToArray();
+    }
+
+    // Records in a window of 2000 x 1000 units (anisotropic): a red square without outline, a blue line
+    // of a thick pen, a bold text on its baseline.
+    [Fact]
+    public void MetafileRecordsAreDrawnIntoThePdf()
+    {
+      var wmf = Wmf(
+        new short[] { 0x0103, 8 }, new short[] { 0x020B, 0, 0 }, new short[] { 0x020C, 1000, 2000 },
+        new short[] { 0x02FC, 0, 0x00FF, 0, 0 }, new short[] { 0x012D, 0 },
+        new short[] { 0x02FA, 5, 0, 0, 0, 0 }, new short[] { 0x012D, 1 },
+        new short[] { 0x041B, 900, 900, 100, 100 },
+        new short[] { 0x02FA, 0, 40, 0, 0, 0x00FF }, new short[] { 0x012D, 2 },
+        new short[] { 0x0214, 950, 1000 }, new short[] { 0x0213, 950, 1900 },
+        new short[] { 0x02FB, -200, 0, 0, 0, 700, 0, 0, 0, 0 }.Concat(Bytes("DejaVu Sans", 32)).ToArray(), new short[] { 0x012D, 3 },
+        new short[] { 0x012E, 24 }, new[] { (short)0x0521, (short)11 }.Concat(Bytes("WMF drawing", 12)).Concat(new short[] { 500, 1000 }).ToArray());
+      var report = new Report();
+      report.AddSection().AddMetafile(new Obmevel.Graphics.Metafile(wmf));
+      string pdf = Publish(report);
+
+      Assert.Contains("WMF drawing", Tool("pdftotext", pdf, "-"));
+      Assert.Matches("DejaVuSans-Bold", Tool("pdffonts", pdf));
+      float[] text = Word(pdf, "WMF");
+      using (var page = Render(pdf))
+      {
+        Rectangle red = Ink(page, Red), blue = Ink(page, Blue);
+        Assert.InRange(red.Width, 56, 60); // 800 of 2000 units of 2 inches
+        Assert.InRange(red.Height, 56, 60); // 800 of 1000 units of 1 inch
+        Assert.InRange(blue.Left - red.Left, 63, 67);
+        Assert.InRange(blue.Width, 64, 70);
+        Assert.InRange(blue.Height, 2, 5);
+        Assert.InRange(text[0] - red.Left, 63, 67);
+      }
+    }
+
+    // System.Drawing calls on the canvas's Graphics, moved by a transformation, land in the PDF.
+    [Fact]
+    public void CanvasGraphicsDrawsIntoThePdf()
+    {
+      var report = new Report();
+      ICanvas canvas = report.AddSection().AddCanvas();
+      canvas.Width = new FixedWidth(300);
+      canvas.Height = new FixedHeight(100);
+      using (System.Drawing.Graphics g = canvas.CreateGraphics())
+      {
+        g.TranslateTransform(40, 10);
+        g.FillEllipse(Brushes.Lime, 0, 0, 60, 40);
+        g.DrawString("Canvas drawing", new System.Drawing.Font("DejaVu Sans", 12), Brushes.Black, 0, 50);
+      }
+      string pdf = Publish(report);
+
+      float[] text = Word(pdf, "Canvas");
+      using (var page = Render(pdf))
+      {
+        Rectangle green = Ink(page, Green);
+        Assert.InRange(green.Width, 59, 61);
+        Assert.InRange(green.Height, 39, 41);
+        Assert.InRange(text[0] - green.Left, -1, 1);
+        Assert.InRange(text[1] - green.Top, 48, 53);
+      }
+    }
+
+    // A generated page drawn through the GDI+ renderer has ink where the PDF has its text, and none below.
+    [Fact]
+    public void GeneratedPageRendersThroughGdiPlus()
+    {
+      var report = new Report();
+      report.AddSection().AddText().AddContent("Rendered through GDI+");
+      Obmevel.Report.Projection.IPage page = report.Generate()[0];
+      float[] word = Word(Publish(report), "Rendered");
+
+      using (var bitmap = new Bitmap((int)page.Width, (int)page.Height))
+      {
+        bitmap.SetResolution(72, 72);
+        using (var g = System.Drawing.Graphics.FromImage(bitmap))
+          page.Draw(new Obmevel.Graphics.Graphics(g));
+        Rectangle ink = Ink(bitmap, c => c.GetBrightness() < 0.5f);
+        Assert.InRange(ink.Left, word[0] - 2, word[0] + 2);
+        Assert.InRange(ink.Top, word[1] - 2, word[3]);
+        Assert.InRange(ink.Bottom, word[1], word[3] + 2);
+      }
+    }
+
+    // Report.Print to the CUPS PDF printer (.ci/run sets it up): both pages come out in the printed file.
+    [Fact]
+    public void ReportPrintsBothPages()
+    {
+      var report = new Report();
+      ISection section = report.AddSection();
+      section.AddText().AddContent("Printed page one");
+      section.AddPageBreak();
+      section.AddText().AddContent("Printed page two");
+      string dir = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+      var before = Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0];
+      report.Print("PDF");
+
+      string printed = null;
+      for (var end = DateTime.Now.AddSeconds(60); printed == null && DateTime.Now < end; Thread.Sleep(500))
+        printed = (Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0]).Except(before)
+          .FirstOrDefault(f => Run.ToEnd(Run.Start("pdfinfo", f), 30).Item1 == 0);
+      Assert.True(printed != null, "no file printed in " + dir);
+      Assert.Contains("Pages:           2", Tool("pdfinfo", printed));
+      Assert.Matches(@"Printed page one\s*\f\s*Printed page two", Tool("pdftotext", printed, "-"));
+    }
+  }
+}
