@@ -14,15 +14,15 @@ namespace Obmevel.Utils
 		static TextEncoding()
 		{
 			_encodings = new Dictionary<byte, TextEncoding>();
-			_encodings.Add(0, new TextEncoding(0));
-			_encodings.Add(162, new TextEncoding(1253));
-			_encodings.Add(163, new TextEncoding(1254));
-			_encodings.Add(178, new TextEncoding(862));
-			_encodings.Add(179, new TextEncoding(710));
+			_encodings.Add(0, new TextEncoding(1252));
+			_encodings.Add(161, new TextEncoding(1253));
+			_encodings.Add(162, new TextEncoding(1254));
+			_encodings.Add(177, new TextEncoding(1255));
+			_encodings.Add(178, new TextEncoding(1256));
 			_encodings.Add(186, new TextEncoding(1257));
 			_encodings.Add(204, new TextEncoding(1251));
-			_encodings.Add(238, new TextEncoding(1252));
-			_encodings.Add(254, new TextEncoding(437));
+			_encodings.Add(238, new TextEncoding(1250));
+			_encodings.Add(255, new TextEncoding(437));
 		}
 
 		public TextEncoding(int codePage)

@@ -60,7 +60,7 @@ namespace Obmevel.WMF
       if (graphics == null)
         throw new ArgumentNullException("graphics");
 
-      Size size = GetSize();
+      GetSize(); // a placeable metafile
       _reader = new Reader(_stream);
       _stream.Position = 6;
       short left = _reader.ReadShort();

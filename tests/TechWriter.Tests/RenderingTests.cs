@@ -71,15 +71,15 @@ namespace TechWriter.Tests
       return stream;
     }
 
-    // Text bytes as words, zero-padded to n bytes.
+    // Windows-1252 text as words, zero-padded to n bytes.
     static short[] Bytes(string text, int n)
     {
-      byte[] b = System.Text.Encoding.ASCII.GetBytes(text.PadRight(n, '\0'));
+      byte[] b = System.Text.Encoding.GetEncoding(1252).GetBytes(text.PadRight(n, '\0'));
       return Enumerable.Range(0, n / 2).Select(i => (short)(b[2 * i] | b[2 * i + 1] << 8)).ToArray();
     }
 
     // Records in a window of 2000 x 1000 units (anisotropic): a red square without outline, a blue line
-    // of a thick pen, a bold text on its baseline.
+    // of a thick pen, a bold text (Windows-1252) on its baseline.
     [Fact]
     public void MetafileRecordsAreDrawnIntoThePdf()
     {
@@ -91,12 +91,12 @@ namespace TechWriter.Tests
         new short[] { 0x02FA, 0, 40, 0, 0, 0x00FF }, new short[] { 0x012D, 2 },
         new short[] { 0x0214, 950, 1000 }, new short[] { 0x0213, 950, 1900 },
         new short[] { 0x02FB, -200, 0, 0, 0, 700, 0, 0, 0, 0 }.Concat(Bytes("DejaVu Sans", 32)).ToArray(), new short[] { 0x012D, 3 },
-        new short[] { 0x012E, 24 }, new[] { (short)0x0521, (short)11 }.Concat(Bytes("WMF drawing", 12)).Concat(new short[] { 500, 1000 }).ToArray());
+        new short[] { 0x012E, 24 }, new[] { (short)0x0521, (short)10 }.Concat(Bytes("WMF façade", 10)).Concat(new short[] { 500, 1000 }).ToArray());
       var report = new Report();
       report.AddSection().AddMetafile(new Obmevel.Graphics.Metafile(wmf));
       string pdf = Publish(report);
 
-      Assert.Contains("WMF drawing", Tool("pdftotext", pdf, "-"));
+      Assert.Contains("WMF façade", Tool("pdftotext", pdf, "-")); // charset 0: Windows-1252
       Assert.Matches("DejaVuSans-Bold", Tool("pdffonts", pdf));
       float[] text = Word(pdf, "WMF");
       using (var page = Render(pdf))
@@ -133,6 +133,8 @@ namespace TechWriter.Tests
         Rectangle green = Ink(page, Green);
         Assert.InRange(green.Width, 59, 61);
         Assert.InRange(green.Height, 39, 41);
+        Assert.InRange(green.Left, 39, 41); // the canvas starts at the page's corner
+        Assert.InRange(green.Top, 9, 11);
         Assert.InRange(text[0] - green.Left, -1, 1);
         Assert.InRange(text[1] - green.Top, 48, 53);
       }
