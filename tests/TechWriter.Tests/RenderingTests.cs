@@ -111,7 +111,7 @@ namespace TechWriter.Tests
       }
     }
 
-    // System.Drawing calls on the canvas's Graphics, moved by a transformation, land in the PDF.
+    // System.Drawing calls on the canvas's Graphics, moved by a transformation, land in the PDF (the text centred).
     [Fact]
     public void CanvasGraphicsDrawsIntoThePdf()
     {
@@ -123,11 +123,12 @@ namespace TechWriter.Tests
       {
         g.TranslateTransform(40, 10);
         g.FillEllipse(Brushes.Lime, 0, 0, 60, 40);
-        g.DrawString("Canvas drawing", new System.Drawing.Font("DejaVu Sans", 12), Brushes.Black, 0, 50);
+        g.DrawString("Canvas drawing", new System.Drawing.Font("DejaVu Sans", 12), Brushes.Black, new RectangleF(0, 50, 200, 20),
+          new StringFormat { Alignment = StringAlignment.Center });
       }
       string pdf = Publish(report);
 
-      float[] text = Word(pdf, "Canvas");
+      float[] text = Word(pdf, "Canvas"), end = Word(pdf, "drawing");
       using (var page = Render(pdf))
       {
         Rectangle green = Ink(page, Green);
@@ -135,7 +136,7 @@ namespace TechWriter.Tests
         Assert.InRange(green.Height, 39, 41);
         Assert.InRange(green.Left, 39, 41); // the canvas starts at the page's corner
         Assert.InRange(green.Top, 9, 11);
-        Assert.InRange(text[0] - green.Left, -1, 1);
+        Assert.InRange((text[0] + end[2]) / 2 - green.Left, 99, 101); // centred in 200 points
         Assert.InRange(text[1] - green.Top, 48, 53);
       }
     }

@@ -111,10 +111,17 @@ namespace Obmevel.Graphics
       {
         _graphics.Font = Converted(args[1]) as Font;
         _graphics.Brush = Converted(args[2]) as Brush;
+        string[] lines = ((string)args[0]).Replace("\r", "").Split('\n');
+        System.Drawing.StringFormat format = args[args.Length - 1] as System.Drawing.StringFormat;
         float y = f[1];
-        foreach (string line in ((string)args[0]).Split('\n'))
+        if (f.Count == 4 && format != null) // in a layout rectangle, aligned
+          y += (f[3] - lines.Length * _graphics.FontMetrics.Height) * (int)format.LineAlignment / 2;
+        foreach (string line in lines)
         {
-          _graphics.DrawString(f[0], y, line.TrimEnd('\r'));
+          float x = f[0];
+          if (f.Count == 4 && format != null)
+            x += (f[2] - _graphics.StringWidth(line)) * (int)format.Alignment / 2;
+          _graphics.DrawString(x, y, line);
           y += _graphics.FontMetrics.Height;
         }
         return true;
