@@ -24,7 +24,7 @@ namespace Obmevel.WMF
     private float _posY;
 
     // Map mode, window and viewport (logical and device units)
-    private short _mapMode = 1; // MM_TEXT
+    private short _mapMode = 8; // MM_ANISOTROPIC, as a placeable metafile is played: its window fills the frame
     private float _windowOrgX, _windowOrgY, _windowExtX, _windowExtY;
     private float _viewportOrgX, _viewportOrgY, _viewportExtX, _viewportExtY;
 
