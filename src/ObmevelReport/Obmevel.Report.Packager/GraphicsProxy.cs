@@ -55,6 +55,13 @@ namespace Obmevel.Graphics
         }
         else if (!Draw(call.MethodName, args))
         {
+          // Measured in world units (points here): Mono's libgdiplus measures a font sized in points too big
+          for (int i = 0; i < args.Length; i++)
+          {
+            System.Drawing.Font font = args[i] as System.Drawing.Font;
+            if (font != null && font.Unit == System.Drawing.GraphicsUnit.Point)
+              args[i] = new System.Drawing.Font(font.FontFamily, font.Size, font.Style, System.Drawing.GraphicsUnit.World);
+          }
           result = call.MethodBase.Invoke(_native, args);
           Follow();
         }
