@@ -162,11 +162,13 @@ namespace TechWriter.Tests
       }
     }
 
-    // Report.Print to the CUPS PDF printer (.ci/run sets it up): both pages come out in the printed file.
+    // Report.Print to the CUPS PDF printer (.ci/run sets it up): both pages come out in the printed file, on the paper
+    // that fits them.
     [Fact]
     public void ReportPrintsBothPages()
     {
       var report = new Report();
+      report.Preferences.Printing.PaperSize = Obmevel.Report.Preferences.Printing.PaperSize.Auto; // Letter, as the pages
       ISection section = report.AddSection();
       section.AddText().AddContent("Printed page one");
       section.AddPageBreak();
@@ -180,7 +182,7 @@ namespace TechWriter.Tests
         printed = (Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0]).Except(before)
           .FirstOrDefault(f => Run.ToEnd(Run.Start("pdfinfo", f), 30).Item1 == 0);
       Assert.True(printed != null, "no file printed in " + dir);
-      Assert.Contains("Pages:           2", Tool("pdfinfo", printed));
+      Assert.Matches(@"Pages:\s+2\s(.|\n)*Page size:\s+612 x 792", Tool("pdfinfo", printed)); // the CUPS default is A4
       Assert.Matches(@"Printed page one\s*\f\s*Printed page two", Tool("pdftotext", printed, "-"));
     }
   }

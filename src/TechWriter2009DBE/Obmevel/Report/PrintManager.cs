@@ -36,6 +36,8 @@ namespace Obmevel.Report
 		{
 			_pages = pages;
 			_index = 0;
+			// The first page's settings also as the document's: Mono sizes the whole job by them
+			QueryPageSettings(_pd, new QueryPageSettingsEventArgs(_pd.DefaultPageSettings));
 			_pd.Print();
 		}
 
