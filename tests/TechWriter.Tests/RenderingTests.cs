@@ -169,6 +169,7 @@ namespace TechWriter.Tests
     {
       var report = new Report();
       report.Preferences.Printing.PaperSize = Obmevel.Report.Preferences.Printing.PaperSize.Auto; // Letter, as the pages
+      report.Preferences.Printing.FitToMargins = true;
       ISection section = report.AddSection();
       section.AddText().AddContent("Printed page one");
       section.AddPageBreak();

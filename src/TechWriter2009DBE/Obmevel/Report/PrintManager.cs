@@ -165,16 +165,19 @@ namespace Obmevel.Report
 			Graphics.Graphics g = new Graphics.Graphics(ev.Graphics);
 			if (_report.Preferences.Printing.FitToMargins)
 			{
+				RectangleF area = ev.PageSettings.PrintableArea;
+				if (area.IsEmpty) // Mono reports no printable area: the whole paper
+					area = new RectangleF(0, 0, ev.PageSettings.PaperSize.Width, ev.PageSettings.PaperSize.Height);
 				if(ev.PageSettings.Landscape)
 				{
-					float scaleX = ev.PageSettings.PrintableArea.Height * 72F / 100F / page.Width;
-					float scaleY = ev.PageSettings.PrintableArea.Width * 72F / 100F / page.Height;
+					float scaleX = area.Height * 72F / 100F / page.Width;
+					float scaleY = area.Width * 72F / 100F / page.Height;
 					g.Scale(scaleX, scaleY);
 				}
 				else
 				{
-					float scaleX = ev.PageSettings.PrintableArea.Width * 72F / 100F / page.Width;
-					float scaleY = ev.PageSettings.PrintableArea.Height * 72F / 100F / page.Height;
+					float scaleX = area.Width * 72F / 100F / page.Width;
+					float scaleY = area.Height * 72F / 100F / page.Height;
 					g.Scale(scaleX, scaleY);
 				}
 			}
