@@ -108,6 +108,7 @@ namespace TechWriter.Tests
         Assert.InRange(blue.Width, 64, 70);
         Assert.InRange(blue.Height, 2, 5);
         Assert.InRange(text[0] - red.Left, 63, 67);
+        Assert.InRange(text[3] - red.Top, 30, 35); // baseline 400 units below the square, then the descent
       }
     }
 
