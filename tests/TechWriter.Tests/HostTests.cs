@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using Jaltetor.TechWriter;
 using Jaltetor.TechWriter.Database;
 using Xunit;
 
@@ -62,18 +64,49 @@ namespace TechWriter.Tests
       }
     }
 
-    /// <summary>Refreshes the project's one source and builds its DocBook from the command line; returns the DocBook.</summary>
-    static string RefreshAndBuild(string source)
+    /// <summary>Writes a project of the one source with a DocBook and an HTML output; returns its path.</summary>
+    static string Project(string source)
     {
       string folder = Path.Combine(Path.GetTempPath(), "tw-host-" + Guid.NewGuid().ToString("N"));
       Directory.CreateDirectory(folder);
       File.WriteAllText(Path.Combine(folder, "project.xml"), "<DatabaseProject><Sources>" + source + "</Sources><Outputs>" +
-        "<DocBookOutput><Name>docbook</Name><FileName>reference.xml</FileName></DocBookOutput></Outputs></DatabaseProject>");
-      var result = Run.ToEnd(Run.TechWriter("/commandline", Path.Combine(folder, "project.xml"), "/build:docbook", "/refresh"));
-      Assert.True(result.Item1 == 0, result.Item3);
-      string docbook = File.ReadAllText(Path.Combine(folder, "reference.xml"));
+        "<DocBookOutput><Name>docbook</Name><FileName>reference.xml</FileName></DocBookOutput>" +
+        "<HtmlOutput><Name>html</Name><FileName>reference.html</FileName></HtmlOutput></Outputs></DatabaseProject>");
+      return Path.Combine(folder, "project.xml");
+    }
+
+    /// <summary>Returns the built DocBook and the built HTML pages joined, without the space between tags, and deletes the project's folder.</summary>
+    static string[] Built(string project)
+    {
+      string folder = Path.GetDirectoryName(project);
+      var built = new[] { File.ReadAllText(Path.Combine(folder, "reference.xml")),
+        string.Concat(Directory.GetFiles(folder, "*.html").Select(File.ReadAllText)) };
+      built = built.Select(text => Regex.Replace(text, @">\s+<", "><")).ToArray();
       Directory.Delete(folder, true);
-      return docbook;
+      return built;
+    }
+
+    /// <summary>Refreshes the project's one source and builds its outputs from the command line; returns them as <see cref="Built"/>.</summary>
+    static string[] RefreshAndBuild(string source)
+    {
+      string project = Project(source);
+      var result = Run.ToEnd(Run.TechWriter("/commandline", project, "/refresh"));
+      Assert.True(result.Item1 == 0, result.Item3);
+      return Built(project);
+    }
+
+    /// <summary>Checks the DocBook and the HTML each hold the parts, then the DocBook and the HTML their own.</summary>
+    static void Holds(string[] built, string[] both, string[] docBook, string[] html)
+    {
+      foreach (string part in both.Concat(docBook)) Assert.Contains(part, built[0]);
+      foreach (string part in both.Concat(html)) Assert.Contains(part, built[1]);
+    }
+
+    static string ShopSource(int port)
+    {
+      return "<SqlServerSource><Name>Shop</Name><IntegratedSecurity>false</IntegratedSecurity>" +
+        "<ServerName>127.0.0.1," + port + "</ServerName><DatabaseName>twhost</DatabaseName>" +
+        "<UserName>twhost</UserName><Password>tw-secret</Password></SqlServerSource>";
     }
 
     static void LoadSqlServer(int port, string password, string database)
@@ -88,19 +121,32 @@ namespace TechWriter.Tests
     [Fact]
     public void SqlServerSourceRefreshesFromStandIn()
     {
+      WithStandIn(port => Holds(RefreshAndBuild(ShopSource(port)), new[] {
+          "People who buy.", "Full name.", "varchar(40)", "int IDENTITY", "customer_credit_check", "ix_orders_placed",
+          "placed(-), customer_id", "VW-Shop-big_customer", "Customers who ordered.", "FN-Shop-order_count",
+          "Orders of a customer.", "@cust", "PR-Shop-add_customer", "@new_id" },
+        new[] { "<para>2</para>", "<td class=\"keyIcon\" width=\"25%\">id</td>",
+          "<td>customer</td><td>id</td><td><link", "orders</link></td><td>customer_id</td>" },
+        new[] { "<h3>Row Count</h3><p>2</p>", "class=\"key\">id</td>",
+          "customer</a></td><td>id</td><td>orders</td><td>customer_id</td>" }));
+    }
+
+    [Fact]
+    public void SqlServerSourceRefreshesInTheWindow()
+    {
       WithStandIn(port =>
       {
-        string docbook = RefreshAndBuild("<SqlServerSource><Name>Shop</Name><IntegratedSecurity>false</IntegratedSecurity>" +
-          "<ServerName>127.0.0.1," + port + "</ServerName><DatabaseName>twhost</DatabaseName>" +
-          "<UserName>twhost</UserName><Password>tw-secret</Password></SqlServerSource>");
-        foreach (string part in new[] {
-          "People who buy.", "<para>2</para>", "Full name.", "varchar(40)", "<td class=\"keyIcon\" width=\"25%\">id</td>",
-          "int IDENTITY", "<td>customer_id</td>", "customer_credit_check", "ix_orders_placed", "placed(-), customer_id",
-          "VW-Shop-big_customer", "Customers who ordered.", "FN-Shop-order_count", "Orders of a customer.", "@cust",
-          "PR-Shop-add_customer", "@new_id" })
+        string project = Project(ShopSource(port));
+        using (var form = new MainForm(project))
         {
-          Assert.Contains(part, docbook);
+          form.StopSplash();
+          form.Show();
+          MainWindowTests.Select(form, "project", "Shop");
+          Assert.Empty(MainWindowTests.Messages(() => MainWindowTests.Click(form, "&Sources", "&Refresh")));
+          MainWindowTests.Select(form, "project", "Shop", "Tables", "orders", "customer_id");
+          Assert.Empty(MainWindowTests.Messages(() => MainWindowTests.Click(form, "&Outputs", "&Build All")));
         }
+        Holds(Built(project), new[] { "TB-Shop-orders", "People who buy." }, new string[0], new string[0]);
       });
     }
 
@@ -142,13 +188,11 @@ namespace TechWriter.Tests
         {""type"": ""NUMERIC"", ""name"": ""price"", ""label"": ""Asking price""}]}");
       Sh("readstat", Path.Combine(folder, "cars.csv"), Path.Combine(folder, "cars.json"), Path.Combine(folder, "cars.dta"));
       Sh("readstat", Path.Combine(folder, "cars.dta"), Path.Combine(folder, "cars.sas7bdat"));
-      string docbook = RefreshAndBuild("<SasSource><Name>Cars</Name><DataSource>" + folder + "</DataSource></SasSource>");
+      string[] built = RefreshAndBuild("<SasSource><Name>Cars</Name><DataSource>" + folder + "</DataSource></SasSource>");
       Directory.Delete(folder, true);
-
-      foreach (string part in new[] { "TB-Cars-cars", "<para>2</para>", "<td>char(6)</td>", "Maker of the car", "<td>num</td>", "Asking price" })
-      {
-        Assert.Contains(part, docbook);
-      }
+      Holds(built, new[] { "TB-Cars-cars", "Maker of the car", "Asking price" },
+        new[] { "<para>2</para>", "<td>char(6)</td>", "<td>num</td>" },
+        new[] { "<h3>Row Count</h3><p>2</p>", "<td>char(6)</td>", "<td>num</td>" });
     }
   }
 }

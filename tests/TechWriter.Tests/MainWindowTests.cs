@@ -40,7 +40,7 @@ namespace TechWriter.Tests
       }
     }
 
-    static void Click(Form form, params string[] path)
+    internal static void Click(Form form, params string[] path)
     {
       ToolStripItemCollection items = form.MainMenuStrip.Items;
       ToolStripMenuItem item = null;
@@ -52,7 +52,7 @@ namespace TechWriter.Tests
       item.PerformClick();
     }
 
-    static void Select(Form form, params string[] path)
+    internal static void Select(Form form, params string[] path)
     {
       TreeView tree = All<TreeView>(form).Single();
       TreeNodeCollection nodes = tree.Nodes;
@@ -66,7 +66,7 @@ namespace TechWriter.Tests
     }
 
     /// <summary>Runs the action; returns the texts of the message boxes it showed (each closed), hands other dialogs to <paramref name="dialog"/>.</summary>
-    static List<string> Messages(Action action, Action<Form> dialog = null)
+    internal static List<string> Messages(Action action, Action<Form> dialog = null)
     {
       var shown = new List<string>();
       Run.WithForms(action, form =>
