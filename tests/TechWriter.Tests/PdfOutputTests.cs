@@ -15,17 +15,10 @@ namespace TechWriter.Tests
       pdf = Path.Combine(build.Folder, "Library.pdf");
     }
 
-    static string Tool(string program, params string[] args)
-    {
-      var run = Run.ToEnd(Run.Start(program, args), 120);
-      Assert.True(run.Item1 == 0, program + ": " + run.Item3);
-      return run.Item2;
-    }
-
     [Fact]
     public void PdfHoldsTheEntriesInOrderWithTheirBookmarksAndTheWatermark()
     {
-      string text = Tool("pdftotext", "-layout", pdf, "-");
+      string text = Run.Tool("pdftotext", "-layout", pdf, "-");
       int at = 0;
       foreach (string expected in new[] { "This document was created with the trial version of TechWriter.", "Contents", "Authors Table", "Description", "Every person who wrote a book of the library.",
         "Columns", "AuthorID", "int IDENTITY", "Name under which the author publishes.", "Relationships", "Indexes", "IX_Authors_Name",
@@ -37,16 +30,16 @@ namespace TechWriter.Tests
         at = found + expected.Length;
       }
       Assert.Contains("Library sample database", text);
-      Assert.Matches("Mono|Courier", Tool("pdffonts", pdf)); // the listings
+      Assert.Matches("Mono|Courier", Run.Tool("pdffonts", pdf)); // the listings
 
       // qpdf writes an outline's kids before its title
-      string outlines = Tool("qpdf", "--json", "--json-key=outlines", pdf);
+      string outlines = Run.Tool("qpdf", "--json", "--json-key=outlines", pdf);
       Assert.Equal(new[] { "Library Database Reference", "Authors Table", "Books Table", "Library Tables", "BookList View", "Library Views",
         "BookCount Function", "Library Functions", "BooksByAuthor Procedure", "Library Procedures", "Library Database" },
         Regex.Matches(outlines, "\"title\": \"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value));
 
-      int pages = int.Parse(Regex.Match(Tool("pdfinfo", pdf), @"Pages:\s+(\d+)").Groups[1].Value);
-      var watermarked = Regex.Matches(Tool("pdfimages", "-list", pdf), @"^\s*(\d+)\s+\d+\s+image\s+400\s+200 ", RegexOptions.Multiline);
+      int pages = int.Parse(Regex.Match(Run.Tool("pdfinfo", pdf), @"Pages:\s+(\d+)").Groups[1].Value);
+      var watermarked = Regex.Matches(Run.Tool("pdfimages", "-list", pdf), @"^\s*(\d+)\s+\d+\s+image\s+400\s+200 ", RegexOptions.Multiline);
       Assert.Equal(Enumerable.Range(1, pages), watermarked.Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)));
     }
   }

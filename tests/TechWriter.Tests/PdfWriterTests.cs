@@ -13,13 +13,6 @@ namespace TechWriter.Tests
   // Draws through Obmevel.PDF.Document / PDF.Graphics and reads the files back with qpdf and poppler-utils.
   public class PdfWriterTests
   {
-    static string Tool(int exitCode, string program, params string[] args)
-    {
-      var result = Run.ToEnd(Run.Start(program, args), 60);
-      Assert.True(result.Item1 == exitCode, program + " " + string.Join(" ", args) + ": " + result.Item2 + result.Item3);
-      return result.Item2 + result.Item3;
-    }
-
     // Writes a one-page document drawn by draw; returns the file, once qpdf --check has passed it.
     static string Pdf(Action<PdfDocument, IGraphics> draw, string password = "")
     {
@@ -29,7 +22,7 @@ namespace TechWriter.Tests
       graphics.Flush();
       string file = System.IO.Path.GetTempFileName();
       document.Generate(file);
-      Tool(0, "qpdf", "--check", "--password=" + password, file);
+      Run.Tool("qpdf", "--check", "--password=" + password, file);
       return file;
     }
 
@@ -45,7 +38,7 @@ namespace TechWriter.Tests
     // The page rendered at 72 dpi (one pixel a point): pixel(x, y) gives R, G, B.
     static Func<int, int, byte[]> Render(string file)
     {
-      Tool(0, "pdftoppm", "-r", "72", "-singlefile", file, file);
+      Run.Tool("pdftoppm", "-r", "72", "-singlefile", file, file);
       byte[] ppm = File.ReadAllBytes(file + ".ppm");   // P6 612 792 255, then RGB rows
       int start = ppm.Length - 612 * 792 * 3;
       return (x, y) => { int i = start + (y * 612 + x) * 3; return new[] { ppm[i], ppm[i + 1], ppm[i + 2] }; };
@@ -56,10 +49,10 @@ namespace TechWriter.Tests
     {
       string file = Pdf((d, g) => Text(g, "Hello, PDF \u00c4\u0416"));
 
-      Assert.Contains("Hello, PDF \u00c4\u0416", Tool(0, "pdftotext", file, "-"));
-      Assert.Matches(@"DejaVuSans\s+TrueType\s+Custom\s+yes", Tool(0, "pdffonts", file));
+      Assert.Contains("Hello, PDF \u00c4\u0416", Run.Tool("pdftotext", file, "-"));
+      Assert.Matches(@"DejaVuSans\s+TrueType\s+Custom\s+yes", Run.Tool("pdffonts", file));
       string fontFile = Regex.Match(File.ReadAllText(file), @"/FontFile2 (\d+) 0 R").Groups[1].Value;
-      long embedded = long.Parse(Tool(0, "sh", "-c", "qpdf --show-object=" + fontFile + " --filtered-stream-data " + file + " | wc -c"));
+      long embedded = long.Parse(Run.Tool("sh", "-c", "qpdf --show-object=" + fontFile + " --filtered-stream-data " + file + " | wc -c"));
       Assert.InRange(embedded, 1000, new Font("DejaVu Sans", 14).ToStream().Length / 5);
     }
 
@@ -109,7 +102,7 @@ namespace TechWriter.Tests
         }
       });
 
-      Assert.Equal(new[] { "jpeg", "image", "ccitt" }, Tool(0, "pdfimages", "-list", file).Split('\n').Skip(2).Where(l => l.Length > 0).Select(l => Regex.Split(l.Trim(), @"\s+")[8]));
+      Assert.Equal(new[] { "jpeg", "image", "ccitt" }, Run.Tool("pdfimages", "-list", file).Split('\n').Skip(2).Where(l => l.Length > 0).Select(l => Regex.Split(l.Trim(), @"\s+")[8]));
       var pixel = Render(file);
       for (int i = 0; i < 3; i++)
       {
@@ -133,12 +126,12 @@ namespace TechWriter.Tests
         g.EndHyperlink();
       });
 
-      string outlines = Regex.Replace(Tool(0, "qpdf", "--json", "--json-key=outlines", file), @"\s", "");
+      string outlines = Regex.Replace(Run.Tool("qpdf", "--json", "--json-key=outlines", file), @"\s", "");
       Assert.Matches(@"""kids"":\[\{""dest"".*""kids"":\[\{.*""title"":""Point1\.1\.1""\}\].*""title"":""Section1\.1""\}\].*""title"":""Chapter1"".*""title"":""Chapter2""", outlines);
-      Assert.Contains("1: notes.txt", Tool(0, "pdfdetach", "-list", file));
-      Tool(0, "pdfdetach", "-save", "1", "-o", file + ".txt", file);
+      Assert.Contains("1: notes.txt", Run.Tool("pdfdetach", "-list", file));
+      Run.Tool("pdfdetach", "-save", "1", "-o", file + ".txt", file);
       Assert.Equal(notes, File.ReadAllBytes(file + ".txt"));
-      Assert.Contains("https://example.com/techwriter", Tool(0, "pdfinfo", "-url", file));
+      Assert.Contains("https://example.com/techwriter", Run.Tool("pdfinfo", "-url", file));
     }
 
     [Theory]
@@ -156,25 +149,27 @@ namespace TechWriter.Tests
         Text(g, "Secret text");
       }, "reader");
 
-      Assert.Contains("invalid password", Tool(2, "qpdf", "--check", file));
-      string encryption = Tool(0, "qpdf", "--show-encryption", "--password=reader", file);
+      var locked = Run.ToEnd(Run.Start("qpdf", "--check", file));
+      Assert.Equal(2, locked.Item1);
+      Assert.Contains("invalid password", locked.Item2 + locked.Item3);
+      string encryption = Run.Tool("qpdf", "--show-encryption", "--password=reader", file);
       Assert.Contains(revision, encryption);
       Assert.Contains("print low resolution: not allowed", encryption);
       Assert.Contains("extract for any purpose: not allowed", encryption);
       Assert.Contains("modify other: allowed", encryption);
-      Assert.Contains("Secret text", Tool(0, "pdftotext", "-upw", "reader", file, "-"));
+      Assert.Contains("Secret text", Run.Tool("pdftotext", "-upw", "reader", file, "-"));
     }
 
     [Fact]
     public void SignedFileHasASignatureThatAReaderFinds()
     {
       string key = System.IO.Path.GetTempFileName();
-      Tool(0, "openssl", "req", "-x509", "-newkey", "rsa:2048", "-nodes", "-days", "2", "-subj", "/CN=TechWriterTest", "-keyout", key + ".key", "-out", key + ".crt");
-      Tool(0, "openssl", "pkcs12", "-export", "-keypbe", "PBE-SHA1-3DES", "-certpbe", "PBE-SHA1-3DES", "-macalg", "sha1", "-passout", "pass:x", "-inkey", key + ".key", "-in", key + ".crt", "-out", key);
+      Run.Tool("openssl", "req", "-x509", "-newkey", "rsa:2048", "-nodes", "-days", "2", "-subj", "/CN=TechWriterTest", "-keyout", key + ".key", "-out", key + ".crt");
+      Run.Tool("openssl", "pkcs12", "-export", "-keypbe", "PBE-SHA1-3DES", "-certpbe", "PBE-SHA1-3DES", "-macalg", "sha1", "-passout", "pass:x", "-inkey", key + ".key", "-in", key + ".crt", "-out", key);
       var certificate = new X509Certificate2(key, "x", X509KeyStorageFlags.Exportable);
       string file = Pdf((d, g) => { d.Sign(certificate, "Approval", "Lab", "test@example.com"); Text(g, "Signed text"); });
 
-      string signatures = Tool(0, "pdfsig", file);
+      string signatures = Run.Tool("pdfsig", file);
       Assert.Contains("Signer Certificate Common Name: TechWriterTest", signatures);
       Assert.Contains("Signature Validation: Signature is Valid.", signatures);
     }

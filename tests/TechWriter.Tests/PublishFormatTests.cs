@@ -18,13 +18,6 @@ namespace TechWriter.Tests
   /// </summary>
   public class PublishFormatTests
   {
-    static string Tool(string program, params string[] args)
-    {
-      var run = Run.ToEnd(Run.Start(program, args), 300);
-      Assert.True(run.Item1 == 0, program + ": " + run.Item2 + run.Item3);
-      return run.Item2;
-    }
-
     static byte[] Publish(FileFormat format, Action<Report> more = null)
     {
       Report report = ReportExample.Program.Build();
@@ -157,24 +150,24 @@ namespace TechWriter.Tests
       {
         File.WriteAllText(source, "using System;\npublic static class Program {\npublic static void Main(string[] args) {\n" + code
           + "\nreport.Publish(args[0], Obmevel.Report.FileFormat.PDF);\n}\n}\n");
-        Tool("mcs", "-out:" + exe, "-r:" + engine, "-r:System.Drawing.dll", source);
+        Run.Tool("mcs", "-out:" + exe, "-r:" + engine, "-r:System.Drawing.dll", source);
       }
       else
       {
         File.WriteAllText(source, "Imports System\nPublic Module Program\nPublic Sub Main(args As String())\n" + code
           + "\nreport.Publish(args(0), Obmevel.Report.FileFormat.PDF)\nEnd Sub\nEnd Module\n");
-        Match sdk = Regex.Matches(Tool("dotnet", "--list-sdks"), @"(\S+) \[(.*)\]").Cast<Match>().Last();
-        Tool("dotnet", Path.Combine(sdk.Groups[2].Value, sdk.Groups[1].Value, "Roslyn", "bincore", "vbc.dll"), "-nologo",
+        Match sdk = Regex.Matches(Run.Tool("dotnet", "--list-sdks"), @"(\S+) \[(.*)\]").Cast<Match>().Last();
+        Run.Tool("dotnet", Path.Combine(sdk.Groups[2].Value, sdk.Groups[1].Value, "Roslyn", "bincore", "vbc.dll"), "-nologo",
           "-vbruntime*", "-sdkpath:/usr/lib/mono/4.8-api", "-out:" + exe, "-r:" + engine, "-r:System.Drawing.dll", source);
       }
-      Tool("mono", exe, Path.Combine(dir, "generated.pdf"));
+      Run.Tool("mono", exe, Path.Combine(dir, "generated.pdf"));
       Report report = ReportExample.Program.Build();
       AddCanvas(report);
       report.Publish(Path.Combine(dir, "original.pdf"), FileFormat.PDF);
 
-      string original = Tool("pdftotext", "-layout", Path.Combine(dir, "original.pdf"), "-");
+      string original = Run.Tool("pdftotext", "-layout", Path.Combine(dir, "original.pdf"), "-");
       Assert.Matches(@"Table Customers(.|\n)*Canvas text +link", original);
-      Assert.Equal(original, Tool("pdftotext", "-layout", Path.Combine(dir, "generated.pdf"), "-"));
+      Assert.Equal(original, Run.Tool("pdftotext", "-layout", Path.Combine(dir, "generated.pdf"), "-"));
     }
   }
 }

@@ -16,13 +16,6 @@ namespace TechWriter.Tests
   /// </summary>
   public class RenderingTests
   {
-    static string Tool(string program, params string[] args)
-    {
-      var run = Run.ToEnd(Run.Start(program, args), 120);
-      Assert.True(run.Item1 == 0, program + ": " + run.Item3);
-      return run.Item2;
-    }
-
     static string Publish(Report report)
     {
       string pdf = Path.Combine(Path.GetTempPath(), "Rendering-" + Guid.NewGuid() + ".pdf");
@@ -40,14 +33,14 @@ namespace TechWriter.Tests
 
     static Bitmap Render(string pdf)
     {
-      Tool("pdftoppm", "-r", "72", "-f", "1", "-l", "1", "-png", pdf, pdf);
+      Run.Tool("pdftoppm", "-r", "72", "-f", "1", "-l", "1", "-png", pdf, pdf);
       return new Bitmap(Directory.GetFiles(Path.GetDirectoryName(pdf), Path.GetFileName(pdf) + "-*1.png").Single());
     }
 
     // xMin, yMin, xMax, yMax (points) of a word on the first page.
     static float[] Word(string pdf, string word)
     {
-      var m = Regex.Match(Tool("pdftotext", "-bbox", "-f", "1", "-l", "1", pdf, "-"), "<word xMin=\"([\\d.]+)\" yMin=\"([\\d.]+)\" xMax=\"([\\d.]+)\" yMax=\"([\\d.]+)\">" + word + "<");
+      var m = Regex.Match(Run.Tool("pdftotext", "-bbox", "-f", "1", "-l", "1", pdf, "-"), "<word xMin=\"([\\d.]+)\" yMin=\"([\\d.]+)\" xMax=\"([\\d.]+)\" yMax=\"([\\d.]+)\">" + word + "<");
       Assert.True(m.Success, word);
       return Enumerable.Range(1, 4).Select(i => float.Parse(m.Groups[i].Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
     }
@@ -96,8 +89,8 @@ namespace TechWriter.Tests
       report.AddSection().AddMetafile(new Obmevel.Graphics.Metafile(wmf));
       string pdf = Publish(report);
 
-      Assert.Contains("WMF façade", Tool("pdftotext", pdf, "-")); // charset 0: Windows-1252
-      Assert.Matches("DejaVuSans-Bold", Tool("pdffonts", pdf));
+      Assert.Contains("WMF façade", Run.Tool("pdftotext", pdf, "-")); // charset 0: Windows-1252
+      Assert.Matches("DejaVuSans-Bold", Run.Tool("pdffonts", pdf));
       float[] text = Word(pdf, "WMF");
       using (var page = Render(pdf))
       {
@@ -184,8 +177,8 @@ namespace TechWriter.Tests
         printed = (Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0]).Except(before)
           .FirstOrDefault(f => Run.ToEnd(Run.Start("pdfinfo", f), 30).Item1 == 0);
       Assert.True(printed != null, "no file printed in " + dir);
-      Assert.Matches(@"Pages:\s+2\s(.|\n)*Page size:\s+612 x 792", Tool("pdfinfo", printed)); // the CUPS default is A4
-      Assert.Matches(@"Printed page one\s*\f\s*Printed page two", Tool("pdftotext", printed, "-"));
+      Assert.Matches(@"Pages:\s+2\s(.|\n)*Page size:\s+612 x 792", Run.Tool("pdfinfo", printed)); // the CUPS default is A4
+      Assert.Matches(@"Printed page one\s*\f\s*Printed page two", Run.Tool("pdftotext", printed, "-"));
     }
   }
 }

@@ -14,16 +14,9 @@ namespace TechWriter.Tests
   /// </summary>
   public class ReportTests
   {
-    static string Tool(string program, params string[] args)
-    {
-      var run = Run.ToEnd(Run.Start(program, args), 120);
-      Assert.True(run.Item1 == 0, program + ": " + run.Item3);
-      return run.Item2;
-    }
-
     static string[] Pages(string pdf, int count)
     {
-      return Enumerable.Range(1, count).Select(p => Tool("pdftotext", "-layout", "-f", "" + p, "-l", "" + p, pdf, "-")).ToArray();
+      return Enumerable.Range(1, count).Select(p => Run.Tool("pdftotext", "-layout", "-f", "" + p, "-l", "" + p, pdf, "-")).ToArray();
     }
 
     // The README's example, run as a user runs it: sections with headers and page-number footers,
@@ -32,11 +25,9 @@ namespace TechWriter.Tests
     public void ExampleReportPublishesToPdf()
     {
       string pdf = Path.Combine(Path.GetTempPath(), "ReportExample-" + Guid.NewGuid() + ".pdf");
-      var run = Run.ToEnd(Run.Start("mono", Path.Combine(Run.Bin, "ReportExample.exe"), pdf));
-      Assert.True(run.Item1 == 0, run.Item3);
-      int count = int.Parse(run.Item2.Split(' ')[0]);
-      Assert.Contains("No syntax or stream encoding errors", Tool("qpdf", "--check", pdf));
-      Assert.Contains("Pages:           " + count, Tool("pdfinfo", pdf));
+      int count = int.Parse(Run.Tool("mono", Path.Combine(Run.Bin, "ReportExample.exe"), pdf).Split(' ')[0]);
+      Assert.Contains("No syntax or stream encoding errors", Run.Tool("qpdf", "--check", pdf));
+      Assert.Contains("Pages:           " + count, Run.Tool("pdfinfo", pdf));
 
       string[] pages = Pages(pdf, count);
       for (int p = 0; p < count; p++)
@@ -53,14 +44,14 @@ namespace TechWriter.Tests
       Assert.Matches(@"Rows +830 rows\s+Customers\s+Index PK_Customers", pages[1]);
       Assert.Matches(@"C\s+Customers 1\s+O\s+Orders " + orders, pages[count - 1]);
 
-      string outlines = Tool("qpdf", "--json", "--json-key=outlines", pdf);
+      string outlines = Run.Tool("qpdf", "--json", "--json-key=outlines", pdf);
       Assert.Matches("\"destpageposfrom1\": 1,(.|\n)*\"title\": \"Table Customers\"(.|\n)*\"destpageposfrom1\": " + orders
         + ",(.|\n)*\"title\": \"Table Orders\"", outlines);
-      Assert.Matches("Italic|Oblique", Tool("pdffonts", pdf)); // <i> of the HTML text
-      Assert.Equal(2, Tool("pdfimages", "-list", pdf).Split('\n').Count(l => Regex.IsMatch(l, @"^\s+\d+\s+\d+\s+image\s+8\s+8 ")));
+      Assert.Matches("Italic|Oblique", Run.Tool("pdffonts", pdf)); // <i> of the HTML text
+      Assert.Equal(2, Run.Tool("pdfimages", "-list", pdf).Split('\n').Count(l => Regex.IsMatch(l, @"^\s+\d+\s+\d+\s+image\s+8\s+8 ")));
 
       // The ellipse of the first diagram is filled blue.
-      Tool("pdftoppm", "-r", "36", "-f", "2", "-l", "2", "-png", pdf, pdf);
+      Run.Tool("pdftoppm", "-r", "36", "-f", "2", "-l", "2", "-png", pdf, pdf);
       using (var page = new System.Drawing.Bitmap(pdf + "-2.png"))
         Assert.Contains(Enumerable.Range(0, page.Width * page.Height).Select(i => page.GetPixel(i % page.Width, i / page.Width)),
           c => c.R < 40 && c.G < 40 && c.B > 200);

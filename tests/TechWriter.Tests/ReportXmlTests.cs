@@ -175,9 +175,7 @@ namespace TechWriter.Tests
     {
       string pdf = Path.Combine(Path.GetTempPath(), "ReportXml-" + Guid.NewGuid() + ".pdf");
       report.Publish(pdf, FileFormat.PDF);
-      var run = Run.ToEnd(Run.Start("pdftotext", pdf, "-"), 120);
-      Assert.True(run.Item1 == 0, run.Item3);
-      return run.Item2;
+      return Run.Tool("pdftotext", pdf, "-");
     }
 
     [Fact]

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using Xunit;
 
 namespace TechWriter.Tests
 {
@@ -37,6 +38,14 @@ namespace TechWriter.Tests
       var error = process.StandardError.ReadToEndAsync();
       if (!process.WaitForExit(seconds * 1000)) { process.Kill(); throw new TimeoutException(); }
       return Tuple.Create(process.ExitCode, output.Result, error.Result);
+    }
+
+    /// <summary>Runs a program that must succeed; returns its standard output.</summary>
+    public static string Tool(string program, params string[] args)
+    {
+      var run = ToEnd(Start(program, args));
+      Assert.True(run.Item1 == 0, program + " " + string.Join(" ", args) + ": " + run.Item2 + run.Item3);
+      return run.Item2;
     }
 
     /// <summary>Waits until a top-level window with this title is on the X display.</summary>

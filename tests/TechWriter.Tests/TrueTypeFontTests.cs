@@ -12,13 +12,11 @@ namespace TechWriter.Tests
   // Checks Obmevel.TTF.Font against fontconfig (fc-match, fc-query) and fonttools (ttx) on Debian's DejaVu fonts.
   public class TrueTypeFontTests
   {
-    static string Output(string program, params string[] args) { return Run.ToEnd(Run.Start(program, args), 60).Item2; }
+    static string FontFile(string pattern) { return Run.Tool("fc-match", "-f", "%{file}", pattern); }
 
-    static string FontFile(string pattern) { return Output("fc-match", "-f", "%{file}", pattern); }
+    static string PostScriptName(string file) { return Run.Tool("fc-query", "-f", "%{postscriptname}", file); }
 
-    static string PostScriptName(string file) { return Output("fc-query", "-f", "%{postscriptname}", file); }
-
-    static XElement Ttx(string file, string table) { return XDocument.Parse(Output("ttx", "-q", "-o", "-", "-t", table, file)).Root; }
+    static XElement Ttx(string file, string table) { return XDocument.Parse(Run.Tool("ttx", "-q", "-o", "-", "-t", table, file)).Root; }
 
     [Fact]
     public void InstalledFontMeasuresAsTtxReports()
