@@ -82,12 +82,13 @@ namespace TechWriter.Tests
       listener.Start();
       var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port.ToString();
       listener.Stop();
+      var settings = Jaltetor.TechWriter.Properties.Settings.Default;
       using (var server = Run.Start("python3", System.IO.Path.Combine(Run.Root, "stubs", "update_server.py"), port, "99.0.0.0"))
       {
         try
         {
           System.Threading.Thread.Sleep(1000);
-          Jaltetor.TechWriter.Properties.Settings.Default.UpdateAddress = "http://localhost:" + port + "/version.txt";
+          settings.UpdateAddress = "http://localhost:" + port + "/version.txt";
           string shown = null;
           using (var form = new MainForm())
           {
@@ -99,7 +100,13 @@ namespace TechWriter.Tests
           }
           Assert.Contains("Version 99.0.0.0", shown);
         }
-        finally { server.Kill(); }
+        finally
+        {
+          server.Kill();
+          // the check saved the settings: user.config is left with the default address, not this run's port
+          settings.UpdateAddress = (string)settings.Properties["UpdateAddress"].DefaultValue;
+          settings.Save();
+        }
       }
     }
 
