@@ -39,43 +39,19 @@ namespace Jaltetor.TechWriter.Common
             if (!IsFileNameValid(this.FileName))
                 throw new ApplicationException("The output file name contains invalid characters.");
 
-            string outputFolder = OutputFolder;
-            string fileName = FileName;
-            string template = Template;
-            int tocLevels = TocLevels;
-            string name = Path.GetFileNameWithoutExtension(fileName);
-            string templateFile = Path.GetTempFileName();
+            string name = Path.GetFileNameWithoutExtension(FileName);
             string helpFolder = Path.GetTempFileName();
             File.Delete(helpFolder);
             Directory.CreateDirectory(helpFolder);
             try
             {
-                File.WriteAllText(templateFile, GetResourceText("HelpTemplate.html"));
-                try
-                {
-                    OutputFolder = helpFolder;
-                    FileName = name + ".html";
-                    if (String.IsNullOrEmpty(template))
-                        Template = templateFile;
-                    TocLevels = 0;
-
-                    base.Publish(license, settings, input, textMap, imageFolder);
-                }
-                finally
-                {
-                    OutputFolder = outputFolder;
-                    FileName = fileName;
-                    Template = template;
-                    TocLevels = tocLevels;
-                }
-
+                PublishPages(helpFolder, name + ".html", "HelpTemplate.html", delegate { base.Publish(license, settings, input, textMap, imageFolder); });
                 WriteProject(helpFolder, name, input, textMap);
                 Compile(helpFolder, name);
                 File.Copy(Path.Combine(helpFolder, name + ".chm"), Path.Combine(OutputFolder, FileName), true);
             }
             finally
             {
-                File.Delete(templateFile);
                 Directory.Delete(helpFolder, true);
             }
         }

@@ -277,5 +277,38 @@ namespace Jaltetor.TechWriter.Common
                     Directory.Delete(tempFolder, true);
             }
         }
+
+        /// <summary>
+        /// Runs <paramref name="publish"/> (a call of this class's Publish) with the pages written into
+        /// <paramref name="folder"/>, the first named <paramref name="fileName"/>, on the page template resource
+        /// <paramref name="templateResource"/> where no template file is set, and no table of contents beside them.
+        /// </summary>
+        protected void PublishPages(string folder, string fileName, string templateResource, Action publish)
+        {
+            string outputFolder = OutputFolder;
+            string name = FileName;
+            string template = Template;
+            int tocLevels = TocLevels;
+            string templateFile = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(templateFile, GetResourceText(templateResource));
+                OutputFolder = folder;
+                FileName = fileName;
+                if (String.IsNullOrEmpty(template))
+                    Template = templateFile;
+                TocLevels = 0;
+
+                publish();
+            }
+            finally
+            {
+                OutputFolder = outputFolder;
+                FileName = name;
+                Template = template;
+                TocLevels = tocLevels;
+                File.Delete(templateFile);
+            }
+        }
     }
 }

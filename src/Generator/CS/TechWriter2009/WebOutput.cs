@@ -38,31 +38,9 @@ namespace Jaltetor.TechWriter.Common
             if (!IsFileNameValid(this.FileName))
                 throw new ApplicationException("The output file name contains invalid characters.");
 
-            string outputFolder = OutputFolder;
-            string fileName = FileName;
-            string template = Template;
-            int tocLevels = TocLevels;
-            string templateFile = Path.GetTempFileName();
-            try
-            {
-                File.WriteAllText(templateFile, GetResourceText("WebTemplate.html"));
-                OutputFolder = Path.Combine(outputFolder, fileName);
-                Directory.CreateDirectory(OutputFolder);
-                FileName = "index.html";
-                if (String.IsNullOrEmpty(template))
-                    Template = templateFile;
-                TocLevels = 0;
-
-                base.Publish(license, settings, input, textMap, imageFolder);
-            }
-            finally
-            {
-                OutputFolder = outputFolder;
-                FileName = fileName;
-                Template = template;
-                TocLevels = tocLevels;
-                File.Delete(templateFile);
-            }
+            string folder = Path.Combine(OutputFolder, FileName);
+            Directory.CreateDirectory(folder);
+            PublishPages(folder, "index.html", "WebTemplate.html", delegate { base.Publish(license, settings, input, textMap, imageFolder); });
         }
 
         /// <summary>
