@@ -37,8 +37,8 @@ namespace TechWriter.Tests
       return new Metafile(stream);
     }
 
-    // A report holding every element kind (the metafile only when no PDF is made of it: WMF playback is a later issue).
-    static Report Build(bool metafile)
+    // A report holding every element kind.
+    static Report Build()
     {
       var report = new Report();
       report.Info.Title = "XML round trip";
@@ -106,7 +106,7 @@ namespace TechWriter.Tests
       var image = section.AddImage(Dot());
       image.Alpha = 0.5f;
       image.Height = new RelativeHeight(20, 5, 50);
-      if (metafile) section.AddMetafile(Wmf());
+      section.AddMetafile(Wmf());
       section.AddRule().Pen = new Pen(new Color(1, 2, 3), 3, DashStyle.Dash);
       section.AddGap();
       var group = section.AddGroup();
@@ -181,7 +181,7 @@ namespace TechWriter.Tests
     [Fact]
     public void SavedReportLoadsAndSavesTheSameXml()
     {
-      string xml = Save(Build(true));
+      string xml = Save(Build());
       Assert.Equal(xml, Save(Load(xml)));
       foreach (string kind in ("Header Footer Stationery Decoration Page Segment QuickText QuickImage QuickList QuickTable TextCell ImageCell " +
         "ContainerCell Text Image Metafile Rule Gap Group Dummy Chain Band Table Grid Flow ColumnBreak RowBreak List Tree Site Canvas Rotator " +
@@ -195,7 +195,7 @@ namespace TechWriter.Tests
     [Fact]
     public void LoadedReportPublishesTheSameText()
     {
-      Report report = Build(false);
+      Report report = Build();
       Report loaded = Load(Save(report));
       string text = PdfText(report);
       Assert.Equal(text, PdfText(loaded));
@@ -209,7 +209,7 @@ namespace TechWriter.Tests
     [InlineData("<Gap Height=\"", "<Gap Height=\"x", "Malformed attribute Height=\"xMax\" of <Gap>")]
     public void FileWithAnUnknownElementOrMalformedAttributeFails(string part, string bad, string message)
     {
-      string xml = Save(Build(false));
+      string xml = Save(Build());
       Assert.Contains(part, xml);
       Assert.Contains(message, Assert.Throws<XmlException>(() => Load(xml.Replace(part, bad))).Message);
     }
