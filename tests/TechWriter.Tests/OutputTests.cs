@@ -72,12 +72,17 @@ namespace TechWriter.Tests
     }
 
     [Fact]
-    public void DocBookIsWellFormedWithTheTrialNotice()
+    public void DocBookIsWellFormedWithTheItemsAndTheTrialNotice()
     {
       var book = new XmlDocument();
       book.Load(Path.Combine(build.Folder, "output.xml"));
       Assert.Equal("http://docbook.org/ns/docbook", book.DocumentElement.NamespaceURI);
       Assert.Contains(TrialNotice, book.DocumentElement["info", book.DocumentElement.NamespaceURI]["legalnotice", book.DocumentElement.NamespaceURI].InnerText);
+      string docBook = build.Text("output.xml");
+      foreach (string id in new[] { "TB-Library-Authors", "TB-Library-Books", "VW-Library-BookList", "PR-Library-BooksByAuthor", "FN-Library-BookCount" })
+        Assert.Contains("xml:id=\"" + id + "\"", docBook);
+      Assert.Contains("Library Database Reference", docBook);
+      Assert.Contains("CK_Books_Pages", docBook);
     }
 
     [Fact]

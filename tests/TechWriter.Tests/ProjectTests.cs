@@ -61,19 +61,6 @@ namespace TechWriter.Tests
     }
 
     [Fact]
-    public void CommandLineBuildWritesTheDocBook()
-    {
-      string path = SampleCopy();
-      var result = Run.ToEnd(Run.TechWriter("/commandline", path, "/build:DocBook"));
-      Assert.True(result.Item1 == 0, result.Item3);
-      string docBook = File.ReadAllText(Path.Combine(Path.GetDirectoryName(path), "output.xml"));
-      foreach (string id in new[] { "TB-Library-Authors", "TB-Library-Books", "VW-Library-BookList", "PR-Library-BooksByAuthor", "FN-Library-BookCount" })
-        Assert.Contains("xml:id=\"" + id + "\"", docBook);
-      Assert.Contains("Library Database Reference", docBook);
-      Assert.Contains("CK_Books_Pages", docBook);
-    }
-
-    [Fact]
     public void MalformedProjectFailsTheBuild()
     {
       string path = SampleCopy();
