@@ -113,6 +113,7 @@ namespace TechWriter.Tests
     [Fact]
     public void SavedSettingsKeepTheirDefaults()
     {
+      Jaltetor.TechWriter.Properties.Settings.Default.CheckForUpdates = true;   // set as the update check sets it: Mono then writes every setting
       Jaltetor.TechWriter.Properties.Settings.Default.Save();
       Jaltetor.TechWriter.Properties.Settings.Default.Reload();
       Assert.Equal("chmcmd", Jaltetor.TechWriter.Properties.Settings.Default.HelpCompiler);
