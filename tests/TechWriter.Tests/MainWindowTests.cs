@@ -40,7 +40,7 @@ namespace TechWriter.Tests
       }
     }
 
-    static void Click(Form form, params string[] path)
+    internal static void Click(Form form, params string[] path)
     {
       ToolStripItemCollection items = form.MainMenuStrip.Items;
       ToolStripMenuItem item = null;

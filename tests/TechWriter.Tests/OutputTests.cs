@@ -13,12 +13,10 @@ namespace TechWriter.Tests
   /// <summary>The sample project built from the command line into a folder of its own, once for the output tests.</summary>
   public class SampleBuild
   {
-    public readonly string Folder = Path.Combine(Path.GetTempPath(), "tw-" + Guid.NewGuid().ToString("N"));
+    public readonly string Folder = Path.GetDirectoryName(ProjectTests.SampleCopy());
 
     public SampleBuild()
     {
-      Directory.CreateDirectory(Folder);
-      File.Copy(Path.Combine(Run.Root, "samples", "Sample.xml"), Path.Combine(Folder, "Sample.xml"));
       var result = Run.ToEnd(Run.TechWriter("/commandline", Path.Combine(Folder, "Sample.xml")));
       Assert.True(result.Item1 == 0, result.Item3);
     }
@@ -108,9 +106,7 @@ namespace TechWriter.Tests
     [Fact]
     public void BuildSwitchBuildsTheOutputOfThatName()
     {
-      string folder = Path.Combine(build.Folder, "web");
-      Directory.CreateDirectory(folder);
-      File.Copy(Path.Combine(Run.Root, "samples", "Sample.xml"), Path.Combine(folder, "Sample.xml"));
+      string folder = Path.GetDirectoryName(ProjectTests.SampleCopy());
       var result = Run.ToEnd(Run.TechWriter("/commandline", Path.Combine(folder, "Sample.xml"), "/build:web"));
       Assert.True(result.Item1 == 0, result.Item3);
       Assert.Equal(new[] { "LibraryWeb" }, Directory.GetDirectories(folder).Select(Path.GetFileName));

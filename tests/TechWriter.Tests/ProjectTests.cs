@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Windows.Forms;
 using System.Xml;
 using Jaltetor.TechWriter;
 using Jaltetor.TechWriter.Common;
@@ -50,8 +49,7 @@ namespace TechWriter.Tests
       {
         form.StopSplash();
         Assert.StartsWith("Sample - ", form.Text);
-        var file = form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().First(i => i.Text == "&File");
-        file.DropDownItems.OfType<ToolStripItem>().First(i => i.Text == "&Save").PerformClick();
+        MainWindowTests.Click(form, "&File", "&Save");
       }
       DatabaseProject saved = DatabaseProject.Open(path);
       Assert.Contains("xmlns:xsi", File.ReadAllText(path));
