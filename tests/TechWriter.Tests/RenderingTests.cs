@@ -16,9 +16,10 @@ namespace TechWriter.Tests
   /// </summary>
   public class RenderingTests
   {
-    static string Publish(Report report)
+    /// <summary>Publishes the report to a new PDF file; returns its path.</summary>
+    internal static string Publish(Report report)
     {
-      string pdf = Path.Combine(Path.GetTempPath(), "Rendering-" + Guid.NewGuid() + ".pdf");
+      string pdf = Path.Combine(Path.GetTempPath(), "Report-" + Guid.NewGuid() + ".pdf");
       report.Publish(pdf, FileFormat.PDF);
       return pdf;
     }

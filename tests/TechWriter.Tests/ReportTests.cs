@@ -70,10 +70,7 @@ namespace TechWriter.Tests
         for (int i = 0; i < 80; i++) section.AddText().AddContent("Line " + s + "." + i);
       }
       int count = report.Generate().Count;
-      string pdf = Path.Combine(Path.GetTempPath(), "PageNumbering-" + Guid.NewGuid() + ".pdf");
-      report.Publish(pdf, FileFormat.PDF);
-
-      string[] pages = Pages(pdf, count);
+      string[] pages = Pages(RenderingTests.Publish(report), count);
       string[] numbers = pages.Select(t => Regex.Match(t, @"-(\w+)-").Groups[1].Value).ToArray();
       int second = Array.FindIndex(pages, t => t.Contains("Line 1.0"));
       Assert.Equal(Enumerable.Range(1, second).Select(n => "" + n), numbers.Take(second));

@@ -9,7 +9,6 @@ using Obmevel.Report.Text;
 using Xunit;
 using Image = Obmevel.Graphics.Image;
 using Metafile = Obmevel.Graphics.Metafile;
-using Path = System.IO.Path;
 
 namespace TechWriter.Tests
 {
@@ -173,9 +172,7 @@ namespace TechWriter.Tests
 
     static string PdfText(Report report)
     {
-      string pdf = Path.Combine(Path.GetTempPath(), "ReportXml-" + Guid.NewGuid() + ".pdf");
-      report.Publish(pdf, FileFormat.PDF);
-      return Run.Tool("pdftotext", pdf, "-");
+      return Run.Tool("pdftotext", RenderingTests.Publish(report), "-");
     }
 
     [Fact]
