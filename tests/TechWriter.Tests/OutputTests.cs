@@ -103,14 +103,16 @@ namespace TechWriter.Tests
         Assert.Contains(file, chm);
     }
 
+    // The project named by a path relative to the program's working folder (Run.Bin): the output still goes beside it.
     [Fact]
     public void BuildSwitchBuildsTheOutputOfThatName()
     {
-      string folder = Path.GetDirectoryName(ProjectTests.SampleCopy());
-      var result = Run.ToEnd(Run.TechWriter("/commandline", Path.Combine(folder, "Sample.xml"), "/build:web"));
+      string folder = Path.GetDirectoryName(ProjectTests.SampleCopy(Run.Bin));
+      var result = Run.ToEnd(Run.TechWriter("/commandline", Path.GetFileName(folder) + "/Sample.xml", "/build:web"));
       Assert.True(result.Item1 == 0, result.Item3);
       Assert.Equal(new[] { "LibraryWeb" }, Directory.GetDirectories(folder).Select(Path.GetFileName));
       Assert.Equal(new[] { "Sample.xml" }, Directory.GetFiles(folder).Select(Path.GetFileName));
+      Directory.Delete(folder, true);
     }
 
     [Fact]

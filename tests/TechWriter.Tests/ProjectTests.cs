@@ -13,10 +13,10 @@ namespace TechWriter.Tests
 {
   public class ProjectTests
   {
-    /// <summary>Copies the sample project into a new folder and returns the copy's path.</summary>
-    internal static string SampleCopy()
+    /// <summary>Copies the sample project into a new folder (in the temporary folder, or in parent) and returns the copy's path.</summary>
+    internal static string SampleCopy(string parent = null)
     {
-      string folder = Path.Combine(Path.GetTempPath(), "tw-" + Guid.NewGuid().ToString("N"));
+      string folder = Path.Combine(parent ?? Path.GetTempPath(), "tw-" + Guid.NewGuid().ToString("N"));
       Directory.CreateDirectory(folder);
       string path = Path.Combine(folder, "Sample.xml");
       File.Copy(Path.Combine(Run.Root, "samples", "Sample.xml"), path);

@@ -252,11 +252,12 @@ namespace Jaltetor.TechWriter
     }
 
     /// <summary>
-    /// Opens the project file; tells whether it could be read.
+    /// Opens the project file; tells whether it could be read. The project keeps the file's full path, which its
+    /// output folder is made from (a relative one would put the outputs' folders under the root).
     /// </summary>
     private bool OpenProject(string path)
     {
-      DatabaseProject project = File.Exists(path) ? DatabaseProject.Open(path) : null;
+      DatabaseProject project = File.Exists(path) ? DatabaseProject.Open(Path.GetFullPath(path)) : null;
       if (project != null) ShowProject(project);
       return project != null;
     }
