@@ -13,12 +13,10 @@ namespace TechWriter.Tests
   /// <summary>The sample project built from the command line into a folder of its own, once for the output tests.</summary>
   public class SampleBuild
   {
-    public readonly string Folder = Path.Combine(Path.GetTempPath(), "tw-" + Guid.NewGuid().ToString("N"));
+    public readonly string Folder = Path.GetDirectoryName(ProjectTests.SampleCopy());
 
     public SampleBuild()
     {
-      Directory.CreateDirectory(Folder);
-      File.Copy(Path.Combine(Run.Root, "samples", "Sample.xml"), Path.Combine(Folder, "Sample.xml"));
       var result = Run.ToEnd(Run.TechWriter("/commandline", Path.Combine(Folder, "Sample.xml")));
       Assert.True(result.Item1 == 0, result.Item3);
     }
@@ -72,12 +70,17 @@ namespace TechWriter.Tests
     }
 
     [Fact]
-    public void DocBookIsWellFormedWithTheTrialNotice()
+    public void DocBookIsWellFormedWithTheItemsAndTheTrialNotice()
     {
       var book = new XmlDocument();
       book.Load(Path.Combine(build.Folder, "output.xml"));
       Assert.Equal("http://docbook.org/ns/docbook", book.DocumentElement.NamespaceURI);
       Assert.Contains(TrialNotice, book.DocumentElement["info", book.DocumentElement.NamespaceURI]["legalnotice", book.DocumentElement.NamespaceURI].InnerText);
+      string docBook = build.Text("output.xml");
+      foreach (string id in new[] { "TB-Library-Authors", "TB-Library-Books", "VW-Library-BookList", "PR-Library-BooksByAuthor", "FN-Library-BookCount" })
+        Assert.Contains("xml:id=\"" + id + "\"", docBook);
+      Assert.Contains("Library Database Reference", docBook);
+      Assert.Contains("CK_Books_Pages", docBook);
     }
 
     [Fact]
@@ -100,16 +103,16 @@ namespace TechWriter.Tests
         Assert.Contains(file, chm);
     }
 
+    // The project named by a path relative to the program's working folder (Run.Bin): the output still goes beside it.
     [Fact]
     public void BuildSwitchBuildsTheOutputOfThatName()
     {
-      string folder = Path.Combine(build.Folder, "web");
-      Directory.CreateDirectory(folder);
-      File.Copy(Path.Combine(Run.Root, "samples", "Sample.xml"), Path.Combine(folder, "Sample.xml"));
-      var result = Run.ToEnd(Run.TechWriter("/commandline", Path.Combine(folder, "Sample.xml"), "/build:web"));
+      string folder = Path.GetDirectoryName(ProjectTests.SampleCopy(Run.Bin));
+      var result = Run.ToEnd(Run.TechWriter("/commandline", Path.GetFileName(folder) + "/Sample.xml", "/build:web"));
       Assert.True(result.Item1 == 0, result.Item3);
       Assert.Equal(new[] { "LibraryWeb" }, Directory.GetDirectories(folder).Select(Path.GetFileName));
       Assert.Equal(new[] { "Sample.xml" }, Directory.GetFiles(folder).Select(Path.GetFileName));
+      Directory.Delete(folder, true);
     }
 
     [Fact]

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Windows.Forms;
 using System.Xml;
 using Jaltetor.TechWriter;
 using Jaltetor.TechWriter.Common;
@@ -14,10 +13,10 @@ namespace TechWriter.Tests
 {
   public class ProjectTests
   {
-    /// <summary>Copies the sample project into a new folder and returns the copy's path.</summary>
-    internal static string SampleCopy()
+    /// <summary>Copies the sample project into a new folder (in the temporary folder, or in parent) and returns the copy's path.</summary>
+    internal static string SampleCopy(string parent = null)
     {
-      string folder = Path.Combine(Path.GetTempPath(), "tw-" + Guid.NewGuid().ToString("N"));
+      string folder = Path.Combine(parent ?? Path.GetTempPath(), "tw-" + Guid.NewGuid().ToString("N"));
       Directory.CreateDirectory(folder);
       string path = Path.Combine(folder, "Sample.xml");
       File.Copy(Path.Combine(Run.Root, "samples", "Sample.xml"), path);
@@ -50,27 +49,13 @@ namespace TechWriter.Tests
       {
         form.StopSplash();
         Assert.StartsWith("Sample - ", form.Text);
-        var file = form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().First(i => i.Text == "&File");
-        file.DropDownItems.OfType<ToolStripItem>().First(i => i.Text == "&Save").PerformClick();
+        MainWindowTests.Click(form, "&File", "&Save");
       }
       DatabaseProject saved = DatabaseProject.Open(path);
       Assert.Contains("xmlns:xsi", File.ReadAllText(path));
       Assert.Equal(opened, Xml(saved));
       Assert.Equal(TriggerType.AfterStatement, Library(saved).Tables[1].Triggers[0].TriggerType);
       Assert.Equal("Full name of the author.", Text(Library(saved).Tables[0].Columns[1].Description));
-    }
-
-    [Fact]
-    public void CommandLineBuildWritesTheDocBook()
-    {
-      string path = SampleCopy();
-      var result = Run.ToEnd(Run.TechWriter("/commandline", path, "/build:DocBook"));
-      Assert.True(result.Item1 == 0, result.Item3);
-      string docBook = File.ReadAllText(Path.Combine(Path.GetDirectoryName(path), "output.xml"));
-      foreach (string id in new[] { "TB-Library-Authors", "TB-Library-Books", "VW-Library-BookList", "PR-Library-BooksByAuthor", "FN-Library-BookCount" })
-        Assert.Contains("xml:id=\"" + id + "\"", docBook);
-      Assert.Contains("Library Database Reference", docBook);
-      Assert.Contains("CK_Books_Pages", docBook);
     }
 
     [Fact]
