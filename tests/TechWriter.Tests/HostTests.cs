@@ -33,21 +33,15 @@ namespace TechWriter.Tests
       CREATE TRIGGER orders_touch BEFORE INSERT ON orders FOR EACH ROW EXECUTE FUNCTION touch();
       INSERT INTO customer(name, credit) VALUES ('Ann', 500), ('Bob', 5);";
 
-    static void Sh(string program, params string[] args)
-    {
-      var result = Run.ToEnd(Run.Start(program, args), 60);
-      Assert.True(result.Item1 == 0, program + ": " + result.Item3);
-    }
-
     /// <summary>Makes the PostgreSQL database, starts the stand-in over it and runs <paramref name="use"/> with its port.</summary>
     static void WithStandIn(Action<int> use)
     {
       var psql = new[] { "-u", "postgres", "--", "psql", "-q", "-v", "ON_ERROR_STOP=1", "-c" };
-      Sh("/usr/sbin/runuser", psql.Concat(new[] { "DROP DATABASE IF EXISTS twhost WITH (FORCE)" }).ToArray());
-      Sh("/usr/sbin/runuser", psql.Concat(new[] { "DROP ROLE IF EXISTS twhost" }).ToArray());
-      Sh("/usr/sbin/runuser", psql.Concat(new[] { "CREATE ROLE twhost LOGIN PASSWORD 'tw-secret'" }).ToArray());
-      Sh("/usr/sbin/runuser", psql.Concat(new[] { "CREATE DATABASE twhost OWNER twhost" }).ToArray());
-      Sh("psql", "-q", "-v", "ON_ERROR_STOP=1", "postgresql://twhost:tw-secret@127.0.0.1/twhost", "-c", Database);
+      Run.Tool("/usr/sbin/runuser", psql.Concat(new[] { "DROP DATABASE IF EXISTS twhost WITH (FORCE)" }).ToArray());
+      Run.Tool("/usr/sbin/runuser", psql.Concat(new[] { "DROP ROLE IF EXISTS twhost" }).ToArray());
+      Run.Tool("/usr/sbin/runuser", psql.Concat(new[] { "CREATE ROLE twhost LOGIN PASSWORD 'tw-secret'" }).ToArray());
+      Run.Tool("/usr/sbin/runuser", psql.Concat(new[] { "CREATE DATABASE twhost OWNER twhost" }).ToArray());
+      Run.Tool("psql", "-q", "-v", "ON_ERROR_STOP=1", "postgresql://twhost:tw-secret@127.0.0.1/twhost", "-c", Database);
 
       var listener = new TcpListener(IPAddress.Loopback, 0);
       listener.Start();
@@ -186,8 +180,8 @@ namespace TechWriter.Tests
       File.WriteAllText(Path.Combine(folder, "cars.json"), @"{""type"": ""STATA"", ""variables"": [
         {""type"": ""STRING"", ""name"": ""make"", ""label"": ""Maker of the car""},
         {""type"": ""NUMERIC"", ""name"": ""price"", ""label"": ""Asking price""}]}");
-      Sh("readstat", Path.Combine(folder, "cars.csv"), Path.Combine(folder, "cars.json"), Path.Combine(folder, "cars.dta"));
-      Sh("readstat", Path.Combine(folder, "cars.dta"), Path.Combine(folder, "cars.sas7bdat"));
+      Run.Tool("readstat", Path.Combine(folder, "cars.csv"), Path.Combine(folder, "cars.json"), Path.Combine(folder, "cars.dta"));
+      Run.Tool("readstat", Path.Combine(folder, "cars.dta"), Path.Combine(folder, "cars.sas7bdat"));
       string[] built = RefreshAndBuild("<SasSource><Name>Cars</Name><DataSource>" + folder + "</DataSource></SasSource>");
       Directory.Delete(folder, true);
       Holds(built, new[] { "TB-Cars-cars", "Maker of the car", "Asking price" },

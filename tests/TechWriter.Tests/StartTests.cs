@@ -87,7 +87,7 @@ namespace TechWriter.Tests
       {
         try
         {
-          System.Threading.Thread.Sleep(1000);
+          server.StandardOutput.ReadLine(); // "listening on ..."
           settings.UpdateAddress = "http://localhost:" + port + "/version.txt";
           string shown = null;
           using (var form = new MainForm())
