@@ -202,10 +202,10 @@ namespace TechWriter.Tests
       {
         Assert.Empty(Messages(() =>
         {
-          Click(form, "&Outputs", "&Add", "DocBook");
+          Click(form, "&Outputs", "&Add", "Pdf");
           Click(form, "&Outputs", "Build &Selected");
         }));
-        Assert.Contains("TB-Library-Authors", File.ReadAllText(Path.Combine(folder, "DocBook 2.xml")));
+        Assert.Contains("Authors Table", Run.Tool("pdftotext", Path.Combine(folder, "Sample.pdf"), "-"));
         Assert.False(File.Exists(Path.Combine(folder, "output.xml")));
       }
     }
