@@ -296,6 +296,7 @@ namespace Jaltetor.TechWriter
       using (FileDialog dialog = save ? (FileDialog)new SaveFileDialog() : new OpenFileDialog())
       {
         dialog.Filter = filter;
+        if (mProject != null && mProject.Path != null) dialog.InitialDirectory = Path.GetDirectoryName(mProject.Path);
         return dialog.ShowDialog(this) == DialogResult.OK ? dialog.FileName : null;
       }
     }
