@@ -1,63 +1,63 @@
 namespace Obmevel.Report
 {
-  /// <summary>
-  /// A decorated block laying its content out vertically or horizontally (Group).
-  /// </summary>
-  public interface IGroup
-  {
-    Layout Layout { get; set; }
+	/// <summary>
+	/// A decorated block laying its content out vertically or horizontally (Group).
+	/// </summary>
+	public interface IGroup
+	{
+		Layout Layout { get; set; }
 
-    ContentAlignment Alignment { get; set; }
-    void SetAlignment(string value);
+		ContentAlignment Alignment { get; set; }
+		void SetAlignment(string value);
 
-    Width Width { get; set; }
-    void SetWidth(string value);
+		Width Width { get; set; }
+		void SetWidth(string value);
 
-    Height Height { get; set; }
-    void SetHeight(string value);
+		Height Height { get; set; }
+		void SetHeight(string value);
 
-    Borders Borders { get; set; }
-    void SetBorders(string value);
+		Borders Borders { get; set; }
+		void SetBorders(string value);
 
-    Spacings Spacings { get; set; }
-    void SetSpacings(string value);
+		Spacings Spacings { get; set; }
+		void SetSpacings(string value);
 
-    Paddings Paddings { get; set; }
-    void SetPaddings(string value);
+		Paddings Paddings { get; set; }
+		void SetPaddings(string value);
 
-    Background Background { get; set; }
-    void SetBackground(string value);
+		Background Background { get; set; }
+		void SetBackground(string value);
 
-    bool KeepSolid { get; set; }
+		bool KeepSolid { get; set; }
 
-    QuickText.IQuickText AddQuickText(string text);
-    IQuickImage AddQuickImage(Obmevel.Graphics.Image image);
-    QuickList.IQuickList AddQuickList();
-    QuickTable.IQuickTable AddQuickTable();
-    Text.IText AddText();
-    IImage AddImage(Obmevel.Graphics.Image image);
-    IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile);
-    IRule AddRule();
-    IGap AddGap();
-    IGroup AddGroup();
-    IChain AddChain();
-    Band.IBand AddBand();
-    Table.ITable AddTable();
-    Grid.IGrid AddGrid();
-    Flow.IFlow AddFlow();
-    List.IList AddList();
-    Tree.ITree AddTree();
-    ISite AddSite();
-    ICanvas AddCanvas();
-    IRotator AddRotator();
-    IContainer AddContainer(string name);
-    ICondition AddCondition(IContainer container, bool fit);
-    IStretcher AddStretcher();
-    void AddDummy();
-    void AddPageBreak();
-    TOC.ITOC AddTOC();
-    Index.IIndex AddIndex();
+		QuickText.IQuickText AddQuickText(string text);
+		IQuickImage AddQuickImage(Obmevel.Graphics.Image image);
+		QuickList.IQuickList AddQuickList();
+		QuickTable.IQuickTable AddQuickTable();
+		Text.IText AddText();
+		IImage AddImage(Obmevel.Graphics.Image image);
+		IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile);
+		IRule AddRule();
+		IGap AddGap();
+		IGroup AddGroup();
+		IChain AddChain();
+		Band.IBand AddBand();
+		Table.ITable AddTable();
+		Grid.IGrid AddGrid();
+		Flow.IFlow AddFlow();
+		List.IList AddList();
+		Tree.ITree AddTree();
+		ISite AddSite();
+		ICanvas AddCanvas();
+		IRotator AddRotator();
+		IContainer AddContainer(string name);
+		ICondition AddCondition(IContainer container, bool fit);
+		IStretcher AddStretcher();
+		void AddDummy();
+		void AddPageBreak();
+		TOC.ITOC AddTOC();
+		Index.IIndex AddIndex();
 
-  } // Interface IGroup
+	} // Interface IGroup
 
 } // Namespace Obmevel.Report

@@ -1,10 +1,10 @@
 namespace Obmevel.PDF
 {
-  /// <summary>
-  /// A page of a PDF document.
-  /// </summary>
-  public interface IPage
-  {
-    IGraphics Graphics { get; }
-  }
+	/// <summary>
+	/// A page of a PDF document.
+	/// </summary>
+	public interface IPage
+	{
+		IGraphics Graphics { get; }
+	}
 }

@@ -1,19 +1,19 @@
 namespace Obmevel.Report
 {
-  /// <summary>
-  /// Horizontal (Left, Center, Right, Justify) or vertical (Top, Middle, Bottom, Justify)
-  /// alignment of content.
-  /// </summary>
-  public enum Alignment : int
-  {
-    Left,
-    Center,
-    Right,
-    Justify,
-    Top,
-    Middle,
-    Bottom
+	/// <summary>
+	/// Horizontal (Left, Center, Right, Justify) or vertical (Top, Middle, Bottom, Justify)
+	/// alignment of content.
+	/// </summary>
+	public enum Alignment : int
+	{
+		Left,
+		Center,
+		Right,
+		Justify,
+		Top,
+		Middle,
+		Bottom
 
-  } // Enum Alignment
+	} // Enum Alignment
 
 } // Namespace Obmevel.Report

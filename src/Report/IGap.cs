@@ -1,13 +1,13 @@
 namespace Obmevel.Report
 {
-  /// <summary>
-  /// Vertical empty space (Gap).
-  /// </summary>
-  public interface IGap
-  {
-    Height Height { get; set; }
-    void SetHeight(string value);
+	/// <summary>
+	/// Vertical empty space (Gap).
+	/// </summary>
+	public interface IGap
+	{
+		Height Height { get; set; }
+		void SetHeight(string value);
 
-  } // Interface IGap
+	} // Interface IGap
 
 } // Namespace Obmevel.Report

@@ -2,15 +2,15 @@ using Obmevel.Report.Projection;
 
 namespace Obmevel.Report
 {
-  /// <summary>
-  /// An element that takes a width of its own in the composition (Block, Site).
-  /// </summary>
-  internal interface IBlock
-  {
-    Spacings Spacings { get; set; }
+	/// <summary>
+	/// An element that takes a width of its own in the composition (Block, Site).
+	/// </summary>
+	internal interface IBlock
+	{
+		Spacings Spacings { get; set; }
 
-    Bounds GetBounds(Composition composition, Obmevel.Graphics.IGraphics graphics);
+		Bounds GetBounds(Composition composition, Obmevel.Graphics.IGraphics graphics);
 
-  } // Interface IBlock
+	} // Interface IBlock
 
 } // Namespace Obmevel.Report

@@ -3,9 +3,9 @@ using Obmevel.Graphics;
 
 namespace Obmevel.Report.Text
 {
-  internal partial class HTMLReader
-  {
-    private Dictionary<Font.HashKey, Font> _fontHash;
-    private Dictionary<Style.ShortHashKey, Style> _styleHash;
-  }
+	internal partial class HTMLReader
+	{
+		private Dictionary<Font.HashKey, Font> _fontHash;
+		private Dictionary<Style.ShortHashKey, Style> _styleHash;
+	}
 }

@@ -1,9 +1,9 @@
 namespace Obmevel.Graphics
 {
-  public enum Quality
-  {
-    Low,
-    Medium,
-    High
-  }
+	public enum Quality
+	{
+		Low,
+		Medium,
+		High
+	}
 }

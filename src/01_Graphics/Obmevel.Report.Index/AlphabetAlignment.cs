@@ -1,14 +1,14 @@
 namespace Obmevel.Report
 {
-  /// <summary>
-  /// Where the letters of an index alphabet stand.
-  /// </summary>
-  public enum AlphabetAlignment : int
-  {
-    Left,
-    Center,
-    Right
+	/// <summary>
+	/// Where the letters of an index alphabet stand.
+	/// </summary>
+	public enum AlphabetAlignment : int
+	{
+		Left,
+		Center,
+		Right
 
-  } // Enum AlphabetAlignment
+	} // Enum AlphabetAlignment
 
 } // Namespace Obmevel.Report

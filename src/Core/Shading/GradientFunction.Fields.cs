@@ -1,7 +1,7 @@
 namespace Obmevel.PDF
 {
-  partial class GradientFunction
-  {
-    private Obmevel.Graphics.ColorBlend _blend;
-  }
+	partial class GradientFunction
+	{
+		private Obmevel.Graphics.ColorBlend _blend;
+	}
 }

@@ -1,8 +1,8 @@
 namespace Obmevel.Graphics
 {
-  public enum MatrixOrder
-  {
-    Prepend,
-    Append
-  }
+	public enum MatrixOrder
+	{
+		Prepend,
+		Append
+	}
 }

@@ -1,10 +1,10 @@
 namespace Obmevel.Graphics
 {
-  public enum PaintMode
-  {
-    Stroke,
-    Fill,
-    FillStroke,
-    Clip
-  }
+	public enum PaintMode
+	{
+		Stroke,
+		Fill,
+		FillStroke,
+		Clip
+	}
 }

@@ -1,51 +1,51 @@
 namespace Obmevel.Report.Grid
 {
-  public partial class Pattern
-  {
-    private ColumnPattern _column;
-    private HeaderPattern _header;
-    private FooterPattern _footer;
-    private DividerPattern _divider;
-    private RowPattern _row;
+	public partial class Pattern
+	{
+		private ColumnPattern _column;
+		private HeaderPattern _header;
+		private FooterPattern _footer;
+		private DividerPattern _divider;
+		private RowPattern _row;
 
-    public partial class ColumnPattern
-    {
-      private HorizontalSpacings _spacings;
-    }
+		public partial class ColumnPattern
+		{
+			private HorizontalSpacings _spacings;
+		}
 
-    public partial class CellPattern
-    {
-      private ContentAlignment _alignment;
-      private Borders _borders;
-      private Paddings _paddings;
-      private Background _background;
-    }
+		public partial class CellPattern
+		{
+			private ContentAlignment _alignment;
+			private Borders _borders;
+			private Paddings _paddings;
+			private Background _background;
+		}
 
-    public partial class HeaderPattern
-    {
-      private CellPattern _cell;
-      private bool _repeat;
-      private VerticalSpacings _spacings;
-    }
+		public partial class HeaderPattern
+		{
+			private CellPattern _cell;
+			private bool _repeat;
+			private VerticalSpacings _spacings;
+		}
 
-    public partial class FooterPattern
-    {
-      private CellPattern _cell;
-      private bool _repeat;
-      private VerticalSpacings _spacings;
-    }
+		public partial class FooterPattern
+		{
+			private CellPattern _cell;
+			private bool _repeat;
+			private VerticalSpacings _spacings;
+		}
 
-    public partial class DividerPattern
-    {
-      private CellPattern _cell;
-      private bool _inner;
-      private VerticalSpacings _spacings;
-    }
+		public partial class DividerPattern
+		{
+			private CellPattern _cell;
+			private bool _inner;
+			private VerticalSpacings _spacings;
+		}
 
-    public partial class RowPattern
-    {
-      private CellPattern _cell;
-      private VerticalSpacings _spacings;
-    }
-  }
+		public partial class RowPattern
+		{
+			private CellPattern _cell;
+			private VerticalSpacings _spacings;
+		}
+	}
 }

@@ -1,11 +1,11 @@
 namespace Obmevel.Report.Projection
 {
-  internal partial class PageCollection
-  {
-    partial class PageEnumerator
-    {
-      private PageCollection _pages;
-      private int _index;
-    }
-  }
+	internal partial class PageCollection
+	{
+		partial class PageEnumerator
+		{
+			private PageCollection _pages;
+			private int _index;
+		}
+	}
 }

@@ -1,10 +1,10 @@
 namespace Obmevel.PDF
 {
-  /// <summary>
-  /// An outline item; AddBookmark adds a child item.
-  /// </summary>
-  public interface IBookmark
-  {
-    IBookmark AddBookmark(int pageIndex, float x, float y, string title, bool opened);
-  }
+	/// <summary>
+	/// An outline item; AddBookmark adds a child item.
+	/// </summary>
+	public interface IBookmark
+	{
+		IBookmark AddBookmark(int pageIndex, float x, float y, string title, bool opened);
+	}
 }

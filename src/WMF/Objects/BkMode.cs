@@ -1,9 +1,9 @@
 namespace Obmevel.WMF
 {
-  /// <summary>Background modes (SetBkMode).</summary>
-  internal enum BkMode
-  {
-    Transparent = 1,
-    Opaque = 2
-  }
+	/// <summary>Background modes (SetBkMode).</summary>
+	internal enum BkMode
+	{
+		Transparent = 1,
+		Opaque = 2
+	}
 }

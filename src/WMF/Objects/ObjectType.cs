@@ -1,11 +1,11 @@
 namespace Obmevel.WMF
 {
-  internal enum ObjectType
-  {
-    Default,
-    Brush,
-    Font,
-    Image,
-    Pen
-  }
+	internal enum ObjectType
+	{
+		Default,
+		Brush,
+		Font,
+		Image,
+		Pen
+	}
 }

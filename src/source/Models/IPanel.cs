@@ -1,12 +1,12 @@
 namespace Obmevel.Report
 {
-  /// <summary>
-  /// The panel an element stands on (Panel: section header, footer, stationery, …).
-  /// </summary>
-  internal interface IPanel
-  {
-    AttachedProperties AttachedProperties { get; }
+	/// <summary>
+	/// The panel an element stands on (Panel: section header, footer, stationery, …).
+	/// </summary>
+	internal interface IPanel
+	{
+		AttachedProperties AttachedProperties { get; }
 
-  } // Interface IPanel
+	} // Interface IPanel
 
 } // Namespace Obmevel.Report

@@ -1,16 +1,16 @@
 namespace Obmevel.Report
 {
-  /// <summary>
-  /// Variant of a text style's font: capitals, small capitals, subscript or superscript.
-  /// </summary>
-  public enum FontVariant : int
-  {
-    Normal,
-    AllCaps,
-    SmallCaps,
-    Subscript,
-    Superscript
+	/// <summary>
+	/// Variant of a text style's font: capitals, small capitals, subscript or superscript.
+	/// </summary>
+	public enum FontVariant : int
+	{
+		Normal,
+		AllCaps,
+		SmallCaps,
+		Subscript,
+		Superscript
 
-  } // Enum FontVariant
+	} // Enum FontVariant
 
 } // Namespace Obmevel.Report

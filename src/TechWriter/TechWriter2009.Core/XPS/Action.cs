@@ -1,10 +1,10 @@
 namespace Obmevel.XPS
 {
-  /// <summary>
-  /// What a hyperlink area does when followed.
-  /// </summary>
-  internal abstract class Action
-  {
-    public abstract ActionType Type { get; }
-  }
+	/// <summary>
+	/// What a hyperlink area does when followed.
+	/// </summary>
+	internal abstract class Action
+	{
+		public abstract ActionType Type { get; }
+	}
 }

@@ -2,10 +2,10 @@ using System.Collections.Generic;
 
 namespace Obmevel.XPS
 {
-  /// <summary>
-  /// The child entries of an outline entry.
-  /// </summary>
-  internal class BookmarkCollection : List<Bookmark>
-  {
-  }
+	/// <summary>
+	/// The child entries of an outline entry.
+	/// </summary>
+	internal class BookmarkCollection : List<Bookmark>
+	{
+	}
 }

@@ -1,9 +1,9 @@
 namespace Obmevel.XPS
 {
-  /// <summary>
-  /// The drawing surface of an XPS page.
-  /// </summary>
-  public interface IGraphics : Obmevel.Graphics.IGraphics
-  {
-  }
+	/// <summary>
+	/// The drawing surface of an XPS page.
+	/// </summary>
+	public interface IGraphics : Obmevel.Graphics.IGraphics
+	{
+	}
 }

@@ -1,10 +1,10 @@
 namespace Obmevel.XPS
 {
-  /// <summary>
-  /// A fixed page of an XPS document.
-  /// </summary>
-  public interface IPage
-  {
-    IGraphics Graphics { get; }
-  }
+	/// <summary>
+	/// A fixed page of an XPS document.
+	/// </summary>
+	public interface IPage
+	{
+		IGraphics Graphics { get; }
+	}
 }

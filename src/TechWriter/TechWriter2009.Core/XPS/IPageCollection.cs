@@ -2,12 +2,12 @@ using System.Collections.Generic;
 
 namespace Obmevel.XPS
 {
-  /// <summary>
-  /// The pages of an XPS document.
-  /// </summary>
-  public interface IPageCollection : IEnumerable<IPage>
-  {
-    int Count { get; }
-    IPage this[int index] { get; }
-  }
+	/// <summary>
+	/// The pages of an XPS document.
+	/// </summary>
+	public interface IPageCollection : IEnumerable<IPage>
+	{
+		int Count { get; }
+		IPage this[int index] { get; }
+	}
 }

@@ -1,25 +1,25 @@
 namespace Obmevel.XPS
 {
-  /// <summary>
-  /// A hyperlink to a URI outside the document.
-  /// </summary>
-  internal class URIAction : Action
-  {
-    private string _uri;
+	/// <summary>
+	/// A hyperlink to a URI outside the document.
+	/// </summary>
+	internal class URIAction : Action
+	{
+		private string _uri;
 
-    public URIAction(string uri)
-    {
-      _uri = uri;
-    }
+		public URIAction(string uri)
+		{
+			_uri = uri;
+		}
 
-    public string URI
-    {
-      get { return _uri; }
-    }
+		public string URI
+		{
+			get { return _uri; }
+		}
 
-    public override ActionType Type
-    {
-      get { return ActionType.URI; }
-    }
-  }
+		public override ActionType Type
+		{
+			get { return ActionType.URI; }
+		}
+	}
 }

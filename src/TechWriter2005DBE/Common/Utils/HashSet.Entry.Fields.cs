@@ -1,13 +1,13 @@
 namespace Obmevel.Utils
 {
-  public partial class HashSet<T>
-  {
-    private Entry[] _buffer;
+	public partial class HashSet<T>
+	{
+		private Entry[] _buffer;
 
-    public partial class Entry
-    {
-      private T _item;
-      private Entry _next;
-    }
-  }
+		public partial class Entry
+		{
+			private T _item;
+			private Entry _next;
+		}
+	}
 }

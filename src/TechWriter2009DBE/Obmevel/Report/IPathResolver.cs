@@ -1,12 +1,12 @@
 namespace Obmevel.Report
 {
-  /// <summary>
-  /// Maps a path named in a report (images, metafiles, fonts) to a file path.
-  /// </summary>
-  public interface IPathResolver
-  {
-    string Resolve(string path);
+	/// <summary>
+	/// Maps a path named in a report (images, metafiles, fonts) to a file path.
+	/// </summary>
+	public interface IPathResolver
+	{
+		string Resolve(string path);
 
-  } // Interface IPathResolver
+	} // Interface IPathResolver
 
 } // Namespace Obmevel.Report

@@ -1,11 +1,11 @@
 namespace Obmevel.Graphics
 {
-  public enum DashStyle
-  {
-    Solid,
-    Dash,
-    Dot,
-    DashDot,
-    DashDotDot
-  }
+	public enum DashStyle
+	{
+		Solid,
+		Dash,
+		Dot,
+		DashDot,
+		DashDotDot
+	}
 }

@@ -1,9 +1,9 @@
 namespace Obmevel.Graphics
 {
-  public enum LineCap
-  {
-    Flat,
-    Round,
-    Square
-  }
+	public enum LineCap
+	{
+		Flat,
+		Round,
+		Square
+	}
 }

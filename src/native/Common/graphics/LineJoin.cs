@@ -1,9 +1,9 @@
 namespace Obmevel.Graphics
 {
-  public enum LineJoin
-  {
-    Miter,
-    Round,
-    Bevel
-  }
+	public enum LineJoin
+	{
+		Miter,
+		Round,
+		Bevel
+	}
 }

@@ -1,18 +1,18 @@
 namespace Obmevel.Graphics
 {
-  /// <summary>
-  /// One-point solid pens of the colours named in Colors.
-  /// </summary>
-  public static class Pens
-  {
-    public static Pen Black
-    {
-      get { return new Pen(Colors.Black); }
-    }
+	/// <summary>
+	/// One-point solid pens of the colours named in Colors.
+	/// </summary>
+	public static class Pens
+	{
+		public static Pen Black
+		{
+			get { return new Pen(Colors.Black); }
+		}
 
-    public static Pen White
-    {
-      get { return new Pen(Colors.White); }
-    }
-  }
+		public static Pen White
+		{
+			get { return new Pen(Colors.White); }
+		}
+	}
 }

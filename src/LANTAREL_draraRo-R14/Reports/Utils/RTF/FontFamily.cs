@@ -1,8 +1,8 @@
 namespace Obmevel.RTF
 {
-  /// <summary>Font family of a font table entry (\fnil when none is given).</summary>
-  public enum FontFamily
-  {
-    Default
-  }
+	/// <summary>Font family of a font table entry (\fnil when none is given).</summary>
+	public enum FontFamily
+	{
+		Default
+	}
 }

@@ -1,8 +1,8 @@
 namespace Obmevel.RTF
 {
-  /// <summary>Paragraph alignment (\ql by default).</summary>
-  public enum ParagraphAlignment
-  {
-    LeftAligned
-  }
+	/// <summary>Paragraph alignment (\ql by default).</summary>
+	public enum ParagraphAlignment
+	{
+		LeftAligned
+	}
 }

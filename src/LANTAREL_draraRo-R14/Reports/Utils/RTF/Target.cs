@@ -1,7 +1,7 @@
 namespace Obmevel.RTF
 {
-  /// <summary>What a keyword acts on.</summary>
-  public enum Target
-  {
-  }
+	/// <summary>What a keyword acts on.</summary>
+	public enum Target
+	{
+	}
 }

@@ -3,8 +3,8 @@ using Obmevel.Report.Text;
 
 namespace Obmevel.Report.Collectors
 {
-  internal partial class StyleCollector
-  {
-    private Dictionary<Style.HashKey, int> _ids;
-  }
+	internal partial class StyleCollector
+	{
+		private Dictionary<Style.HashKey, int> _ids;
+	}
 }

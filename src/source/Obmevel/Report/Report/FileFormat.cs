@@ -1,16 +1,16 @@
 namespace Obmevel.Report
 {
-  /// <summary>
-  /// Output formats of Report.Publish.
-  /// </summary>
-  public enum FileFormat : int
-  {
-    PDF,
-    XPS,
-    PlainText,
-    CS,
-    VB
+	/// <summary>
+	/// Output formats of Report.Publish.
+	/// </summary>
+	public enum FileFormat : int
+	{
+		PDF,
+		XPS,
+		PlainText,
+		CS,
+		VB
 
-  } // Enum FileFormat
+	} // Enum FileFormat
 
 } // Namespace Obmevel.Report

@@ -1,12 +1,12 @@
 namespace Obmevel.Report
 {
-  /// <summary>
-  /// Gives the report XML reader the font named by a "Loader:" source.
-  /// </summary>
-  public interface IFontLoader
-  {
-    Obmevel.Graphics.Font Load(string name);
+	/// <summary>
+	/// Gives the report XML reader the font named by a "Loader:" source.
+	/// </summary>
+	public interface IFontLoader
+	{
+		Obmevel.Graphics.Font Load(string name);
 
-  } // Interface IFontLoader
+	} // Interface IFontLoader
 
 } // Namespace Obmevel.Report

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 
 namespace Obmevel.Report
 {
-  public partial class Report
-  {
-    private Dictionary<TTF.Font.HashKey, TTF.Font> _ttFonts;
-  }
+	public partial class Report
+	{
+		private Dictionary<TTF.Font.HashKey, TTF.Font> _ttFonts;
+	}
 }

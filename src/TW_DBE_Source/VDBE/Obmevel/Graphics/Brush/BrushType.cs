@@ -1,14 +1,14 @@
 namespace Obmevel.Graphics
 {
-  public enum BrushType
-  {
-    SolidColor,
-    Hatch,
-    LinearGradient,
-    LinearGradientDirect,
-    RadialGradient,
-    RadialGradientDirect,
-    Texture,
-    TextureDirect
-  }
+	public enum BrushType
+	{
+		SolidColor,
+		Hatch,
+		LinearGradient,
+		LinearGradientDirect,
+		RadialGradient,
+		RadialGradientDirect,
+		Texture,
+		TextureDirect
+	}
 }
