@@ -9,7 +9,7 @@ using Image = Obmevel.Graphics.Image;
 namespace TechWriter.Tests
 {
   /// <summary>
-  /// The engine foundation (issue 6): imaging, compression, file buffer, paths, gradients, HTML.
+  /// The engine foundation: imaging, compression, file buffer, paths, gradients, HTML.
   /// </summary>
   public class EngineFoundationTests
   {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace TechWriter.Tests
 {
-  /// <summary>The sample's PDF output (issue 13), built from the command line, read back with poppler and qpdf.</summary>
+  /// <summary>The sample's PDF output, built from the command line, read back with poppler and qpdf.</summary>
   public class PdfOutputTests : IClassFixture<SampleBuild>
   {
     readonly string pdf;

@@ -12,7 +12,7 @@ using Xunit;
 namespace TechWriter.Tests
 {
   /// <summary>
-  /// Publishing to XPS, plain text, C# and VB (issue 10): the README's example report (headers and footers,
+  /// Publishing to XPS, plain text, C# and VB: the README's example report (headers and footers,
   /// headings giving bookmarks, a TOC and an index, a table, a quick list, a grid, a tree, HTML text, an image,
   /// shapes) in each format, read back.
   /// </summary>

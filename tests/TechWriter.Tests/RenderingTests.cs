@@ -11,7 +11,7 @@ using Xunit;
 namespace TechWriter.Tests
 {
   /// <summary>
-  /// Metafiles, canvas drawing, the GDI+ renderer and printing (issue 12): what is drawn is read back from
+  /// Metafiles, canvas drawing, the GDI+ renderer and printing: what is drawn is read back from
   /// the PDF (pdftotext, pdftoppm) or from the bitmap or the printed file.
   /// </summary>
   public class RenderingTests

@@ -9,7 +9,7 @@ using Xunit;
 namespace TechWriter.Tests
 {
   /// <summary>
-  /// The report model and layout (issue 9): reports built in code, published to PDF and read back
+  /// The report model and layout: reports built in code, published to PDF and read back
   /// with poppler (pdftotext, pdfimages, pdftoppm) and qpdf.
   /// </summary>
   public class ReportTests

@@ -13,7 +13,7 @@ using Metafile = Obmevel.Graphics.Metafile;
 namespace TechWriter.Tests
 {
   /// <summary>
-  /// The report XML (issue 11): Report.Save writes the vocabulary Report.Load reads.
+  /// The report XML: Report.Save writes the vocabulary Report.Load reads.
   /// </summary>
   public class ReportXmlTests
   {
