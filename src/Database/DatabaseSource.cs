@@ -1607,9 +1607,10 @@ namespace Jaltetor.TechWriter.Database
               {
                 DatabaseColumn baseColumn = columnMap[newColumn.BaseColumn];
 
-                IDescribable baseOrigin = base.ApplyAnnotations(baseColumn, 
-                    ColumnItems, annotationMap, baseColumn.Title);
-                newColumn.Description = baseOrigin.Description;
+                annotation = new Annotation(ColumnItems, baseColumn.Name,
+                    TableItems, table.Name, AnnotationType.Description);
+                newColumn.Description = Annotation.GetXml(annotationMap,
+                    annotation, baseColumn.Description);
               }
             }
           }

@@ -170,12 +170,28 @@ namespace TechWriter.Tests
       using (var form = Open(out folder))
       {
         string file = Path.Combine(folder, "annotations.xml");
-        Assert.Empty(Messages(() => Click(form, "&Annotations", "Export X&ML", "XmlComments"), FileDialog(file)));
+        var annotations = form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "&Annotations").DropDownItems.OfType<ToolStripMenuItem>().ToList();
+        Assert.Equal(annotations.Count, annotations.Select(i => char.ToUpper(i.Text[i.Text.IndexOf('&') + 1])).Distinct().Count()); // each its own access key
+        Assert.Equal(new[] { "Html", "JavaDoc", "XmlComments" }, annotations.Single(i => i.Text == "Export XM&L").DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+        Assert.Empty(Messages(() => Click(form, "&Annotations", "Export XM&L", "XmlComments"), FileDialog(file)));
         Assert.Empty(Messages(() => Click(form, "&Annotations", "Import &XML..."), FileDialog(file)));
         Assert.Empty(Messages(() => Click(form, "&Outputs", "&Build All")));
         string docBook = File.ReadAllText(Path.Combine(folder, "output.xml"));
         Assert.Contains("Library Database Reference", docBook);
         Assert.Contains("Name under which the author publishes.", docBook);
+      }
+    }
+
+    [Fact]
+    public void MinimizeDropsAnAnnotationTypedAsTheItemsOwnText()
+    {
+      string folder;
+      using (var form = Open(out folder))
+      {
+        Select(form, "Sample", "Library", "Tables", "Authors", "Name");
+        All<XmlEditorControl>(form).First().Text = "Full name of the author.";
+        Assert.Empty(Messages(() => Click(form, "&Annotations", "&Minimize")));
+        Assert.DoesNotContain(Project(form).Sources[0].Annotations, a => a.ItemName == "Name");
       }
     }
 
@@ -207,6 +223,9 @@ namespace TechWriter.Tests
         }));
         Assert.Contains("Authors Table", Run.Tool("pdftotext", Path.Combine(folder, "Sample.pdf"), "-"));
         Assert.False(File.Exists(Path.Combine(folder, "output.xml")));
+        Project(form).Outputs.Last().FileName = "a/b";
+        Assert.Single(Messages(() => Click(form, "&Outputs", "Build &Selected")));
+        Assert.Equal("Build failed.", All<StatusStrip>(form).Single().Items[0].Text);
       }
     }
   }

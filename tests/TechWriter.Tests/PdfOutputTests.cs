@@ -23,13 +23,15 @@ namespace TechWriter.Tests
       foreach (string expected in new[] { "This document was created with the trial version of TechWriter.", "Contents", "Authors Table", "Description", "Every person who wrote a book of the library.",
         "Columns", "AuthorID", "int IDENTITY", "Name under which the author publishes.", "Relationships", "Indexes", "IX_Authors_Name",
         "CREATE TABLE [Authors] (", "Books Table", "CK_Books_Pages", "Titles are kept as printed on the cover.", "CREATE TRIGGER trBooksPages",
-        "BookList View", "Full name of the author.", "BookCount Function", "@AuthorID", "BooksByAuthor Procedure", "The author whose books are listed." })
+        "BookList View", "Name under which the author publishes.", "BookCount Function", "@AuthorID", "BooksByAuthor Procedure", "The author whose books are listed." })
       {
         int found = text.IndexOf(expected, at);
         Assert.True(found >= 0, "\"" + expected + "\" is not after offset " + at + " of:\n" + text);
         at = found + expected.Length;
       }
       Assert.Contains("Library sample database", text);
+      Assert.Matches("Books +The books of the library:\n +\u2022 novels\n +\u2022 poems", text); // the list in a cell of the Tables page
+      Assert.DoesNotContain("Italic", Run.Tool("pdffonts", pdf)); // the remarks' d:role="strong" emphasis is bold
       Assert.Matches("Mono|Courier", Run.Tool("pdffonts", pdf)); // the listings
 
       // qpdf writes an outline's kids before its title

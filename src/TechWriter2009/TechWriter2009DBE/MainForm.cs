@@ -175,10 +175,10 @@ namespace Jaltetor.TechWriter
                 Item("Import &CSV...", delegate { WithFile(false, CsvFilter, path => { Annotation.Import(mProject, path); AnnotationsChanged(); }); }),
                 Item("Import &XML...", delegate { WithFile(false, XmlFilter, path => { Annotation.ImportXml(mProject, path); AnnotationsChanged(); }); }),
                 Item("&Export CSV...", delegate { WithFile(true, CsvFilter, path => Annotation.Export(mProject, path)); }),
-                PerModel("Export X&ML", model => WithFile(true, XmlFilter, path => ExportXml(model, path))),
-                PerModel("&Write Script", WriteScript),
+                PerModel("Export XM&L", model => WithFile(true, XmlFilter, path => ExportXml(model, path)), CommentModel.Html, CommentModel.JavaDoc, CommentModel.XmlComments),
+                PerModel("&Write Script", WriteScript, (CommentModel[])Enum.GetValues(typeof(CommentModel))),
                 Item("&Minimize", delegate { mProject.Sources.ForEach(source => source.MinimizeAnnotations()); AnnotationsChanged(); }),
-                Item("Remove Mis&matched...", RemoveMismatched)));
+                Item("&Remove Mismatched...", RemoveMismatched)));
             mMenu.Items.Add(Menu("&Outputs", addOutput,
                 Item("Re&move", delegate { Output o = SelectedOutput(); Remove(mProject.Outputs, o, o.Name); }),
                 Item("&Build All", delegate { Build(null); }, Keys.F5),
@@ -213,10 +213,10 @@ namespace Jaltetor.TechWriter
             return new ToolStripMenuItem(text, null, delegate { Try(action); }) { ShortcutKeys = keys };
         }
 
-        private ToolStripMenuItem PerModel(string text, Action<CommentModel> action)
+        private ToolStripMenuItem PerModel(string text, Action<CommentModel> action, params CommentModel[] models)
         {
             ToolStripMenuItem menu = new ToolStripMenuItem(text);
-            foreach (CommentModel model in Enum.GetValues(typeof(CommentModel)))
+            foreach (CommentModel model in models)
             {
                 CommentModel m = model;
                 menu.DropDownItems.Add(Item(m.ToString(), delegate { action(m); }));
@@ -688,7 +688,15 @@ namespace Jaltetor.TechWriter
             if (mProject.Path == null && !SaveProject(true)) return;
             mStatus.Text = "Building...";
             Refresh();
-            mProject.Build(mLicense, outputName, mViewAfterBuild.Checked);
+            try
+            {
+                mProject.Build(mLicense, outputName, mViewAfterBuild.Checked);
+            }
+            catch
+            {
+                mStatus.Text = "Build failed.";
+                throw;
+            }
             mStatus.Text = "Built " + (outputName ?? "all outputs") + " into " + mProject.OutputPath;
         }
 

@@ -288,7 +288,7 @@ namespace Jaltetor.TechWriter.Common
 
         /// <summary>
         /// Inline content into one text: text, line breaks, emphasis, links to the entries' headings, and the
-        /// paragraphs of a cell or a list item, each on a line of its own.
+        /// paragraphs of a cell or a list item and the items of a list, each on a line of its own (an item after its bullet).
         /// </summary>
         private void RenderInline(IText text, XmlNodeList nodes, Style style)
         {
@@ -305,7 +305,7 @@ namespace Jaltetor.TechWriter.Common
                 }
                 else if (node.NodeType == XmlNodeType.Element)
                 {
-                    XmlAttribute role = node.Attributes["role"];
+                    XmlAttribute role = node.Attributes["role", "http://docbook.org/ns/docbook"] ?? node.Attributes["role"];
                     switch (node.LocalName)
                     {
                         case "emphasis":
@@ -323,6 +323,12 @@ namespace Jaltetor.TechWriter.Common
                                 text.AddLineBreak();
                             RenderInline(text, node.ChildNodes, style);
                             first = false;
+                            break;
+                        case "listitem":
+                            if (node.PreviousSibling != null || node.ParentNode.PreviousSibling != null)
+                                text.AddLineBreak();
+                            text.AddContent("\u2022 ", style);
+                            RenderInline(text, node.ChildNodes, style);
                             break;
                         default:
                             RenderInline(text, node.ChildNodes, style);

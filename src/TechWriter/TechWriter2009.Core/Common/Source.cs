@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
+using System.Xml.Linq;
 using System.Xml.Serialization;
 
 namespace Jaltetor.TechWriter.Common
@@ -159,14 +161,15 @@ namespace Jaltetor.TechWriter.Common
         }
 
         /// <summary>
-        /// Tells whether two DocBook fragments hold the same XML, an absent fragment being an empty one.
+        /// Tells whether two DocBook fragments hold the same XML (the same elements, attributes and text in the
+        /// same namespaces, whatever prefixes name them), an absent fragment being an empty one.
         /// </summary>
         public bool IsXmlEqual(DocBookFragment first, DocBookFragment second)
         {
-            return GetXml(first) == GetXml(second);
+            return XNode.DeepEquals(GetXml(first), GetXml(second));
         }
 
-        private static string GetXml(DocBookFragment fragment)
+        private static XElement GetXml(DocBookFragment fragment)
         {
             string xml = string.Empty;
             if (fragment != null)
@@ -176,7 +179,9 @@ namespace Jaltetor.TechWriter.Common
                     xml += node.OuterXml;
                 }
             }
-            return xml.Trim();
+            XElement element = XElement.Parse("<fragment>" + xml + "</fragment>");
+            element.DescendantsAndSelf().Attributes().Where(a => a.IsNamespaceDeclaration).Remove();
+            return element;
         }
 
         public static Dictionary<string, Source> ListToDictionary(List<Source> sources)
