@@ -97,7 +97,7 @@ namespace Obmevel.PDF
             }
             else
             {
-                    System.Array.Copy(Padding, 0, ownerHash, 0, 32);
+                    System.Array.Copy(userKey, 0, ownerHash, 0, 32);
             }
 
             // Шифратор.

@@ -158,6 +158,7 @@ namespace TechWriter.Tests
       Assert.Contains("extract for any purpose: not allowed", encryption);
       Assert.Contains("modify other: allowed", encryption);
       Assert.Contains("Secret text", Run.Tool("pdftotext", "-upw", "reader", file, "-"));
+      Assert.Equal(2, Run.ToEnd(Run.Start("qpdf", "--check", Pdf((d, g) => { d.Cipher = cipher; d.User = "reader"; }, "reader"))).Item1); // a user password alone
     }
 
     [Fact]
