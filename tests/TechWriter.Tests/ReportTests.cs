@@ -55,6 +55,12 @@ namespace TechWriter.Tests
       using (var page = new System.Drawing.Bitmap(pdf + "-2.png"))
         Assert.Contains(Enumerable.Range(0, page.Width * page.Height).Select(i => page.GetPixel(i % page.Width, i / page.Width)),
           c => c.R < 40 && c.G < 40 && c.B > 200);
+
+      // Reset, then Publish again: the contents and the index list each entry once, as in a new report.
+      Report again = ReportExample.Program.Build();
+      again.Generate();
+      again.Reset();
+      Assert.Equal(Run.Tool("pdftotext", pdf, "-"), Run.Tool("pdftotext", RenderingTests.Publish(again), "-"));
     }
 
     // Page numbering panels: the first section counts on, the second starts again in roman numbers.

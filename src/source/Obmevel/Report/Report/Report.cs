@@ -918,11 +918,13 @@ namespace Obmevel.Report
       if (_toc != null)
       {
         _toc.Reset();
+        _toc.Items.Clear();
       }
 
       if (_index != null)
       {
         _index.Reset();
+        _index.Content.Clear();
       }
     }
 
