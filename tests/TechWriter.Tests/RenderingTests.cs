@@ -120,6 +120,9 @@ namespace TechWriter.Tests
         g.FillEllipse(Brushes.Lime, 0, 0, 60, 40);
         g.DrawString("Canvas drawing", new System.Drawing.Font("DejaVu Sans", 12), Brushes.Black, new RectangleF(0, 50, 200, 20),
           new StringFormat { Alignment = StringAlignment.Center });
+        g.FillRectangle(new System.Drawing.Drawing2D.LinearGradientBrush(new Point(100, 0), new Point(160, 0), Color.Red, Color.Blue), 100, 0, 60, 40);
+        g.FillRectangle(new System.Drawing.Drawing2D.PathGradientBrush(new[] { new Point(180, 0), new Point(240, 0), new Point(240, 40), new Point(180, 40) })
+          { InterpolationColors = new System.Drawing.Drawing2D.ColorBlend { Colors = new[] { Color.Blue, Color.Red }, Positions = new[] { 0f, 1f } } }, 180, 0, 60, 40);
       }
       string pdf = Publish(report);
 
@@ -133,6 +136,7 @@ namespace TechWriter.Tests
         Assert.InRange(green.Top, 9, 11);
         Assert.InRange((text[0] + end[2]) / 2 - green.Left, 99, 101); // centred in 200 points
         Assert.InRange(text[1] - green.Top, 48, 53);
+        Assert.True(Red(page.GetPixel(141, 30)) && Blue(page.GetPixel(198, 30)) && Red(page.GetPixel(250, 30)) && Blue(page.GetPixel(221, 11))); // gradients
       }
     }
 

@@ -217,6 +217,8 @@ namespace Obmevel.Graphics
 			if (native is System.Drawing.Pen) value = new Pen((System.Drawing.Pen)native);
 			else if (native is System.Drawing.SolidBrush) value = new SolidColorBrush((System.Drawing.SolidBrush)native);
 			else if (native is System.Drawing.Drawing2D.HatchBrush) value = new HatchBrush((System.Drawing.Drawing2D.HatchBrush)native);
+			else if (native is System.Drawing.Drawing2D.LinearGradientBrush) value = new LinearGradientDirectBrush((System.Drawing.Drawing2D.LinearGradientBrush)native);
+			else if (native is System.Drawing.Drawing2D.PathGradientBrush) value = new RadialGradientDirectBrush((System.Drawing.Drawing2D.PathGradientBrush)native);
 			else if (native is System.Drawing.TextureBrush) value = new TextureBrush(new Image(((System.Drawing.TextureBrush)native).Image));
 			else if (native is System.Drawing.Font) value = new Font((System.Drawing.Font)native);
 			else if (native is System.Drawing.Image) value = new Image((System.Drawing.Image)native);
