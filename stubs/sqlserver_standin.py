@@ -9,8 +9,8 @@
 #
 #   /usr/bin/python3 stubs/sqlserver_standin.py [port=1433] [pghost=127.0.0.1] [pgport=5432]
 #
-# The source's server setting is then "127.0.0.1,<port>". STANDIN_LOG=<file> logs each statement received.
-import os, re, socket, struct, sys, threading
+# The source's server setting is then "127.0.0.1,<port>".
+import re, socket, struct, sys, threading
 import psycopg2
 
 PG = {}
@@ -485,9 +485,6 @@ class Session:
     return text, dict(params[2:])
 
   def run(self, text, params, rpc):
-    if 'STANDIN_LOG' in PG:
-      with open(PG['STANDIN_LOG'], 'a') as log:
-        log.write('%s %r\n' % (text, params))
     try:
       out = b''
       for data, count in answer(self.db, text, params):
@@ -531,8 +528,6 @@ def main():
   port = int(sys.argv[1]) if len(sys.argv) > 1 else 1433
   PG['host'] = sys.argv[2] if len(sys.argv) > 2 else '127.0.0.1'
   PG['port'] = int(sys.argv[3]) if len(sys.argv) > 3 else 5432
-  if os.environ.get('STANDIN_LOG'):
-    PG['STANDIN_LOG'] = os.environ['STANDIN_LOG']
   server = socket.socket(socket.AF_INET, socket.SOCK_STREAM)
   server.setsockopt(socket.SOL_SOCKET, socket.SO_REUSEADDR, 1)
   server.bind(('127.0.0.1', port))
