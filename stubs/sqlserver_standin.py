@@ -167,6 +167,7 @@ def descriptions(db, p, sql, text=None):
 
 def helptrigger(db, p, sql=None, text=None):
   schema, name = split_name(p.get('@table') or p['@view'])
+  db.table = name  # PostgreSQL names triggers per table: sp_helptext of one answers this table's
   rows = []
   for tg, owner, kind in db.query("SELECT tg.tgname, pg_get_userbyid(c.relowner), tg.tgtype FROM pg_trigger tg "
                                   "JOIN pg_class c ON c.oid = tg.tgrelid JOIN pg_namespace n ON n.oid = c.relnamespace "
@@ -183,7 +184,8 @@ def helptext(db, p, sql=None, text=None):
   schema, name = split_name(p['@objname'])
   found = db.query("SELECT pg_get_triggerdef(tg.oid, true) || E';\\n' || pg_get_functiondef(tg.tgfoid) FROM pg_trigger tg "
                    "JOIN pg_class c ON c.oid = tg.tgrelid JOIN pg_namespace n ON n.oid = c.relnamespace "
-                   "WHERE n.nspname = %s AND tg.tgname = %s", (schema, name)) or \
+                   "WHERE n.nspname = %s AND tg.tgname = %s ORDER BY c.relname IS DISTINCT FROM %s",
+                   (schema, name, getattr(db, 'table', None))) or \
       db.query("SELECT 'CREATE VIEW ' || quote_ident(c.relname) || E' AS\\n' || pg_get_viewdef(c.oid, true) FROM pg_class c "
                "JOIN pg_namespace n ON n.oid = c.relnamespace WHERE n.nspname = %s AND c.relname = %s "
                "AND c.relkind IN ('v','m')", (schema, name)) or \
