@@ -201,7 +201,8 @@ def helpindex(db, p, sql=None, text=None):
   schema, name = split_name(p['@table'])
   rows = []
   for index, clustered, unique, primary, keys in db.query(
-      "SELECT i.relname, x.indisclustered, x.indisunique, x.indisprimary, (SELECT string_agg(pg_get_indexdef(x.indexrelid, k, true)"
+      "SELECT i.relname, x.indisclustered, x.indisunique, x.indisprimary, (SELECT string_agg(coalesce((SELECT attname FROM "
+      "pg_attribute WHERE attrelid = x.indrelid AND attnum = x.indkey[k - 1]), pg_get_indexdef(x.indexrelid, k, true))"
       " || CASE WHEN x.indoption[k - 1] & 1 = 1 THEN '(-)' ELSE '' END, ', ' ORDER BY k) FROM generate_series(1, x.indnkeyatts) k) "
       "FROM pg_index x JOIN pg_class i ON i.oid = x.indexrelid JOIN pg_class c ON c.oid = x.indrelid "
       "JOIN pg_namespace n ON n.oid = c.relnamespace WHERE n.nspname = %s AND c.relname = %s ORDER BY i.relname",
