@@ -99,6 +99,8 @@ namespace TechWriter.Tests
             });
           }
           Assert.Contains("Version 99.0.0.0", shown);
+          settings.Reload();   // the check saved the settings: HelpCompiler keeps its default
+          Assert.Equal("chmcmd", settings.HelpCompiler);
         }
         finally
         {
@@ -108,15 +110,6 @@ namespace TechWriter.Tests
           settings.Save();
         }
       }
-    }
-
-    [Fact]
-    public void SavedSettingsKeepTheirDefaults()
-    {
-      Jaltetor.TechWriter.Properties.Settings.Default.CheckForUpdates = true;   // set as the update check sets it: Mono then writes every setting
-      Jaltetor.TechWriter.Properties.Settings.Default.Save();
-      Jaltetor.TechWriter.Properties.Settings.Default.Reload();
-      Assert.Equal("chmcmd", Jaltetor.TechWriter.Properties.Settings.Default.HelpCompiler);
     }
   }
 }
