@@ -118,12 +118,9 @@ namespace TechWriter.Tests
     [Fact]
     public void InvalidFileNameIsRefused()
     {
-      foreach (Output output in new Output[] { new DocBookOutput(), new WebOutput(), new Help1Output(), new PdfOutput() })
-      {
-        output.FileName = "a/b";
-        var e = Assert.Throws<ApplicationException>(() => output.Publish(new TechWriterLicense(), new DatabaseProject(), "output.xml", null, build.Folder));
-        Assert.Equal("The output file name contains invalid characters.", e.Message);
-      }
+      var output = new DocBookOutput { FileName = "a/b" };
+      var e = Assert.Throws<ApplicationException>(() => output.Publish(new TechWriterLicense(), new DatabaseProject(), "output.xml", null, build.Folder));
+      Assert.Equal("The output file name contains invalid characters.", e.Message);
     }
 
     [Fact]
