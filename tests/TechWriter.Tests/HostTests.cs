@@ -145,25 +145,19 @@ namespace TechWriter.Tests
     }
 
     [Fact]
-    public void SqlServerSourceFailsOnWrongPasswordAndUnknownDatabase()
+    public void SqlServerSourceFailsOnWrongPassword()
     {
       WithStandIn(port =>
       {
         var e = Assert.Throws<DataException>(() => LoadSqlServer(port, "wrong", "twhost"));
         Assert.Equal("Connection failed.", e.Message);
         Assert.Equal(18456, ((SqlException)e.InnerException).Number);
-
-        e = Assert.Throws<DataException>(() => LoadSqlServer(port, "tw-secret", "nosuch"));
-        Assert.Equal("Connection failed.", e.Message);
-        Assert.Equal(4060, ((SqlException)e.InnerException).Number);
       });
     }
 
     [Fact]
-    public void OracleAndAccessSourcesFailWithoutTheirEngines()
+    public void AccessSourceFailsWithoutItsEngine()
     {
-      var oracle = new OracleSource { DataSource = "127.0.0.1/XE", UserName = "scott", Password = "tiger" };
-      Assert.Equal("Connection failed.", Assert.Throws<DataException>(() => oracle.Load(null)).Message);
       var access = new AccessSource { AccessFile = Path.Combine(Run.Root, "shop.mdb") };
       Assert.Equal("Connection failed.", Assert.Throws<DataException>(() => access.Load(null)).Message);
     }

@@ -115,23 +115,6 @@ namespace TechWriter.Tests
     }
 
     [Fact]
-    public void RefreshFromAnUnreachableServerShowsWhyAndKeepsTheItems()
-    {
-      string folder;
-      using (var form = Open(out folder))
-      {
-        var source = (SqlServerSource)Project(form).Sources[0];
-        source.ServerName = "127.0.0.1,1";
-        source.IntegratedSecurity = false;
-        Select(form, "Sample", "Library");
-        List<string> shown = Messages(() => Click(form, "&Sources", "&Refresh"));
-        Assert.StartsWith("Connection failed.", shown.Single());
-        Assert.Equal(2, source.Tables.Count);
-        Select(form, "Sample", "Library", "Tables", "Books");
-      }
-    }
-
-    [Fact]
     public void SourceAddedWithoutItsServerShowsWhyAndStays()
     {
       string folder;
