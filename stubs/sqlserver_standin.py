@@ -9,8 +9,8 @@
 #
 #   /usr/bin/python3 stubs/sqlserver_standin.py [port=1433] [pghost=127.0.0.1] [pgport=5432]
 #
-# The source's server setting is then "127.0.0.1,<port>". STANDIN_LOG=<file> logs each statement received.
-import os, re, socket, struct, sys, threading
+# The source's server setting is then "127.0.0.1,<port>".
+import re, socket, struct, sys, threading
 import psycopg2
 
 PG = {}
@@ -167,6 +167,7 @@ def descriptions(db, p, sql, text=None):
 
 def helptrigger(db, p, sql=None, text=None):
   schema, name = split_name(p.get('@table') or p['@view'])
+  db.table = name  # PostgreSQL names triggers per table: sp_helptext of one answers this table's
   rows = []
   for tg, owner, kind in db.query("SELECT tg.tgname, pg_get_userbyid(c.relowner), tg.tgtype FROM pg_trigger tg "
                                   "JOIN pg_class c ON c.oid = tg.tgrelid JOIN pg_namespace n ON n.oid = c.relnamespace "
@@ -183,7 +184,8 @@ def helptext(db, p, sql=None, text=None):
   schema, name = split_name(p['@objname'])
   found = db.query("SELECT pg_get_triggerdef(tg.oid, true) || E';\\n' || pg_get_functiondef(tg.tgfoid) FROM pg_trigger tg "
                    "JOIN pg_class c ON c.oid = tg.tgrelid JOIN pg_namespace n ON n.oid = c.relnamespace "
-                   "WHERE n.nspname = %s AND tg.tgname = %s", (schema, name)) or \
+                   "WHERE n.nspname = %s AND tg.tgname = %s ORDER BY c.relname IS DISTINCT FROM %s",
+                   (schema, name, getattr(db, 'table', None))) or \
       db.query("SELECT 'CREATE VIEW ' || quote_ident(c.relname) || E' AS\\n' || pg_get_viewdef(c.oid, true) FROM pg_class c "
                "JOIN pg_namespace n ON n.oid = c.relnamespace WHERE n.nspname = %s AND c.relname = %s "
                "AND c.relkind IN ('v','m')", (schema, name)) or \
@@ -199,7 +201,8 @@ def helpindex(db, p, sql=None, text=None):
   schema, name = split_name(p['@table'])
   rows = []
   for index, clustered, unique, primary, keys in db.query(
-      "SELECT i.relname, x.indisclustered, x.indisunique, x.indisprimary, (SELECT string_agg(pg_get_indexdef(x.indexrelid, k, true)"
+      "SELECT i.relname, x.indisclustered, x.indisunique, x.indisprimary, (SELECT string_agg(coalesce((SELECT attname FROM "
+      "pg_attribute WHERE attrelid = x.indrelid AND attnum = x.indkey[k - 1]), pg_get_indexdef(x.indexrelid, k, true))"
       " || CASE WHEN x.indoption[k - 1] & 1 = 1 THEN '(-)' ELSE '' END, ', ' ORDER BY k) FROM generate_series(1, x.indnkeyatts) k) "
       "FROM pg_index x JOIN pg_class i ON i.oid = x.indexrelid JOIN pg_class c ON c.oid = x.indrelid "
       "JOIN pg_namespace n ON n.oid = c.relnamespace WHERE n.nspname = %s AND c.relname = %s ORDER BY i.relname",
@@ -485,9 +488,6 @@ class Session:
     return text, dict(params[2:])
 
   def run(self, text, params, rpc):
-    if 'STANDIN_LOG' in PG:
-      with open(PG['STANDIN_LOG'], 'a') as log:
-        log.write('%s %r\n' % (text, params))
     try:
       out = b''
       for data, count in answer(self.db, text, params):
@@ -531,8 +531,6 @@ def main():
   port = int(sys.argv[1]) if len(sys.argv) > 1 else 1433
   PG['host'] = sys.argv[2] if len(sys.argv) > 2 else '127.0.0.1'
   PG['port'] = int(sys.argv[3]) if len(sys.argv) > 3 else 5432
-  if os.environ.get('STANDIN_LOG'):
-    PG['STANDIN_LOG'] = os.environ['STANDIN_LOG']
   server = socket.socket(socket.AF_INET, socket.SOCK_STREAM)
   server.setsockopt(socket.SOL_SOCKET, socket.SO_REUSEADDR, 1)
   server.bind(('127.0.0.1', port))
