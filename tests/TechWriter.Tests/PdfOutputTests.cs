@@ -21,8 +21,8 @@ namespace TechWriter.Tests
       string text = Run.Tool("pdftotext", "-layout", pdf, "-");
       int at = 0;
       foreach (string expected in new[] { "This document was created with the trial version of TechWriter.", "Contents", "Authors Table", "Description", "Every person who wrote a book of the library.",
-        "Columns", "AuthorID", "int IDENTITY", "Name under which the author publishes.", "Relationships", "Indexes", "IX_Authors_Name",
-        "CREATE TABLE [Authors] (", "Books Table", "CK_Books_Pages", "Titles are kept as printed on the cover.", "CREATE TRIGGER trBooksPages",
+        "Columns", "AuthorID", "int IDENTITY", "Name under which the author publishes.", "Day of birth; see Outlink now.", "Relationships", "Indexes", "IX_Authors_Name",
+        "CREATE TABLE [Authors] (", "Books Table", "CK_Books_Pages", "Titles are kept as printed on the cover; see Seeauthors.", "CREATE TRIGGER trBooksPages",
         "BookList View", "Name under which the author publishes.", "BookCount Function", "@AuthorID", "BooksByAuthor Procedure", "The author whose books are listed." })
       {
         int found = text.IndexOf(expected, at);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Xml;
 using Jaltetor.TechWriter;
@@ -119,7 +120,7 @@ namespace TechWriter.Tests
       Assert.Equal(4, annotations.Count);
       Assert.Equal("Name under which the author publishes.", Text(annotations[2].Xml));
       Assert.Equal(AnnotationType.Remarks, annotations[3].AnnotationType);
-      Assert.Equal("Titles are kept as printed on the cover.", Text(annotations[3].Xml));
+      Assert.Equal("Titles are kept as printed on the cover; see Seeauthors.", Text(annotations[3].Xml));
     }
 
     [Theory]
@@ -150,6 +151,28 @@ namespace TechWriter.Tests
       Assert.Equal("Lists books.", Text(block.Summary).Trim());
       Assert.Equal("Sorted by title.", Text(block.Remarks).Trim());
       Assert.Equal("The author.", Text(block.Parameters["AuthorID"]).Trim());
+    }
+
+    [Theory]
+    [InlineData(CommentModel.Html)]
+    [InlineData(CommentModel.XmlComments)]
+    [InlineData(CommentModel.JavaDoc)]
+    public void AnnotationsExportedAsXmlOfEachModelImportBackAsWritten(CommentModel model)
+    {
+      string path = SampleCopy();
+      string file = Path.Combine(Path.GetDirectoryName(path), "annotations.xml");
+      using (var form = new MainForm(path))
+      {
+        form.StopSplash();
+        typeof(MainForm).GetMethod("ExportXml", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { model, file });
+      }
+      DatabaseProject project = DatabaseProject.Open(path);
+      Annotation.ImportXml(project, file);
+      var books = Library(project).Annotations.Where(a => a.ItemName == "Books" && a.Xml != null).ToDictionary(a => a.AnnotationType, a => string.Concat(a.Xml.Nodes.Select(n => n.OuterXml)));
+      Assert.Matches("emphasis \\w+:role=\"strong\"[^>]*>as printed<", books[AnnotationType.Remarks]);
+      Assert.Matches("link \\w+:linkend=\"Tables.Library#Authors\"[^>]*>Seeauthors<", books[AnnotationType.Remarks]);
+      Assert.Matches("listitem.*novels.*listitem.*poems", books[AnnotationType.Description] + books[AnnotationType.Remarks]);
+      Assert.DoesNotContain("Titles", books[AnnotationType.Description]);
     }
   }
 }

@@ -26,7 +26,7 @@
     <p><xsl:apply-templates/></p>
   </xsl:template>
 
-  <xsl:template match="d:emphasis[@role='bold']">
+  <xsl:template match="d:emphasis[@*[local-name()='role'] = 'strong']">
     <b><xsl:apply-templates/></b>
   </xsl:template>
 

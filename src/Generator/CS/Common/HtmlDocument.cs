@@ -168,7 +168,7 @@ namespace Jaltetor.TechWriter.Common
                 case "b":
                 case "strong":
                     element = Append(target, "emphasis");
-                    element.SetAttribute("role", "bold");
+                    SetRole(element, "strong");
                     ConvertChildren(html, element, false);
                     break;
                 case "i":

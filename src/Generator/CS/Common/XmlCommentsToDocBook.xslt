@@ -65,6 +65,10 @@
     <d:code><xsl:value-of select="@name"/></d:code>
   </xsl:template>
 
+  <xsl:template match="see[@href]|seealso[@href]">
+    <d:link d:linkend="{@href}"><xsl:apply-templates/></d:link>
+  </xsl:template>
+
   <xsl:template match="see|seealso">
     <d:code>
       <xsl:choose>
@@ -75,7 +79,7 @@
   </xsl:template>
 
   <xsl:template match="b">
-    <d:emphasis role="bold"><xsl:apply-templates/></d:emphasis>
+    <d:emphasis d:role="strong"><xsl:apply-templates/></d:emphasis>
   </xsl:template>
 
   <xsl:template match="i">

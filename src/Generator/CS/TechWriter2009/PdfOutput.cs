@@ -23,6 +23,7 @@ namespace Jaltetor.TechWriter.Common
     {
         private XmlNamespaceManager mNsMgr;
         private string mImagePath;
+        private HashSet<string> mIds;
         private Style mNormal, mBold, mItalic, mCode, mSubheading, mTitle;
         private Style[] mHeadings;
 
@@ -62,6 +63,9 @@ namespace Jaltetor.TechWriter.Common
             mNsMgr = new XmlNamespaceManager(book.NameTable);
             mNsMgr.AddNamespace("d", "http://docbook.org/ns/docbook");
             mImagePath = imageFolder;
+            mIds = new HashSet<string>();
+            foreach (XmlAttribute id in book.SelectNodes("//@xml:id", mNsMgr))
+                mIds.Add(id.Value);
 
             Brush black = new SolidColorBrush(new Color(0, 0, 0));
             mNormal = new Style(new Font("Arial", 9), black);
@@ -287,8 +291,9 @@ namespace Jaltetor.TechWriter.Common
         }
 
         /// <summary>
-        /// Inline content into one text: text, line breaks, emphasis, links to the entries' headings, and the
-        /// paragraphs of a cell or a list item and the items of a list, each on a line of its own (an item after its bullet).
+        /// Inline content into one text: text, line breaks, emphasis, links to the entries' headings (a link to an id
+        /// that the DocBook lacks as its text alone), and the paragraphs of a cell or a list item and the items of a
+        /// list, each on a line of its own (an item after its bullet).
         /// </summary>
         private void RenderInline(IText text, XmlNodeList nodes, Style style)
         {
@@ -313,7 +318,7 @@ namespace Jaltetor.TechWriter.Common
                             break;
                         case "link":
                             XmlAttribute linkend = node.Attributes["linkend", "http://docbook.org/ns/docbook"] ?? node.Attributes["linkend"];
-                            if (linkend != null)
+                            if (linkend != null && mIds.Contains(linkend.Value))
                                 text.AddContent(node.InnerText, style, new Hyperlink("#" + linkend.Value));
                             else
                                 text.AddContent(node.InnerText, style);
