@@ -61,16 +61,16 @@ internal partial class Writer : Visitor
 	{
 		IInfo _info = this._report.Info;
 		this._writer.WriteLine();
-		if (!string.IsNullOrEmpty(_info.Title)) this._writer.WriteLine("report.Info.Title = " + this.FormatValue(_info.Title));
-		if (!string.IsNullOrEmpty(_info.Subject)) this._writer.WriteLine("report.Info.Subject = " + this.FormatValue(_info.Subject));
-		if (!string.IsNullOrEmpty(_info.Author)) this._writer.WriteLine("report.Info.Author = " + this.FormatValue(_info.Author));
-		if (!string.IsNullOrEmpty(_info.Manager)) this._writer.WriteLine("report.Info.Manager = " + this.FormatValue(_info.Manager));
-		if (!string.IsNullOrEmpty(_info.Company)) this._writer.WriteLine("report.Info.Company = " + this.FormatValue(_info.Company));
-		if (!string.IsNullOrEmpty(_info.Creator)) this._writer.WriteLine("report.Info.Creator = " + this.FormatValue(_info.Creator));
-		if (!string.IsNullOrEmpty(_info.Copyright)) this._writer.WriteLine("report.Info.Copyright = " + this.FormatValue(_info.Copyright));
-		if (!string.IsNullOrEmpty(_info.Category)) this._writer.WriteLine("report.Info.Category = " + this.FormatValue(_info.Category));
-		if (!string.IsNullOrEmpty(_info.Keywords)) this._writer.WriteLine("report.Info.Keywords = " + this.FormatValue(_info.Keywords));
-		if (!string.IsNullOrEmpty(_info.Comments)) this._writer.WriteLine("report.Info.Comments = " + this.FormatValue(_info.Comments));
+		if (!string.IsNullOrEmpty(_info.Title)) this._writer.WriteLine("report.Info.Title = " + this.FormatValue(this.EscapeString(_info.Title)));
+		if (!string.IsNullOrEmpty(_info.Subject)) this._writer.WriteLine("report.Info.Subject = " + this.FormatValue(this.EscapeString(_info.Subject)));
+		if (!string.IsNullOrEmpty(_info.Author)) this._writer.WriteLine("report.Info.Author = " + this.FormatValue(this.EscapeString(_info.Author)));
+		if (!string.IsNullOrEmpty(_info.Manager)) this._writer.WriteLine("report.Info.Manager = " + this.FormatValue(this.EscapeString(_info.Manager)));
+		if (!string.IsNullOrEmpty(_info.Company)) this._writer.WriteLine("report.Info.Company = " + this.FormatValue(this.EscapeString(_info.Company)));
+		if (!string.IsNullOrEmpty(_info.Creator)) this._writer.WriteLine("report.Info.Creator = " + this.FormatValue(this.EscapeString(_info.Creator)));
+		if (!string.IsNullOrEmpty(_info.Copyright)) this._writer.WriteLine("report.Info.Copyright = " + this.FormatValue(this.EscapeString(_info.Copyright)));
+		if (!string.IsNullOrEmpty(_info.Category)) this._writer.WriteLine("report.Info.Category = " + this.FormatValue(this.EscapeString(_info.Category)));
+		if (!string.IsNullOrEmpty(_info.Keywords)) this._writer.WriteLine("report.Info.Keywords = " + this.FormatValue(this.EscapeString(_info.Keywords)));
+		if (!string.IsNullOrEmpty(_info.Comments)) this._writer.WriteLine("report.Info.Comments = " + this.FormatValue(this.EscapeString(_info.Comments)));
 		this._writer.WriteLine("report.Info.Created = " + this.FormatValue(_info.Created));
 		if (!_info.Modified.Equals(_info.Created)) this._writer.WriteLine("report.Info.Modified = " + this.FormatValue(_info.Modified));
 		foreach (KeyValuePair<string, string> property in ((Info) _info).Properties)
@@ -79,7 +79,7 @@ internal partial class Writer : Visitor
 
 	private void SaveInfoProperty(KeyValuePair<string, string> property)
 	{
-		this._writer.WriteLine("report.Info.AddProperty(" + this.FormatValue(property.Key) + ", " + this.FormatValue(property.Value) + ")");
+		this._writer.WriteLine("report.Info.AddProperty(" + this.FormatValue(this.EscapeString(property.Key)) + ", " + this.FormatValue(this.EscapeString(property.Value)) + ")");
 	}
 
 	private void SavePreferences()
@@ -718,7 +718,7 @@ internal partial class Writer : Visitor
 		string parentName = parent.FullName();
 		string name = child.FullName();
 		this._writer.WriteLine();
-		this._writer.WriteLine("Dim " + name + " As Obmevel.Report.QuickText.IQuickText = " + parentName + ".AddQuickText(" + this.FormatValue(text.Content) + ")");
+		this._writer.WriteLine("Dim " + name + " As Obmevel.Report.QuickText.IQuickText = " + parentName + ".AddQuickText(" + this.FormatValue(this.EscapeString(text.Content)) + ")");
 		if (text.Indent != 0f) this._writer.WriteLine(name + ".Indent = " + this.FormatValue(text.Indent));
 		if (text.Interval != 0f) this._writer.WriteLine(name + ".Interval = " + this.FormatValue(text.Interval));
 		if (text.KeepSolid) this._writer.WriteLine(name + ".KeepSolid = " + this.FormatValue(true));
@@ -736,7 +736,7 @@ internal partial class Writer : Visitor
 		string name = child.FullName();
 		this._writer.WriteLine();
 		this._writer.WriteLine("Dim " + name + " As Obmevel.Report.IQuickImage = " + parentName + ".AddQuickImage(image" + this._gc.Images[image.Value] + ")");
-		if (image.TransparentColor != null) this._writer.WriteLine(name + ".TransparentColor = " + this.FormatColor(image.TransparentColor));
+		if (image.TransparentColor != null) this._writer.WriteLine(name + ".TransparentColor = New Obmevel.Graphics.Color(" + this.FormatColor(image.TransparentColor) + ")");
 		if (image.Alpha != 1f) this._writer.WriteLine(name + ".Alpha = " + this.FormatValue(image.Alpha));
 		if (image.Stretch) this._writer.WriteLine(name + ".Stretch = " + this.FormatValue(true));
 		this.SaveSpacings(name + ".Spacings", image.Spacings, false);
@@ -771,7 +771,7 @@ internal partial class Writer : Visitor
 		++child.Id;
 		string parentName = parent.FullName();
 		string name = parentName + "_" + child.FullName();
-		this._writer.WriteLine("Dim " + name + " As Obmevel.Report.QuickList.IItem = " + parentName + ".AddItem(" + this.FormatValue(item.Content) + ")");
+		this._writer.WriteLine("Dim " + name + " As Obmevel.Report.QuickList.IItem = " + parentName + ".AddItem(" + this.FormatValue(this.EscapeString(item.Content)) + ")");
 		if (item.KeepSolid) this._writer.WriteLine(name + ".KeepSolid = " + this.FormatValue(true));
 		if (item.KeepWithNext) this._writer.WriteLine(name + ".KeepWithNext = " + this.FormatValue(true));
 	}
@@ -911,7 +911,7 @@ internal partial class Writer : Visitor
 		this._writer.WriteLine();
 		this._writer.WriteLine("Dim " + name + " As Obmevel.Report.QuickTable.IImageCell = " + parentName + ".AddCell(image" + this._gc.Images[cell.Image] + ")");
 		if (cell.ColSpan != 1) this._writer.WriteLine(name + ".ColSpan = " + this.FormatValue(cell.ColSpan));
-		if (cell.TransparentColor != null) this._writer.WriteLine(name + ".TransparentColor = " + this.FormatColor(cell.TransparentColor));
+		if (cell.TransparentColor != null) this._writer.WriteLine(name + ".TransparentColor = New Obmevel.Graphics.Color(" + this.FormatColor(cell.TransparentColor) + ")");
 		if (cell.Alpha != 1f) this._writer.WriteLine(name + ".Alpha = " + this.FormatValue(cell.Alpha));
 		this.SaveAlignment(name + ".Alignment", cell.Alignment, false);
 		this.SaveBorders(name + ".Borders", cell.Borders, false);
@@ -1035,7 +1035,7 @@ internal partial class Writer : Visitor
 
 	private void SaveTextLineNumbering(string objectName, Obmevel.Report.Text.LineNumbering ln)
 	{
-		this._writer.WriteLine(objectName + " = New Obmevel.Report.Section.LineNumbering()");
+		this._writer.WriteLine(objectName + " = New Obmevel.Report.Text.LineNumbering()");
 		this._writer.WriteLine(objectName + ".Style = style" + this._gc.Styles[ln.Style]);
 		if (ln.First != 1) this._writer.WriteLine(objectName + ".First = " + this.FormatValue(ln.First));
 		if (ln.OffsetX != 0f) this._writer.WriteLine(objectName + ".OffsetX = " + this.FormatValue(ln.OffsetX));
@@ -1211,7 +1211,7 @@ internal partial class Writer : Visitor
 		if (image.Width.Type != WidthType.Max) this.SaveWidth(name, image.Width);
 		if (image.Height.Type != HeightType.Auto) this.SaveHeight(name, image.Height);
 		if (!image.KeepRatio && image.Height.Type == HeightType.Auto) this._writer.WriteLine(name + ".KeepRatio = " + this.FormatValue(false));
-		if (image.TransparentColor != null) this._writer.WriteLine(name + ".TransparentColor = " + this.FormatColor(image.TransparentColor));
+		if (image.TransparentColor != null) this._writer.WriteLine(name + ".TransparentColor = New Obmevel.Graphics.Color(" + this.FormatColor(image.TransparentColor) + ")");
 		if (image.Alpha != 1f) this._writer.WriteLine(name + ".Alpha = " + this.FormatValue(image.Alpha));
 		this.SaveBorders(name + ".Borders", image.Borders, false);
 		this.SaveSpacings(name + ".Spacings", image.Spacings, false);
@@ -2273,7 +2273,7 @@ internal partial class Writer : Visitor
 				break;
 
 			case 21:
-				this._writer.WriteLine(name + ".DrawString(" + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadString()) + ")");
+				this._writer.WriteLine(name + ".DrawString(" + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(this.EscapeString(reader.ReadString())) + ")");
 				break;
 
 			case 22:
