@@ -394,7 +394,9 @@ namespace Jaltetor.TechWriter.Common
 						doc.Add(RenderSimpleList(node));
 						break;
 					case "mediaobject":
-						doc.Add(RenderImage(node));
+						Image image = RenderImage(node);
+						if (image != null)
+							doc.Add(image);
 						break;
 				}
 			}
@@ -597,7 +599,7 @@ namespace Jaltetor.TechWriter.Common
 
 			if (theName != null)
 			{
-				Paragraph para = new Paragraph(theName, mHeadingStyles[depth]);
+				Paragraph para = new Paragraph(theName, mHeadingStyles[Math.Min(depth, mHeadingStyles.Length - 1)]);
 				doc.Add(para);
 
 				XmlNodeList children = topic.SelectNodes("*[local-name() != 'title' and local-name() != 'refsection' and local-name() != 'simplesect']", mNsMgr);
