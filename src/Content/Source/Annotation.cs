@@ -585,16 +585,8 @@ namespace Jaltetor.TechWriter.Common
             {
                 throw new InvalidDataException(string.Format("Invalid AnnotationType value: {0}", fields[5]));
             }
-            if (this.AnnotationType == AnnotationType.Remarks)
-            {
-                CommentBlock comment = CommentBlock.FromPlainText("placeholder\r\n\r\n" + fields[6]);
-                this.Xml = comment.Remarks;
-            }
-            else
-            {
-                CommentBlock comment = CommentBlock.FromPlainText(fields[6]);
-                this.Xml = comment.Summary;
-            }
+            CommentBlock comment = CommentBlock.FromPlainText("placeholder\r\n\r\n" + fields[6]);
+            this.Xml = comment.Remarks;
             return sourceName;
         }
 
@@ -664,6 +656,11 @@ namespace Jaltetor.TechWriter.Common
                     return fields.ToArray();
                 }
                 char[] chars = line.ToCharArray();
+                if (inQuotes && chars.Length == 0)
+                {
+                    // An empty line inside a quoted field is a line break.
+                    buffer.Append("\n");
+                }
                 int i = 0;
                 while (i < chars.Length)
                 {
@@ -699,10 +696,9 @@ namespace Jaltetor.TechWriter.Common
                     }
                     else
                     {
-                        // The current character is not inside quotes. Append the
-                        // current character and repeat until we hit a separator.
+                        // The current character is not inside quotes. Append
+                        // characters until we hit a separator.
                         inQuotes = false;
-                        buffer.Append(chars[i++]);
                         while (i < chars.Length && chars[i] != ',')
                         {
                             buffer.Append(chars[i++]);
