@@ -99,7 +99,7 @@ namespace Jaltetor.TechWriter.Common
         protected static XPathNavigator SelectSingleNode(XPathNavigator node, string xpath)
         {
             XPathNodeIterator iterator = node.Select(xpath);
-            return iterator.Current;
+            return iterator.MoveNext() ? iterator.Current : null;
         }
 
         protected static string SelectNodeText(XPathNavigator node, string xpath)
@@ -224,7 +224,6 @@ namespace Jaltetor.TechWriter.Common
                         }
                         writer.WriteString(line.Trim());
                         writer.WriteEndElement();
-                        break;
                     }
                 }
             }
@@ -433,20 +432,20 @@ namespace Jaltetor.TechWriter.Common
                     }
                     try
                     {
-                        string formatString = defaultMap[id];
-                        if (formatString.Contains("{3}"))
+                        string formatString = customMap[id];
+                        if (defaultMap[id].Contains("{3}"))
                         {
                             string.Format(formatString, "0", "1", "2", "3");
                         }
-                        else if (formatString.Contains("{2}"))
+                        else if (defaultMap[id].Contains("{2}"))
                         {
                             string.Format(formatString, "0", "1", "2");
                         }
-                        else if (formatString.Contains("{1}"))
+                        else if (defaultMap[id].Contains("{1}"))
                         {
                             string.Format(formatString, "0", "1");
                         }
-                        else if (formatString.Contains("{0}"))
+                        else if (defaultMap[id].Contains("{0}"))
                         {
                             string.Format(formatString, "0");
                         }
