@@ -1784,6 +1784,10 @@ namespace Jaltetor.TechWriter.Database
       if (!summaryOnly)
       {
         commentBlock.Remarks = item.Remarks;
+        foreach (DatabaseColumn column in item.Columns)
+        {
+          commentBlock.Columns.Add(column.Name, column.Description);
+        }
       }
       
       commentBlock.FormatToXml(model, summaryOnly, writer);
