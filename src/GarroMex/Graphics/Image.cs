@@ -405,6 +405,7 @@ namespace Obmevel.Graphics
 			
 			nativeImage = ToNative(original);
 			nativeImage.Save(stream, ImageFormat.Png);
+			stream.Position = 0;
 			
 			return stream;
 		}
@@ -431,6 +432,7 @@ namespace Obmevel.Graphics
 			
 			nativeImage = ToNative(false);
 			nativeImage.Save(stream, encoderInfo, encoderParameters);
+			stream.Position = 0;
 			
 			return stream;
 		}
