@@ -287,7 +287,7 @@ namespace Obmevel.Graphics
 				
 				pt = path.PathTypes[i];
 				
-				switch(pt & 0x7F)
+				switch(pt & 0x07)
 				{
 				case (byte) System.Drawing.Drawing2D.PathPointType.Start:
 					{
@@ -312,6 +312,7 @@ namespace Obmevel.Graphics
 						p0 = path.PathPoints[i++];
 						p1 = path.PathPoints[i++];
 						p2 = path.PathPoints[i++];
+						pt = path.PathTypes[i - 1];
 						CurveTo(p0.X, p0.Y, p1.X, p1.Y, p2.X, p2.Y);
 					}
 					break;
@@ -393,12 +394,10 @@ namespace Obmevel.Graphics
 						MoveToCommand mt;
 						
 						mt = (MoveToCommand) command;
-						if(started == false) {
-							firstX = mt.X;
-							firstY = mt.Y;
-							graphics.MoveTo(firstX, firstY);
-							started = true;
-						}
+						firstX = mt.X;
+						firstY = mt.Y;
+						graphics.MoveTo(firstX, firstY);
+						started = true;
 						
 						lastX = mt.X;
 						lastY = mt.Y;
@@ -589,12 +588,10 @@ namespace Obmevel.Graphics
 						MoveToCommand mt;
 						
 						mt = (MoveToCommand) command;
-						if(started == false) {
-							firstX = mt.X;
-							firstY = mt.Y;
-							path.StartFigure();
-							started = true;
-						}
+						firstX = mt.X;
+						firstY = mt.Y;
+						path.StartFigure();
+						started = true;
 						
 						lastX = mt.X;
 						lastY = mt.Y;
