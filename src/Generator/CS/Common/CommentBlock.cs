@@ -341,7 +341,7 @@ namespace Jaltetor.TechWriter.Common
                 XmlDocument doc = NormalizeJavaDocComments(comments.Substring(0, startOfTags));
                 SplitSummaryAndRemarks(doc, block);
 
-                string[] tagElements = tags.Split('@');
+                string[] tagElements = System.Text.RegularExpressions.Regex.Split(tags, "(?<![^\\s])(?<!@(?:param|column|enum)\\s+)@");
 
                 for (int i = 0; i < tagElements.Length; i++)
                 {
@@ -367,7 +367,7 @@ namespace Jaltetor.TechWriter.Common
                         if (split[1].StartsWith("["))
                         {
                             StringBuilder sb = new StringBuilder();
-                            sb.Append(split[1].Substring(1));
+                            sb.Append(split[1].Substring(1).TrimEnd(']'));
 
                             while (x < split.Length - 1 && !(split[x].EndsWith("]")))
                             {
@@ -390,7 +390,7 @@ namespace Jaltetor.TechWriter.Common
                         else if (split[1].StartsWith("\""))
                         {
                             StringBuilder sb = new StringBuilder();
-                            sb.Append(split[1].Substring(1));
+                            sb.Append(split[1].Substring(1).TrimEnd('"'));
 
                             while (x < split.Length - 1 && !(split[x].EndsWith("\"")))
                             {
