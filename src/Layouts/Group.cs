@@ -518,12 +518,13 @@ namespace Obmevel.Report {
                                     residualW = elementAsBlock.GetBounds(group, graphics).Fit(groupW) - elementAsBlock.Spacings.Left - elementAsBlock.Spacings.Right;
                                 }
                                 if (!element.Measured) {
+                                    int oldCount = group.Content.Count;
                                     MeasureResult result = element.Measure(group, graphics, MeasureMode.Normal);
                                     switch (result) {
                                     case MeasureResult.BreakBefore: { forward = true; } break;
                                     case MeasureResult.ContentBreak: { breaker = true; } break;
                                     }
-                                    if (!forward) {
+                                    if (!forward && oldCount < group.Content.Count) {
                                         Area area = group.Content[group.Content.Count - 1];
                                         if (!area.Empty) {
                                             residualW = area.Width;
