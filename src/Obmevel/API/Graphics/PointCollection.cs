@@ -62,6 +62,9 @@ namespace Obmevel.Graphics
                     fl.Add(v);
                     cbuf.Clear();
                 }
+
+                if (ch == '-')
+                    cbuf.Add(ch);
             }
 
             if (cbuf.Count > 0)
