@@ -406,8 +406,9 @@ namespace Obmevel.HTML
 			if (attr != null)
 			{
 				string value = attr.Value;
-				if (value != null)
-					return Convert.ToInt32(value);
+				int result;
+				if (value != null && int.TryParse(value, out result))
+					return result;
 			}
 			return defaultValue;
 		}
