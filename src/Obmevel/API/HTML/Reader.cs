@@ -287,6 +287,8 @@ namespace Obmevel.HTML
 								return ReadInstruction();   //处理<?..>
 							default:
 								UnreadChar();
+								if (!IsNameChar(ch))
+									return new Content("<");    //普通文本中的<
 								return ReadStartTag();      //开始<..>
 						}
 					}
@@ -620,6 +622,12 @@ namespace Obmevel.HTML
 		private Element ReadComment()
 		{
 			int ch = ReadChar();	//skip -
+			if (ch == -1)
+				return null;
+			ch = ReadChar();	//skip -
+			if (ch == -1)
+				return null;
+			ch = ReadChar();
 			if (ch == -1)
 				return null;
 
