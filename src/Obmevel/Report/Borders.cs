@@ -44,10 +44,20 @@ namespace Obmevel.Report
 				_left = new Border(h);
 				_right = new Border(h);
 			}
+			else
+			{
+				_left = new Border();
+				_right = new Border();
+			}
 			if (v != null)
 			{
 				_top = new Border(v);
 				_bottom = new Border(v);
+			}
+			else
+			{
+				_top = new Border();
+				_bottom = new Border();
 			}
 			_corners = new Corners();
 		}
