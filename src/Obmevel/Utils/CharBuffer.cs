@@ -102,7 +102,7 @@ namespace Obmevel.Utils
         /// </summary>
         private void Grow()
         {
-            _capacity = _capacity << 2;
+            _capacity = _capacity > 0 ? _capacity << 2 : 10;
             char[] buffer = new char[_capacity];
             Array.Copy(_buffer, buffer, _count);
             _buffer = buffer;
