@@ -136,6 +136,21 @@ namespace Obmevel.Graphics
 			if (name == "DrawImage" && args[0] is System.Drawing.Image && f.Count >= 2 && points == null)
 			{
 				System.Drawing.Image image = (System.Drawing.Image)args[0];
+				if (f.Count > 4) // after the destination, a source rectangle in pixels: the part of the image drawn
+				{
+					if (f.Count == 6)
+						f.InsertRange(2, new float[] { f[4] * 72f / image.HorizontalResolution, f[5] * 72f / image.VerticalResolution });
+					System.Drawing.RectangleF part = System.Drawing.RectangleF.Intersect(new System.Drawing.RectangleF(f[4], f[5], f[6], f[7]), new System.Drawing.RectangleF(0, 0, image.Width, image.Height));
+					if (part.Width <= 0 || part.Height <= 0)
+						return true;
+					f[0] += (part.X - f[4]) * f[2] / f[6];
+					f[1] += (part.Y - f[5]) * f[3] / f[7];
+					f[2] *= part.Width / f[6];
+					f[3] *= part.Height / f[7];
+					using (System.Drawing.Bitmap whole = new System.Drawing.Bitmap(image))
+						image = whole.Clone(part, whole.PixelFormat);
+					f.RemoveRange(4, f.Count - 4);
+				}
 				if (f.Count < 4)
 					f.AddRange(new float[] { image.Width * 72f / image.HorizontalResolution, image.Height * 72f / image.VerticalResolution });
 				_graphics.DrawImage((Image)Converted(image), f[0], f[1], f[2], f[3]);
