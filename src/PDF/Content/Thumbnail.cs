@@ -55,7 +55,7 @@ namespace Obmevel.PDF
      d2.Add(new Name("Rows"),new Integer(_image.Height));
      d2.Add(new Name("EndOfLine"),new Obmevel.PDF.Atoms.Boolean(false));
      d2.Add(new Name("EncodedByteAlign"),new Obmevel.PDF.Atoms.Boolean(false));
-     d2.Add(new Name("Blackls1"),new Obmevel.PDF.Atoms.Boolean(true));
+     d2.Add(new Name("BlackIs1"),new Obmevel.PDF.Atoms.Boolean(true));
      d1.Add(new Name("DecodeParms"),d2);
      break;
     case CompressorType.Flate:
