@@ -191,8 +191,10 @@ namespace Obmevel.PDF {
 							mask.Add((IAtom)new Integer(ghost));
 							break;
 						case ConverterType.BW:
-							mask.Add((IAtom)new Integer(ghost));
-							mask.Add((IAtom)new Integer(ghost));
+							BWConverter bw = (BWConverter)_image.Preferences.Converter;
+							int bit = (bw.Invert ? ghost <= bw.Level : ghost > bw.Level) ? 1 : 0;
+							mask.Add((IAtom)new Integer(bit));
+							mask.Add((IAtom)new Integer(bit));
 							break;
 					}
 				}
