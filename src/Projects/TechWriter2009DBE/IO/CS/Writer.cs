@@ -81,25 +81,25 @@ namespace Obmevel.Report.IO.CS
 			IInfo info = _report.Info;
 			_writer.WriteLine();
 			if (!string.IsNullOrEmpty(info.Title))
-				_writer.WriteLine("report.Info.Title = " + FormatValue(info.Title) + ";");
+				_writer.WriteLine("report.Info.Title = " + FormatValue(EscapeString(info.Title)) + ";");
 			if (!string.IsNullOrEmpty(info.Subject))
-				_writer.WriteLine("report.Info.Subject = " + FormatValue(info.Subject) + ";");
+				_writer.WriteLine("report.Info.Subject = " + FormatValue(EscapeString(info.Subject)) + ";");
 			if (!string.IsNullOrEmpty(info.Author))
-				_writer.WriteLine("report.Info.Author = " + FormatValue(info.Author) + ";");
+				_writer.WriteLine("report.Info.Author = " + FormatValue(EscapeString(info.Author)) + ";");
 			if (!string.IsNullOrEmpty(info.Manager))
-				_writer.WriteLine("report.Info.Manager = " + FormatValue(info.Manager) + ";");
+				_writer.WriteLine("report.Info.Manager = " + FormatValue(EscapeString(info.Manager)) + ";");
 			if (!string.IsNullOrEmpty(info.Company))
-				_writer.WriteLine("report.Info.Company = " + FormatValue(info.Company) + ";");
+				_writer.WriteLine("report.Info.Company = " + FormatValue(EscapeString(info.Company)) + ";");
 			if (!string.IsNullOrEmpty(info.Creator))
-				_writer.WriteLine("report.Info.Creator = " + FormatValue(info.Creator) + ";");
+				_writer.WriteLine("report.Info.Creator = " + FormatValue(EscapeString(info.Creator)) + ";");
 			if (!string.IsNullOrEmpty(info.Copyright))
-				_writer.WriteLine("report.Info.Copyright = " + FormatValue(info.Copyright) + ";");
+				_writer.WriteLine("report.Info.Copyright = " + FormatValue(EscapeString(info.Copyright)) + ";");
 			if (!string.IsNullOrEmpty(info.Category))
-				_writer.WriteLine("report.Info.Category = " + FormatValue(info.Category) + ";");
+				_writer.WriteLine("report.Info.Category = " + FormatValue(EscapeString(info.Category)) + ";");
 			if (!string.IsNullOrEmpty(info.Keywords))
-				_writer.WriteLine("report.Info.Keywords = " + FormatValue(info.Keywords) + ";");
+				_writer.WriteLine("report.Info.Keywords = " + FormatValue(EscapeString(info.Keywords)) + ";");
 			if (!string.IsNullOrEmpty(info.Comments))
-				_writer.WriteLine("report.Info.Comments = " + FormatValue(info.Comments) + ";");
+				_writer.WriteLine("report.Info.Comments = " + FormatValue(EscapeString(info.Comments)) + ";");
 			_writer.WriteLine("report.Info.Created = " + FormatValue(info.Created) + ";");
 			if (!info.Modified.Equals(info.Created))
 				_writer.WriteLine("report.Info.Modified = " + FormatValue(info.Modified) + ";");
@@ -113,7 +113,7 @@ namespace Obmevel.Report.IO.CS
 		/// <param name="property"> Info property to save. </param>
 		private void SaveInfoProperty(KeyValuePair<string, string> property)
 		{
-			_writer.WriteLine("report.Info.AddProperty(" + FormatValue(property.Key) + ", " + FormatValue(property.Value) + ");");
+			_writer.WriteLine("report.Info.AddProperty(" + FormatValue(EscapeString(property.Key)) + ", " + FormatValue(EscapeString(property.Value)) + ");");
 		} // SaveInfoProperty
 
 		/// <summary>
@@ -1022,7 +1022,7 @@ namespace Obmevel.Report.IO.CS
 			string parentName = parent.FullName();
 			string name = symbol.FullName();
 			_writer.WriteLine();
-			_writer.WriteLine("Obmevel.Report.QuickText.IQuickText " + name + " = " + parentName + ".AddQuickText(" + FormatValue(text.Content) + ");");
+			_writer.WriteLine("Obmevel.Report.QuickText.IQuickText " + name + " = " + parentName + ".AddQuickText(" + FormatValue(EscapeString(text.Content)) + ");");
 			if (text.Indent != 0)
 				_writer.WriteLine(name + ".Indent = " + FormatValue(text.Indent) + ";");
 			if (text.Interval != 0)
@@ -1050,7 +1050,7 @@ namespace Obmevel.Report.IO.CS
 			_writer.WriteLine();
 			_writer.WriteLine("Obmevel.Report.IQuickImage " + name + " = " + parentName + ".AddQuickImage(image" + _gc.Images[image.Value] + ");");
 			if (image.TransparentColor != null)
-				_writer.WriteLine(name + ".TransparentColor = " + FormatColor(image.TransparentColor) + ";");
+				_writer.WriteLine(name + ".TransparentColor = new Obmevel.Graphics.Color(" + FormatColor(image.TransparentColor) + ");");
 			if (image.Alpha != 1)
 				_writer.WriteLine(name + ".Alpha = " + FormatValue(image.Alpha) + ";");
 			if (image.Stretch)
@@ -1104,7 +1104,7 @@ namespace Obmevel.Report.IO.CS
 			symbol.Id++;
 			string parentName = parent.FullName();
 			string name = parentName + "_" + symbol.FullName();
-			_writer.WriteLine("Obmevel.Report.QuickList.IItem " + name + " = " + parentName + ".AddItem(" + FormatValue(item.Content) + ");");
+			_writer.WriteLine("Obmevel.Report.QuickList.IItem " + name + " = " + parentName + ".AddItem(" + FormatValue(EscapeString(item.Content)) + ");");
 			if (item.KeepSolid)
 				_writer.WriteLine(name + ".KeepSolid = " + FormatValue(true) + ";");
 			if (item.KeepWithNext)
@@ -1317,7 +1317,7 @@ namespace Obmevel.Report.IO.CS
 			if (cell.ColSpan != 1)
 				_writer.WriteLine(name + ".ColSpan = " + FormatValue(cell.ColSpan) + ";");
 			if (cell.TransparentColor != null)
-				_writer.WriteLine(name + ".TransparentColor = " + FormatColor(cell.TransparentColor) + ";");
+				_writer.WriteLine(name + ".TransparentColor = new Obmevel.Graphics.Color(" + FormatColor(cell.TransparentColor) + ");");
 			if (cell.Alpha != 1)
 				_writer.WriteLine(name + ".Alpha = " + FormatValue(cell.Alpha) + ";");
 			SaveAlignment(name + ".Alignment", cell.Alignment, false);
@@ -1496,7 +1496,7 @@ namespace Obmevel.Report.IO.CS
 		/// <param name="ln"> Line numbering to save. </param> 
 		private void SaveTextLineNumbering(string objectName, Obmevel.Report.Text.LineNumbering ln)
 		{
-			_writer.WriteLine(objectName + " = new Obmevel.Report.Section.LineNumbering();");
+			_writer.WriteLine(objectName + " = new Obmevel.Report.Text.LineNumbering();");
 			_writer.WriteLine(objectName + ".Style = style" + _gc.Styles[ln.Style] + ";");
 			if (ln.First != 1)
 				_writer.WriteLine(objectName + ".First = " + FormatValue(ln.First) + ";");
@@ -1716,7 +1716,7 @@ namespace Obmevel.Report.IO.CS
 			if (!image.KeepRatio && image.Height.Type == HeightType.Auto)
 				_writer.WriteLine(name + ".KeepRatio = " + FormatValue(false) + ";");
 			if (image.TransparentColor != null)
-				_writer.WriteLine(name + ".TransparentColor = " + FormatColor(image.TransparentColor) + ";");
+				_writer.WriteLine(name + ".TransparentColor = new Obmevel.Graphics.Color(" + FormatColor(image.TransparentColor) + ");");
 			if (image.Alpha != 1)
 				_writer.WriteLine(name + ".Alpha = " + FormatValue(image.Alpha) + ";");
 			SaveBorders(name + ".Borders", image.Borders, false);
@@ -3202,7 +3202,7 @@ namespace Obmevel.Report.IO.CS
 							", " + FormatValue(reader.ReadFloat()) + ", " + FormatValue(reader.ReadFloat()) + ");");
 						break;
 					case ActionType.DrawString:
-						_writer.WriteLine(name + ".DrawString(" + FormatValue(reader.ReadFloat()) + ", " + FormatValue(reader.ReadFloat()) + ", " + FormatValue(reader.ReadString()) + ");");
+						_writer.WriteLine(name + ".DrawString(" + FormatValue(reader.ReadFloat()) + ", " + FormatValue(reader.ReadFloat()) + ", " + FormatValue(EscapeString(reader.ReadString())) + ");");
 						break;
 					case ActionType.DrawSpacing:
 						_writer.WriteLine(name + ".DrawSpacing(" + FormatValue(reader.ReadFloat()) + ");");
