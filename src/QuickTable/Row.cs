@@ -317,6 +317,9 @@ namespace Obmevel.Report.QuickTable
 							_state = MeasureState.FreshBreak;
 							return MeasureResult.BreakBefore;
 						}
+						composition.SaveScene();
+						composition.Scene.Top += composition.ActiveHeight;
+						composition.Scene.Height = composition.ResidualHeight;
 						_state = MeasureState.Flush;
 						continue;
 					}
