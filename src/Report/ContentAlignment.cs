@@ -7,11 +7,6 @@ namespace Obmevel.Report
     /// </summary>
     public class ContentAlignment
     {
-        private static ContentAlignment _alignmentLeft = new ContentAlignment(Alignment.Left);
-        private static ContentAlignment _alignmentCenter = new ContentAlignment(Alignment.Center);
-        private static ContentAlignment _alignmentRight = new ContentAlignment(Alignment.Right);
-        private static ContentAlignment _alignmentJustify = new ContentAlignment(Alignment.Justify);
-
         private Alignment _h;
         private Alignment _v;
 
@@ -90,7 +85,7 @@ namespace Obmevel.Report
         {
             get
             {
-                return _alignmentLeft;
+                return new ContentAlignment(Alignment.Left);
             }
         }
 
@@ -102,7 +97,7 @@ namespace Obmevel.Report
         {
             get
             {
-                return _alignmentCenter;
+                return new ContentAlignment(Alignment.Center);
             }
         }
 
@@ -114,7 +109,7 @@ namespace Obmevel.Report
         {
             get
             {
-                return _alignmentRight;
+                return new ContentAlignment(Alignment.Right);
             }
         }
 
@@ -126,7 +121,7 @@ namespace Obmevel.Report
         {
             get
             {
-                return _alignmentJustify;
+                return new ContentAlignment(Alignment.Justify);
             }
         }
 
