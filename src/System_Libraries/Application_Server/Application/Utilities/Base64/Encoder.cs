@@ -130,7 +130,7 @@ namespace Obmevel.Encoding.Base64
 				}
 			}
 
-			for (; i < 4; i++)
+			for (; (i > 0) && (i < 4); i++)
 			{
 				output.WriteByte((byte)('='));
 			}
