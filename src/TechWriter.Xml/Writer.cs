@@ -825,6 +825,7 @@ namespace Obmevel.Report.IO.XML
 		public override void Process(Label label)
 		{
 			Start("Label", label, "X Y Text Angle Font Brush");
+			FontSource("Font.", label.Font);
 		}
 
 		public override void Exit(Label label) { End(); }
