@@ -92,7 +92,7 @@ namespace Obmevel.XPS
         
         public void SetAttribute(string name, bool value)
         {
-            _writer.WriteAttributeString(name, value.ToString());
+            _writer.WriteAttributeString(name, XmlConvert.ToString(value));
         }
     
 
