@@ -895,7 +895,10 @@ namespace Obmevel.PDF
 				}
 
 				if (_brushColor == null && _brushPattern == null)
+				{
+					_textState.Reset();
 					return;
+				}
 
 				UpdateOpacity();
 
@@ -2250,11 +2253,15 @@ namespace Obmevel.PDF
 			{
 				float opacitySavePen = _penOpacity;
 				float opacitySaveBrush = _brushOpacity;
+				float opacitySaveStroke = _strokeOpacity;
+				float opacitySaveFill = _fillOpacity;
 				_penOpacity = alpha;
 				_brushOpacity = alpha;
 				UpdateOpacity();
 				_penOpacity = opacitySavePen;
 				_brushOpacity = opacitySaveBrush;
+				_strokeOpacity = opacitySaveStroke;
+				_fillOpacity = opacitySaveFill;
 			}
 			if (width < 0.5f)
 				width = 0.5f;
