@@ -314,6 +314,9 @@ namespace Obmevel.Report.Table
                                 }
                                 else
                                 {
+                                    composition.SaveScene();
+                                    composition.Scene.Top += composition.ActiveHeight + _spacings.Top;
+                                    composition.Scene.Height = composition.ResidualHeight - _spacings.Top - _spacings.Bottom;
                                     _state = MeasureState.Flush;
                                     break;
                                 }
