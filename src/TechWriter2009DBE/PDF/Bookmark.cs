@@ -30,7 +30,7 @@ namespace Obmevel.PDF {
                 for (int i = 0, l = _content.Count; i < l; i++) {
                     Bookmark b = _content[i];
                     if (!b.Opened || b.Content.Count == 0) count++;
-                    else count += b.Count;
+                    else count += 1 + b.Count;
                 }
                 if (!_opened) count = -count;
                 return count;
