@@ -684,7 +684,7 @@ namespace Obmevel.XPS {
 
                     float underlineWidth = _fontSize / 10.0f;
                     Obmevel.Graphics.Color color = Colors.Black;
-                    if(_brush.Type == BrushType.SolidColor) {
+                    if(_brush != null && _brush.Type == BrushType.SolidColor) {
                         color = ((SolidColorBrush)_brush).Color;
                     }
 
@@ -728,7 +728,7 @@ namespace Obmevel.XPS {
 
                     float strikeoutWidth = _fontSize / 10.0f;
                     Obmevel.Graphics.Color color = Colors.Black;
-                    if(_brush.Type == BrushType.SolidColor) {
+                    if(_brush != null && _brush.Type == BrushType.SolidColor) {
                         color = ((SolidColorBrush)_brush).Color;
                     }
 
@@ -833,8 +833,10 @@ namespace Obmevel.XPS {
                     this.HyperlinkArea(x, y, width, _fontHeight);
                 }
 
-                if(_brush == null)
+                if(_brush == null) {
+                    _textState.Reset();
                     return;
+                }
 
                 Obmevel.Graphics.Brush useBrush = _brush;
 
