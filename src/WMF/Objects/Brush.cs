@@ -99,7 +99,7 @@ namespace Obmevel.WMF
 				}
 			}
 
-			if (_style == (byte)BrushStyle.Pattern && _image != null)
+			if ((_style == (byte)BrushStyle.Pattern || _style == (byte)BrushStyle.DIBPattern) && _image != null)
 			{
 				return new TextureBrush(_image);
 			}
