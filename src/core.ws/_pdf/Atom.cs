@@ -83,7 +83,7 @@ namespace Obmevel.PDF.Atoms
 				tmpWriter.Write(tmp);
 				tmp = _value.Second.ToString("00");
 				tmpWriter.Write(tmp);
-				TimeSpan diff = DateTime.Now.Subtract(DateTime.UtcNow);
+				TimeSpan diff = TimeZone.CurrentTimeZone.GetUtcOffset(_value);
 				if (diff.Hours == 0 && diff.Minutes == 0)
 					tmpWriter.Write("Z");
 				else
@@ -120,7 +120,7 @@ namespace Obmevel.PDF.Atoms
 				writer.Write(tmp);
 				tmp = _value.Second.ToString("00");
 				writer.Write(tmp);
-				TimeSpan diff = DateTime.Now.Subtract(DateTime.UtcNow);
+				TimeSpan diff = TimeZone.CurrentTimeZone.GetUtcOffset(_value);
 				if (diff.Hours == 0 && diff.Minutes == 0)
 					writer.Write("Z");
 				else
