@@ -528,7 +528,7 @@ namespace Obmevel.Graphics
 					Pen oldPen = _pen;
 					float penSize = _fontSize / 10f;
 					Color penColor = Colors.Black;
-					if (_brush.Type == BrushType.SolidColor)
+					if (_brush != null && _brush.Type == BrushType.SolidColor)
 						penColor = ((SolidColorBrush)_brush).Color;
 
 					if ((_font.Style & FontStyle.DoubleUnderline) == FontStyle.DoubleUnderline)
@@ -573,7 +573,7 @@ namespace Obmevel.Graphics
 					Pen oldPen = _pen;
 					float penSize = _fontSize / 10f;
 					Color penColor = Colors.Black;
-					if (_brush.Type == BrushType.SolidColor)
+					if (_brush != null && _brush.Type == BrushType.SolidColor)
 						penColor = ((SolidColorBrush)_brush).Color;
 
 					if ((_font.Style & FontStyle.DoubleStrikeout) == FontStyle.DoubleStrikeout)
