@@ -91,7 +91,7 @@ namespace Obmevel.Report {
                         area.Left = composition.Scene.Left;
                         area.Top = composition.Scene.Top + composition.ActiveHeight;
                         area.Width = composition.Scene.Width;
-                        area.Height = composition.ResidualHeight - _clearance;
+                        area.Height = Math.Max(0f, composition.ResidualHeight - _clearance);
                         area.ResetScene();
                         _state = MeasureState.Layout;
                         continue;
