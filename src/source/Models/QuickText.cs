@@ -282,9 +282,16 @@ namespace Obmevel.Report.QuickText
 			var result = new UnitCollection();
 
 			Word word = null;
+			char prev = '\0';
 
 			foreach (char ch in content)
 			{
+				if (ch == '\n' && prev == '\r')
+				{
+					prev = ch;
+					continue;
+				}
+				prev = ch;
 				float chWidth = graphics.CharWidth(ch);
 
 				switch (ch)
