@@ -121,6 +121,11 @@ namespace TechWriter.Tests
       Assert.Equal("Name under which the author publishes.", Text(annotations[2].Xml));
       Assert.Equal(AnnotationType.Remarks, annotations[3].AnnotationType);
       Assert.Equal("Titles are kept as printed on the cover; see Seeauthors.", Text(annotations[3].Xml));
+
+      // As a spreadsheet saves it: empty fields unquoted, a paragraph break as an empty line.
+      File.WriteAllText(csv, "Source,Type,Name,Parent Type,Parent Name,Annotation,Text\nLibrary,Tables,Books,,,Description,\"Kept on shelves.\n\nLent for a month.\"\n");
+      Annotation.Import(project, csv);
+      Assert.Equal(new[] { "Kept on shelves.", "Lent for a month." }, Library(project).Annotations.Single().Xml.Nodes.Select(n => n.InnerText));
     }
 
     [Theory]
@@ -173,6 +178,10 @@ namespace TechWriter.Tests
       Assert.Matches("link \\w+:linkend=\"Tables.Library#Authors\"[^>]*>Seeauthors<", books[AnnotationType.Remarks]);
       Assert.Matches("listitem.*novels.*listitem.*poems", books[AnnotationType.Description] + books[AnnotationType.Remarks]);
       Assert.DoesNotContain("Titles", books[AnnotationType.Description]);
+      var children = Library(project).Annotations.Where(a => !string.IsNullOrEmpty(a.ParentName) && a.Xml != null).ToDictionary(a => a.ParentName + "." + a.ItemName, a => Text(a.Xml).Trim());
+      Assert.Equal("Day of birth; see Outlink now.", children["Authors.Born"]);
+      Assert.Equal("The author whose books are listed.", children["BooksByAuthor.@AuthorID"]);
+      Assert.Equal("Name under which the author publishes.", children["BookList.Name"]);
     }
   }
 }

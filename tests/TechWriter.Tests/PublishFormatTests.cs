@@ -129,6 +129,7 @@ namespace TechWriter.Tests
       canvas.Font = new Obmevel.Graphics.Font("DejaVu Sans", 10);
       canvas.Brush = new Obmevel.Graphics.SolidColorBrush(new Obmevel.Graphics.Color(255, 0, 0));
       canvas.DrawString(10, 10, "Canvas text");
+      canvas.DrawString(10, 40, "Said \"quoted\"");
       canvas.Pen = new Obmevel.Graphics.Pen(new Obmevel.Graphics.Color(0, 0, 255), 2);
       canvas.DrawRectangle(5, 5, 100, 30);
       canvas.StartHyperlink("http://localhost/");

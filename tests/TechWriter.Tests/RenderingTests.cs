@@ -114,8 +114,16 @@ namespace TechWriter.Tests
       ICanvas canvas = report.AddSection().AddCanvas();
       canvas.Width = new FixedWidth(300);
       canvas.Height = new FixedHeight(100);
+      canvas.Font = new Obmevel.Graphics.Font("DejaVu Sans", 10);
+      canvas.DrawString(0, 90, "Unseen"); // no brush yet: not drawn, and the text after it still is
       using (System.Drawing.Graphics g = canvas.CreateGraphics())
       {
+        var figures = new System.Drawing.Drawing2D.GraphicsPath();
+        figures.AddLine(0, 75, 20, 75);
+        figures.SetMarkers();
+        figures.StartFigure();
+        figures.AddLine(100, 85, 120, 85);
+        g.DrawPath(new System.Drawing.Pen(Color.Blue, 3), figures);
         g.TranslateTransform(40, 10);
         g.FillEllipse(Brushes.Lime, 0, 0, 60, 40);
         g.DrawString("Canvas drawing", new System.Drawing.Font("DejaVu Sans", 12), Brushes.Black, new RectangleF(0, 50, 200, 20),
@@ -137,6 +145,7 @@ namespace TechWriter.Tests
         Assert.InRange((text[0] + end[2]) / 2 - green.Left, 99, 101); // centred in 200 points
         Assert.InRange(text[1] - green.Top, 48, 53);
         Assert.True(Red(page.GetPixel(141, 30)) && Blue(page.GetPixel(198, 30)) && Red(page.GetPixel(250, 30)) && Blue(page.GetPixel(221, 11))); // gradients
+        Assert.True(Blue(page.GetPixel(10, 75)) && Blue(page.GetPixel(110, 85)) && !Blue(page.GetPixel(60, 80))); // two figures, not joined
       }
     }
 

@@ -63,6 +63,18 @@ namespace TechWriter.Tests
       Assert.Equal(Run.Tool("pdftotext", pdf, "-"), Run.Tool("pdftotext", RenderingTests.Publish(again), "-"));
     }
 
+    // A horizontal group lays out the text beside an empty group, which takes no room.
+    [Fact]
+    public void HorizontalGroupLaysOutBesideAnEmptyGroup()
+    {
+      var report = new Report();
+      IGroup group = report.AddSection().AddGroup();
+      group.Layout = Layout.Horizontal;
+      group.AddGroup();
+      group.AddText().AddContent("Beside");
+      Assert.Contains("Beside", Run.Tool("pdftotext", RenderingTests.Publish(report), "-"));
+    }
+
     // Page numbering panels: the first section counts on, the second starts again in roman numbers.
     [Fact]
     public void SectionPageNumberingRestartsInRomanNumbers()
