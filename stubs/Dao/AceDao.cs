@@ -1,5 +1,5 @@
 // Stands in for the COM interop assembly of the Access database engine's DAO (Microsoft.Office.Interop.Access.Dao), which no package registry serves and
-// which needs the ACE engine (a Windows COM server). It declares the types and members that src/PVCSWriter/PVCSData/Access2007Helper.cs
+// which needs the ACE engine (a Windows COM server). It declares the types and members that src/Jaltetor/TechWriter/Database/Access2007Helper.cs
 // calls. Creating the engine reports what Windows reports where that engine is not installed
 // (COM error 0x80040154, class not registered), so an Access source does not load.
 using System.Collections;
