@@ -458,7 +458,7 @@ namespace Jaltetor.TechWriter.Database
 					if (!isNotNullCheck.IsMatch(condition) && tableDictionary.ContainsKey(tableName))
 					{
 						// Locate the table the constraint is on
-						DatabaseTable table = (DatabaseTable)tableDictionary[tableName];
+						DatabaseTable table = tableDictionary[tableName];
 
 						// Add the constraint
 						DatabaseConstraint constraint = new DatabaseConstraint(reader.GetString(2));
@@ -479,7 +479,7 @@ namespace Jaltetor.TechWriter.Database
 					if (tableDictionary.ContainsKey(tableName))
 					{
 						// Locate the table for the index
-						DatabaseTable table = (DatabaseTable)tableDictionary[tableName];
+						DatabaseTable table = tableDictionary[tableName];
 
 						// Add the index
 						DatabaseIndex index = new DatabaseIndex(reader.GetString(0));
@@ -500,7 +500,7 @@ namespace Jaltetor.TechWriter.Database
 					if (tableDictionary.ContainsKey(tableName))
 					{
 						// Locate the table for the index
-						DatabaseTable table = (DatabaseTable)tableDictionary[tableName];
+						DatabaseTable table = tableDictionary[tableName];
 
 						// Add the column to its index
 						string indexName = reader.GetString(0);
@@ -1155,7 +1155,7 @@ namespace Jaltetor.TechWriter.Database
 					if (list.ContainsKey(procedureName))
 					{
 						// Locate the procedure the parameter is for
-						DatabaseProcedure procedure = (DatabaseProcedure)list[procedureName];
+						DatabaseProcedure procedure = list[procedureName];
 
 						// Create a parameter object
 						DatabaseParameter parameter = new DatabaseParameter(parameterName);
@@ -1185,7 +1185,7 @@ namespace Jaltetor.TechWriter.Database
 					if (list.ContainsKey(procedureName))
 					{
 						// Locate the procedure the source line is for
-						DatabaseProcedure procedure = (DatabaseProcedure)list[procedureName];
+						DatabaseProcedure procedure = list[procedureName];
 
 						// Add to definition
 						if (procedure.Definition == null) procedure.Definition = String.Empty;
@@ -1236,7 +1236,7 @@ namespace Jaltetor.TechWriter.Database
 					if (list.ContainsKey(procedure.Name))
 					{
 						// Locate the procedure the parameter is for
-						procedure = (DatabaseProcedure)list[procedure.Name];
+						procedure = list[procedure.Name];
 
 						// Create a parameter object
 						DatabaseParameter parameter = new DatabaseParameter(parameterName);
@@ -1336,7 +1336,7 @@ namespace Jaltetor.TechWriter.Database
 					if (list.ContainsKey(procedureName))
 					{
 						// Locate the function the parameter is for
-						DatabaseProcedure procedure = (DatabaseProcedure)list[procedureName];
+						DatabaseProcedure procedure = list[procedureName];
 
 						// Create a parameter object
 						DatabaseParameter parameter = new DatabaseParameter(parameterName);
@@ -1384,7 +1384,7 @@ namespace Jaltetor.TechWriter.Database
 					if (list.ContainsKey(procedureName))
 					{
 						// Locate the function the source line is for
-						DatabaseProcedure procedure = (DatabaseProcedure)list[procedureName];
+						DatabaseProcedure procedure = list[procedureName];
 
 						// Add to definition
 						if (procedure.Definition == null) procedure.Definition = String.Empty;
@@ -1435,7 +1435,7 @@ namespace Jaltetor.TechWriter.Database
 					if (list.ContainsKey(procedure.Name))
 					{
 						// Locate the function the parameter is for
-						procedure = (DatabaseProcedure)list[procedure.Name];
+						procedure = list[procedure.Name];
 
 						// Create a parameter object
 						DatabaseParameter parameter = new DatabaseParameter(parameterName);
