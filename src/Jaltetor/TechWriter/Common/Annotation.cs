@@ -44,7 +44,7 @@ namespace Jaltetor.TechWriter.Common
                 string line = lines[i];
                 foreach (char c in line.Trim().ToCharArray())
                 {
-                    if ((int)c > 8)
+                    if (c > 8)
                     {
                         sb.Append(c);
                     }
@@ -432,7 +432,7 @@ namespace Jaltetor.TechWriter.Common
                 {
                     throw new InvalidOperationException("Missing Annotations root element");
                 }
-                XmlAttribute attribute = (XmlAttribute)root.Attributes["model"];
+                XmlAttribute attribute = root.Attributes["model"];
                 if (attribute == null)
                 {
                     throw new InvalidOperationException("Missing model attribute");
@@ -446,7 +446,7 @@ namespace Jaltetor.TechWriter.Common
                     Annotation annotation = new Annotation("Sources", string.Empty, AnnotationType.Description);
                     annotation.Xml = comment.Summary;
                     project.Annotations.Add(annotation);
-                    attribute = (XmlAttribute)annotationNode.Attributes["title"];
+                    attribute = annotationNode.Attributes["title"];
                     if (attribute != null)
                     {
                         annotation = new Annotation("Sources", string.Empty, AnnotationType.Title);
@@ -459,7 +459,7 @@ namespace Jaltetor.TechWriter.Common
                 XmlNodeList nodes = root.SelectNodes("Source");
                 foreach (XmlNode sourceNode in nodes)
                 {
-                    attribute = (XmlAttribute)sourceNode.Attributes["name"];
+                    attribute = sourceNode.Attributes["name"];
                     if (attribute == null)
                     {
                         throw new InvalidOperationException("Missing name attribute");
@@ -470,12 +470,12 @@ namespace Jaltetor.TechWriter.Common
                     foreach (XmlNode item in annotations)
                     {
                         CommentBlock comment = CommentBlock.Parse(item.InnerXml, model);
-                        XmlAttribute typeAttribute = (XmlAttribute)item.Attributes["type"];
+                        XmlAttribute typeAttribute = item.Attributes["type"];
                         if (typeAttribute == null)
                         {
                             throw new InvalidOperationException("Missing type attribute");
                         }
-                        XmlAttribute nameAttribute = (XmlAttribute)item.Attributes["name"];
+                        XmlAttribute nameAttribute = item.Attributes["name"];
                         string name = string.Empty;
                         if (nameAttribute != null)
                         {
@@ -485,7 +485,7 @@ namespace Jaltetor.TechWriter.Common
                         {
                             name = attribute.Value;
                         }
-                        XmlAttribute titleAttribute = (XmlAttribute)item.Attributes["title"];
+                        XmlAttribute titleAttribute = item.Attributes["title"];
                         if (titleAttribute != null)
                         {
                             annotation = new Annotation(typeAttribute.Value, name, AnnotationType.Title);

@@ -592,7 +592,7 @@ namespace Jaltetor.TechWriter.Common
                         continue;
 
                     // remove control characters < blank space
-                    if (c > (char)8)
+                    if (c > 8)
                         result.Append(c);
                 }
 

@@ -333,7 +333,7 @@ namespace Jaltetor.TechWriter.Common
                 string line = lines[i];
                 foreach (char c in line.Trim().ToCharArray())
                 {
-                    if ((int)c > 8)
+                    if (c > 8)
                     {
                         sb.Append(c);
                     }
@@ -502,7 +502,7 @@ namespace Jaltetor.TechWriter.Common
             }
             foreach (XmlNode node in nodes)
             {
-                XmlAttribute idNode = (XmlAttribute)node.Attributes["id"];
+                XmlAttribute idNode = node.Attributes["id"];
                 if (idNode != null)
                 {
                     if (result.ContainsKey(idNode.Value))
