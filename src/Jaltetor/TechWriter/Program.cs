@@ -49,7 +49,7 @@ namespace Jaltetor.TechWriter
 
                     updateForm.CheckForUpdates = (bool)Properties.Settings.Default["CheckForUpdates"];
                     updateForm.ShowDialog();
-                    Properties.Settings.Default["CheckForUpdates"] = (object)updateForm.CheckForUpdates;
+                    Properties.Settings.Default["CheckForUpdates"] = updateForm.CheckForUpdates;
                     Properties.Settings.Default.Save();
 
                     doCheckForUpdates = false;
@@ -83,8 +83,8 @@ namespace Jaltetor.TechWriter
             {
                 if (projectFile != null && projectFile.Length > 0)
                 {
-                    Application.ThreadException -= (ThreadExceptionEventHandler)ThreadExceptionFunction;
-                    AppDomain.CurrentDomain.UnhandledException -= (UnhandledExceptionEventHandler)UnhandledExceptionFunction;
+                    Application.ThreadException -= ThreadExceptionFunction;
+                    AppDomain.CurrentDomain.UnhandledException -= UnhandledExceptionFunction;
                     Application.ThreadException += new ThreadExceptionEventHandler(ThreadExceptionConsole);
                     AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(UnhandledExceptionConsole);
 
