@@ -203,7 +203,7 @@ namespace Jaltetor.TechWriter.Database {
 
                 Summary summary = new Summary(null, null, string.Empty, null);
 
-                IDescribable allDescription = ((Source)source).ApplyAnnotations(summary, "Tables", annotationMap, string.Format(mTextMap["TablesTitle"], source.Name));
+                IDescribable allDescription = source.ApplyAnnotations(summary, "Tables", annotationMap, string.Format(mTextMap["TablesTitle"], source.Name));
 
                 writer.WriteStartElement("reference");
 
@@ -269,7 +269,7 @@ namespace Jaltetor.TechWriter.Database {
 
                     if (table.Exclude == false) {
 
-                        IDescribable description = ((Source)source).ApplyAnnotations(table, "Tables", annotationMap, table.Title);
+                        IDescribable description = source.ApplyAnnotations(table, "Tables", annotationMap, table.Title);
 
                         writer.WriteStartElement("tr");
 
@@ -610,7 +610,7 @@ namespace Jaltetor.TechWriter.Database {
 
                 Summary summary = new Summary(null, null, string.Empty, null);
 
-                IDescribable allDescription = ((Source)source).ApplyAnnotations(summary, "Views", annotationMap, string.Format(mTextMap["ViewsTitle"], source.Name));
+                IDescribable allDescription = source.ApplyAnnotations(summary, "Views", annotationMap, string.Format(mTextMap["ViewsTitle"], source.Name));
 
                 writer.WriteElementString("title", allDescription.Title);
 
@@ -674,7 +674,7 @@ namespace Jaltetor.TechWriter.Database {
 
                     if (view.Exclude == false) {
 
-                        IDescribable description = ((Source)source).ApplyAnnotations(view, "Views", annotationMap, view.Title);
+                        IDescribable description = source.ApplyAnnotations(view, "Views", annotationMap, view.Title);
 
                         writer.WriteStartElement("tr");
 
@@ -841,7 +841,7 @@ namespace Jaltetor.TechWriter.Database {
 
                 Summary summary = new Summary(null, null, string.Empty, null);
 
-                IDescribable allDescription = ((Source)source).ApplyAnnotations(summary, "Functions", annotationMap, string.Format(mTextMap["FunctionsTitle"], source.Name));
+                IDescribable allDescription = source.ApplyAnnotations(summary, "Functions", annotationMap, string.Format(mTextMap["FunctionsTitle"], source.Name));
 
                 writer.WriteElementString("title", allDescription.Title);
 
@@ -1066,7 +1066,7 @@ namespace Jaltetor.TechWriter.Database {
 
                 Summary summary = new Summary(null, null, string.Empty, null);
 
-                IDescribable allDescription = ((Source)source).ApplyAnnotations(summary, "Procedures", annotationMap, string.Format(mTextMap["ProceduresTitle"], source.Name));
+                IDescribable allDescription = source.ApplyAnnotations(summary, "Procedures", annotationMap, string.Format(mTextMap["ProceduresTitle"], source.Name));
 
                 writer.WriteElementString("title", allDescription.Title);
 
