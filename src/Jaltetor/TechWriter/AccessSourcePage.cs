@@ -140,8 +140,7 @@ namespace Jaltetor.TechWriter {
         /// </summary>
         private void AccessSourcePage_Resize(object sender, EventArgs e) {
             if (mOriginalHeight != 0) {
-                int newWidth = this.Width;
-                int widthDelta = newWidth - mOriginalWidth;
+                int widthDelta = this.Width - mOriginalWidth;
                 mAccessFile.Width = mOriginalAccessFileWidth + widthDelta;
                 mWorkGroupFile.Width = mOriginalWorkGroupFileWidth + widthDelta;
                 mAccessSelectButton.Left = mOriginalSelectLeft + widthDelta;

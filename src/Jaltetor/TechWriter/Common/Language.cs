@@ -47,9 +47,7 @@ namespace Jaltetor.TechWriter.Common
         public static List<Language> GetLanguages()
         {
             List<Language> result = new List<Language>();
-            Language language;
-            language = new Language("en-us", "English (US)");
-            result.Add(language);
+            result.Add(new Language("en-us", "English (US)"));
             return result;
         }
     }

@@ -442,9 +442,7 @@ namespace Jaltetor.TechWriter.Database
 			try
 			{
                 XmlSerializer serializer = new XmlSerializer(typeof(DatabaseProject));
-                DatabaseProject project = (DatabaseProject)serializer.Deserialize(reader);
-
-				return project;
+                return (DatabaseProject)serializer.Deserialize(reader);
 			}
             catch (Exception )
             {
