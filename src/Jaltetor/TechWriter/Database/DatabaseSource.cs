@@ -541,13 +541,13 @@ namespace Jaltetor.TechWriter.Database
             {
               if (viewMap.ContainsKey(annotation.ItemName))
               {
-                DatabaseView sourceTable = viewMap[annotation.ItemName];
+                DatabaseView sourceView = viewMap[annotation.ItemName];
 
                 switch (annotation.AnnotationType)
                 {
                   case AnnotationType.Title:
                     if (this.IsTextEqual(annotation.Text, 
-                        sourceTable.Title))
+                        sourceView.Title))
                     {
                       this.Annotations.RemoveAt(i);
                     }
@@ -555,7 +555,7 @@ namespace Jaltetor.TechWriter.Database
                   
                   case AnnotationType.Description:
                     if (this.IsXmlEqual(annotation.Xml,
-                        sourceTable.Description))
+                        sourceView.Description))
                     {
                       this.Annotations.RemoveAt(i);
                     }
@@ -563,7 +563,7 @@ namespace Jaltetor.TechWriter.Database
                     
                   case AnnotationType.Remarks:
                     if (this.IsXmlEqual(annotation.Xml,
-                        sourceTable.Remarks))
+                        sourceView.Remarks))
                     {
                       this.Annotations.RemoveAt(i);
                     }
@@ -596,13 +596,13 @@ namespace Jaltetor.TechWriter.Database
             {
               if (functionMap.ContainsKey(annotation.ItemName))
               {
-                DatabaseProcedure sourceView = functionMap[annotation.ItemName];
+                DatabaseProcedure sourceFunction = functionMap[annotation.ItemName];
 
                 switch (annotation.AnnotationType)
                 {
                   case AnnotationType.Title:
                     if (this.IsTextEqual(annotation.Text, 
-                        sourceView.Title))
+                        sourceFunction.Title))
                     {
                       this.Annotations.RemoveAt(i);
                     }
@@ -610,7 +610,7 @@ namespace Jaltetor.TechWriter.Database
                   
                   case AnnotationType.Description:
                     if (this.IsXmlEqual(annotation.Xml,
-                        sourceView.Description))
+                        sourceFunction.Description))
                     {
                       this.Annotations.RemoveAt(i);
                     }
@@ -618,7 +618,7 @@ namespace Jaltetor.TechWriter.Database
                     
                   case AnnotationType.Remarks:
                     if (this.IsXmlEqual(annotation.Xml,
-                        sourceView.Remarks))
+                        sourceFunction.Remarks))
                     {
                       this.Annotations.RemoveAt(i);
                     }
@@ -651,13 +651,13 @@ namespace Jaltetor.TechWriter.Database
             {
               if (procedureMap.ContainsKey(annotation.ItemName))
               {
-                DatabaseProcedure sourceView = procedureMap[annotation.ItemName];
+                DatabaseProcedure sourceProcedure = procedureMap[annotation.ItemName];
 
                 switch (annotation.AnnotationType)
                 {
                   case AnnotationType.Title:
                     if (this.IsTextEqual(annotation.Text, 
-                        sourceView.Title))
+                        sourceProcedure.Title))
                     {
                       this.Annotations.RemoveAt(i);
                     }
@@ -665,7 +665,7 @@ namespace Jaltetor.TechWriter.Database
                   
                   case AnnotationType.Description:
                     if (this.IsXmlEqual(annotation.Xml,
-                        sourceView.Description))
+                        sourceProcedure.Description))
                     {
                       this.Annotations.RemoveAt(i);
                     }
@@ -673,7 +673,7 @@ namespace Jaltetor.TechWriter.Database
                     
                   case AnnotationType.Remarks:
                     if (this.IsXmlEqual(annotation.Xml,
-                        sourceView.Remarks))
+                        sourceProcedure.Remarks))
                     {
                       this.Annotations.RemoveAt(i);
                     }

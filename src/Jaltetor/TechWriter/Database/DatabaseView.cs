@@ -116,9 +116,9 @@ namespace Jaltetor.TechWriter.Database
 			Dictionary<string, DatabaseView> retval =
 				new Dictionary<string, DatabaseView>();
 
-			foreach (DatabaseView column in views)
+			foreach (DatabaseView view in views)
 			{
-				retval.Add(column.Name, column);
+				retval.Add(view.Name, view);
 			}
 
 			return retval;

@@ -145,12 +145,12 @@ namespace Jaltetor.TechWriter.Database
 			//
 			foreach (DatabaseView viewNotAnnotated in Views)
 			{
-				DatabaseView table = ApplyAnnotations(viewNotAnnotated, annotationDictionary, viewNotAnnotated.Title);
+				DatabaseView view = ApplyAnnotations(viewNotAnnotated, annotationDictionary, viewNotAnnotated.Title);
 
-				if (table.Description != null)
+				if (view.Description != null)
 				{
 					// Write a dictionary comment object for the view
-					string comment = FormatComments(table, commentModel, false);
+					string comment = FormatComments(view, commentModel, false);
 					writer.WriteLine(String.Format("COMMENT ON TABLE \"{1}\" IS '{0}'", comment.Replace("'", "''"), viewNotAnnotated.Name.Replace("'", "''")));
 					writer.WriteLine("/");
 
