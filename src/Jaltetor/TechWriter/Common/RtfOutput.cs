@@ -215,7 +215,7 @@ namespace Jaltetor.TechWriter.Common
 			RtfCell wordCell;
 			XmlNode word;
 			int indent;
-			string theClass;
+			string rowClass;
 			for (int i = 0; i < rows.Count; i++)
 			{
 				row = rows[i];
@@ -235,14 +235,14 @@ namespace Jaltetor.TechWriter.Common
 					}
 					else if (j == 0 && (row.Attributes["class"] != null))
 					{
-						theClass = row.Attributes["class"].Value;
-						if (theClass.StartsWith("startGroup"))
+						rowClass = row.Attributes["class"].Value;
+						if (rowClass.StartsWith("startGroup"))
 						{
-							indent = Convert.ToInt32(theClass.Substring(10));
+							indent = Convert.ToInt32(rowClass.Substring(10));
 						}
-						else if (theClass.StartsWith("group"))
+						else if (rowClass.StartsWith("group"))
 						{
-							indent = Convert.ToInt32(theClass.Substring(5)) + 1;
+							indent = Convert.ToInt32(rowClass.Substring(5)) + 1;
 						}
 					}
 					RenderCell(wordCell, word, indent);
@@ -577,29 +577,29 @@ namespace Jaltetor.TechWriter.Common
 			XmlNode refmeta = topic.SelectSingleNode("d:refmeta/d:refentrytitle", mNsMgr);
 			XmlNode bodytitle = topic.SelectSingleNode("/d:body/d:title", mNsMgr);
 
-			string theName = null;
+			string heading = null;
 			if (title != null && bodytitle != null && title.InnerText == bodytitle.InnerText)
 			{
-				theName = mTextMap["ReferenceOverview"];
+				heading = mTextMap["ReferenceOverview"];
 			}
 			else if (topic.LocalName == "partintro")
 			{
 				title = topic.SelectSingleNode("../d:title", mNsMgr);
 				if (title != null)
-					theName = title.InnerText;
+					heading = title.InnerText;
 			}
 			else if (refmeta != null)
 			{
-				theName = refmeta.InnerText;
+				heading = refmeta.InnerText;
 			}
 			else if (title != null)
 			{
-				theName = title.InnerText;
+				heading = title.InnerText;
 			}
 
-			if (theName != null)
+			if (heading != null)
 			{
-				Paragraph para = new Paragraph(theName, mHeadingStyles[Math.Min(depth, mHeadingStyles.Length - 1)]);
+				Paragraph para = new Paragraph(heading, mHeadingStyles[Math.Min(depth, mHeadingStyles.Length - 1)]);
 				doc.Add(para);
 
 				XmlNodeList children = topic.SelectNodes("*[local-name() != 'title' and local-name() != 'refsection' and local-name() != 'simplesect']", mNsMgr);

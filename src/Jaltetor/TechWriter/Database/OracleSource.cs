@@ -682,7 +682,7 @@ namespace Jaltetor.TechWriter.Database
 						string nullable = reader.GetString(4);
 
 						// Create a column object
-						DatabaseView theView = viewDictionary[tableName];
+						DatabaseView view = viewDictionary[tableName];
 						DatabaseColumn column = new DatabaseColumn(columnName);
 
 						// Interpret any comments that might be there
@@ -695,7 +695,7 @@ namespace Jaltetor.TechWriter.Database
 						column.Nullable = nullable.Equals("Y");
 
 						// Add the column
-						theView.Columns.Add(column);
+						view.Columns.Add(column);
 					}
 				}
 				reader.Close();
@@ -712,10 +712,10 @@ namespace Jaltetor.TechWriter.Database
 					if (tableName != null && viewDictionary.ContainsKey(tableName))
 					{
 						// Locate the view
-						DatabaseView theView = viewDictionary[tableName];
+						DatabaseView view = viewDictionary[tableName];
 
 						// Set the view definition
-						theView.Definition = definition;
+						view.Definition = definition;
 					}
 				}
 				reader.Close();
@@ -792,8 +792,8 @@ namespace Jaltetor.TechWriter.Database
 								// Add the view reference to the table, if it doesn't already exist
 								//
 								found = false;
-								DatabaseTable theTable = tableDictionary[baseTableName];
-								foreach (string viewName in theTable.Views)
+								DatabaseTable baseTable = tableDictionary[baseTableName];
+								foreach (string viewName in baseTable.Views)
 								{
 									if (view.Name == viewName)
 									{
@@ -804,7 +804,7 @@ namespace Jaltetor.TechWriter.Database
 
 								if (!found)
 								{
-									theTable.Views.Add(view.Name);
+									baseTable.Views.Add(view.Name);
 								}
 							}
 						}
@@ -822,9 +822,9 @@ namespace Jaltetor.TechWriter.Database
 					if (tableName != null && viewDictionary.ContainsKey(tableName))
 					{
 						// Locate the view the trigger is on
-						DatabaseView theView = viewDictionary[tableName];
+						DatabaseView view = viewDictionary[tableName];
 						DatabaseTrigger trigger = ReadTrigger(reader);
-						theView.Triggers.Add(trigger);
+						view.Triggers.Add(trigger);
 					}
 				}
 				reader.Close();
