@@ -416,15 +416,15 @@ namespace Jaltetor.TechWriter.Common
                             x++;
                         }
 
-                        StringBuilder sb2 = new StringBuilder();
+                        StringBuilder valueBuilder = new StringBuilder();
 
                         while (x < split.Length)
                         {
-                            sb2.Append(split[x++]);
-                            sb2.Append(' ');
+                            valueBuilder.Append(split[x++]);
+                            valueBuilder.Append(' ');
                         }
 
-                        value = sb2.ToString().Trim();
+                        value = valueBuilder.ToString().Trim();
                     }
 
                     if (key != null)
@@ -465,8 +465,8 @@ namespace Jaltetor.TechWriter.Common
             }
             else
             {
-                XmlDocument docx = NormalizeJavaDocComments(comments);
-                SplitSummaryAndRemarks(docx, block);
+                XmlDocument doc = NormalizeJavaDocComments(comments);
+                SplitSummaryAndRemarks(doc, block);
             }
 
             return block;

@@ -434,12 +434,12 @@ namespace Jaltetor.TechWriter.Database
                                     }
 
                                     // ... inherit precision and scale from column(s) of the base tables
-                                    foreach (DatabaseColumn databaseColumn2 in databaseTable.Columns)
+                                    foreach (DatabaseColumn baseColumn in databaseTable.Columns)
                                     {
-                                        if (databaseColumn2.Name == column.SourceField)
+                                        if (baseColumn.Name == column.SourceField)
                                         {
-                                            databaseColumn.Precision = databaseColumn2.Precision;
-                                            databaseColumn.Scale = databaseColumn2.Scale;
+                                            databaseColumn.Precision = baseColumn.Precision;
+                                            databaseColumn.Scale = baseColumn.Scale;
                                             break;
                                         }
                                     }

@@ -1181,8 +1181,8 @@ namespace Jaltetor.TechWriter.Database
             bool lineComment = false;
             bool blockComment = false;
             bool clearBeyond = true;
-            string delim1 = "\t\r\n \"[";
-            string delim2 = "\t\r\n \"]";
+            string startDelimiters = "\t\r\n \"[";
+            string endDelimiters = "\t\r\n \"]";
             char[] chars = view.ToUpper().ToCharArray();
 
             for (int i = 0; i < chars.Length; ++i)
@@ -1234,9 +1234,9 @@ namespace Jaltetor.TechWriter.Database
                         if (createOpen && !asOpen && !blockComment && !lineComment && !quoteOpen && !bracketOpen && !selectOpen &&
                             i >= 3 && chars[i - 3] == 'V' && chars[i - 2] == 'I' && chars[i - 1] == 'E')
                         {
-                            if (i == 3 || delim1.IndexOf(chars[i - 4]) != -1)
+                            if (i == 3 || startDelimiters.IndexOf(chars[i - 4]) != -1)
                             {
-                                if (i + 1 == chars.Length || delim2.IndexOf(chars[i + 1]) != -1)
+                                if (i + 1 == chars.Length || endDelimiters.IndexOf(chars[i + 1]) != -1)
                                     asOpen = true;
                             }
                         }
@@ -1246,9 +1246,9 @@ namespace Jaltetor.TechWriter.Database
                         if (asOpen && !selectOpen && !blockComment && !lineComment && !quoteOpen && !bracketOpen &&
                             i >= 1 && chars[i - 1] == 'A')
                         {
-                            if (i == 1 || delim1.IndexOf(chars[i - 2]) != -1)
+                            if (i == 1 || startDelimiters.IndexOf(chars[i - 2]) != -1)
                             {
-                                if (i + 1 == chars.Length || delim2.IndexOf(chars[i + 1]) != -1)
+                                if (i + 1 == chars.Length || endDelimiters.IndexOf(chars[i + 1]) != -1)
                                     selectOpen = true;
                             }
                         }
@@ -1259,9 +1259,9 @@ namespace Jaltetor.TechWriter.Database
                             i >= 5 && chars[i - 5] == 'S' && chars[i - 4] == 'E' && chars[i - 3] == 'L'
                             && chars[i - 2] == 'E' && chars[i - 1] == 'C')
                         {
-                            if (i == 5 || delim1.IndexOf(chars[i - 6]) != -1)
+                            if (i == 5 || startDelimiters.IndexOf(chars[i - 6]) != -1)
                             {
-                                if (i + 1 == chars.Length || delim2.IndexOf(chars[i + 1]) != -1)
+                                if (i + 1 == chars.Length || endDelimiters.IndexOf(chars[i + 1]) != -1)
                                     return view.Substring(i - 5);
                             }
                         }
@@ -1272,9 +1272,9 @@ namespace Jaltetor.TechWriter.Database
                             i >= 5 && chars[i - 5] == 'C' && chars[i - 4] == 'R' && chars[i - 3] == 'E'
                             && chars[i - 2] == 'A' && chars[i - 1] == 'T')
                         {
-                            if (i == 5 || delim1.IndexOf(chars[i - 6]) != -1)
+                            if (i == 5 || startDelimiters.IndexOf(chars[i - 6]) != -1)
                             {
-                                if (i + 1 == chars.Length || delim2.IndexOf(chars[i + 1]) != -1)
+                                if (i + 1 == chars.Length || endDelimiters.IndexOf(chars[i + 1]) != -1)
                                     createOpen = true;
                             }
                         }
@@ -1299,8 +1299,8 @@ namespace Jaltetor.TechWriter.Database
             bool lineComment = false;
             bool blockComment = false;
             bool clearBeyond = true;
-            string delim1 = "\t\r\n \"[";
-            string delim2 = "\t\r\n \"]";
+            string startDelimiters = "\t\r\n \"[";
+            string endDelimiters = "\t\r\n \"]";
             char[] chars = proc.ToUpper().ToCharArray();
 
             for (int i = 0; i < chars.Length; ++i)
@@ -1352,9 +1352,9 @@ namespace Jaltetor.TechWriter.Database
                             i >= 5 && chars[i - 5] == 'C' && chars[i - 4] == 'R' && chars[i - 3] == 'E'
                             && chars[i - 2] == 'A' && chars[i - 1] == 'T')
                         {
-                            if (i == 5 || delim1.IndexOf(chars[i - 6]) != -1)
+                            if (i == 5 || startDelimiters.IndexOf(chars[i - 6]) != -1)
                             {
-                                if (i + 1 == chars.Length || delim2.IndexOf(chars[i + 1]) != -1)
+                                if (i + 1 == chars.Length || endDelimiters.IndexOf(chars[i + 1]) != -1)
                                     return proc.Substring(i - 5);
                             }
                         }
