@@ -555,10 +555,10 @@ namespace Jaltetor.TechWriter.Database
             {
                 DatabaseReferenceContent content = new DatabaseReferenceContent(this);
 
-                Annotation oldTitle = new Annotation("Sources", String.Empty, AnnotationType.Title);
+                Annotation projectAnnotation = new Annotation("Sources", String.Empty, AnnotationType.Title);
                 Dictionary<string, Annotation> annotations = Annotation.ListToDictionary(this.Annotations);
-                string title = Annotation.GetText(annotations, oldTitle, String.Format(content.TextMap["ReferenceTitle"], this.Name));
-                oldTitle.AnnotationType = AnnotationType.Description;
+                string title = Annotation.GetText(annotations, projectAnnotation, String.Format(content.TextMap["ReferenceTitle"], this.Name));
+                projectAnnotation.AnnotationType = AnnotationType.Description;
                 tempRoot = System.IO.Path.GetTempFileName();
                 File.Delete(tempRoot);
 
@@ -598,7 +598,7 @@ namespace Jaltetor.TechWriter.Database
                 if (!this.OmitDocumentSummary)
                 {
                     output.WriteStartElement("preface");
-                    DocBookFragment description = Annotation.GetXml(annotations, oldTitle, this.Description);
+                    DocBookFragment description = Annotation.GetXml(annotations, projectAnnotation, this.Description);
                     output.WriteElementString("title", title);
                     if (description != null)
                     {
@@ -643,14 +643,14 @@ namespace Jaltetor.TechWriter.Database
                     foreach (Source db in this.Sources)
                     {
                         Dictionary<string, Annotation> dbAnnotations = Annotation.ListToDictionary(db.Annotations);
-                        IDescribable df = db.ApplyAnnotations(db, "Sources", dbAnnotations, db.Title);
+                        IDescribable annotatedSource = db.ApplyAnnotations(db, "Sources", dbAnnotations, db.Title);
 
                         output.WriteStartElement("tr");
                         Content.WriteLinkCell(output, db.Name, content.GenerateIdRef(db.Name, "Sources"));
 
                         if (this.IncludeDatabaseComments)
                         {
-                            content.WriteDescriptionCell(output, df.Description);
+                            content.WriteDescriptionCell(output, annotatedSource.Description);
                         }
 
                         output.WriteEndElement();
