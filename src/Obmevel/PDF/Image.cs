@@ -170,31 +170,31 @@ namespace Obmevel.PDF {
 				int ghost = (r*3+g*6+b)/10;
 				Atoms.Array mask = new Atoms.Array();
 				if(_image.Preferences.Compressor.Type == CompressorType.JPEG) {
-					mask.Add((IAtom)new Integer(r));
-					mask.Add((IAtom)new Integer(r));
-					mask.Add((IAtom)new Integer(g));
-					mask.Add((IAtom)new Integer(g));
-					mask.Add((IAtom)new Integer(b));
-					mask.Add((IAtom)new Integer(b));
+					mask.Add(new Integer(r));
+					mask.Add(new Integer(r));
+					mask.Add(new Integer(g));
+					mask.Add(new Integer(g));
+					mask.Add(new Integer(b));
+					mask.Add(new Integer(b));
 				} else {
 					switch(_image.Preferences.Converter.Type) {
 						case ConverterType.RGB:
-							mask.Add((IAtom)new Integer(r));
-							mask.Add((IAtom)new Integer(r));
-							mask.Add((IAtom)new Integer(g));
-							mask.Add((IAtom)new Integer(g));
-							mask.Add((IAtom)new Integer(b));
-							mask.Add((IAtom)new Integer(b));
+							mask.Add(new Integer(r));
+							mask.Add(new Integer(r));
+							mask.Add(new Integer(g));
+							mask.Add(new Integer(g));
+							mask.Add(new Integer(b));
+							mask.Add(new Integer(b));
 							break;
 						case ConverterType.Grey:
-							mask.Add((IAtom)new Integer(ghost));
-							mask.Add((IAtom)new Integer(ghost));
+							mask.Add(new Integer(ghost));
+							mask.Add(new Integer(ghost));
 							break;
 						case ConverterType.BW:
 							BWConverter bw = (BWConverter)_image.Preferences.Converter;
 							int bit = (bw.Invert ? ghost <= bw.Level : ghost > bw.Level) ? 1 : 0;
-							mask.Add((IAtom)new Integer(bit));
-							mask.Add((IAtom)new Integer(bit));
+							mask.Add(new Integer(bit));
+							mask.Add(new Integer(bit));
 							break;
 					}
 				}

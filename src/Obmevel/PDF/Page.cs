@@ -143,13 +143,13 @@ namespace Obmevel.PDF {
 				resources.WrapBound = 1;
 				Array procset = new Array();
 				if(_procset.Text == true) {
-					procset.Add((IAtom)new Name("Text"));
+					procset.Add(new Name("Text"));
 				}
 				if(_procset.ImageB == true) {
-					procset.Add((IAtom)new Name("ImageB"));
+					procset.Add(new Name("ImageB"));
 				}
 				if(_procset.ImageC == true) {
-					procset.Add((IAtom)new Name("ImageC"));
+					procset.Add(new Name("ImageC"));
 				}
 				resources.Add(
 					new Name("ProcSet"),
@@ -235,7 +235,7 @@ namespace Obmevel.PDF {
 			if(_annots.Count > 0) {
 				Array annots = new Array();
 				foreach(Annot annot in _annots) {
-					annots.Add((IAtom)(new Reference(annot)));
+					annots.Add(new Reference(annot));
 				}
 				dictionary.Add(
 					new Name("Annots"),

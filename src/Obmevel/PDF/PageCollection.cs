@@ -41,7 +41,7 @@ namespace Obmevel.PDF {
 			kids.WrapBound = 16;
 			foreach(Page page in this) {
 				kids.Add(
-					(IAtom)(new Reference(page))
+					new Reference(page)
 				);
 			}
 			dictionary.Add(

@@ -37,12 +37,12 @@ namespace Obmevel.PDF {
 				new Integer(2)
 			);
 			Atoms.Array matrix = new Atoms.Array();
-			matrix.Add((IAtom)new Real(_matrix.M11));
-			matrix.Add((IAtom)new Real(_matrix.M12));
-			matrix.Add((IAtom)new Real(_matrix.M21));
-			matrix.Add((IAtom)new Real(_matrix.M22));
-			matrix.Add((IAtom)new Real(_matrix.OffsetX));
-			matrix.Add((IAtom)new Real(_matrix.OffsetY));
+			matrix.Add(new Real(_matrix.M11));
+			matrix.Add(new Real(_matrix.M12));
+			matrix.Add(new Real(_matrix.M21));
+			matrix.Add(new Real(_matrix.M22));
+			matrix.Add(new Real(_matrix.OffsetX));
+			matrix.Add(new Real(_matrix.OffsetY));
 			dictionary.Add(
 				new Name("Matrix"),
 				matrix

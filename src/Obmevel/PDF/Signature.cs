@@ -55,10 +55,10 @@ namespace Obmevel.PDF {
 		}
 		public void Apply(Writer writer) {
 			Atoms.Array byteRange = new Atoms.Array();
-			byteRange.Add((IAtom)new Integer(0));
-			byteRange.Add((IAtom)new Integer((int)_contents.Start));
-			byteRange.Add((IAtom)new Integer((int)_contents.End));
-			byteRange.Add((IAtom)new Integer((int)((long)(writer.Stream.Length)-_contents.End)));
+			byteRange.Add(new Integer(0));
+			byteRange.Add(new Integer((int)_contents.Start));
+			byteRange.Add(new Integer((int)_contents.End));
+			byteRange.Add(new Integer((int)((long)(writer.Stream.Length)-_contents.End)));
 			writer.Stream.Position = _byteRange.Start;
 			byteRange.Write(writer);
 			byte[] content = new byte[(int)writer.Stream.Length-_contents.End+_contents.Start];
