@@ -8,7 +8,7 @@ namespace Obmevel.Graphics
 		#region Constructors
 
 		public Color()
-			: this((byte)255, 0, 0, 0)
+			: this(255, 0, 0, 0)
 		{
 		}
 
@@ -82,13 +82,13 @@ namespace Obmevel.Graphics
 		[CLSCompliant(false)]
 		public uint ToARGB()
 		{
-			uint ret = (uint)_a;
+			uint ret = _a;
 			ret <<= 8;
-			ret |= (uint)_r;
+			ret |= _r;
 			ret <<= 8;
-			ret |= (uint)_g;
+			ret |= _g;
 			ret <<= 8;
-			ret |= (uint)_b;
+			ret |= _b;
 			return ret;
 		}
 

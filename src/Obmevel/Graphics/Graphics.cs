@@ -388,7 +388,7 @@ namespace Obmevel.Graphics
 				PopState();
 
 			if (_nativeStates.Count > 0)
-				_nativeGraphics.Restore((System.Drawing.Drawing2D.GraphicsState)_nativeStates.Pop());
+				_nativeGraphics.Restore(_nativeStates.Pop());
 		}
 
 		public void SaveState()
@@ -403,7 +403,7 @@ namespace Obmevel.Graphics
 				PopState();
 
 			if (_nativeStates.Count > 0)
-				_nativeGraphics.Restore((System.Drawing.Drawing2D.GraphicsState)_nativeStates.Pop());
+				_nativeGraphics.Restore(_nativeStates.Pop());
 		}
 
 		private void PushState()
@@ -421,7 +421,7 @@ namespace Obmevel.Graphics
 
 		private void PopState()
 		{
-			State lastState = (State)_states.Pop();
+			State lastState = _states.Pop();
 			this.Font = lastState.Font;
 			this.Brush = lastState.Brush;
 			this.Pen = lastState.Pen;
@@ -2017,9 +2017,9 @@ namespace Obmevel.Graphics
 				System.Drawing.PointF[] destPoints = new System.Drawing.PointF[] { point1, point2, point3 };
 
 				System.Drawing.RectangleF srcRect = new System.Drawing.RectangleF(
-					0.0f, 0.0f, (float)bitmap.Width, (float)bitmap.Height);
+					0.0f, 0.0f, bitmap.Width, bitmap.Height);
 
-				_nativeGraphics.DrawImage((System.Drawing.Image)bitmap,
+				_nativeGraphics.DrawImage(bitmap,
 					destPoints,
 					srcRect,
 					System.Drawing.GraphicsUnit.Pixel,
@@ -2027,7 +2027,7 @@ namespace Obmevel.Graphics
 			}
 			else
 			{
-				_nativeGraphics.DrawImage((System.Drawing.Image)bitmap, x, y, width, height);
+				_nativeGraphics.DrawImage(bitmap, x, y, width, height);
 			}
 
 			if (dispose == true)

@@ -98,7 +98,7 @@ namespace Obmevel.Graphics
 					for (int y = 0; y < height; y++)
 					{
 						int n_line = 0;
-						byte* pLine = (byte*)(pHead + y * stride);
+						byte* pLine = pHead + y * stride;
 
 						for (int x = 0; x < width; x++)
 						{
@@ -222,7 +222,7 @@ namespace Obmevel.Graphics
 					for (int y = 0; y < height; y++)
 					{
 						int n_line = 0;
-						byte* pLine = (byte*)(pHead + y * stride);
+						byte* pLine = pHead + y * stride;
 
 						for (int x = 0; x < width; x++)
 						{
@@ -433,7 +433,7 @@ namespace Obmevel.Graphics
 					for (int y = 0; y < height; y++)
 					{
 						int n_line = 0;
-						byte* pLine = (byte*)(pHead + y * stride);
+						byte* pLine = pHead + y * stride;
 
 						for (int x = 0; x < width; x++)
 						{

@@ -422,7 +422,7 @@ namespace Obmevel.Graphics
 			encoder = Encoder.Quality;
 			
 			encoderParameters = new EncoderParameters(1);
-			encoderParameter = new EncoderParameter(encoder, (long) quality);
+			encoderParameter = new EncoderParameter(encoder, quality);
 			
 			encoderParameters.Param[0] = encoderParameter;
 			

@@ -75,7 +75,7 @@ namespace Obmevel.PDF {
                         using (CryptoStream cs = new CryptoStream(cryptoStream, aes.CreateEncryptor(), CryptoStreamMode.Write)) {
                             cs.Write(encBuffer, 0, encBuffer.Length);
                         }
-                        encBuffer = (byte[])cryptoStream.ToArray();
+                        encBuffer = cryptoStream.ToArray();
                             
                         output.Write(encBuffer, 0, encBuffer.Length);
                         break;

@@ -35,14 +35,14 @@ namespace Obmevel.PDF
                     Color sc = _blend[k].Color;
                     Color ec = _blend[k + 1].Color;
                     int next = (int)(_blend[k + 1].Offset * length);
-                    float diff = (float)(next - i);
+                    float diff = next - i;
                     if (diff == 0.0f)
                     {
                         diff = 1.0f;
                     }
-                    float rinc = ((float)(ec.R - sc.R)) / diff;
-                    float ginc = ((float)(ec.G - sc.G)) / diff;
-                    float binc = ((float)(ec.B - sc.B)) / diff;
+                    float rinc = (ec.R - sc.R) / diff;
+                    float ginc = (ec.G - sc.G) / diff;
+                    float binc = (ec.B - sc.B) / diff;
                     float r = sc.R, g = sc.G, b = sc.B;
                     for (; i < next; i++)
                     {

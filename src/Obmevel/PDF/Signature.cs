@@ -56,16 +56,16 @@ namespace Obmevel.PDF {
 		public void Apply(Writer writer) {
 			Atoms.Array byteRange = new Atoms.Array();
 			byteRange.Add(new Integer(0));
-			byteRange.Add(new Integer((int)_contents.Start));
-			byteRange.Add(new Integer((int)_contents.End));
-			byteRange.Add(new Integer((int)((long)(writer.Stream.Length)-_contents.End)));
+			byteRange.Add(new Integer(_contents.Start));
+			byteRange.Add(new Integer(_contents.End));
+			byteRange.Add(new Integer((int)(writer.Stream.Length-_contents.End)));
 			writer.Stream.Position = _byteRange.Start;
 			byteRange.Write(writer);
 			byte[] content = new byte[(int)writer.Stream.Length-_contents.End+_contents.Start];
 			writer.Stream.Position = 0;
-			writer.Stream.Read(content, 0, (int)_contents.Start);
+			writer.Stream.Read(content, 0, _contents.Start);
 			writer.Stream.Position = _contents.End;
-			writer.Stream.Read(content, (int)_contents.Start, (int)writer.Stream.Length-(int)_contents.End);
+			writer.Stream.Read(content, _contents.Start, (int)writer.Stream.Length-_contents.End);
 			ContentInfo contentInfo = new ContentInfo(content);
 			SignedCms signedCms = new SignedCms(contentInfo, true);
 			CmsSigner cmsSigner = new CmsSigner(_certificate);

@@ -50,14 +50,14 @@ namespace Obmevel.TTF
             int high = _stream.ReadByte();
             int low = _stream.ReadByte();
             high = high << 8;
-            return (ushort)((int)high | (int)low);
+            return (ushort)(high | low);
         }
         public short ReadShort()
         {
             int high = _stream.ReadByte();
             int low = _stream.ReadByte();
             high = high << 8;
-            return (short)((int)high | (int)low);
+            return (short)(high | low);
         }
         public uint ReadUInt()
         {
@@ -79,7 +79,7 @@ namespace Obmevel.TTF
             num1 = num1 << 24;
             num2 = num2 << 16;
             num3 = num3 << 8;
-            return (int)(num1 | num2 | num3 | num4);
+            return num1 | num2 | num3 | num4;
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Obmevel.Utils
       }
       Object IEnumerator.Current
       {
-        get { return (object) _buffer[_index]; }
+        get { return _buffer[_index]; }
       }
       public void Dispose()
       {

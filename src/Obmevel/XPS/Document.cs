@@ -225,7 +225,7 @@ namespace Obmevel.XPS
 		{
 			MemoryStream stream = new MemoryStream();
 
-			Generate((Stream)stream);
+			Generate(stream);
 
 			return stream;
 		}
@@ -242,7 +242,7 @@ namespace Obmevel.XPS
 
 			FileStream stream = new FileStream(fileName, FileMode.Create);
 
-			Generate((Stream)stream);
+			Generate(stream);
 
 			stream.Close();
 		}

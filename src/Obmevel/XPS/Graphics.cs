@@ -629,7 +629,7 @@ namespace Obmevel.XPS {
         public void StartHyperlink(int pageIndex, float x, float y) {
             FlushText();
 
-            Page page = (Page)_page.Document.Pages[pageIndex];
+            Page page = _page.Document.Pages[pageIndex];
 
             _hyperlinkStarted = true;
 
@@ -1936,13 +1936,13 @@ namespace Obmevel.XPS {
         #endregion
         #region Image Drawing Implementation
         public void DrawImage(Obmevel.Graphics.Image image, float x, float y, float width, float height) {
-            this.DrawImage(image, x, y, width, height, (Obmevel.Graphics.Color)null, 1.0f);
+            this.DrawImage(image, x, y, width, height, null, 1.0f);
         }
         public void DrawImage(Obmevel.Graphics.Image image, float x, float y, float width, float height, Obmevel.Graphics.Color transparentColor) {
             this.DrawImage(image, x, y, width, height, transparentColor, 1.0f);
         }
         public void DrawImage(Obmevel.Graphics.Image image, float x, float y, float width, float height, float alpha) {
-            this.DrawImage(image, x, y, width, height, (Obmevel.Graphics.Color)null, alpha);
+            this.DrawImage(image, x, y, width, height, null, alpha);
         }
         public void DrawImage(Obmevel.Graphics.Image image, float x, float y, float width, float height, Obmevel.Graphics.Color transparentColor, float alpha) {
             if(image == null)

@@ -89,7 +89,7 @@ namespace Obmevel.XPS
                 EncoderParameters parameters = new EncoderParameters(1);
                 
                 EncoderParameter parameter = new EncoderParameter(encoder,
-                    (long)((Obmevel.Graphics.Image.Compressors.JPEGCompressor)_image.Preferences.Compressor).Quality);
+                    ((Obmevel.Graphics.Image.Compressors.JPEGCompressor)_image.Preferences.Compressor).Quality);
 
                 parameters.Param[0] = parameter;
                 image.Save(stream, jpgEncoder, parameters);

@@ -450,8 +450,8 @@ namespace Obmevel.PDF.Atoms
 					{
 						byte b = (byte)c;
 						buffer.Add('#');
-						buffer.Add(Defs.HexDigits[(int)(b >> 4)]);
-						buffer.Add(Defs.HexDigits[(int)(b & (byte)0xF)]);
+						buffer.Add(Defs.HexDigits[b >> 4]);
+						buffer.Add(Defs.HexDigits[b & 0xF]);
 					}
 				}
 				writer.Write("/");
