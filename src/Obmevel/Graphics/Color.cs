@@ -158,36 +158,36 @@ namespace Obmevel.Graphics
 				}
 				return new Color(a, r, g, b);
 			}
-			int rptos = -1;
-			if (value.StartsWith("ARGB")) rptos = 0;
-			else if (value.StartsWith("RGB")) rptos = 1;
-			if (rptos != -1)
+			int component = -1;
+			if (value.StartsWith("ARGB")) component = 0;
+			else if (value.StartsWith("RGB")) component = 1;
+			if (component != -1)
 			{
 				a = byte.MaxValue;
 				r = g = b = 0;
-				int tempv = 0;
+				int number = 0;
 				bool end = false;
-				for (int i = 4 - rptos; i < len; ++i)
+				for (int i = 4 - component; i < len; ++i)
 				{
 					char c = value[i];
 					if (char.IsNumber(c))
 					{
-						tempv = tempv * 10 + (byte)c - '0';
+						number = number * 10 + (byte)c - '0';
 						end = true;
 					}
 					else if (end)
 					{
-						switch (rptos)
+						switch (component)
 						{
-							case 0: a = (byte)tempv; break;
-							case 1: r = (byte)tempv; break;
-							case 2: g = (byte)tempv; break;
+							case 0: a = (byte)number; break;
+							case 1: r = (byte)number; break;
+							case 2: g = (byte)number; break;
 							case 3:
-								b = (byte)tempv;
+								b = (byte)number;
 								return new Color(a, r, g, b);
 						}
-						rptos++;
-						tempv = 0;
+						component++;
+						number = 0;
 						end = false;
 					}
 				}

@@ -323,24 +323,24 @@ namespace Obmevel.Graphics
 		
 		public float GetPhotoFactor()
 		{
-			byte[] tmpData;
+			byte[] data;
 			int count;
 			int i;
 			int j;
 			
-			tmpData = GetData();
+			data = GetData();
 			
 			count = 0;
 			
 			i = 0;
 			
-			j = tmpData.Length - 3;
+			j = data.Length - 3;
 			
 			while(i < j)
 			{
-				if(tmpData[i] != tmpData[i + 3] 
-					&& tmpData[i + 1] != tmpData[i + 4] 
-					&& tmpData[i + 2] != tmpData[i + 5]) {
+				if(data[i] != data[i + 3] 
+					&& data[i + 1] != data[i + 4] 
+					&& data[i + 2] != data[i + 5]) {
 					++ count;
 				}
 				

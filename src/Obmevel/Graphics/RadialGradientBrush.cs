@@ -180,14 +180,14 @@ namespace Obmevel.Graphics
 			float rr = r * ratio;
 
 			ColorBlend blend = new ColorBlend();
-			var _blend1 = _blend.Complete();
-			int i = _blend1.Count - 1;
-			blend.Add(_blend1[i].Color, 0.0F);
+			var completeBlend = _blend.Complete();
+			int i = completeBlend.Count - 1;
+			blend.Add(completeBlend[i].Color, 0.0F);
 			float ratio1 = ww / r;
 			float ratio2 = 1.0F - ratio1;
 			for(; i >= 0; i--)
 			{
-				ColorBlend.Entry entry = _blend1[i];
+				ColorBlend.Entry entry = completeBlend[i];
 				blend.Add(entry.Color, (1.0F - entry.Offset) * ratio1 + ratio2);
 			}
 

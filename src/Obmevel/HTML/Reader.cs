@@ -368,8 +368,8 @@ namespace Obmevel.HTML
 		/// <returns>逃脱字符</returns>
 		private char ReadEscape()
 		{
-			ScannerCollection temp = _escapes;
-			foreach (Scanner escape in temp)
+			ScannerCollection escapes = _escapes;
+			foreach (Scanner escape in escapes)
 				escape.Reset();
 
 			int pos = 0;
@@ -383,7 +383,7 @@ namespace Obmevel.HTML
 				ret = false;
 				pos++;
 
-				foreach (Scanner escape in temp)
+				foreach (Scanner escape in escapes)
 				{
 					escape.Process(Char.ToLower((char)ch));
 					if (escape.Accepted)

@@ -69,7 +69,7 @@ namespace Obmevel.PDF {
                     dict.Add(new Name("First"), new Reference(_content[0]));
                     dict.Add(new Name("Last"), new Reference(_content[cCount - 1]));
                 }
-                int my = Count;
+                int count = Count;
                 if (_parent != null) {
                     cCount = _parent.Content.Count;
                     int index = _parent.Content.IndexOf(this);
@@ -77,11 +77,11 @@ namespace Obmevel.PDF {
                         if (index > 0) dict.Add(new Name("Prev"), new Reference(_parent.Content[index - 1]));
                         if (index < (cCount - 1)) dict.Add(new Name("Next"), new Reference(_parent.Content[index + 1]));
                     }
-                    if (my != 0) dict.Add(new Name("Count"), new Integer(my));
+                    if (count != 0) dict.Add(new Name("Count"), new Integer(count));
                 }
                 else {
-                    if (my < 0) my = -my;
-                    if (my != 0) dict.Add(new Name("Count"), new Integer(my));
+                    if (count < 0) count = -count;
+                    if (count != 0) dict.Add(new Name("Count"), new Integer(count));
                 }
                 dict.Write(writer);
 

@@ -66,10 +66,10 @@ namespace Obmevel.PDF {
                         output.Write(aes.IV, 0, aes.IV.Length);
 
                         int length = (int)input.Length;
-                        int reminder = 16 - (length % 16);
-                        byte[] encBuffer = new byte[length + reminder];
+                        int padding = 16 - (length % 16);
+                        byte[] encBuffer = new byte[length + padding];
                         input.Read(encBuffer, 0, encBuffer.Length);
-                        for (int i = length; i < (length + reminder); i++) encBuffer[i] = (byte)reminder;
+                        for (int i = length; i < (length + padding); i++) encBuffer[i] = (byte)padding;
 
                         MemoryStream cryptoStream = new MemoryStream();
                         using (CryptoStream cs = new CryptoStream(cryptoStream, aes.CreateEncryptor(), CryptoStreamMode.Write)) {

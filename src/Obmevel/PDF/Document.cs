@@ -232,12 +232,12 @@ namespace Obmevel.PDF {
                     HatchBrush b = (HatchBrush)brush;
                         Obmevel.Graphics.Color bc = b.BackColor;
                         Obmevel.Graphics.Color fc = b.ForeColor;
-                        byte[] st = b.GetStylePattern();
-                        int _st = st.Length;
-                    Obmevel.Graphics.Image output = new Obmevel.Graphics.Image(8, _st);
+                        byte[] stylePattern = b.GetStylePattern();
+                        int rows = stylePattern.Length;
+                    Obmevel.Graphics.Image output = new Obmevel.Graphics.Image(8, rows);
                         output.Preferences.Compressor = Obmevel.Graphics.Image.Compressors.Flate;
-                        for (int y = 0; y < _st; y++) {
-                            byte t = st[y];
+                        for (int y = 0; y < rows; y++) {
+                            byte t = stylePattern[y];
                             for (int x = 0; x < 8; x++) {
                                 if ((t & 0x80) == 0) output.SetPixel(x, y, bc);
                                 else output.SetPixel(x, y, fc);

@@ -34,9 +34,9 @@ namespace Obmevel.PDF
   {
    if(fb==null||_marker!=null) return;
    Utils.FileBuffer.IWriter w=fb.GetWriter();
-   byte[] temp=_content.ToArray();
-   w.WriteInt(temp.Length);
-   w.WriteBlock(temp);
+   byte[] content=_content.ToArray();
+   w.WriteInt(content.Length);
+   w.WriteBlock(content);
    _content=null;
    _marker=w.Close();
   }
@@ -56,9 +56,9 @@ namespace Obmevel.PDF
    writer.Write(_id);
    writer.Write(" 0 obj");
    writer.Write((byte)0x0A);
-   Dictionary d1=new Dictionary();
-   d1.WrapBound=1;
-   Write(writer,d1);
+   Dictionary dictionary=new Dictionary();
+   dictionary.WrapBound=1;
+   Write(writer,dictionary);
    writer.Write((byte)0x0A);
    writer.Write("endobj");
    writer.Write((byte)0x0A);

@@ -25,10 +25,10 @@ namespace Obmevel.PDF
    writer.Write(_id);
    writer.Write(" 0 obj");
    writer.Write((byte)0x0A);
-   Dictionary d1=new Dictionary();
-   d1.WrapBound=1;
-   d1.Add(new Name("Width"),new Integer(_image.Width));
-   d1.Add(new Name("Height"),new Integer(_image.Height));
+   Dictionary dictionary=new Dictionary();
+   dictionary.WrapBound=1;
+   dictionary.Add(new Name("Width"),new Integer(_image.Width));
+   dictionary.Add(new Name("Height"),new Integer(_image.Height));
    MemoryStream imageStream=_image.Preferences.Compressor.Compress(_image,_image.Preferences.Converter);
    Encryptor encryptor=writer.Encryptor;
    if(encryptor!=null)
@@ -36,48 +36,48 @@ namespace Obmevel.PDF
     imageStream.Position=0;
     imageStream=encryptor.Cipher.Encrypt(imageStream,encryptor.Key,encryptor.Document.Cipher);
    }
-   d1.Add(new Name("Length"),new Obmevel.PDF.Atoms.Long(imageStream.Length));
+   dictionary.Add(new Name("Length"),new Obmevel.PDF.Atoms.Long(imageStream.Length));
    switch(_image.Preferences.Compressor.Type)
    {
     case CompressorType.JPEG:
-     d1.Add(new Name("Filter"),new Name("DCTDecode"));
-     d1.Add(new Name("ColorSpace"),new Name("DeviceRGB"));
-     d1.Add(new Name("BitsPerComponent"),new Integer(8));
+     dictionary.Add(new Name("Filter"),new Name("DCTDecode"));
+     dictionary.Add(new Name("ColorSpace"),new Name("DeviceRGB"));
+     dictionary.Add(new Name("BitsPerComponent"),new Integer(8));
      break;
     case CompressorType.CCITT:
-     d1.Add(new Name("Filter"),new Name("CCITTFaxDecode"));
-     d1.Add(new Name("ColorSpace"),new Name("DeviceGray"));
-     d1.Add(new Name("BitsPerComponent"),new Integer(1));
-     Dictionary d2=new Dictionary();
-     d2.WrapBound=1;
-     d2.Add(new Name("K"),new Integer(-1));
-     d2.Add(new Name("Columns"),new Integer(_image.Width));
-     d2.Add(new Name("Rows"),new Integer(_image.Height));
-     d2.Add(new Name("EndOfLine"),new Obmevel.PDF.Atoms.Boolean(false));
-     d2.Add(new Name("EncodedByteAlign"),new Obmevel.PDF.Atoms.Boolean(false));
-     d2.Add(new Name("BlackIs1"),new Obmevel.PDF.Atoms.Boolean(true));
-     d1.Add(new Name("DecodeParms"),d2);
+     dictionary.Add(new Name("Filter"),new Name("CCITTFaxDecode"));
+     dictionary.Add(new Name("ColorSpace"),new Name("DeviceGray"));
+     dictionary.Add(new Name("BitsPerComponent"),new Integer(1));
+     Dictionary decodeParms=new Dictionary();
+     decodeParms.WrapBound=1;
+     decodeParms.Add(new Name("K"),new Integer(-1));
+     decodeParms.Add(new Name("Columns"),new Integer(_image.Width));
+     decodeParms.Add(new Name("Rows"),new Integer(_image.Height));
+     decodeParms.Add(new Name("EndOfLine"),new Obmevel.PDF.Atoms.Boolean(false));
+     decodeParms.Add(new Name("EncodedByteAlign"),new Obmevel.PDF.Atoms.Boolean(false));
+     decodeParms.Add(new Name("BlackIs1"),new Obmevel.PDF.Atoms.Boolean(true));
+     dictionary.Add(new Name("DecodeParms"),decodeParms);
      break;
     case CompressorType.Flate:
-     d1.Add(new Name("Filter"),new Name("FlateDecode"));
+     dictionary.Add(new Name("Filter"),new Name("FlateDecode"));
      switch(_image.Preferences.Converter.Type)
      {
       case ConverterType.RGB:
-       d1.Add(new Name("ColorSpace"),new Name("DeviceRGB"));
-       d1.Add(new Name("BitsPerComponent"),new Integer(8));
+       dictionary.Add(new Name("ColorSpace"),new Name("DeviceRGB"));
+       dictionary.Add(new Name("BitsPerComponent"),new Integer(8));
        break;
       case ConverterType.Grey:
-       d1.Add(new Name("ColorSpace"),new Name("DeviceGray"));
-       d1.Add(new Name("BitsPerComponent"),new Integer(8));
+       dictionary.Add(new Name("ColorSpace"),new Name("DeviceGray"));
+       dictionary.Add(new Name("BitsPerComponent"),new Integer(8));
        break;
       case ConverterType.BW:
-       d1.Add(new Name("ColorSpace"),new Name("DeviceGray"));
-       d1.Add(new Name("BitsPerComponent"),new Integer(1));
+       dictionary.Add(new Name("ColorSpace"),new Name("DeviceGray"));
+       dictionary.Add(new Name("BitsPerComponent"),new Integer(1));
        break;
      }
      break;
    }
-   d1.Write(writer);
+   dictionary.Write(writer);
    writer.Write((byte)0x0A);
    writer.Write("stream");
    writer.Write((byte)0x0D);

@@ -29,34 +29,34 @@ namespace Obmevel.PDF
    writer.Write(_id);
    writer.Write(" 0 obj");
    writer.Write((byte)0x0A);
-   Dictionary d1=new Dictionary();
-   d1.WrapBound=1;
-   d1.Add(new Name("Type"),new Name("Pattern"));
-   d1.Add(new Name("PatternType"),new Integer(1));
-   d1.Add(new Name("PaintType"),new Integer(1));
-   d1.Add(new Name("TilingType"),new Integer(1));
-   d1.Add(new Name("BBox"),new Rectangle(0,0,_internalImage.Width,_internalImage.Height));
-   d1.Add(new Name("XStep"),new Real(_internalImage.Width));
-   d1.Add(new Name("YStep"),new Real(_internalImage.Height));
-   Obmevel.PDF.Atoms.Array arr=new Obmevel.PDF.Atoms.Array();
-   arr.Add(new Real(_matrix.M11));
-   arr.Add(new Real(_matrix.M12));
-   arr.Add(new Real(_matrix.M21));
-   arr.Add(new Real(_matrix.M22));
-   arr.Add(new Real(_matrix.OffsetX));
-   arr.Add(new Real(_matrix.OffsetY));
-   d1.Add(new Name("Matrix"),arr);
+   Dictionary dictionary=new Dictionary();
+   dictionary.WrapBound=1;
+   dictionary.Add(new Name("Type"),new Name("Pattern"));
+   dictionary.Add(new Name("PatternType"),new Integer(1));
+   dictionary.Add(new Name("PaintType"),new Integer(1));
+   dictionary.Add(new Name("TilingType"),new Integer(1));
+   dictionary.Add(new Name("BBox"),new Rectangle(0,0,_internalImage.Width,_internalImage.Height));
+   dictionary.Add(new Name("XStep"),new Real(_internalImage.Width));
+   dictionary.Add(new Name("YStep"),new Real(_internalImage.Height));
+   Obmevel.PDF.Atoms.Array matrix=new Obmevel.PDF.Atoms.Array();
+   matrix.Add(new Real(_matrix.M11));
+   matrix.Add(new Real(_matrix.M12));
+   matrix.Add(new Real(_matrix.M21));
+   matrix.Add(new Real(_matrix.M22));
+   matrix.Add(new Real(_matrix.OffsetX));
+   matrix.Add(new Real(_matrix.OffsetY));
+   dictionary.Add(new Name("Matrix"),matrix);
    //Resources
-   Dictionary d2=new Dictionary();
-   d2.WrapBound=1;
+   Dictionary resources=new Dictionary();
+   resources.WrapBound=1;
    Obmevel.PDF.Atoms.Array procSet=new Obmevel.PDF.Atoms.Array();
    procSet.Add(new Name("PDF"));
    procSet.Add(new Name("ImageC"));
-   d2.Add(new Name("ProcSet"),procSet);
-   Dictionary d3=new Dictionary();
-   d3.Add(new Name(_image.ResourceName()),new Reference(_image));
-   d2.Add(new Name("XObject"),d3);
-   d1.Add(new Name("Resources"),d2);
+   resources.Add(new Name("ProcSet"),procSet);
+   Dictionary xObjects=new Dictionary();
+   xObjects.Add(new Name(_image.ResourceName()),new Reference(_image));
+   resources.Add(new Name("XObject"),xObjects);
+   dictionary.Add(new Name("Resources"),resources);
    //Content stream
    Stream stream=new Stream();
    stream.Document=_document;
@@ -78,7 +78,7 @@ namespace Obmevel.PDF
    //Last
    semaphore.Select(null);
 
-   stream.Write(writer,d1);
+   stream.Write(writer,dictionary);
    writer.Write((byte)0x0A);
    writer.Write("endobj");
    writer.Write((byte)0x0A);

@@ -22,12 +22,12 @@ namespace Obmevel.PDF
    writer.Write(_id);
    writer.Write(" 0 obj");
    writer.Write((byte)0x0A);
-   Dictionary d1=new Dictionary();
-   d1.WrapBound=1;
-   d1.Add(new Name("Type"),new Name("Action"));
-   d1.Add(new Name("S"),new Name("URI"));
-   d1.Add(new Name("URI"),new XString(_uri));
-   d1.Write(writer);
+   Dictionary dictionary=new Dictionary();
+   dictionary.WrapBound=1;
+   dictionary.Add(new Name("Type"),new Name("Action"));
+   dictionary.Add(new Name("S"),new Name("URI"));
+   dictionary.Add(new Name("URI"),new XString(_uri));
+   dictionary.Write(writer);
    writer.Write((byte)0x0A);
    writer.Write("endobj");
    writer.Write((byte)0x0A);

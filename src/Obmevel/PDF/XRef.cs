@@ -14,10 +14,10 @@ namespace Obmevel.PDF
   public string ResourceName()
   {
    //"0000000009 65535 f "
-   string s1=_offset.ToString();
-   string s2=_generationId.ToString();
+   string offset=_offset.ToString();
+   string generationId=_generationId.ToString();
 
-   string result=(new string('0',10-s1.Length))+s1+" "+(new string('0',5-s2.Length))+s2;
+   string result=(new string('0',10-offset.Length))+offset+" "+(new string('0',5-generationId.Length))+generationId;
    if(_generationId==65535)
    {
     result+=" f ";

@@ -61,25 +61,25 @@ namespace Obmevel.TTF
         }
         public uint ReadUInt()
         {
-            int num1 = _stream.ReadByte();
-            int num2 = _stream.ReadByte();
-            int num3 = _stream.ReadByte();
-            int num4 = _stream.ReadByte();
-            num1 = num1 << 24;
-            num2 = num2 << 16;
-            num3 = num3 << 8;
-            return (uint)(num1 | num2 | num3 | num4);
+            int byte1 = _stream.ReadByte();
+            int byte2 = _stream.ReadByte();
+            int byte3 = _stream.ReadByte();
+            int byte4 = _stream.ReadByte();
+            byte1 = byte1 << 24;
+            byte2 = byte2 << 16;
+            byte3 = byte3 << 8;
+            return (uint)(byte1 | byte2 | byte3 | byte4);
         }
         public int ReadInt()
         {
-            int num1 = _stream.ReadByte();
-            int num2 = _stream.ReadByte();
-            int num3 = _stream.ReadByte();
-            int num4 = _stream.ReadByte();
-            num1 = num1 << 24;
-            num2 = num2 << 16;
-            num3 = num3 << 8;
-            return num1 | num2 | num3 | num4;
+            int byte1 = _stream.ReadByte();
+            int byte2 = _stream.ReadByte();
+            int byte3 = _stream.ReadByte();
+            int byte4 = _stream.ReadByte();
+            byte1 = byte1 << 24;
+            byte2 = byte2 << 16;
+            byte3 = byte3 << 8;
+            return byte1 | byte2 | byte3 | byte4;
         }
     }
 }

@@ -496,19 +496,19 @@ namespace Obmevel.Utils
 			if (number < 1) number = 1;
 			if (number > 5999) number = 5999;
 
-			int num;
+			int digit;
 
-			num = (number - number % 1000) / 1000; number %= 1000;
-			str += Defs.RomanThousands[num];
+			digit = (number - number % 1000) / 1000; number %= 1000;
+			str += Defs.RomanThousands[digit];
 
-			num = (number - number % 100) / 100; number %= 100;
-			str += Defs.RomanHundreds[num];
+			digit = (number - number % 100) / 100; number %= 100;
+			str += Defs.RomanHundreds[digit];
 
-			num = (number - number % 10) / 10;
-			str += Defs.RomanTens[num];
+			digit = (number - number % 10) / 10;
+			str += Defs.RomanTens[digit];
 
-			num = number % 10;
-			str += Defs.RomanUnits[num];
+			digit = number % 10;
+			str += Defs.RomanUnits[digit];
 
 			return str;
 		}

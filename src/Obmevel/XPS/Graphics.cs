@@ -95,9 +95,9 @@ namespace Obmevel.XPS {
                         _xpsFont.Size = _fontSize;
                         _xpsFont.Style = _font.Style;
                         {
-                            bool x = (_xpsFont.Style & FontStyle.Bold) == FontStyle.Bold;
-                            bool y = (_xpsFont.InternalStyle & FontStyle.Bold) == FontStyle.Bold;
-                            if(x && !y) {
+                            bool hardBold = (_xpsFont.Style & FontStyle.Bold) == FontStyle.Bold;
+                            bool metricBold = (_xpsFont.InternalStyle & FontStyle.Bold) == FontStyle.Bold;
+                            if(hardBold && !metricBold) {
                                 _boldFactor = 1.15f;
                             }
                             else {
@@ -105,9 +105,9 @@ namespace Obmevel.XPS {
                             }
                         }
                         {
-                            bool x = (_xpsFont.Style & FontStyle.Italic) == FontStyle.Italic;
-                            bool y = (_xpsFont.InternalStyle & FontStyle.Italic) == FontStyle.Italic;
-                            if(x && !y) {
+                            bool hardItalic = (_xpsFont.Style & FontStyle.Italic) == FontStyle.Italic;
+                            bool metricItalic = (_xpsFont.InternalStyle & FontStyle.Italic) == FontStyle.Italic;
+                            if(hardItalic && !metricItalic) {
                                 _italicFactor = 0.35f;
                             }
                             else {

@@ -69,33 +69,33 @@ namespace Obmevel.PDF.Atoms
 				Cipher cipher = encryptor.Cipher;
 				MemoryStream stream = new MemoryStream();
 
-				Writer tmpWriter = new Writer(stream);
-				tmpWriter.Write("D:");
-				string tmp = _value.Year.ToString("0000");
-				tmpWriter.Write(tmp);
-				tmp = _value.Month.ToString("00");
-				tmpWriter.Write(tmp);
-				tmp = _value.Day.ToString("00");
-				tmpWriter.Write(tmp);
-				tmp = _value.Hour.ToString("00");
-				tmpWriter.Write(tmp);
-				tmp = _value.Minute.ToString("00");
-				tmpWriter.Write(tmp);
-				tmp = _value.Second.ToString("00");
-				tmpWriter.Write(tmp);
+				Writer plainWriter = new Writer(stream);
+				plainWriter.Write("D:");
+				string part = _value.Year.ToString("0000");
+				plainWriter.Write(part);
+				part = _value.Month.ToString("00");
+				plainWriter.Write(part);
+				part = _value.Day.ToString("00");
+				plainWriter.Write(part);
+				part = _value.Hour.ToString("00");
+				plainWriter.Write(part);
+				part = _value.Minute.ToString("00");
+				plainWriter.Write(part);
+				part = _value.Second.ToString("00");
+				plainWriter.Write(part);
 				TimeSpan diff = TimeZone.CurrentTimeZone.GetUtcOffset(_value);
 				if (diff.Hours == 0 && diff.Minutes == 0)
-					tmpWriter.Write("Z");
+					plainWriter.Write("Z");
 				else
 				{
 					if (diff.Hours > 0 || diff.Hours == 0 && diff.Minutes > 0)
-						tmpWriter.Write("+");
+						plainWriter.Write("+");
 					else
-						tmpWriter.Write("-");
-					tmpWriter.Write(Math.Abs(diff.Hours).ToString("00"));
-					tmpWriter.Write("'");
-					tmpWriter.Write(Math.Abs(diff.Minutes).ToString("00"));
-					tmpWriter.Write("'");
+						plainWriter.Write("-");
+					plainWriter.Write(Math.Abs(diff.Hours).ToString("00"));
+					plainWriter.Write("'");
+					plainWriter.Write(Math.Abs(diff.Minutes).ToString("00"));
+					plainWriter.Write("'");
 				}
 				
 				stream.Position = 0;
@@ -108,18 +108,18 @@ namespace Obmevel.PDF.Atoms
 			else
 			{
 				writer.Write("(D:");
-				string tmp = _value.Year.ToString("0000");
-				writer.Write(tmp);
-				tmp = _value.Month.ToString("00");
-				writer.Write(tmp);
-				tmp = _value.Day.ToString("00");
-				writer.Write(tmp);
-				tmp = _value.Hour.ToString("00");
-				writer.Write(tmp);
-				tmp = _value.Minute.ToString("00");
-				writer.Write(tmp);
-				tmp = _value.Second.ToString("00");
-				writer.Write(tmp);
+				string part = _value.Year.ToString("0000");
+				writer.Write(part);
+				part = _value.Month.ToString("00");
+				writer.Write(part);
+				part = _value.Day.ToString("00");
+				writer.Write(part);
+				part = _value.Hour.ToString("00");
+				writer.Write(part);
+				part = _value.Minute.ToString("00");
+				writer.Write(part);
+				part = _value.Second.ToString("00");
+				writer.Write(part);
 				TimeSpan diff = TimeZone.CurrentTimeZone.GetUtcOffset(_value);
 				if (diff.Hours == 0 && diff.Minutes == 0)
 					writer.Write("Z");
