@@ -46,8 +46,7 @@ namespace Obmevel.PDF
    if(_marker==null) return;
    Utils.FileBuffer.IReader r=_marker.FileBuffer.GetReader(_marker);
    int length=r.ReadInt();
-   byte[] temp=r.ReadBlock(length);
-   _content=new MemoryStream(temp);
+   _content=new MemoryStream(r.ReadBlock(length));
    _marker=null;
   }
 

@@ -102,8 +102,7 @@ namespace Obmevel.TTF
                     }
                     buffer = buf;
                 }
-                Utils.CharBuffer name = new Utils.CharBuffer(buffer);
-                _names[i] = name.ToString();
+                _names[i] = new Utils.CharBuffer(buffer).ToString();
             }
         }
     }

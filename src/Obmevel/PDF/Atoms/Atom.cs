@@ -178,8 +178,7 @@ namespace Obmevel.PDF.Atoms
 		public void Write(Writer writer)
 		{
 			writer.Write("[ ");
-			Reference reference = new Reference(_page);
-			reference.Write(writer);
+			new Reference(_page).Write(writer);
 			writer.Write(" /XYZ ");
 			writer.Write(_left);
 			writer.Write(" ");
