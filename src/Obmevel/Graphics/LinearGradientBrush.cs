@@ -106,7 +106,7 @@ namespace Obmevel.Graphics
 
 			float xCenter = x + width / 2;
 			float yCenter = y + height / 2;
-			double angle = _angle * (Math.PI / 180.0);
+			double angle = _angle * Obmevel.Utils.Defs.RadianFactor;
 			float cos = (float)Math.Cos(angle);
 			float sin = (float)Math.Sin(angle);
 			float scaleX = (float)(width * Math.Abs(cos) + height * Math.Abs(sin)) / width;

@@ -220,7 +220,7 @@ namespace Obmevel.Graphics
 			float sin;
 			Matrix matrix;
 			
-			rad = angle * (Math.PI / 180.0);
+			rad = angle * Obmevel.Utils.Defs.RadianFactor;
 			
 			cos = (float) Math.Cos(rad);
 			sin = (float) Math.Sin(rad);
@@ -247,7 +247,7 @@ namespace Obmevel.Graphics
 				throw new ArgumentNullException("center");
 			}
 			
-			rad = angle * (Math.PI / 180.0);
+			rad = angle * Obmevel.Utils.Defs.RadianFactor;
 			
 			cos = (float) Math.Cos(rad);
 			sin = (float) Math.Sin(rad);
@@ -353,8 +353,8 @@ namespace Obmevel.Graphics
 			float tanY;
 			Matrix matrix;
 			
-			radX = skewX * (Math.PI / 180.0);
-			radY = skewY * (Math.PI / 180.0);
+			radX = skewX * Obmevel.Utils.Defs.RadianFactor;
+			radY = skewY * Obmevel.Utils.Defs.RadianFactor;
 			
 			tanX = (float) Math.Tan(radX);
 			tanY = (float) Math.Tan(radY);
@@ -383,8 +383,8 @@ namespace Obmevel.Graphics
 				throw new ArgumentNullException("center");
 			}
 			
-			radX = skewX * (Math.PI / 180.0);
-			radY = skewY * (Math.PI / 180.0);
+			radX = skewX * Obmevel.Utils.Defs.RadianFactor;
+			radY = skewY * Obmevel.Utils.Defs.RadianFactor;
 			
 			tanX = (float) Math.Tan(radX);
 			tanY = (float) Math.Tan(radY);

@@ -160,7 +160,7 @@ namespace Obmevel.Graphics
 			if(count == 0) return new SolidColorBrush(Colors.Black);
 			else if(count == 1) return new SolidColorBrush(_blend[0].Color);
 
-			double angle = _angle * (Math.PI / 180.0);
+			double angle = _angle * Obmevel.Utils.Defs.RadianFactor;
 			float cos = (float)Math.Cos(angle);
 			float sin = (float)Math.Sin(angle);
 			float w = (float)(width * Math.Abs(cos) + height * Math.Abs(sin));

@@ -126,7 +126,7 @@ namespace Obmevel.Graphics
 		public override DirectBrush Bound(float x, float y, float width, float height)
 		{
 			Matrix matrix = new Matrix();
-			double angle = _angle * (Math.PI / 180);
+			double angle = _angle * Obmevel.Utils.Defs.RadianFactor;
 			float cos = (float)Math.Cos(angle);
 			float sin = (float)Math.Sin(angle);
 			matrix.Multiply(new Matrix(_scaleX, 0, 0, _scaleY, 0, 0), MatrixOrder.Append);

@@ -88,7 +88,7 @@ namespace Obmevel.Graphics
                         if (hardBold && !metricBold)
                         {
                             // Fine tuned for Times New Roman (Bold about 15% wider than Regular).
-                            _boldFactor = 1.15f;
+                            _boldFactor = Obmevel.Utils.Defs.BoldFactor;
                         }
                         else
                         {

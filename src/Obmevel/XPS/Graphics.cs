@@ -98,7 +98,7 @@ namespace Obmevel.XPS {
                             bool hardBold = (_xpsFont.Style & FontStyle.Bold) == FontStyle.Bold;
                             bool metricBold = (_xpsFont.InternalStyle & FontStyle.Bold) == FontStyle.Bold;
                             if(hardBold && !metricBold) {
-                                _boldFactor = 1.15f;
+                                _boldFactor = Defs.BoldFactor;
                             }
                             else {
                                 _boldFactor = 1.0f;
@@ -108,7 +108,7 @@ namespace Obmevel.XPS {
                             bool hardItalic = (_xpsFont.Style & FontStyle.Italic) == FontStyle.Italic;
                             bool metricItalic = (_xpsFont.InternalStyle & FontStyle.Italic) == FontStyle.Italic;
                             if(hardItalic && !metricItalic) {
-                                _italicFactor = 0.35f;
+                                _italicFactor = Defs.ItalicFactor;
                             }
                             else {
                                 _italicFactor = 0.0f;
@@ -1280,8 +1280,8 @@ namespace Obmevel.XPS {
                     beta = alpha + 90.0f;
                 }
 
-                alpha *= (float)(Math.PI / 180.0);
-                beta *= (float)(Math.PI / 180.0);
+                alpha *= (float)Defs.RadianFactor;
+                beta *= (float)Defs.RadianFactor;
 
                 float sinAlpha = (float)Math.Sin(alpha);
                 float cosAlpha = (float)Math.Cos(alpha);
@@ -1380,8 +1380,8 @@ namespace Obmevel.XPS {
                     beta = alpha + 90.0f;
                 }
 
-                alpha *= (float)(Math.PI / 180.0);
-                beta *= (float)(Math.PI / 180.0);
+                alpha *= (float)Defs.RadianFactor;
+                beta *= (float)Defs.RadianFactor;
 
                 float sinAlpha = (float)Math.Sin(alpha);
                 float cosAlpha = (float)Math.Cos(alpha);
@@ -1484,8 +1484,8 @@ namespace Obmevel.XPS {
                     beta = alpha + 90.0f;
                 }
 
-                alpha *= (float)(Math.PI / 180.0);
-                beta *= (float)(Math.PI / 180.0);
+                alpha *= (float)Defs.RadianFactor;
+                beta *= (float)Defs.RadianFactor;
 
                 float sinAlpha = (float)Math.Sin(alpha);
                 float cosAlpha = (float)Math.Cos(alpha);
@@ -1580,8 +1580,8 @@ namespace Obmevel.XPS {
                     beta = alpha + 90.0f;
                 }
 
-                alpha *= (float)(Math.PI / 180.0);
-                beta *= (float)(Math.PI / 180.0);
+                alpha *= (float)Defs.RadianFactor;
+                beta *= (float)Defs.RadianFactor;
 
                 float sinAlpha = (float)Math.Sin(alpha);
                 float cosAlpha = (float)Math.Cos(alpha);
