@@ -74,10 +74,10 @@ namespace Obmevel.PDF {
             // Stream
             writer.Write((byte)'\n');
             writer.Write("stream");
-            writer.Write((byte)(char)0x0d);
+            writer.Write((byte)0x0d);
             writer.Write((byte)'\n');
             writer.WriteUnchecked(msContent.ToArray());
-            writer.Write((byte)(char)0x0d);
+            writer.Write((byte)0x0d);
             writer.Write((byte)'\n');
             writer.Write("endstream");
             writer.Write((byte)'\n');
