@@ -13,25 +13,25 @@ namespace Obmevel.Report.IO.XML
             cell.Height = LoadHeight(cell.Height);
             var properties = new PropertyCollection();
 
-            LoadAlignment("Alignment", properties, Utils.Converter.Split(GetAttribute("Alignment", (String) null)));
+            LoadAlignment("Alignment", properties, Utils.Converter.Split(GetAttribute("Alignment", null)));
             LoadAlignment("Alignment", "Alignment", properties);
 
             if (ContainsAttribute("Borders", "Default"))
                 cell.Borders = new Borders();
             else
-                LoadBorders("Borders", properties, Utils.Converter.Split(GetAttribute("Borders", (String) null)));
+                LoadBorders("Borders", properties, Utils.Converter.Split(GetAttribute("Borders", null)));
             if (ContainsAttribute("Spacings", "Default"))
                 cell.Spacings = new HorizontalSpacings();
             else
-                LoadHorizontalSpacings("Spacings", properties, Utils.Converter.Split(GetAttribute("Spacings", (String) null)));
+                LoadHorizontalSpacings("Spacings", properties, Utils.Converter.Split(GetAttribute("Spacings", null)));
             if (ContainsAttribute("Paddings", "Default"))
                 cell.Paddings = new Paddings();
             else
-                LoadPaddings("Paddings", properties, Utils.Converter.Split(GetAttribute("Paddings", (String) null)));
+                LoadPaddings("Paddings", properties, Utils.Converter.Split(GetAttribute("Paddings", null)));
             if (ContainsAttribute("Background", "Default"))
                 cell.Background = new Background();
             else
-                LoadBackground("Background", properties, Utils.Converter.Split(GetAttribute("Background", (String) null)));
+                LoadBackground("Background", properties, Utils.Converter.Split(GetAttribute("Background", null)));
 
             LoadBorders("Borders", "Borders", properties);
             LoadHorizontalSpacings("Spacings", "Spacings", properties);
@@ -71,12 +71,12 @@ namespace Obmevel.Report.IO.XML
                                         LoadBackground("Background", "", properties);
                                         break;
                                     case 7:
-                                        LoadQuickText(cell.AddQuickText(GetAttribute("Content", (string) null)));
+                                        LoadQuickText(cell.AddQuickText(GetAttribute("Content", null)));
                                         break;
                                     case 8:
-                                        var filenameA = GetAttribute("Source", (string) null);
-                                        var converterA = LoadImageConverter(Utils.Converter.Split(GetAttribute("Converter", (string) null)));
-                                        var compressorA = LoadImageCompressor(Utils.Converter.Split(GetAttribute("Compressor", (string) null)));
+                                        var filenameA = GetAttribute("Source", null);
+                                        var converterA = LoadImageConverter(Utils.Converter.Split(GetAttribute("Converter", null)));
+                                        var compressorA = LoadImageCompressor(Utils.Converter.Split(GetAttribute("Compressor", null)));
                                         var imageA = GetImage(filenameA, converterA, compressorA);
 
                                         LoadQuickImage(cell.AddQuickImage(imageA));
@@ -91,15 +91,15 @@ namespace Obmevel.Report.IO.XML
                                         LoadText(cell.AddText());
                                         break;
                                     case 12:
-                                        var filenameB = GetAttribute("Source", (string) null);
-                                        var converterB = LoadImageConverter(Utils.Converter.Split(GetAttribute("Converter", (string) null)));
-                                        var compressorB = LoadImageCompressor(Utils.Converter.Split(GetAttribute("Compressor", (string) null)));
+                                        var filenameB = GetAttribute("Source", null);
+                                        var converterB = LoadImageConverter(Utils.Converter.Split(GetAttribute("Converter", null)));
+                                        var compressorB = LoadImageCompressor(Utils.Converter.Split(GetAttribute("Compressor", null)));
                                         var imageB = GetImage(filenameB, converterB, compressorB);
 
                                         LoadImage(cell.AddImage(imageB));
                                         break;
                                     case 13:
-                                        LoadMetafile(cell.AddMetafile(GetMetafile(GetAttribute("Source", (string) null))));
+                                        LoadMetafile(cell.AddMetafile(GetMetafile(GetAttribute("Source", null))));
                                         break;
                                     case 14:
                                         LoadRule(cell.AddRule());
@@ -141,10 +141,10 @@ namespace Obmevel.Report.IO.XML
                                         LoadRotator(cell.AddRotator());
                                         break;
                                     case 27:
-                                        LoadContainer(cell.AddContainer(GetAttribute("Name", (string) null)));
+                                        LoadContainer(cell.AddContainer(GetAttribute("Name", null)));
                                         break;
                                     case 28:
-                                        LoadCondition(cell.AddCondition(_containers[GetAttribute("Container", (string) null)], GetAttribute("Fit", false)));
+                                        LoadCondition(cell.AddCondition(_containers[GetAttribute("Container", null)], GetAttribute("Fit", false)));
                                         break;
                                     case 29:
                                         LoadStretcher(cell.AddStretcher());
@@ -196,7 +196,7 @@ namespace Obmevel.Report.IO.XML
 
         private void LoadGrid(Grid.IGrid grid)
         {
-            var pattern = GetAttribute("Pattern", (String) null);
+            var pattern = GetAttribute("Pattern", null);
             if ((pattern != null) && _gridPatterns.ContainsKey(pattern))
                 grid.ApplyPattern(_gridPatterns[pattern]);
 
@@ -210,19 +210,19 @@ namespace Obmevel.Report.IO.XML
             if (ContainsAttribute("Borders", "Default"))
                 grid.Borders = new Borders();
             else
-                LoadBorders("Borders", properties, Utils.Converter.Split(GetAttribute("Borders", (String) null)));
+                LoadBorders("Borders", properties, Utils.Converter.Split(GetAttribute("Borders", null)));
             if (ContainsAttribute("Spacings", "Default"))
                 grid.Spacings = new Spacings();
             else
-                LoadSpacings("Spacings", properties, Utils.Converter.Split(GetAttribute("Spacings", (String) null)));
+                LoadSpacings("Spacings", properties, Utils.Converter.Split(GetAttribute("Spacings", null)));
             if (ContainsAttribute("Paddings", "Default"))
                 grid.Paddings = new Paddings();
             else
-                LoadPaddings("Paddings", properties, Utils.Converter.Split(GetAttribute("Paddings", (String) null)));
+                LoadPaddings("Paddings", properties, Utils.Converter.Split(GetAttribute("Paddings", null)));
             if (ContainsAttribute("Background", "Default"))
                 grid.Background = new Background();
             else
-                LoadBackground("Background", properties, Utils.Converter.Split(GetAttribute("Background", (String) null)));
+                LoadBackground("Background", properties, Utils.Converter.Split(GetAttribute("Background", null)));
 
             LoadBorders("Borders", "Borders", properties);
             LoadSpacings("Spacings", "Spacings", properties);
@@ -307,7 +307,7 @@ namespace Obmevel.Report.IO.XML
             if (ContainsAttribute("Spacings", "Default"))
                 column.Spacings = new HorizontalSpacings();
             else
-                LoadHorizontalSpacings("Spacings", properties, Utils.Converter.Split(GetAttribute("Spacings", (String) null)));
+                LoadHorizontalSpacings("Spacings", properties, Utils.Converter.Split(GetAttribute("Spacings", null)));
 
             LoadHorizontalSpacings("Spacings", "Spacings", properties);
 
@@ -356,7 +356,7 @@ namespace Obmevel.Report.IO.XML
             if (ContainsAttribute("Spacings", "Default"))
                 header.Spacings = new VerticalSpacings();
             else
-                LoadVerticalSpacings("Spacings", properties, Utils.Converter.Split(GetAttribute("Spacings", (String) null)));
+                LoadVerticalSpacings("Spacings", properties, Utils.Converter.Split(GetAttribute("Spacings", null)));
 
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
@@ -408,7 +408,7 @@ namespace Obmevel.Report.IO.XML
             if (ContainsAttribute("Spacings", "Default"))
                 footer.Spacings = new VerticalSpacings();
             else
-                LoadVerticalSpacings("Spacings", properties, Utils.Converter.Split(GetAttribute("Spacings", (String) null)));
+                LoadVerticalSpacings("Spacings", properties, Utils.Converter.Split(GetAttribute("Spacings", null)));
 
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
@@ -460,7 +460,7 @@ namespace Obmevel.Report.IO.XML
             if (ContainsAttribute("Spacings", "Default"))
                 divider.Spacings = new VerticalSpacings();
             else
-                LoadVerticalSpacings("Spacings", properties, Utils.Converter.Split(GetAttribute("Spacings", (String) null)));
+                LoadVerticalSpacings("Spacings", properties, Utils.Converter.Split(GetAttribute("Spacings", null)));
 
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
@@ -513,7 +513,7 @@ namespace Obmevel.Report.IO.XML
             if (ContainsAttribute("Spacings", "Default"))
                 row.Spacings = new VerticalSpacings();
             else
-                LoadVerticalSpacings("Spacings", properties, Utils.Converter.Split(GetAttribute("Spacings", (String) null)));
+                LoadVerticalSpacings("Spacings", properties, Utils.Converter.Split(GetAttribute("Spacings", null)));
 
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
@@ -563,21 +563,21 @@ namespace Obmevel.Report.IO.XML
             cell.Height = LoadHeight(cell.Height);
             var properties = new PropertyCollection();
 
-            LoadAlignment("Alignment", properties, Utils.Converter.Split(GetAttribute("Alignment", (String) null)));
+            LoadAlignment("Alignment", properties, Utils.Converter.Split(GetAttribute("Alignment", null)));
             LoadAlignment("Alignment", "Alignment", properties);
 
             if (ContainsAttribute("Borders", "Default"))
                 cell.Borders = new Borders();
             else
-                LoadBorders("Borders", properties, Utils.Converter.Split(GetAttribute("Borders", (String) null)));
+                LoadBorders("Borders", properties, Utils.Converter.Split(GetAttribute("Borders", null)));
             if (ContainsAttribute("Paddings", "Default"))
                 cell.Paddings = new Paddings();
             else
-                LoadPaddings("Paddings", properties, Utils.Converter.Split(GetAttribute("Paddings", (String) null)));
+                LoadPaddings("Paddings", properties, Utils.Converter.Split(GetAttribute("Paddings", null)));
             if (ContainsAttribute("Background", "Default"))
                 cell.Background = new Background();
             else
-                LoadBackground("Background", properties, Utils.Converter.Split(GetAttribute("Background", (String) null)));
+                LoadBackground("Background", properties, Utils.Converter.Split(GetAttribute("Background", null)));
 
             LoadBorders("Borders", "Borders", properties);
             LoadPaddings("Paddings", "Paddings", properties);
@@ -613,12 +613,12 @@ namespace Obmevel.Report.IO.XML
                                         LoadBackground("Background", "", properties);
                                         break;
                                     case 6:
-                                        LoadQuickText(cell.AddQuickText(GetAttribute("Content", (string) null)));
+                                        LoadQuickText(cell.AddQuickText(GetAttribute("Content", null)));
                                         break;
                                     case 7:
-                                        var filenameA = GetAttribute("Source", (string) null);
-                                        var converterA = LoadImageConverter(Utils.Converter.Split(GetAttribute("Converter", (string) null)));
-                                        var compressorA = LoadImageCompressor(Utils.Converter.Split(GetAttribute("Compressor", (string) null)));
+                                        var filenameA = GetAttribute("Source", null);
+                                        var converterA = LoadImageConverter(Utils.Converter.Split(GetAttribute("Converter", null)));
+                                        var compressorA = LoadImageCompressor(Utils.Converter.Split(GetAttribute("Compressor", null)));
                                         var imageA = GetImage(filenameA, converterA, compressorA);
 
                                         LoadQuickImage(cell.AddQuickImage(imageA));
@@ -633,15 +633,15 @@ namespace Obmevel.Report.IO.XML
                                         LoadText(cell.AddText());
                                         break;
                                     case 11:
-                                        var filenameB = GetAttribute("Source", (string) null);
-                                        var converterB = LoadImageConverter(Utils.Converter.Split(GetAttribute("Converter", (string) null)));
-                                        var compressorB = LoadImageCompressor(Utils.Converter.Split(GetAttribute("Compressor", (string) null)));
+                                        var filenameB = GetAttribute("Source", null);
+                                        var converterB = LoadImageConverter(Utils.Converter.Split(GetAttribute("Converter", null)));
+                                        var compressorB = LoadImageCompressor(Utils.Converter.Split(GetAttribute("Compressor", null)));
                                         var imageB = GetImage(filenameB, converterB, compressorB);
 
                                         LoadImage(cell.AddImage(imageB));
                                         break;
                                     case 12:
-                                        LoadMetafile(cell.AddMetafile(GetMetafile(GetAttribute("Source", (string) null))));
+                                        LoadMetafile(cell.AddMetafile(GetMetafile(GetAttribute("Source", null))));
                                         break;
                                     case 13:
                                         LoadRule(cell.AddRule());
@@ -683,10 +683,10 @@ namespace Obmevel.Report.IO.XML
                                         LoadRotator(cell.AddRotator());
                                         break;
                                     case 26:
-                                        LoadContainer(cell.AddContainer(GetAttribute("Name", (string) null)));
+                                        LoadContainer(cell.AddContainer(GetAttribute("Name", null)));
                                         break;
                                     case 27:
-                                        LoadCondition(cell.AddCondition(_containers[GetAttribute("Container", (string) null)], GetAttribute("Fit", false)));
+                                        LoadCondition(cell.AddCondition(_containers[GetAttribute("Container", null)], GetAttribute("Fit", false)));
                                         break;
                                     case 28:
                                         LoadStretcher(cell.AddStretcher());
@@ -735,7 +735,7 @@ namespace Obmevel.Report.IO.XML
 
         private void LoadFlow(Flow.IFlow flow)
         {
-            var pattern = GetAttribute("Pattern", (String) null);
+            var pattern = GetAttribute("Pattern", null);
             if ((pattern != null) && _flowPatterns.ContainsKey(pattern))
                 flow.ApplyPattern(_flowPatterns[pattern]);
 
@@ -745,25 +745,25 @@ namespace Obmevel.Report.IO.XML
 
             var properties = new PropertyCollection();
 
-            LoadAlignment("Alignment", properties, Utils.Converter.Split(GetAttribute("Alignment", (String) null)));
+            LoadAlignment("Alignment", properties, Utils.Converter.Split(GetAttribute("Alignment", null)));
             LoadAlignment("Alignment", "Alignment", properties);
 
             if (ContainsAttribute("Borders", "Default"))
                 flow.Borders = new Borders();
             else
-                LoadBorders("Borders", properties, Utils.Converter.Split(GetAttribute("Borders", (String) null)));
+                LoadBorders("Borders", properties, Utils.Converter.Split(GetAttribute("Borders", null)));
             if (ContainsAttribute("Spacings", "Default"))
                 flow.Spacings = new Spacings();
             else
-                LoadSpacings("Spacings", properties, Utils.Converter.Split(GetAttribute("Spacings", (String) null)));
+                LoadSpacings("Spacings", properties, Utils.Converter.Split(GetAttribute("Spacings", null)));
             if (ContainsAttribute("Paddings", "Default"))
                 flow.Paddings = new Paddings();
             else
-                LoadPaddings("Paddings", properties, Utils.Converter.Split(GetAttribute("Paddings", (String) null)));
+                LoadPaddings("Paddings", properties, Utils.Converter.Split(GetAttribute("Paddings", null)));
             if (ContainsAttribute("Background", "Default"))
                 flow.Background = new Background();
             else
-                LoadBackground("Background", properties, Utils.Converter.Split(GetAttribute("Background", (String) null)));
+                LoadBackground("Background", properties, Utils.Converter.Split(GetAttribute("Background", null)));
 
             LoadBorders("Borders", "Borders", properties);
             LoadSpacings("Spacings", "Spacings", properties);
@@ -815,12 +815,12 @@ namespace Obmevel.Report.IO.XML
                                         flow.AddRowBreak();
                                         break;
                                     case 10:
-                                        LoadQuickText(flow.AddQuickText(GetAttribute("Content", (string) null)));
+                                        LoadQuickText(flow.AddQuickText(GetAttribute("Content", null)));
                                         break;
                                     case 11:
-                                        var filenameA = GetAttribute("Source", (string) null);
-                                        var converterA = LoadImageConverter(Utils.Converter.Split(GetAttribute("Converter", (string) null)));
-                                        var compressorA = LoadImageCompressor(Utils.Converter.Split(GetAttribute("Compressor", (string) null)));
+                                        var filenameA = GetAttribute("Source", null);
+                                        var converterA = LoadImageConverter(Utils.Converter.Split(GetAttribute("Converter", null)));
+                                        var compressorA = LoadImageCompressor(Utils.Converter.Split(GetAttribute("Compressor", null)));
                                         var imageA = GetImage(filenameA, converterA, compressorA);
 
                                         LoadQuickImage(flow.AddQuickImage(imageA));
@@ -835,15 +835,15 @@ namespace Obmevel.Report.IO.XML
                                         LoadText(flow.AddText());
                                         break;
                                     case 15:
-                                        var filenameB = GetAttribute("Source", (string) null);
-                                        var converterB = LoadImageConverter(Utils.Converter.Split(GetAttribute("Converter", (string) null)));
-                                        var compressorB = LoadImageCompressor(Utils.Converter.Split(GetAttribute("Compressor", (string) null)));
+                                        var filenameB = GetAttribute("Source", null);
+                                        var converterB = LoadImageConverter(Utils.Converter.Split(GetAttribute("Converter", null)));
+                                        var compressorB = LoadImageCompressor(Utils.Converter.Split(GetAttribute("Compressor", null)));
                                         var imageB = GetImage(filenameB, converterB, compressorB);
 
                                         LoadImage(flow.AddImage(imageB));
                                         break;
                                     case 16:
-                                        LoadMetafile(flow.AddMetafile(GetMetafile(GetAttribute("Source", (string) null))));
+                                        LoadMetafile(flow.AddMetafile(GetMetafile(GetAttribute("Source", null))));
                                         break;
                                     case 17:
                                         LoadRule(flow.AddRule());
@@ -882,10 +882,10 @@ namespace Obmevel.Report.IO.XML
                                         LoadRotator(flow.AddRotator());
                                         break;
                                     case 29:
-                                        LoadContainer(flow.AddContainer(GetAttribute("Name", (string) null)));
+                                        LoadContainer(flow.AddContainer(GetAttribute("Name", null)));
                                         break;
                                     case 30:
-                                        LoadCondition(flow.AddCondition(_containers[GetAttribute("Container", (string) null)], GetAttribute("Fit", false)));
+                                        LoadCondition(flow.AddCondition(_containers[GetAttribute("Container", null)], GetAttribute("Fit", false)));
                                         break;
                                     case 31:
                                         LoadStretcher(flow.AddStretcher());

@@ -106,7 +106,7 @@ namespace Obmevel.Report.IO.XML
 		// The named style ("Style" attribute) of an element, or the given one.
 		private Text.Style LoadStyle(Text.Style style)
 		{
-			string id = GetAttribute("Style", (string)null);
+			string id = GetAttribute("Style", null);
 			return id == null ? style : GetStyle(id);
 		}
 

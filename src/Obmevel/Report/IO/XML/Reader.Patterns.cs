@@ -20,25 +20,25 @@ namespace Obmevel.Report.IO.XML
 
         private void LoadTablePattern()
         {
-            string id = GetAttribute("Id", (string)null);
+            string id = GetAttribute("Id", null);
 
             Table.Pattern pattern = new Table.Pattern();
             PropertyCollection properties = new PropertyCollection();
 
             LoadBorders("Borders", properties,
-                Converter.Split(GetAttribute("Borders", (string)null)));
+                Converter.Split(GetAttribute("Borders", null)));
             LoadBorders("Borders", "Borders", properties);
 
             LoadSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadSpacings("Spacings", "Spacings", properties);
 
             LoadPaddings("Paddings", properties,
-                Converter.Split(GetAttribute("Paddings", (string)null)));
+                Converter.Split(GetAttribute("Paddings", null)));
             LoadPaddings("Paddings", "Paddings", properties);
 
             LoadBackground("Background", properties,
-                Converter.Split(GetAttribute("Background", (string)null)));
+                Converter.Split(GetAttribute("Background", null)));
             LoadBackground("Background", "Background", properties);
 
             if (!_reader.IsEmptyElement)
@@ -116,7 +116,7 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadVerticalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
             if (!_reader.IsEmptyElement)
@@ -167,7 +167,7 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadVerticalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
             if (!_reader.IsEmptyElement)
@@ -218,7 +218,7 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadVerticalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
             if (!_reader.IsEmptyElement)
@@ -267,7 +267,7 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadVerticalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
             if (!_reader.IsEmptyElement)
@@ -316,23 +316,23 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadAlignment("Alignment", properties,
-                Converter.Split(GetAttribute("Alignment", (string)null)));
+                Converter.Split(GetAttribute("Alignment", null)));
             LoadAlignment("Alignment", "Alignment", properties);
 
             LoadBorders("Borders", properties,
-                Converter.Split(GetAttribute("Borders", (string)null)));
+                Converter.Split(GetAttribute("Borders", null)));
             LoadBorders("Borders", "Borders", properties);
 
             LoadHorizontalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadHorizontalSpacings("Spacings", "Spacings", properties);
 
             LoadPaddings("Paddings", properties,
-                Converter.Split(GetAttribute("Paddings", (string)null)));
+                Converter.Split(GetAttribute("Paddings", null)));
             LoadPaddings("Paddings", "Paddings", properties);
 
             LoadBackground("Background", properties,
-                Converter.Split(GetAttribute("Background", (string)null)));
+                Converter.Split(GetAttribute("Background", null)));
             LoadBackground("Background", "Background", properties);
 
             if (!_reader.IsEmptyElement)
@@ -401,25 +401,25 @@ namespace Obmevel.Report.IO.XML
 
         private void LoadGridPattern()
         {
-            string id = GetAttribute("Id", (string)null);
+            string id = GetAttribute("Id", null);
 
             Grid.Pattern pattern = new Grid.Pattern();
             PropertyCollection properties = new PropertyCollection();
 
             LoadBorders("Borders", properties,
-                Converter.Split(GetAttribute("Borders", (string)null)));
+                Converter.Split(GetAttribute("Borders", null)));
             LoadBorders("Borders", "Borders", properties);
 
             LoadSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadSpacings("Spacings", "Spacings", properties);
 
             LoadPaddings("Paddings", properties,
-                Converter.Split(GetAttribute("Paddings", (string)null)));
+                Converter.Split(GetAttribute("Paddings", null)));
             LoadPaddings("Paddings", "Paddings", properties);
 
             LoadBackground("Background", properties,
-                Converter.Split(GetAttribute("Background", (string)null)));
+                Converter.Split(GetAttribute("Background", null)));
             LoadBackground("Background", "Background", properties);
 
             if (!_reader.IsEmptyElement)
@@ -500,7 +500,7 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadVerticalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
             if (!_reader.IsEmptyElement)
@@ -551,7 +551,7 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadVerticalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
             if (!_reader.IsEmptyElement)
@@ -602,7 +602,7 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadVerticalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
             if (!_reader.IsEmptyElement)
@@ -651,7 +651,7 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadHorizontalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadHorizontalSpacings("Spacings", "Spacings", properties);
 
             if (!_reader.IsEmptyElement)
@@ -697,7 +697,7 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadVerticalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
             if (!_reader.IsEmptyElement)
@@ -746,19 +746,19 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadAlignment("Alignment", properties,
-                Converter.Split(GetAttribute("Alignment", (string)null)));
+                Converter.Split(GetAttribute("Alignment", null)));
             LoadAlignment("Alignment", "Alignment", properties);
 
             LoadBorders("Borders", properties,
-                Converter.Split(GetAttribute("Borders", (string)null)));
+                Converter.Split(GetAttribute("Borders", null)));
             LoadBorders("Borders", "Borders", properties);
 
             LoadPaddings("Paddings", properties,
-                Converter.Split(GetAttribute("Paddings", (string)null)));
+                Converter.Split(GetAttribute("Paddings", null)));
             LoadPaddings("Paddings", "Paddings", properties);
 
             LoadBackground("Background", properties,
-                Converter.Split(GetAttribute("Background", (string)null)));
+                Converter.Split(GetAttribute("Background", null)));
             LoadBackground("Background", "Background", properties);
 
             if (!_reader.IsEmptyElement)
@@ -822,29 +822,29 @@ namespace Obmevel.Report.IO.XML
 
         private void LoadFlowPattern()
         {
-            string id = GetAttribute("Id", (string)null);
+            string id = GetAttribute("Id", null);
 
             Flow.Pattern pattern = new Flow.Pattern();
             PropertyCollection properties = new PropertyCollection();
 
             LoadAlignment("Alignment", properties,
-                Converter.Split(GetAttribute("Alignment", (string)null)));
+                Converter.Split(GetAttribute("Alignment", null)));
             LoadAlignment("Alignment", "Alignment", properties);
 
             LoadBorders("Borders", properties,
-                Converter.Split(GetAttribute("Borders", (string)null)));
+                Converter.Split(GetAttribute("Borders", null)));
             LoadBorders("Borders", "Borders", properties);
 
             LoadSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadSpacings("Spacings", "Spacings", properties);
 
             LoadPaddings("Paddings", properties,
-                Converter.Split(GetAttribute("Paddings", (string)null)));
+                Converter.Split(GetAttribute("Paddings", null)));
             LoadPaddings("Paddings", "Paddings", properties);
 
             LoadBackground("Background", properties,
-                Converter.Split(GetAttribute("Background", (string)null)));
+                Converter.Split(GetAttribute("Background", null)));
             LoadBackground("Background", "Background", properties);
 
             if (!_reader.IsEmptyElement)
@@ -916,23 +916,23 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadAlignment("Alignment", properties,
-                Converter.Split(GetAttribute("Alignment", (string)null)));
+                Converter.Split(GetAttribute("Alignment", null)));
             LoadAlignment("Alignment", "Alignment", properties);
 
             LoadBorders("Borders", properties,
-                Converter.Split(GetAttribute("Borders", (string)null)));
+                Converter.Split(GetAttribute("Borders", null)));
             LoadBorders("Borders", "Borders", properties);
 
             LoadSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadSpacings("Spacings", "Spacings", properties);
 
             LoadPaddings("Paddings", properties,
-                Converter.Split(GetAttribute("Paddings", (string)null)));
+                Converter.Split(GetAttribute("Paddings", null)));
             LoadPaddings("Paddings", "Paddings", properties);
 
             LoadBackground("Background", properties,
-                Converter.Split(GetAttribute("Background", (string)null)));
+                Converter.Split(GetAttribute("Background", null)));
             LoadBackground("Background", "Background", properties);
 
             if (!_reader.IsEmptyElement)
@@ -1001,7 +1001,7 @@ namespace Obmevel.Report.IO.XML
 
         private void LoadListPattern()
         {
-            string id = GetAttribute("Id", (string)null);
+            string id = GetAttribute("Id", null);
 
             List.Pattern pattern = new List.Pattern();
             pattern.StartNumber = GetAttribute("StartNumber", 1);
@@ -1010,23 +1010,23 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadListBullets("Bullets", properties,
-                Converter.Split(GetAttribute("Bullets", (string)null)));
+                Converter.Split(GetAttribute("Bullets", null)));
             LoadListBullets("Bullets", "Bullets", properties);
 
             LoadBorders("Borders", properties,
-                Converter.Split(GetAttribute("Borders", (string)null)));
+                Converter.Split(GetAttribute("Borders", null)));
             LoadBorders("Borders", "Borders", properties);
 
             LoadSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadSpacings("Spacings", "Spacings", properties);
 
             LoadPaddings("Paddings", properties,
-                Converter.Split(GetAttribute("Paddings", (string)null)));
+                Converter.Split(GetAttribute("Paddings", null)));
             LoadPaddings("Paddings", "Paddings", properties);
 
             LoadBackground("Background", properties,
-                Converter.Split(GetAttribute("Background", (string)null)));
+                Converter.Split(GetAttribute("Background", null)));
             LoadBackground("Background", "Background", properties);
 
             if (!_reader.IsEmptyElement)

@@ -20,8 +20,8 @@ namespace Obmevel.Report.IO.XML
             category = category + ".";
             if (path != "") path = path + ".";
             if (ContainsAttribute(path + "Type")) properties.SetValue(category + "Type", GetAttribute(path + "Type", "BlackCircle"));
-            if (ContainsAttribute(path + "Style")) properties.SetValue(category + "Style", GetAttribute(path + "Style", (string)null));
-            if (ContainsAttribute(path + "Template")) properties.SetValue(category + "Template", GetAttribute(path + "Template", (string)null));
+            if (ContainsAttribute(path + "Style")) properties.SetValue(category + "Style", GetAttribute(path + "Style", null));
+            if (ContainsAttribute(path + "Template")) properties.SetValue(category + "Template", GetAttribute(path + "Template", null));
             if (ContainsAttribute(path + "Glyph")) properties.SetValue(category + "Glyph", GetAttribute(path + "Glyph", 0));
             if (ContainsAttribute(path + "Indent")) properties.SetValue(category + "Indent", GetAttribute(path + "Indent", 15.0f));
             if (ContainsAttribute(path + "OffsetX")) properties.SetValue(category + "OffsetX", GetAttribute(path + "OffsetX", 0.0f));
@@ -54,22 +54,22 @@ namespace Obmevel.Report.IO.XML
 
         private void LoadTreePattern()
         {
-            string id = GetAttribute("Id", (string)null);
+            string id = GetAttribute("Id", null);
 
             Tree.Pattern pattern = new Tree.Pattern();
 
             PropertyCollection properties = new PropertyCollection();
 
-            LoadBorders("Borders", properties, Converter.Split(GetAttribute("Borders", (string)null)));
+            LoadBorders("Borders", properties, Converter.Split(GetAttribute("Borders", null)));
             LoadBorders("Borders", "Borders", properties);
 
-            LoadSpacings("Spacings", properties, Converter.Split(GetAttribute("Spacings", (string)null)));
+            LoadSpacings("Spacings", properties, Converter.Split(GetAttribute("Spacings", null)));
             LoadSpacings("Spacings", "Spacings", properties);
 
-            LoadPaddings("Paddings", properties, Converter.Split(GetAttribute("Paddings", (string)null)));
+            LoadPaddings("Paddings", properties, Converter.Split(GetAttribute("Paddings", null)));
             LoadPaddings("Paddings", "Paddings", properties);
 
-            LoadBackground("Background", properties, Converter.Split(GetAttribute("Background", (string)null)));
+            LoadBackground("Background", properties, Converter.Split(GetAttribute("Background", null)));
             LoadBackground("Background", "Background", properties);
 
             if (!_reader.IsEmptyElement)
@@ -120,7 +120,7 @@ namespace Obmevel.Report.IO.XML
             node.Interval = GetAttribute("Interval", 5.0f);
 
             PropertyCollection properties = new PropertyCollection();
-            LoadTreeLines("Lines", properties, Converter.Split(GetAttribute("Lines", (string)null)));
+            LoadTreeLines("Lines", properties, Converter.Split(GetAttribute("Lines", null)));
             LoadTreeLines("Lines", "Lines", properties);
 
             if (!_reader.IsEmptyElement)
@@ -159,19 +159,19 @@ namespace Obmevel.Report.IO.XML
 
             PropertyCollection properties = new PropertyCollection();
 
-            LoadAlignment("Alignment", properties, Converter.Split(GetAttribute("Alignment", (string)null)));
+            LoadAlignment("Alignment", properties, Converter.Split(GetAttribute("Alignment", null)));
             LoadAlignment("Alignment", "Alignment", properties);
 
-            LoadBorders("Borders", properties, Converter.Split(GetAttribute("Borders", (string)null)));
+            LoadBorders("Borders", properties, Converter.Split(GetAttribute("Borders", null)));
             LoadBorders("Borders", "Borders", properties);
 
-            LoadSpacings("Spacings", properties, Converter.Split(GetAttribute("Spacings", (string)null)));
+            LoadSpacings("Spacings", properties, Converter.Split(GetAttribute("Spacings", null)));
             LoadSpacings("Spacings", "Spacings", properties);
 
-            LoadPaddings("Paddings", properties, Converter.Split(GetAttribute("Paddings", (string)null)));
+            LoadPaddings("Paddings", properties, Converter.Split(GetAttribute("Paddings", null)));
             LoadPaddings("Paddings", "Paddings", properties);
 
-            LoadBackground("Background", properties, Converter.Split(GetAttribute("Background", (string)null)));
+            LoadBackground("Background", properties, Converter.Split(GetAttribute("Background", null)));
             LoadBackground("Background", "Background", properties);
 
             if (!_reader.IsEmptyElement)
@@ -287,14 +287,14 @@ namespace Obmevel.Report.IO.XML
                                 case 2: LoadText(_container.AddText()); break;
                                 case 3:
                                     {
-                                        string source = GetAttribute("Source", (string)null);
-                                        Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter", (string)null)));
-                                        Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor", (string)null)));
+                                        string source = GetAttribute("Source", null);
+                                        Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter", null)));
+                                        Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor", null)));
                                         Obmevel.Graphics.Image image = GetImage(source, converter, compressor);
                                         LoadImage(_container.AddImage(image));
                                         break;
                                     }
-                                case 4: LoadMetafile(_container.AddMetafile(GetMetafile(GetAttribute("Source", (string)null)))); break;
+                                case 4: LoadMetafile(_container.AddMetafile(GetMetafile(GetAttribute("Source", null)))); break;
                                 case 5: LoadRule(_container.AddRule()); break;
                                 case 6: LoadGap(_container.AddGap()); break;
                                 case 7: LoadGroup(_container.AddGroup()); break;
@@ -308,8 +308,8 @@ namespace Obmevel.Report.IO.XML
                                 case 15: LoadSite(_container.AddSite()); break;
                                 case 16: LoadCanvas(_container.AddCanvas()); break;
                                 case 17: LoadRotator(_container.AddRotator()); break;
-                                case 18: LoadContainer(_container.AddContainer(GetAttribute("Name", (string)null))); break;
-                                case 19: LoadCondition(_container.AddCondition(_containers[GetAttribute("Container", (string)null)], GetAttribute("Fit", false))); break;
+                                case 18: LoadContainer(_container.AddContainer(GetAttribute("Name", null))); break;
+                                case 19: LoadCondition(_container.AddCondition(_containers[GetAttribute("Container", null)], GetAttribute("Fit", false))); break;
                                 case 20: LoadStretcher(_container.AddStretcher()); break;
                                 case 21: _container.AddPageBreak(); break;
                                 case 22: LoadTOC(_container.AddTOC()); break;
@@ -365,22 +365,22 @@ namespace Obmevel.Report.IO.XML
 
             PropertyCollection properties = new PropertyCollection();
 
-            LoadPageSize("PageSize", properties, Converter.Split(GetAttribute("PageSize", (string)null)));
+            LoadPageSize("PageSize", properties, Converter.Split(GetAttribute("PageSize", null)));
             LoadPageSize("PageSize", "PageSize", properties);
 
-            LoadAlignment("PageAlignment", properties, Converter.Split(GetAttribute("PageAlignment", (string)null)));
+            LoadAlignment("PageAlignment", properties, Converter.Split(GetAttribute("PageAlignment", null)));
             LoadAlignment("PageAlignment", "PageAlignment", properties);
 
-            LoadBorders("PageBorders", properties, Converter.Split(GetAttribute("PageBorders", (string)null)));
+            LoadBorders("PageBorders", properties, Converter.Split(GetAttribute("PageBorders", null)));
             LoadBorders("PageBorders", "PageBorders", properties);
 
-            LoadSpacings("PageSpacings", properties, Converter.Split(GetAttribute("PageSpacings", (string)null)));
+            LoadSpacings("PageSpacings", properties, Converter.Split(GetAttribute("PageSpacings", null)));
             LoadSpacings("PageSpacings", "PageSpacings", properties);
 
-            LoadPaddings("PagePaddings", properties, Converter.Split(GetAttribute("PagePaddings", (string)null)));
+            LoadPaddings("PagePaddings", properties, Converter.Split(GetAttribute("PagePaddings", null)));
             LoadPaddings("PagePaddings", "PagePaddings", properties);
 
-            LoadBackground("PageBackground", properties, Converter.Split(GetAttribute("PageBackground", (string)null)));
+            LoadBackground("PageBackground", properties, Converter.Split(GetAttribute("PageBackground", null)));
             LoadBackground("PageBackground", "PageBackground", properties);
 
             if (!_reader.IsEmptyElement)
@@ -411,12 +411,12 @@ namespace Obmevel.Report.IO.XML
                                     case 13: LoadDecoration(section.AddDecoration()); break;
                                     case 14: UpdateProperties(section, properties); LoadPage(section.AddPage()); break;
                                     case 15: LoadSegment(section.AddSegment()); break;
-                                    case 16: LoadQuickText(section.AddQuickText(GetAttribute("Content", (string)null))); break;
+                                    case 16: LoadQuickText(section.AddQuickText(GetAttribute("Content", null))); break;
                                     case 17:
                                         {
-                                            string source = GetAttribute("Source", (string)null);
-                                            Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter", (string)null)));
-                                            Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor", (string)null)));
+                                            string source = GetAttribute("Source", null);
+                                            Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter", null)));
+                                            Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor", null)));
                                             Obmevel.Graphics.Image image = GetImage(source, converter, compressor);
                                             LoadQuickImage(section.AddQuickImage(image));
                                             break;
@@ -426,14 +426,14 @@ namespace Obmevel.Report.IO.XML
                                     case 20: LoadText(section.AddText()); break;
                                     case 21:
                                         {
-                                            string source = GetAttribute("Source", (string)null);
-                                            Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter", (string)null)));
-                                            Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor", (string)null)));
+                                            string source = GetAttribute("Source", null);
+                                            Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter", null)));
+                                            Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor", null)));
                                             Obmevel.Graphics.Image image = GetImage(source, converter, compressor);
                                             LoadImage(section.AddImage(image));
                                             break;
                                         }
-                                    case 22: LoadMetafile(section.AddMetafile(GetMetafile(GetAttribute("Source", (string)null)))); break;
+                                    case 22: LoadMetafile(section.AddMetafile(GetMetafile(GetAttribute("Source", null)))); break;
                                     case 23: LoadRule(section.AddRule()); break;
                                     case 24: LoadGap(section.AddGap()); break;
                                     case 25: LoadGroup(section.AddGroup()); break;
@@ -447,8 +447,8 @@ namespace Obmevel.Report.IO.XML
                                     case 33: LoadSite(section.AddSite()); break;
                                     case 34: LoadCanvas(section.AddCanvas()); break;
                                     case 35: LoadRotator(section.AddRotator()); break;
-                                    case 36: LoadContainer(section.AddContainer(GetAttribute("Name", (string)null))); break;
-                                    case 37: LoadCondition(section.AddCondition(_containers[GetAttribute("Container", (string)null)], GetAttribute("Fit", false))); break;
+                                    case 36: LoadContainer(section.AddContainer(GetAttribute("Name", null))); break;
+                                    case 37: LoadCondition(section.AddCondition(_containers[GetAttribute("Container", null)], GetAttribute("Fit", false))); break;
                                     case 38: LoadStretcher(section.AddStretcher()); break;
                                     case 39: section.AddPageBreak(); break;
                                     case 40: LoadTOC(section.AddTOC()); break;
@@ -544,7 +544,7 @@ namespace Obmevel.Report.IO.XML
 
             PropertyCollection properties = new PropertyCollection();
 
-            LoadAlignment("Alignment", properties, Converter.Split(GetAttribute("Alignment", (string)null)));
+            LoadAlignment("Alignment", properties, Converter.Split(GetAttribute("Alignment", null)));
             LoadAlignment("Alignment", "Alignment", properties);
 
             if (!_reader.IsEmptyElement)
@@ -615,14 +615,14 @@ namespace Obmevel.Report.IO.XML
                                 case 2: LoadText(header.AddText(GetAttribute("Left", 0.0f), GetAttribute("Top", 0.0f), GetAttribute("Angle", 0.0f))); break;
                                 case 3:
                                     {
-                                        string source = GetAttribute("Source", (string)null);
-                                        Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter", (string)null)));
-                                        Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor", (string)null)));
+                                        string source = GetAttribute("Source", null);
+                                        Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter", null)));
+                                        Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor", null)));
                                         Obmevel.Graphics.Image image = GetImage(source, converter, compressor);
                                         LoadImage(header.AddImage(image, GetAttribute("Left", 0.0f), GetAttribute("Top", 0.0f), GetAttribute("Angle", 0.0f)));
                                         break;
                                     }
-                                case 4: LoadMetafile(header.AddMetafile(GetMetafile(GetAttribute("Source", (string)null)), GetAttribute("Left", 0.0f), GetAttribute("Top", 0.0f), GetAttribute("Angle", 0.0f))); break;
+                                case 4: LoadMetafile(header.AddMetafile(GetMetafile(GetAttribute("Source", null)), GetAttribute("Left", 0.0f), GetAttribute("Top", 0.0f), GetAttribute("Angle", 0.0f))); break;
                                 case 5: LoadRule(header.AddRule(GetAttribute("Left", 0.0f), GetAttribute("Top", 0.0f), GetAttribute("Angle", 0.0f))); break;
                                 case 6: LoadGroup(header.AddGroup(GetAttribute("Left", 0.0f), GetAttribute("Top", 0.0f), GetAttribute("Angle", 0.0f))); break;
                                 case 7: LoadBand(header.AddBand(GetAttribute("Left", 0.0f), GetAttribute("Top", 0.0f), GetAttribute("Angle", 0.0f))); break;

@@ -18,16 +18,16 @@ namespace Obmevel.Report.IO.XML
 		/// <param name="polygon">Многоугольник.</param>
 		private void LoadPolygon(IPolygon polygon)
 		{
-			PointCollection points = PointCollection.Parse(this.GetAttribute("Points", (string)null));
+			PointCollection points = PointCollection.Parse(this.GetAttribute("Points", null));
 			if (points != null)
 				polygon.Points = points.ToArray();
 
 			PropertyCollection properties = new PropertyCollection();
 
-			this.LoadPen("Pen", properties, Converter.Split(this.GetAttribute("Pen", (string)null)));
+			this.LoadPen("Pen", properties, Converter.Split(this.GetAttribute("Pen", null)));
 			this.LoadPen("Pen", "Pen", properties);
 
-			this.LoadBrush("Brush", properties, Converter.Split(this.GetAttribute("Brush", (string)null)));
+			this.LoadBrush("Brush", properties, Converter.Split(this.GetAttribute("Brush", null)));
 			this.LoadBrush("Brush", "Brush", properties);
 
 			if (!_reader.IsEmptyElement)
@@ -81,10 +81,10 @@ namespace Obmevel.Report.IO.XML
 
 			PropertyCollection properties = new PropertyCollection();
 
-			this.LoadPen("Pen", properties, Converter.Split(this.GetAttribute("Pen", (string)null)));
+			this.LoadPen("Pen", properties, Converter.Split(this.GetAttribute("Pen", null)));
 			this.LoadPen("Pen", "Pen", properties);
 
-			this.LoadBrush("Brush", properties, Converter.Split(this.GetAttribute("Brush", (string)null)));
+			this.LoadBrush("Brush", properties, Converter.Split(this.GetAttribute("Brush", null)));
 			this.LoadBrush("Brush", "Brush", properties);
 
 			if (!_reader.IsEmptyElement)
@@ -137,10 +137,10 @@ namespace Obmevel.Report.IO.XML
 
 			PropertyCollection properties = new PropertyCollection();
 
-			this.LoadPen("Pen", properties, Converter.Split(this.GetAttribute("Pen", (string)null)));
+			this.LoadPen("Pen", properties, Converter.Split(this.GetAttribute("Pen", null)));
 			this.LoadPen("Pen", "Pen", properties);
 
-			this.LoadBrush("Brush", properties, Converter.Split(this.GetAttribute("Brush", (string)null)));
+			this.LoadBrush("Brush", properties, Converter.Split(this.GetAttribute("Brush", null)));
 			this.LoadBrush("Brush", "Brush", properties);
 
 			if (!_reader.IsEmptyElement)
@@ -195,7 +195,7 @@ namespace Obmevel.Report.IO.XML
 
 			PropertyCollection properties = new PropertyCollection();
 
-			this.LoadPen("Pen", properties, Converter.Split(this.GetAttribute("Pen", (string)null)));
+			this.LoadPen("Pen", properties, Converter.Split(this.GetAttribute("Pen", null)));
 			this.LoadPen("Pen", "Pen", properties);
 
 			if (!_reader.IsEmptyElement)
@@ -246,10 +246,10 @@ namespace Obmevel.Report.IO.XML
 
 			PropertyCollection properties = new PropertyCollection();
 
-			this.LoadPen("Pen", properties, Converter.Split(this.GetAttribute("Pen", (string)null)));
+			this.LoadPen("Pen", properties, Converter.Split(this.GetAttribute("Pen", null)));
 			this.LoadPen("Pen", "Pen", properties);
 
-			this.LoadBrush("Brush", properties, Converter.Split(this.GetAttribute("Brush", (string)null)));
+			this.LoadBrush("Brush", properties, Converter.Split(this.GetAttribute("Brush", null)));
 			this.LoadBrush("Brush", "Brush", properties);
 
 			if (!_reader.IsEmptyElement)
@@ -296,10 +296,10 @@ namespace Obmevel.Report.IO.XML
 		{
 			PropertyCollection properties = new PropertyCollection();
 
-			this.LoadPen("Pen", properties, Converter.Split(this.GetAttribute("Pen", (string)null)));
+			this.LoadPen("Pen", properties, Converter.Split(this.GetAttribute("Pen", null)));
 			this.LoadPen("Pen", "Pen", properties);
 
-			this.LoadBrush("Brush", properties, Converter.Split(this.GetAttribute("Brush", (string)null)));
+			this.LoadBrush("Brush", properties, Converter.Split(this.GetAttribute("Brush", null)));
 			this.LoadBrush("Brush", "Brush", properties);
 
 			if (!_reader.IsEmptyElement)
@@ -371,16 +371,16 @@ namespace Obmevel.Report.IO.XML
 
 			PropertyCollection properties = new PropertyCollection();
 
-			this.LoadBorders("Borders", properties, Converter.Split(this.GetAttribute("Borders", (string)null)));
+			this.LoadBorders("Borders", properties, Converter.Split(this.GetAttribute("Borders", null)));
 			this.LoadBorders("Borders", "Borders", properties);
 
-			this.LoadSpacings("Spacings", properties, Converter.Split(this.GetAttribute("Spacings", (string)null)));
+			this.LoadSpacings("Spacings", properties, Converter.Split(this.GetAttribute("Spacings", null)));
 			this.LoadSpacings("Spacings", "Spacings", properties);
 
-			this.LoadPaddings("Paddings", properties, Converter.Split(this.GetAttribute("Paddings", (string)null)));
+			this.LoadPaddings("Paddings", properties, Converter.Split(this.GetAttribute("Paddings", null)));
 			this.LoadPaddings("Paddings", "Paddings", properties);
 
-			this.LoadBackground("Background", properties, Converter.Split(this.GetAttribute("Background", (string)null)));
+			this.LoadBackground("Background", properties, Converter.Split(this.GetAttribute("Background", null)));
 			this.LoadBackground("Background", "Background", properties);
 
 			if (!_reader.IsEmptyElement)
@@ -473,7 +473,7 @@ namespace Obmevel.Report.IO.XML
 										canvas.Transform(new Matrix(transformM11, transformM12, transformM21, transformM22, transformOffsetX, transformOffsetY));
 										break;
 									case 20:
-										string reference = this.GetAttribute("Reference", (string)null);
+										string reference = this.GetAttribute("Reference", null);
 										if (reference != null)
 										{
 											canvas.StartHyperlink(reference);
@@ -504,7 +504,7 @@ namespace Obmevel.Report.IO.XML
 										canvas.HyperlinkArea(hyperlinkAreaX, hyperlinkAreaY, hyperlinkAreaWidth, hyperlinkAreaHeight);
 										break;
 									case 25:
-										string text = this.GetAttribute("Text", (string)null);
+										string text = this.GetAttribute("Text", null);
 										if (this.ContainsAttribute("X") && this.ContainsAttribute("Y"))
 										{
 											float textX = this.GetAttribute("X", 0.0f);
@@ -545,11 +545,11 @@ namespace Obmevel.Report.IO.XML
 										canvas.DrawLine(x1_30, y1_30, x2_30, y2_30);
 										break;
 									case 30:
-										PointCollection points30 = PointCollection.Parse(this.GetAttribute("Points", (string)null));
+										PointCollection points30 = PointCollection.Parse(this.GetAttribute("Points", null));
 										canvas.DrawLines(points30.ToArray());
 										break;
 									case 31:
-										PointCollection points31 = PointCollection.Parse(this.GetAttribute("Points", (string)null));
+										PointCollection points31 = PointCollection.Parse(this.GetAttribute("Points", null));
 										PaintMode fm31 = (PaintMode)(Enum.Parse(typeof(PaintMode), this.GetAttribute("Mode", "Stroke")));
 										canvas.DrawPolygon(points31.ToArray(), fm31);
 										break;
@@ -592,12 +592,12 @@ namespace Obmevel.Report.IO.XML
 										canvas.DrawChord(x1_35, y1_35, ew3_35, eh3_35, sw3_35, ew4_35, fm35);
 										break;
 									case 36:
-										PointCollection points36 = PointCollection.Parse(this.GetAttribute("Points", (string)null));
+										PointCollection points36 = PointCollection.Parse(this.GetAttribute("Points", null));
 										float tension36 = this.GetAttribute("Tension", 0.0f);
 										canvas.DrawCurve(points36.ToArray(), tension36);
 										break;
 									case 37:
-										PointCollection points37 = PointCollection.Parse(this.GetAttribute("Points", (string)null));
+										PointCollection points37 = PointCollection.Parse(this.GetAttribute("Points", null));
 										float tension37 = this.GetAttribute("Tension", 0.0f);
 										PaintMode fm37 = (PaintMode)(Enum.Parse(typeof(PaintMode), this.GetAttribute("Mode", "Stroke")));
 										canvas.DrawClosedCurve(points37.ToArray(), tension37, fm37);
@@ -614,7 +614,7 @@ namespace Obmevel.Report.IO.XML
 										canvas.DrawBezier(x1_38, y1_38, x2_38, y2_38, x3_38, y3_38, x4_38, y4_38);
 										break;
 									case 39:
-										PointCollection points39 = PointCollection.Parse(this.GetAttribute("Points", (string)null));
+										PointCollection points39 = PointCollection.Parse(this.GetAttribute("Points", null));
 										PaintMode fm39 = (PaintMode)(Enum.Parse(typeof(PaintMode), this.GetAttribute("Mode", "Stroke")));
 										canvas.DrawBeziers(points39.ToArray(), fm39);
 										break;
@@ -648,9 +648,9 @@ namespace Obmevel.Report.IO.XML
 										canvas.EndShape();
 										break;
 									case 46:
-										string path = this.GetAttribute("Source", (string)null);
-										Obmevel.Graphics.Image.Converters.Converter converter = this.LoadImageConverter(Converter.Split(this.GetAttribute("Converter", (string)null)));
-										Obmevel.Graphics.Image.Compressors.Compressor compressor = this.LoadImageCompressor(Converter.Split(this.GetAttribute("Compressor", (string)null)));
+										string path = this.GetAttribute("Source", null);
+										Obmevel.Graphics.Image.Converters.Converter converter = this.LoadImageConverter(Converter.Split(this.GetAttribute("Converter", null)));
+										Obmevel.Graphics.Image.Compressors.Compressor compressor = this.LoadImageCompressor(Converter.Split(this.GetAttribute("Compressor", null)));
 
 										Image img = this.GetImage(path, converter, compressor);
 
@@ -703,19 +703,19 @@ namespace Obmevel.Report.IO.XML
 
 			rotator.Backward = this.GetAttribute("Backward", rotator.Backward);
 
-			this.LoadAlignment("Alignment", properties, Converter.Split(this.GetAttribute("Alignment", (string)null)));
+			this.LoadAlignment("Alignment", properties, Converter.Split(this.GetAttribute("Alignment", null)));
 			this.LoadAlignment("Alignment", "Alignment", properties);
 
-			this.LoadBorders("Borders", properties, Converter.Split(this.GetAttribute("Borders", (string)null)));
+			this.LoadBorders("Borders", properties, Converter.Split(this.GetAttribute("Borders", null)));
 			this.LoadBorders("Borders", "Borders", properties);
 
-			this.LoadSpacings("Spacings", properties, Converter.Split(this.GetAttribute("Spacings", (string)null)));
+			this.LoadSpacings("Spacings", properties, Converter.Split(this.GetAttribute("Spacings", null)));
 			this.LoadSpacings("Spacings", "Spacings", properties);
 
-			this.LoadPaddings("Paddings", properties, Converter.Split(this.GetAttribute("Paddings", (string)null)));
+			this.LoadPaddings("Paddings", properties, Converter.Split(this.GetAttribute("Paddings", null)));
 			this.LoadPaddings("Paddings", "Paddings", properties);
 
-			this.LoadBackground("Background", properties, Converter.Split(this.GetAttribute("Background", (string)null)));
+			this.LoadBackground("Background", properties, Converter.Split(this.GetAttribute("Background", null)));
 			this.LoadBackground("Background", "Background", properties);
 
 			if (!_reader.IsEmptyElement)
@@ -750,12 +750,12 @@ namespace Obmevel.Report.IO.XML
 										this.LoadBackground("Background", "", properties);
 										break;
 									case 7:
-										this.LoadQuickText(rotator.AddQuickText(this.GetAttribute("Content", (string)null)));
+										this.LoadQuickText(rotator.AddQuickText(this.GetAttribute("Content", null)));
 										break;
 									case 8:
-										string path1 = this.GetAttribute("Source", (string)null);
-										Obmevel.Graphics.Image.Converters.Converter converter1 = this.LoadImageConverter(Converter.Split(this.GetAttribute("Converter", (string)null)));
-										Obmevel.Graphics.Image.Compressors.Compressor compressor1 = this.LoadImageCompressor(Converter.Split(this.GetAttribute("Compressor", (string)null)));
+										string path1 = this.GetAttribute("Source", null);
+										Obmevel.Graphics.Image.Converters.Converter converter1 = this.LoadImageConverter(Converter.Split(this.GetAttribute("Converter", null)));
+										Obmevel.Graphics.Image.Compressors.Compressor compressor1 = this.LoadImageCompressor(Converter.Split(this.GetAttribute("Compressor", null)));
 
 										Image img1 = this.GetImage(path1, converter1, compressor1);
 
@@ -771,16 +771,16 @@ namespace Obmevel.Report.IO.XML
 										this.LoadText(rotator.AddText());
 										break;
 									case 12:
-										string path2 = this.GetAttribute("Source", (string)null);
-										Obmevel.Graphics.Image.Converters.Converter converter2 = this.LoadImageConverter(Converter.Split(this.GetAttribute("Converter", (string)null)));
-										Obmevel.Graphics.Image.Compressors.Compressor compressor2 = this.LoadImageCompressor(Converter.Split(this.GetAttribute("Compressor", (string)null)));
+										string path2 = this.GetAttribute("Source", null);
+										Obmevel.Graphics.Image.Converters.Converter converter2 = this.LoadImageConverter(Converter.Split(this.GetAttribute("Converter", null)));
+										Obmevel.Graphics.Image.Compressors.Compressor compressor2 = this.LoadImageCompressor(Converter.Split(this.GetAttribute("Compressor", null)));
 
 										Image img2 = this.GetImage(path2, converter2, compressor2);
 
 										this.LoadImage(rotator.AddImage(img2));
 										break;
 									case 13:
-										this.LoadMetafile(rotator.AddMetafile(this.GetMetafile(this.GetAttribute("Source", (string)null))));
+										this.LoadMetafile(rotator.AddMetafile(this.GetMetafile(this.GetAttribute("Source", null))));
 										break;
 									case 14:
 										this.LoadRule(rotator.AddRule());
@@ -813,10 +813,10 @@ namespace Obmevel.Report.IO.XML
 										this.LoadCanvas(rotator.AddCanvas());
 										break;
 									case 24:
-										this.LoadContainer(rotator.AddContainer(this.GetAttribute("Name", (string)null)));
+										this.LoadContainer(rotator.AddContainer(this.GetAttribute("Name", null)));
 										break;
 									case 25:
-										this.LoadCondition(rotator.AddCondition(_containers[this.GetAttribute("Container", (string)null)],
+										this.LoadCondition(rotator.AddCondition(_containers[this.GetAttribute("Container", null)],
 											this.GetAttribute("Fit", false)));
 										break;
 									case 26:

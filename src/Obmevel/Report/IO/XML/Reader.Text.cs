@@ -26,15 +26,15 @@ namespace Obmevel.Report.IO.XML {
             cell.ColSpan = GetAttribute("ColSpan", cell.ColSpan);
 
             PropertyCollection properties = new PropertyCollection();
-            LoadAlignment("Alignment", properties, Converter.Split(GetAttribute("Alignment", (string)null)));
+            LoadAlignment("Alignment", properties, Converter.Split(GetAttribute("Alignment", null)));
             LoadAlignment("Alignment", "Alignment", properties);
-            LoadBorders("Borders", properties, Converter.Split(GetAttribute("Borders", (string)null)));
+            LoadBorders("Borders", properties, Converter.Split(GetAttribute("Borders", null)));
             LoadBorders("Borders", "Borders", properties);
-            LoadSpacings("Spacings", properties, Converter.Split(GetAttribute("Spacings", (string)null)));
+            LoadSpacings("Spacings", properties, Converter.Split(GetAttribute("Spacings", null)));
             LoadSpacings("Spacings", "Spacings", properties);
-            LoadPaddings("Paddings", properties, Converter.Split(GetAttribute("Paddings", (string)null)));
+            LoadPaddings("Paddings", properties, Converter.Split(GetAttribute("Paddings", null)));
             LoadPaddings("Paddings", "Paddings", properties);
-            LoadBackground("Background", properties, Converter.Split(GetAttribute("Background", (string)null)));
+            LoadBackground("Background", properties, Converter.Split(GetAttribute("Background", null)));
             LoadBackground("Background", "Background", properties);
 
             if (!_reader.IsEmptyElement) {
@@ -64,12 +64,12 @@ namespace Obmevel.Report.IO.XML {
                                         LoadBackground("Background", "", properties);
                                         continue;
                                     case 7: // QuickText
-                                        LoadQuickText(cell.AddQuickText(GetAttribute("Content", (string)null)));
+                                        LoadQuickText(cell.AddQuickText(GetAttribute("Content", null)));
                                         continue;
                                     case 8: // QuickImage
-                                        string sourceQuickImage = GetAttribute("Source", (string)null);
-                                        Obmevel.Graphics.Image.Converters.Converter imageConverterQuickImage = LoadImageConverter(Converter.Split(GetAttribute("Converter", (string)null)));
-                                        Compressor imageCompressorQuickImage = LoadImageCompressor(Converter.Split(GetAttribute("Compressor", (string)null)));
+                                        string sourceQuickImage = GetAttribute("Source", null);
+                                        Obmevel.Graphics.Image.Converters.Converter imageConverterQuickImage = LoadImageConverter(Converter.Split(GetAttribute("Converter", null)));
+                                        Compressor imageCompressorQuickImage = LoadImageCompressor(Converter.Split(GetAttribute("Compressor", null)));
                                         Obmevel.Graphics.Image quickImage = GetImage(sourceQuickImage, imageConverterQuickImage, imageCompressorQuickImage);
                                         LoadQuickImage(cell.AddQuickImage(quickImage));
                                         continue;
@@ -83,14 +83,14 @@ namespace Obmevel.Report.IO.XML {
                                         LoadText(cell.AddText());
                                         continue;
                                     case 12: // Image
-                                        string sourceImage = GetAttribute("Source", (string)null);
-                                        Obmevel.Graphics.Image.Converters.Converter imageConverterImage = LoadImageConverter(Converter.Split(GetAttribute("Converter", (string)null)));
-                                        Compressor imageCompressorImage = LoadImageCompressor(Converter.Split(GetAttribute("Compressor", (string)null)));
+                                        string sourceImage = GetAttribute("Source", null);
+                                        Obmevel.Graphics.Image.Converters.Converter imageConverterImage = LoadImageConverter(Converter.Split(GetAttribute("Converter", null)));
+                                        Compressor imageCompressorImage = LoadImageCompressor(Converter.Split(GetAttribute("Compressor", null)));
                                         Obmevel.Graphics.Image image = GetImage(sourceImage, imageConverterImage, imageCompressorImage);
                                         LoadImage(cell.AddImage(image));
                                         continue;
                                     case 13: // Metafile
-                                        LoadMetafile(cell.AddMetafile(GetMetafile(GetAttribute("Source", (string)null))));
+                                        LoadMetafile(cell.AddMetafile(GetMetafile(GetAttribute("Source", null))));
                                         continue;
                                     case 14: // Rule
                                         LoadRule(cell.AddRule());
@@ -132,10 +132,10 @@ namespace Obmevel.Report.IO.XML {
                                         LoadRotator(cell.AddRotator());
                                         continue;
                                     case 27: // Container
-                                        LoadContainer(cell.AddContainer(GetAttribute("Name", (string)null)));
+                                        LoadContainer(cell.AddContainer(GetAttribute("Name", null)));
                                         continue;
                                     case 28: // Condition
-                                        LoadCondition(cell.AddCondition(this._containers[GetAttribute("Container", (string)null)], GetAttribute("Fit", false)));
+                                        LoadCondition(cell.AddCondition(this._containers[GetAttribute("Container", null)], GetAttribute("Fit", false)));
                                         continue;
                                     case 29: // Stretcher
                                         LoadStretcher(cell.AddStretcher());
@@ -185,7 +185,7 @@ namespace Obmevel.Report.IO.XML {
         /// </summary>
         /// <param name="text">The text container.</param>
         private void LoadText(IText text) {
-            string patternName = GetAttribute("Pattern", (string)null);
+            string patternName = GetAttribute("Pattern", null);
             if (patternName != null && _textPatterns.ContainsKey(patternName)) {
                 text.ApplyPattern(_textPatterns[patternName]);
             }
@@ -199,12 +199,12 @@ namespace Obmevel.Report.IO.XML {
                 Obmevel.Graphics.Brush brush = style.Brush;
 
                 if (ContainsAttribute("Font")) {
-                    LoadFont("Font", properties, Converter.Split(GetAttribute("Font", (string)null)));
+                    LoadFont("Font", properties, Converter.Split(GetAttribute("Font", null)));
                     font = GetFont("Font", properties);
                 }
 
                 if (ContainsAttribute("Brush")) {
-                    LoadBrush("Brush", properties, Converter.Split(GetAttribute("Brush", (string)null)));
+                    LoadBrush("Brush", properties, Converter.Split(GetAttribute("Brush", null)));
                     brush = GetBrush("Brush", properties);
                 }
 
@@ -223,25 +223,25 @@ namespace Obmevel.Report.IO.XML {
             text.KeepSolid = GetAttribute("KeepSolid", text.KeepSolid);
 
             if (ContainsAttribute("Alignment", "Default")) { text.Alignment = new TextAlignment(); }
-            else { LoadAlignment("Alignment", properties, Converter.Split(GetAttribute("Alignment", (string)null))); }
+            else { LoadAlignment("Alignment", properties, Converter.Split(GetAttribute("Alignment", null))); }
 
             if (ContainsAttribute("Indents", "Default")) { text.Indents = new Obmevel.Report.Text.Indents(); }
-            else { LoadTextIndents("Indents", properties, Converter.Split(GetAttribute("Indents", (string)null))); }
+            else { LoadTextIndents("Indents", properties, Converter.Split(GetAttribute("Indents", null))); }
 
             if (ContainsAttribute("Tabs", "Default")) { text.Tabs = new Obmevel.Report.Text.Tabs(); }
-            else { LoadTextTabs("Tabs", properties, Converter.Split(GetAttribute("Tabs", (string)null))); }
+            else { LoadTextTabs("Tabs", properties, Converter.Split(GetAttribute("Tabs", null))); }
 
             if (ContainsAttribute("Borders", "Default")) { text.Borders = new Borders(); }
-            else { LoadBorders("Borders", properties, Converter.Split(GetAttribute("Borders", (string)null))); }
+            else { LoadBorders("Borders", properties, Converter.Split(GetAttribute("Borders", null))); }
 
             if (ContainsAttribute("Spacings", "Default")) { text.Spacings = new Spacings(); }
-            else { LoadSpacings("Spacings", properties, Converter.Split(GetAttribute("Spacings", (string)null))); }
+            else { LoadSpacings("Spacings", properties, Converter.Split(GetAttribute("Spacings", null))); }
 
             if (ContainsAttribute("Paddings", "Default")) { text.Paddings = new Paddings(); }
-            else { LoadPaddings("Paddings", properties, Converter.Split(GetAttribute("Paddings", (string)null))); }
+            else { LoadPaddings("Paddings", properties, Converter.Split(GetAttribute("Paddings", null))); }
 
             if (ContainsAttribute("Background", "Default")) { text.Background = new Background(); }
-            else { LoadBackground("Background", properties, Converter.Split(GetAttribute("Background", (string)null))); }
+            else { LoadBackground("Background", properties, Converter.Split(GetAttribute("Background", null))); }
 
             // Вложенные настройки
             LoadAlignment("Alignment", "Alignment", properties);
@@ -614,7 +614,7 @@ namespace Obmevel.Report.IO.XML {
         /// <param name="text">The text container.</param>
         /// <param name="style">The style.</param>
         private void LoadTextLink(IText text, Style style) {
-            Hyperlink hyperlink = new Hyperlink(this.GetAttribute("Reference", (string)null));
+            Hyperlink hyperlink = new Hyperlink(this.GetAttribute("Reference", null));
             style = LoadStyle(style);
 
             if (_reader.IsEmptyElement) { return; }
@@ -705,12 +705,12 @@ namespace Obmevel.Report.IO.XML {
                 PropertyCollection properties = new PropertyCollection();
 
                 if (ContainsAttribute("Font")) {
-                    LoadFont("Font", properties, Converter.Split(GetAttribute("Font", (string)null)));
+                    LoadFont("Font", properties, Converter.Split(GetAttribute("Font", null)));
                     font = GetFont("Font", properties);
                 }
 
                 if (ContainsAttribute("Brush")) {
-                    LoadBrush("Brush", properties, Converter.Split(GetAttribute("Brush", (string)null)));
+                    LoadBrush("Brush", properties, Converter.Split(GetAttribute("Brush", null)));
                     brush = GetBrush("Brush", properties);
                 }
 
@@ -798,7 +798,7 @@ namespace Obmevel.Report.IO.XML {
         /// <param name="style">The style.</param>
         /// <param name="hyperlink">The hyperlink.</param>
         private void LoadTextMergeCode(IText text, Style style, Hyperlink hyperlink) {
-            string name = GetAttribute("Name", (string)null);
+            string name = GetAttribute("Name", null);
             style = LoadStyle(style);
 
             text.AddMergeCode(name, style, hyperlink);
@@ -811,7 +811,7 @@ namespace Obmevel.Report.IO.XML {
         /// <param name="style">The style.</param>
         /// <param name="hyperlink">The hyperlink.</param>
         private void LoadTextDateTime(IText text, Style style, Hyperlink hyperlink) {
-            string format = GetAttribute("Format", (string)null);
+            string format = GetAttribute("Format", null);
             style = LoadStyle(style);
 
             text.AddDateTime(format, style, hyperlink);
@@ -848,8 +848,8 @@ namespace Obmevel.Report.IO.XML {
         /// </summary>
         /// <param name="text">The text container.</param>
         private void LoadTextTarget(IText text) {
-            string name = GetAttribute("Name", (string)null);
-            string caption = GetAttribute("Caption", (string)null);
+            string name = GetAttribute("Name", null);
+            string caption = GetAttribute("Caption", null);
 
             text.AddTarget(name, caption);
         }
@@ -860,10 +860,10 @@ namespace Obmevel.Report.IO.XML {
         /// <param name="text">The text container.</param>
         /// <param name="hyperlink">The hyperlink.</param>
         private void LoadTextImage(IText text, Hyperlink hyperlink) {
-            string source = GetAttribute("Source", (string)null);
+            string source = GetAttribute("Source", null);
 
-            Obmevel.Graphics.Image.Converters.Converter imageConverter = LoadImageConverter(Converter.Split(GetAttribute("Converter", (string)null)));
-            Compressor imageCompressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor", (string)null)));
+            Obmevel.Graphics.Image.Converters.Converter imageConverter = LoadImageConverter(Converter.Split(GetAttribute("Converter", null)));
+            Compressor imageCompressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor", null)));
 
             Obmevel.Graphics.Image image = this.GetImage(source, imageConverter, imageCompressor);
 
@@ -871,7 +871,7 @@ namespace Obmevel.Report.IO.XML {
             float height = GetAttribute("Height", Obmevel.Utils.Converter.PixelsToPoints(image.Height));
 
             PropertyCollection properties = new PropertyCollection();
-            LoadIndents("Indents", properties, Converter.Split(GetAttribute("Indents", (string)null)));
+            LoadIndents("Indents", properties, Converter.Split(GetAttribute("Indents", null)));
             LoadIndents("Indents", "Indents", properties);
             Indents indents = GetIndents("Indents", properties);
 

@@ -292,9 +292,9 @@ namespace Obmevel.Report.IO.XML
 		private void LoadAttachment()
 		{
 			if (_reader.IsEmptyElement) return;
-			string name = GetAttribute("Name", (string)null);
-			string mimeType = GetAttribute("MimeType", (string)null);
-			string description = GetAttribute("Description", (string)null);
+			string name = GetAttribute("Name", null);
+			string mimeType = GetAttribute("MimeType", null);
+			string description = GetAttribute("Description", null);
 			MemoryStream o = new MemoryStream();
 			byte[] buffer = new byte[100000];
 			int count;
@@ -330,7 +330,7 @@ namespace Obmevel.Report.IO.XML
 		private void LoadResource(ResourceType type)
 		{
 			if (_reader.IsEmptyElement) return;
-			string id = GetAttribute("Id", (string)null);
+			string id = GetAttribute("Id", null);
 			if (string.IsNullOrEmpty(id) || _resources.ContainsKey(id)) throw new ArgumentException("Id");
 			MemoryStream o = new MemoryStream();
 			byte[] buffer = new byte[100000];
@@ -368,7 +368,7 @@ namespace Obmevel.Report.IO.XML
 
 		private void LoadColor()
 		{
-			string id = GetAttribute("Id", (string)null);
+			string id = GetAttribute("Id", null);
 			if (string.IsNullOrEmpty(id) || _linkedColors.ContainsKey(id)) throw new ArgumentException("Id");
 			Graphics.Color color = GetAttribute("Value", Graphics.Colors.Black);
 			_linkedColors.Add(id, color);
@@ -396,7 +396,7 @@ namespace Obmevel.Report.IO.XML
 
 		private void LoadPen()
 		{
-			string id = GetAttribute("Id", (string)null);
+			string id = GetAttribute("Id", null);
 			if (string.IsNullOrEmpty(id) || _linkedPens.ContainsKey(id)) throw new ArgumentException("Id");
 			PropertyCollection properties = new PropertyCollection();
 			LoadPen("Pen", "", properties);
@@ -426,7 +426,7 @@ namespace Obmevel.Report.IO.XML
 
 		private void LoadBrush()
 		{
-			string id = GetAttribute("Id", (string)null);
+			string id = GetAttribute("Id", null);
 			if (string.IsNullOrEmpty(id) || _linkedBrushes.ContainsKey(id)) throw new ArgumentException("Id");
 			PropertyCollection properties = new PropertyCollection();
 			LoadBrush("Brush", "", properties);
@@ -456,7 +456,7 @@ namespace Obmevel.Report.IO.XML
 
 		private void LoadFont()
 		{
-			string id = GetAttribute("Id", (string)null);
+			string id = GetAttribute("Id", null);
 			if (string.IsNullOrEmpty(id) || _linkedFonts.ContainsKey(id)) throw new ArgumentException("Id");
 			PropertyCollection properties = new PropertyCollection();
 			LoadFont("Font", "", properties);
@@ -486,16 +486,16 @@ namespace Obmevel.Report.IO.XML
 
 		private void LoadStyle()
 		{
-			string id = GetAttribute("Id", (string)null);
+			string id = GetAttribute("Id", null);
 			if (string.IsNullOrEmpty(id) || _styles.ContainsKey(id)) throw new ArgumentException("Id");
 			PropertyCollection properties = new PropertyCollection();
 			properties.SetValue("CharSpacing", GetAttribute("CharSpacing", 0.0f));
 			properties.SetValue("WordSpacing", GetAttribute("WordSpacing", 0.0f));
-			LoadFont("Font", properties, Obmevel.Utils.Converter.Split(GetAttribute("Font", (string)null)));
+			LoadFont("Font", properties, Obmevel.Utils.Converter.Split(GetAttribute("Font", null)));
 			LoadFont("Font", "Font", properties);
-			LoadBrush("Brush", properties, Obmevel.Utils.Converter.Split(GetAttribute("Brush", (string)null)));
+			LoadBrush("Brush", properties, Obmevel.Utils.Converter.Split(GetAttribute("Brush", null)));
 			LoadBrush("Brush", "Brush", properties);
-			LoadBrush("Highlight", properties, Obmevel.Utils.Converter.Split(GetAttribute("Highlight", (string)null)));
+			LoadBrush("Highlight", properties, Obmevel.Utils.Converter.Split(GetAttribute("Highlight", null)));
 			LoadBrush("Highlight", "Highlight", properties);
 			if (!_reader.IsEmptyElement)
 			{
@@ -573,7 +573,7 @@ namespace Obmevel.Report.IO.XML
 			category += ".";
 			if (properties.ContainsKey(category + "Id")) return;
 			if (path != "") path += ".";
-			string reference = GetAttribute(path + "Reference", (string)null);
+			string reference = GetAttribute(path + "Reference", null);
 			if (reference != null)
 			{
 				string identifier = reference.Substring(1);
@@ -585,7 +585,7 @@ namespace Obmevel.Report.IO.XML
 			}
 			else
 			{
-				LoadFontStyle(category, properties, Obmevel.Utils.Converter.Split(GetAttribute(path + "Style", (string)null)));
+				LoadFontStyle(category, properties, Obmevel.Utils.Converter.Split(GetAttribute(path + "Style", null)));
 				properties.SetValue(category + "Source", GetAttribute(path + "Source", properties.GetValue(category + "Source", (string)null)));
 				properties.SetValue(category + "Name", GetAttribute(path + "Name", properties.GetValue(category + "Name", "Arial")));
 				properties.SetValue(category + "Size", GetAttribute(path + "Size", properties.GetValue(category + "Size", 12f)));
