@@ -120,14 +120,14 @@ namespace Obmevel.Report.Projection
       // Draw content
       foreach (Obmevel.Report.Projection.Area area in _content)
       {
-        if (((Area)area).RotationAngle == 0)
+        if (area.RotationAngle == 0)
         {
           area.Draw(graphics);
         }
         else
         {
           graphics.SaveState();
-          graphics.Rotate(x + area.Left, y + area.Top, ((Area)area).RotationAngle);
+          graphics.Rotate(x + area.Left, y + area.Top, area.RotationAngle);
           area.Draw(graphics);
           graphics.RestoreState();
         }

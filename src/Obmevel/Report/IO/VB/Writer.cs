@@ -1489,7 +1489,7 @@ internal partial class Writer : Visitor
 		Symbol child = ((ContentSymbol) parent).Content[0];
 		string parentName = parent.FullName();
 		string name = parentName + "_" + child.FullName();
-		this._symbols.Push((Symbol) new ContentSymbol(parentName + "_" + child.Name, child.Id, new Symbol("cell", 0)));
+		this._symbols.Push(new ContentSymbol(parentName + "_" + child.Name, child.Id, new Symbol("cell", 0)));
 		this._writer.WriteLine();
 		this._writer.WriteLine("Dim " + name + " As Obmevel.Report.Table.IHeader = " + parentName + ".Header");
 		if (header.Height.Type != HeightType.Auto) this.SaveHeight(name, header.Height);
@@ -1509,7 +1509,7 @@ internal partial class Writer : Visitor
 		Symbol child = ((ContentSymbol) parent).Content[1];
 		string parentName = parent.FullName();
 		string name = parentName + "_" + child.FullName();
-		this._symbols.Push((Symbol) new ContentSymbol(parentName + "_" + child.Name, child.Id, new Symbol("cell", 0)));
+		this._symbols.Push(new ContentSymbol(parentName + "_" + child.Name, child.Id, new Symbol("cell", 0)));
 		this._writer.WriteLine();
 		this._writer.WriteLine("Dim " + name + " As Obmevel.Report.Table.IFooter = " + parentName + ".Footer");
 		if (footer.Height.Type != HeightType.Auto) this.SaveHeight(name, footer.Height);
@@ -1529,7 +1529,7 @@ internal partial class Writer : Visitor
 		Symbol child = ((ContentSymbol) parent).Content[2];
 		string parentName = parent.FullName();
 		string name = parentName + "_" + child.FullName();
-		this._symbols.Push((Symbol) new ContentSymbol(parentName + "_" + child.Name, child.Id, new Symbol("cell", 0)));
+		this._symbols.Push(new ContentSymbol(parentName + "_" + child.Name, child.Id, new Symbol("cell", 0)));
 		this._writer.WriteLine();
 		this._writer.WriteLine("Dim " + name + " As Obmevel.Report.Table.IDivider = " + parentName + ".Divider");
 		if (divider.Height.Type != HeightType.Auto) this.SaveHeight(name, divider.Height);
@@ -1549,7 +1549,7 @@ internal partial class Writer : Visitor
 		++child.Id;
 		string parentName = parent.FullName();
 		string name = parentName + "_" + child.FullName();
-		this._symbols.Push((Symbol) new ContentSymbol(parentName + "_" + child.Name, child.Id, new Symbol("cell", 0)));
+		this._symbols.Push(new ContentSymbol(parentName + "_" + child.Name, child.Id, new Symbol("cell", 0)));
 		this._writer.WriteLine();
 		this._writer.WriteLine("Dim " + name + " As Obmevel.Report.Table.IRow = " + parentName + ".AddRow()");
 		if (row.Height.Type != HeightType.Auto) this.SaveHeight(name, row.Height);
@@ -1643,7 +1643,7 @@ internal partial class Writer : Visitor
 		Symbol child = ((ContentSymbol) parent).Content[1];
 		string parentName = parent.FullName();
 		string name = parentName + "_" + child.FullName();
-		this._symbols.Push((Symbol) new ContentSymbol(parentName + "_" + child.Name, child.Id, new Symbol("cell", 0)));
+		this._symbols.Push(new ContentSymbol(parentName + "_" + child.Name, child.Id, new Symbol("cell", 0)));
 		this._writer.WriteLine();
 		this._writer.WriteLine("Dim " + name + " As Obmevel.Report.Grid.IHeader = " + parentName + ".Header");
 		if (header.Height.Type != HeightType.Auto) this.SaveHeight(name, header.Height);
@@ -1663,7 +1663,7 @@ internal partial class Writer : Visitor
 		Symbol child = ((ContentSymbol) parent).Content[2];
 		string parentName = parent.FullName();
 		string name = parentName + "_" + child.FullName();
-		this._symbols.Push((Symbol) new ContentSymbol(parentName + "_" + child.Name, child.Id, new Symbol("cell", 0)));
+		this._symbols.Push(new ContentSymbol(parentName + "_" + child.Name, child.Id, new Symbol("cell", 0)));
 		this._writer.WriteLine();
 		this._writer.WriteLine("Dim " + name + " As Obmevel.Report.Grid.IFooter = " + parentName + ".Footer");
 		if (footer.Height.Type != HeightType.Auto) this.SaveHeight(name, footer.Height);
@@ -1683,7 +1683,7 @@ internal partial class Writer : Visitor
 		Symbol child = ((ContentSymbol) parent).Content[3];
 		string parentName = parent.FullName();
 		string name = parentName + "_" + child.FullName();
-		this._symbols.Push((Symbol) new ContentSymbol(parentName + "_" + child.Name, child.Id, new Symbol("cell", 0)));
+		this._symbols.Push(new ContentSymbol(parentName + "_" + child.Name, child.Id, new Symbol("cell", 0)));
 		this._writer.WriteLine();
 		this._writer.WriteLine("Dim " + name + " As Obmevel.Report.Grid.IDivider = " + parentName + ".Divider");
 		if (divider.Height.Type != HeightType.Auto) this.SaveHeight(name, divider.Height);
@@ -1703,7 +1703,7 @@ internal partial class Writer : Visitor
 		++child.Id;
 		string parentName = parent.FullName();
 		string name = parentName + "_" + child.FullName();
-		this._symbols.Push((Symbol) new ContentSymbol(parentName + "_" + child.Name, child.Id, new Symbol("cell", 0)));
+		this._symbols.Push(new ContentSymbol(parentName + "_" + child.Name, child.Id, new Symbol("cell", 0)));
 		this._writer.WriteLine();
 		this._writer.WriteLine("Dim " + name + " As Obmevel.Report.Grid.IRow = " + parentName + ".AddRow()");
 		if (row.Height.Type != HeightType.Auto) this.SaveHeight(name, row.Height);
@@ -1920,7 +1920,7 @@ internal partial class Writer : Visitor
 		if (child.Id > -1) ++child.Id;
 		string parentName = parent.FullName();
 		string name = parentName + "_" + child.FullName();
-		this._symbols.Push((Symbol) new ContentSymbol(parentName + "_" + child.Name, child.Id, new Symbol(string.Empty, 0), new Symbol("caption", -1)));
+		this._symbols.Push(new ContentSymbol(parentName + "_" + child.Name, child.Id, new Symbol(string.Empty, 0), new Symbol("caption", -1)));
 		this._writer.WriteLine();
 		if (child.Id == -1) this._writer.WriteLine("Dim " + name + " As Obmevel.Report.Tree.INode = " + parentName + ".Root");
 		else this._writer.WriteLine("Dim " + name + " As Obmevel.Report.Tree.INode = " + parentName + ".AddNode()");

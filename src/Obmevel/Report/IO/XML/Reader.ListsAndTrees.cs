@@ -521,7 +521,7 @@ namespace Obmevel.Report.IO.XML
 									{
 										case 1:
 											{
-												this.LoadTreeNode((INode)node.AddNode());
+												this.LoadTreeNode(node.AddNode());
 												break;
 											}
 										case 2:
