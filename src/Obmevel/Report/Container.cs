@@ -708,14 +708,14 @@ namespace Obmevel.Report
                         break;
 
                     case MeasureState.CheckOffset:
-                        var o = _spacings.Top + _spacings.Bottom;
+                        var offset = _spacings.Top + _spacings.Bottom;
 
                         if (_height.Type != HeightType.Auto)
                         {
-                            o += height;
+                            offset += height;
                         }
 
-                        if (composition.ResidualHeight < o)
+                        if (composition.ResidualHeight < offset)
                         {
                             _state = MeasureState.FreshBreak;
                             return MeasureResult.BreakBefore;
@@ -749,12 +749,12 @@ namespace Obmevel.Report
                         continue;
 
                     case MeasureState.Layout:
-                        var flag = false;
+                        var contentBreak = false;
                         var freshBreak = _freshBreak;
                         var cpt = _marker;
                         var count = _content.Count;
 
-                        while (!flag && cpt < count)
+                        while (!contentBreak && cpt < count)
                         {
                             var item = _content[cpt];
                             var result = item.Measure(local, graphics, MeasureMode.Normal);
@@ -768,7 +768,7 @@ namespace Obmevel.Report
 
                                     if (cpt < count)
                                     {
-                                        flag = true;
+                                        contentBreak = true;
                                     }
 
                                     continue;
@@ -785,7 +785,7 @@ namespace Obmevel.Report
                                     cpt++;
                                 }
 
-                                flag = true;
+                                contentBreak = true;
                             }
                             else
                             {
@@ -816,7 +816,7 @@ namespace Obmevel.Report
 
                             _marker = cpt;
 
-                            if (flag)
+                            if (contentBreak)
                             {
                                 _state = MeasureState.FreshBreak;
                                 return MeasureResult.ContentBreak;
@@ -824,7 +824,7 @@ namespace Obmevel.Report
                         }
                         else
                         {
-                            if (!flag)
+                            if (!contentBreak)
                             {
                                 var empty = local.Content.Count == 0;
 
@@ -849,7 +849,7 @@ namespace Obmevel.Report
 
                             foreach (var condition in _conditions)
                             {
-                                if (condition.Fit != flag)
+                                if (condition.Fit != contentBreak)
                                 {
                                     condition.Active = true;
                                 }

@@ -490,19 +490,19 @@ namespace Obmevel.Report.Grid
                                     if (result == MeasureResult.ContentBreak)
                                     {
                                         i = 0;
-                                        bool flag1 = false;
-                                        while (!flag1 && i < columnCount)
+                                        bool unmeasured = false;
+                                        while (!unmeasured && i < columnCount)
                                         {
                                             SpanManager.Entry entry = _spanManager[i];
                                             if (entry.SkipCounter == 1)
                                             {
                                                 Cell cell = entry.Cell;
                                                 if (cell != null && !cell.Measured)
-                                                    flag1 = true;
+                                                    unmeasured = true;
                                             }
                                             i++;
                                         }
-                                        if (!flag1)
+                                        if (!unmeasured)
                                         {
                                             marker++;
                                             interrupt = false;
@@ -515,19 +515,19 @@ namespace Obmevel.Report.Grid
                                 else if (result == MeasureResult.Ok)
                                 {
                                     i = 0;
-                                    bool flag2 = false;
-                                    while (!flag2 && i < columnCount)
+                                    bool unmeasured = false;
+                                    while (!unmeasured && i < columnCount)
                                     {
                                         SpanManager.Entry entry = _spanManager[i];
                                         if (entry.SkipCounter > 1)
                                         {
                                             Cell cell = entry.Cell;
                                             if (cell != null && !cell.Measured)
-                                                flag2 = true;
+                                                unmeasured = true;
                                         }
                                         i++;
                                     }
-                                    if (flag2) _spanManager.BreakAhead = true;
+                                    if (unmeasured) _spanManager.BreakAhead = true;
                                     marker++;
                                     _spanManager.Next();
                                 }
@@ -615,19 +615,19 @@ namespace Obmevel.Report.Grid
                                 if (result == MeasureResult.Ok)
                                 {
                                     i = 0;
-                                    bool flag = false;
-                                    while (!flag && i < columnCount)
+                                    bool unmeasured = false;
+                                    while (!unmeasured && i < columnCount)
                                     {
                                         SpanManager.Entry entry = _spanManager[i];
                                         if (entry.SkipCounter > 1)
                                         {
                                             Cell cell = entry.Cell;
                                             if (cell != null && !cell.Measured)
-                                                flag = true;
+                                                unmeasured = true;
                                         }
                                         i++;
                                     }
-                                    if (flag) _spanManager.BreakAhead = true;
+                                    if (unmeasured) _spanManager.BreakAhead = true;
                                     marker++;
                                     freshBreak = false;
                                     _spanManager.Next();
@@ -678,19 +678,19 @@ namespace Obmevel.Report.Grid
                                         if (!atomic && result == MeasureResult.ContentBreak)
                                         {
                                             i = 0;
-                                            bool flag = false;
-                                            while (!flag && i < columnCount)
+                                            bool unmeasured = false;
+                                            while (!unmeasured && i < columnCount)
                                             {
                                                 SpanManager.Entry entry = _spanManager[i];
                                                 if (entry.SkipCounter == 1)
                                                 {
                                                     Cell cell = entry.Cell;
                                                     if (cell != null && !cell.Measured)
-                                                        flag = true;
+                                                        unmeasured = true;
                                                 }
                                                 i++;
                                             }
-                                            if (!flag)
+                                            if (!unmeasured)
                                             {
                                                 marker++;
                                                 freshBreak = false;

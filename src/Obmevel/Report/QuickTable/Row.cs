@@ -287,16 +287,16 @@ namespace Obmevel.Report.QuickTable
 							markerColumn += cell.ColSpan;
 
 							// Add offsets to cell
-							Area Column = new Area();
-							Column.Left = composition.Scene.Left + cell.Spacings.Left;
-							Column.Top = composition.Scene.Top + cell.Spacings.Top;
-							Column.Width = cell.ActiveWidth - cell.Spacings.Left - cell.Spacings.Right;
-							Column.Borders = cell.Borders;
-							Column.Spacings = cell.Spacings;
-							Column.Paddings = cell.Paddings;
-							Column.Background = cell.Background;
-							composition.Content.Add(Column);
-							Column.Parent = composition;
+							Area area = new Area();
+							area.Left = composition.Scene.Left + cell.Spacings.Left;
+							area.Top = composition.Scene.Top + cell.Spacings.Top;
+							area.Width = cell.ActiveWidth - cell.Spacings.Left - cell.Spacings.Right;
+							area.Borders = cell.Borders;
+							area.Spacings = cell.Spacings;
+							area.Paddings = cell.Paddings;
+							area.Background = cell.Background;
+							composition.Content.Add(area);
+							area.Parent = composition;
 						}
 						composition.Scene.Left += cell.ActiveWidth;
 					}
@@ -334,10 +334,10 @@ namespace Obmevel.Report.QuickTable
 						for (int l = offset, countL = composition.Content.Count; l < countL; l++)
 						{
 							Cell cell = _cells[l - offset];
-							Area Column = composition.Content[l];
-							Column.Height = measuredHeight - Column.Spacings.Top - Column.Spacings.Bottom;
-							Column.ResetScene();
-							cell.Align(Column);
+							Area area = composition.Content[l];
+							area.Height = measuredHeight - area.Spacings.Top - area.Spacings.Bottom;
+							area.ResetScene();
+							cell.Align(area);
 						}
 						composition.ActiveHeight += measuredHeight;
 					}
@@ -406,16 +406,16 @@ namespace Obmevel.Report.QuickTable
 						if (addItem)
 						{
 							// Add offsets to cell
-							Area Column = new Area();
-							Column.Left = composition.Scene.Left + cell.Spacings.Left;
-							Column.Top = composition.Scene.Top + cell.Spacings.Top;
-							Column.Width = cell.ActiveWidth - cell.Spacings.Left - cell.Spacings.Right;
-							Column.Borders = cell.Borders;
-							Column.Spacings = cell.Spacings;
-							Column.Paddings = cell.Paddings;
-							Column.Background = cell.Background;
-							composition.Content.Add(Column);
-							Column.Parent = composition;
+							Area area = new Area();
+							area.Left = composition.Scene.Left + cell.Spacings.Left;
+							area.Top = composition.Scene.Top + cell.Spacings.Top;
+							area.Width = cell.ActiveWidth - cell.Spacings.Left - cell.Spacings.Right;
+							area.Borders = cell.Borders;
+							area.Spacings = cell.Spacings;
+							area.Paddings = cell.Paddings;
+							area.Background = cell.Background;
+							composition.Content.Add(area);
+							area.Parent = composition;
 						}
 						composition.Scene.Left += cell.ActiveWidth;
 					}
@@ -434,10 +434,10 @@ namespace Obmevel.Report.QuickTable
 						for (int l = offset2, countL = composition.Content.Count; l < countL; l++)
 						{
 							Cell cell = _cells[l - offset2];
-							Area Column = composition.Content[l];
-							Column.Height = measuredHeight2 - Column.Spacings.Top - Column.Spacings.Bottom;
-							Column.ResetScene();
-							cell.Align(Column);
+							Area area = composition.Content[l];
+							area.Height = measuredHeight2 - area.Spacings.Top - area.Spacings.Bottom;
+							area.ResetScene();
+							cell.Align(area);
 						}
 						composition.ActiveHeight += measuredHeight2;
 					}
@@ -455,14 +455,14 @@ namespace Obmevel.Report.QuickTable
 
 		public void Stretch(Composition composition)
 		{
-			float b2 = composition.Scene.Top + composition.Scene.Height;
+			float bottom = composition.Scene.Top + composition.Scene.Height;
 			int offset = composition.Content.Count - _cells.Count;
 			foreach (Cell cell in _cells)
 			{
-				Area Column = composition.Content[offset];
-				Column.Height = b2 - Column.Top - Column.Spacings.Bottom;
-				Column.ResetScene();
-				cell.Align(Column);
+				Area area = composition.Content[offset];
+				area.Height = bottom - area.Top - area.Spacings.Bottom;
+				area.ResetScene();
+				cell.Align(area);
 				offset++;
 			}
 		}

@@ -371,9 +371,9 @@ namespace Obmevel.Report.Section {
         public ICondition AddCondition(IContainer container, bool fit) {
             if (container == null)
                 throw new ArgumentNullException("container");
-            Container container1 = (Container)container;
-            Condition condition = new Condition(_report, container1, fit);
-            container1.Conditions.Add(condition);
+            Container target = (Container)container;
+            Condition condition = new Condition(_report, target, fit);
+            target.Conditions.Add(condition);
             _content.Add(condition);
             return condition;
         }

@@ -282,9 +282,9 @@ namespace Obmevel.Report.Segment
 			{
 				throw new ArgumentNullException("container");
 			}
-			Container container2 = (Container)container;
-			Condition condition = new Obmevel.Report.Condition(this._report, container2, fit);
-			container2.Conditions.Add(condition);
+			Container target = (Container)container;
+			Condition condition = new Obmevel.Report.Condition(this._report, target, fit);
+			target.Conditions.Add(condition);
 			this._content.Add(condition);
 			return condition;
 		}
