@@ -191,8 +191,8 @@ namespace Obmevel.Report.IO.XML
 
 			if (!_reader.IsEmptyElement)
 			{
-				bool flag = true;
-				while (flag)
+				bool reading = true;
+				while (reading)
 				{
 					if (!Next())
 						return firstLetter;
@@ -203,7 +203,7 @@ namespace Obmevel.Report.IO.XML
 						switch (_reader.NodeType)
 						{
 							case XmlNodeType.Element: if (i == 2) LoadIndents("Indents", "", props); break;
-							case XmlNodeType.EndElement: if (i == 1) flag = false; break;
+							case XmlNodeType.EndElement: if (i == 1) reading = false; break;
 						}
 					}
 				}
@@ -249,8 +249,8 @@ namespace Obmevel.Report.IO.XML
 
 			if (!_reader.IsEmptyElement)
 			{
-				bool flag = true;
-				while (flag)
+				bool reading = true;
+				while (reading)
 				{
 					if (!Next())
 						return;
@@ -268,7 +268,7 @@ namespace Obmevel.Report.IO.XML
 									case 4: LoadPaddings("Paddings", "", props); break;
 									case 5: LoadBackground("Background", "", props); break;
 								} break;
-							case XmlNodeType.EndElement: if (i == 1) flag = false; break;
+							case XmlNodeType.EndElement: if (i == 1) reading = false; break;
 							
 						}
 					}
@@ -385,8 +385,8 @@ namespace Obmevel.Report.IO.XML
 
 			if (!_reader.IsEmptyElement)
 			{
-				bool flag = true;
-				while (flag)
+				bool reading = true;
+				while (reading)
 				{
 					if (!Next())
 						return;
@@ -404,7 +404,7 @@ namespace Obmevel.Report.IO.XML
 									case 4: LoadPaddings("Paddings", "", props); break;
 									case 5: LoadBackground("Background", "", props); break;
 								} break;
-							case XmlNodeType.EndElement: if (i == 1) flag = false; break;
+							case XmlNodeType.EndElement: if (i == 1) reading = false; break;
 						}
 					}
 				}
@@ -462,8 +462,8 @@ namespace Obmevel.Report.IO.XML
 
 			if (!_reader.IsEmptyElement)
 			{
-				bool flag = true;
-				while (flag)
+				bool reading = true;
+				while (reading)
 				{
 					if (!Next())
 						return;
@@ -474,7 +474,7 @@ namespace Obmevel.Report.IO.XML
 						switch (_reader.NodeType)
 						{
 							case XmlNodeType.Element: if (i == 2) LoadVerticalSpacings("Spacings", "", props); break;
-							case XmlNodeType.EndElement: if (i == 1) flag = false; break;
+							case XmlNodeType.EndElement: if (i == 1) reading = false; break;
 						}
 					}
 				}
@@ -528,8 +528,8 @@ namespace Obmevel.Report.IO.XML
 
 			if (!_reader.IsEmptyElement)
 			{
-				bool flag = true;
-				while (flag)
+				bool reading = true;
+				while (reading)
 				{
 					if (!Next())
 						return;
@@ -587,7 +587,7 @@ namespace Obmevel.Report.IO.XML
 									case 31: LoadTOC(group.AddTOC()); break;
 									case 32: LoadIndex(group.AddIndex()); break;
 								} break;
-							case XmlNodeType.EndElement: if (i == 1) flag = false; break;
+							case XmlNodeType.EndElement: if (i == 1) reading = false; break;
 						}
 					}
 				}

@@ -43,8 +43,8 @@ namespace Obmevel.Report.IO.XML
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -87,7 +87,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -121,8 +121,8 @@ namespace Obmevel.Report.IO.XML
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -147,7 +147,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -172,8 +172,8 @@ namespace Obmevel.Report.IO.XML
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -198,7 +198,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -223,8 +223,8 @@ namespace Obmevel.Report.IO.XML
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -249,7 +249,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -272,8 +272,8 @@ namespace Obmevel.Report.IO.XML
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -298,7 +298,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -337,8 +337,8 @@ namespace Obmevel.Report.IO.XML
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -372,7 +372,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -424,8 +424,8 @@ namespace Obmevel.Report.IO.XML
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -471,7 +471,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -505,8 +505,8 @@ namespace Obmevel.Report.IO.XML
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -531,7 +531,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -556,8 +556,8 @@ namespace Obmevel.Report.IO.XML
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -582,7 +582,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -607,8 +607,8 @@ namespace Obmevel.Report.IO.XML
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -633,7 +633,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -656,8 +656,8 @@ namespace Obmevel.Report.IO.XML
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -679,7 +679,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -702,8 +702,8 @@ namespace Obmevel.Report.IO.XML
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -728,7 +728,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -763,8 +763,8 @@ namespace Obmevel.Report.IO.XML
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -795,7 +795,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -849,8 +849,8 @@ namespace Obmevel.Report.IO.XML
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -887,7 +887,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -937,8 +937,8 @@ namespace Obmevel.Report.IO.XML
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -972,7 +972,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -1031,8 +1031,8 @@ namespace Obmevel.Report.IO.XML
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -1066,7 +1066,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:

@@ -28,8 +28,8 @@ namespace Obmevel.Report.IO.XML {
 			LoadBackground("Background", properties, Converter.Split(GetAttribute("Background")));
 			LoadBackground("Background", "Background", properties);
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
@@ -154,7 +154,7 @@ namespace Obmevel.Report.IO.XML {
 						}
 						case XmlNodeType.EndElement: {
 							if (num == 1) {
-								flag = false;
+								reading = false;
 							}
 							break;
 						}
@@ -197,8 +197,8 @@ namespace Obmevel.Report.IO.XML {
 			LoadSpacings("Spacings", properties, Converter.Split(GetAttribute("Spacings")));
 			LoadSpacings("Spacings", "Spacings", properties);
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
@@ -231,7 +231,7 @@ namespace Obmevel.Report.IO.XML {
 						}
 						case XmlNodeType.EndElement: {
 							if (num == 1) {
-								flag = false;
+								reading = false;
 							}
 							break;
 						}
@@ -267,8 +267,8 @@ namespace Obmevel.Report.IO.XML {
 			LoadSpacings("Spacings", properties, Converter.Split(GetAttribute("Spacings")));
 			LoadSpacings("Spacings", "Spacings", properties);
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
@@ -283,7 +283,7 @@ namespace Obmevel.Report.IO.XML {
 						}
 					}
 					else if (_reader.NodeType == XmlNodeType.EndElement && num == 1) {
-						flag = false;
+						reading = false;
 					}
 				}
 			}
@@ -305,8 +305,8 @@ namespace Obmevel.Report.IO.XML {
 			LoadSpacings("Spacings", properties, Converter.Split(GetAttribute("Spacings")));
 			LoadSpacings("Spacings", "Spacings", properties);
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
@@ -339,7 +339,7 @@ namespace Obmevel.Report.IO.XML {
 						}
 						case XmlNodeType.EndElement: {
 							if (num == 1) {
-								flag = false;
+								reading = false;
 							}
 							break;
 						}
@@ -378,8 +378,8 @@ namespace Obmevel.Report.IO.XML {
 			LoadBackground("Background", properties, Converter.Split(GetAttribute("Background")));
 			LoadBackground("Background", "Background", properties);
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
@@ -432,7 +432,7 @@ namespace Obmevel.Report.IO.XML {
 						}
 						case XmlNodeType.EndElement: {
 							if (num == 1) {
-								flag = false;
+								reading = false;
 							}
 							break;
 						}
@@ -462,8 +462,8 @@ namespace Obmevel.Report.IO.XML {
 			header.Height = LoadHeight(header.Height);
 			PropertyCollection properties = new PropertyCollection();
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
@@ -496,7 +496,7 @@ namespace Obmevel.Report.IO.XML {
 						}
 						case XmlNodeType.EndElement: {
 							if (num == 1) {
-								flag = false;
+								reading = false;
 							}
 							break;
 						}
@@ -510,8 +510,8 @@ namespace Obmevel.Report.IO.XML {
 			footer.Height = LoadHeight(footer.Height);
 			PropertyCollection properties = new PropertyCollection();
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
@@ -544,7 +544,7 @@ namespace Obmevel.Report.IO.XML {
 						}
 						case XmlNodeType.EndElement: {
 							if (num == 1) {
-								flag = false;
+								reading = false;
 							}
 							break;
 						}
@@ -558,8 +558,8 @@ namespace Obmevel.Report.IO.XML {
 			divider.Height = LoadHeight(divider.Height);
 			PropertyCollection properties = new PropertyCollection();
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
@@ -592,7 +592,7 @@ namespace Obmevel.Report.IO.XML {
 						}
 						case XmlNodeType.EndElement: {
 							if (num == 1) {
-								flag = false;
+								reading = false;
 							}
 							break;
 						}
@@ -607,8 +607,8 @@ namespace Obmevel.Report.IO.XML {
 			row.KeepWithNext = GetAttribute("KeepWithNext", row.KeepWithNext);
 			PropertyCollection properties = new PropertyCollection();
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
@@ -641,7 +641,7 @@ namespace Obmevel.Report.IO.XML {
 						}
 						case XmlNodeType.EndElement: {
 							if (num == 1) {
-								flag = false;
+								reading = false;
 							}
 							break;
 						}
@@ -670,8 +670,8 @@ namespace Obmevel.Report.IO.XML {
 			LoadBackground("Background", properties, Converter.Split(GetAttribute("Background")));
 			LoadBackground("Background", "Background", properties);
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
@@ -716,7 +716,7 @@ namespace Obmevel.Report.IO.XML {
 						}
 						case XmlNodeType.EndElement: {
 							if (num == 1) {
-								flag = false;
+								reading = false;
 							}
 							break;
 						}
@@ -772,8 +772,8 @@ namespace Obmevel.Report.IO.XML {
 			LoadBackground("Background", properties, Converter.Split(GetAttribute("Background")));
 			LoadBackground("Background", "Background", properties);
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
@@ -810,7 +810,7 @@ namespace Obmevel.Report.IO.XML {
 						}
 						case XmlNodeType.EndElement: {
 							if (num == 1) {
-								flag = false;
+								reading = false;
 							}
 							break;
 						}
