@@ -39,8 +39,7 @@ namespace Obmevel.Report.IO.XML {
 					short num = _segmentFooterSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (num) {
 								case 2: {
 									LoadAlignment("Alignment", "", properties);
 									break;
@@ -208,8 +207,7 @@ namespace Obmevel.Report.IO.XML {
 					short num = _quickTextSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (num) {
 								case 2: {
 									LoadFont("Font", "", properties);
 									break;
@@ -276,8 +274,7 @@ namespace Obmevel.Report.IO.XML {
 						continue;
 					}
 					short num = _quickImageSymbols[_reader.Name];
-					bool nodeType = _reader.NodeType == XmlNodeType.Element;
-					if (nodeType) {
+					if (_reader.NodeType == XmlNodeType.Element) {
 						if (num == 2) {
 							LoadSpacings("Spacings", "", properties);
 						}
@@ -316,8 +313,7 @@ namespace Obmevel.Report.IO.XML {
 					short num = _quickListSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (num) {
 								case 2: {
 									LoadFont("Font", "", properties);
 									break;
@@ -389,8 +385,7 @@ namespace Obmevel.Report.IO.XML {
 					short num = _quickTableSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (num) {
 								case 2: {
 									LoadQuickTableHeader(table.Header);
 									break;
@@ -473,8 +468,7 @@ namespace Obmevel.Report.IO.XML {
 					short num = _quickTableHeaderSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (num) {
 								case 2: {
 									LoadQuickTableTextCell(header.AddCell(GetAttribute("Content")));
 									break;
@@ -521,8 +515,7 @@ namespace Obmevel.Report.IO.XML {
 					short num = _quickTableFooterSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (num) {
 								case 2: {
 									LoadQuickTableTextCell(footer.AddCell(GetAttribute("Content")));
 									break;
@@ -569,8 +562,7 @@ namespace Obmevel.Report.IO.XML {
 					short num = _quickTableDividerSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (num) {
 								case 2: {
 									LoadQuickTableTextCell(divider.AddCell(GetAttribute("Content")));
 									break;
@@ -618,8 +610,7 @@ namespace Obmevel.Report.IO.XML {
 					short num = _quickTableRowSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (num) {
 								case 2: {
 									LoadQuickTableTextCell(row.AddCell(GetAttribute("Content")));
 									break;
@@ -681,8 +672,7 @@ namespace Obmevel.Report.IO.XML {
 					short num = _quickTableTextCellSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (num) {
 								case 2: {
 									LoadFont("Font", "", properties);
 									break;
@@ -783,8 +773,7 @@ namespace Obmevel.Report.IO.XML {
 					short num = _quickTableImageCellSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (num) {
 								case 2: {
 									LoadAlignment("Alignment", "", properties);
 									break;
