@@ -36,10 +36,10 @@ namespace Obmevel.Report.IO.XML {
 					if (!_segmentFooterSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _segmentFooterSymbols[_reader.Name];
+					short symbol = _segmentFooterSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							switch (num) {
+							switch (symbol) {
 								case 2: {
 									LoadAlignment("Alignment", "", properties);
 									break;
@@ -65,10 +65,10 @@ namespace Obmevel.Report.IO.XML {
 									break;
 								}
 								case 8: {
-									string attribute = GetAttribute("Source");
+									string source = GetAttribute("Source");
 									Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter")));
 									Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor")));
-									Obmevel.Graphics.Image image = GetImage(attribute, converter, compressor);
+									Obmevel.Graphics.Image image = GetImage(source, converter, compressor);
 									LoadQuickImage(footer.AddQuickImage(image));
 									break;
 								}
@@ -85,11 +85,11 @@ namespace Obmevel.Report.IO.XML {
 									break;
 								}
 								case 12: {
-									string str = GetAttribute("Source");
-									Obmevel.Graphics.Image.Converters.Converter converter1 = LoadImageConverter(Converter.Split(GetAttribute("Converter")));
-									Obmevel.Graphics.Image.Compressors.Compressor compressor1 = LoadImageCompressor(Converter.Split(GetAttribute("Compressor")));
-									Obmevel.Graphics.Image image1 = GetImage(str, converter1, compressor1);
-									LoadImage(footer.AddImage(image1));
+									string source = GetAttribute("Source");
+									Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter")));
+									Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor")));
+									Obmevel.Graphics.Image image = GetImage(source, converter, compressor);
+									LoadImage(footer.AddImage(image));
 									break;
 								}
 								case 13: {
@@ -152,7 +152,7 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
+							if (symbol == 1) {
 								reading = false;
 							}
 							break;
@@ -204,10 +204,10 @@ namespace Obmevel.Report.IO.XML {
 					if (!_quickTextSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickTextSymbols[_reader.Name];
+					short symbol = _quickTextSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							switch (num) {
+							switch (symbol) {
 								case 2: {
 									LoadFont("Font", "", properties);
 									break;
@@ -228,7 +228,7 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
+							if (symbol == 1) {
 								reading = false;
 							}
 							break;
@@ -255,9 +255,9 @@ namespace Obmevel.Report.IO.XML {
 		}
 
 		private void LoadQuickImage(IQuickImage image) {
-			string attribute = GetAttribute("TransparentColor");
-			if (attribute != null) {
-				image.SetTransparentColor(attribute);
+			string transparentColor = GetAttribute("TransparentColor");
+			if (transparentColor != null) {
+				image.SetTransparentColor(transparentColor);
 			}
 			image.Alpha = GetAttribute("Alpha", image.Alpha);
 			image.Stretch = GetAttribute("Stretch", image.Stretch);
@@ -273,13 +273,13 @@ namespace Obmevel.Report.IO.XML {
 					if (!_quickImageSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickImageSymbols[_reader.Name];
+					short symbol = _quickImageSymbols[_reader.Name];
 					if (_reader.NodeType == XmlNodeType.Element) {
-						if (num == 2) {
+						if (symbol == 2) {
 							LoadSpacings("Spacings", "", properties);
 						}
 					}
-					else if (_reader.NodeType == XmlNodeType.EndElement && num == 1) {
+					else if (_reader.NodeType == XmlNodeType.EndElement && symbol == 1) {
 						reading = false;
 					}
 				}
@@ -310,10 +310,10 @@ namespace Obmevel.Report.IO.XML {
 					if (!_quickListSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickListSymbols[_reader.Name];
+					short symbol = _quickListSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							switch (num) {
+							switch (symbol) {
 								case 2: {
 									LoadFont("Font", "", properties);
 									break;
@@ -334,7 +334,7 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
+							if (symbol == 1) {
 								reading = false;
 							}
 							break;
@@ -382,10 +382,10 @@ namespace Obmevel.Report.IO.XML {
 					if (!_quickTableSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickTableSymbols[_reader.Name];
+					short symbol = _quickTableSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							switch (num) {
+							switch (symbol) {
 								case 2: {
 									LoadQuickTableHeader(table.Header);
 									break;
@@ -426,7 +426,7 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
+							if (symbol == 1) {
 								reading = false;
 							}
 							break;
@@ -465,19 +465,19 @@ namespace Obmevel.Report.IO.XML {
 					if (!_quickTableHeaderSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickTableHeaderSymbols[_reader.Name];
+					short symbol = _quickTableHeaderSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							switch (num) {
+							switch (symbol) {
 								case 2: {
 									LoadQuickTableTextCell(header.AddCell(GetAttribute("Content")));
 									break;
 								}
 								case 3: {
-									string attribute = GetAttribute("Source");
+									string source = GetAttribute("Source");
 									Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter")));
 									Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor")));
-									Obmevel.Graphics.Image image = GetImage(attribute, converter, compressor);
+									Obmevel.Graphics.Image image = GetImage(source, converter, compressor);
 									LoadQuickTableImageCell(header.AddCell(image));
 									break;
 								}
@@ -489,7 +489,7 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
+							if (symbol == 1) {
 								reading = false;
 							}
 							break;
@@ -512,19 +512,19 @@ namespace Obmevel.Report.IO.XML {
 					if (!_quickTableFooterSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickTableFooterSymbols[_reader.Name];
+					short symbol = _quickTableFooterSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							switch (num) {
+							switch (symbol) {
 								case 2: {
 									LoadQuickTableTextCell(footer.AddCell(GetAttribute("Content")));
 									break;
 								}
 								case 3: {
-									string attribute = GetAttribute("Source");
+									string source = GetAttribute("Source");
 									Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter")));
 									Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor")));
-									Obmevel.Graphics.Image image = GetImage(attribute, converter, compressor);
+									Obmevel.Graphics.Image image = GetImage(source, converter, compressor);
 									LoadQuickTableImageCell(footer.AddCell(image));
 									break;
 								}
@@ -536,7 +536,7 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
+							if (symbol == 1) {
 								reading = false;
 							}
 							break;
@@ -559,19 +559,19 @@ namespace Obmevel.Report.IO.XML {
 					if (!_quickTableDividerSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickTableDividerSymbols[_reader.Name];
+					short symbol = _quickTableDividerSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							switch (num) {
+							switch (symbol) {
 								case 2: {
 									LoadQuickTableTextCell(divider.AddCell(GetAttribute("Content")));
 									break;
 								}
 								case 3: {
-									string attribute = GetAttribute("Source");
+									string source = GetAttribute("Source");
 									Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter")));
 									Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor")));
-									Obmevel.Graphics.Image image = GetImage(attribute, converter, compressor);
+									Obmevel.Graphics.Image image = GetImage(source, converter, compressor);
 									LoadQuickTableImageCell(divider.AddCell(image));
 									break;
 								}
@@ -583,7 +583,7 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
+							if (symbol == 1) {
 								reading = false;
 							}
 							break;
@@ -607,19 +607,19 @@ namespace Obmevel.Report.IO.XML {
 					if (!_quickTableRowSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickTableRowSymbols[_reader.Name];
+					short symbol = _quickTableRowSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							switch (num) {
+							switch (symbol) {
 								case 2: {
 									LoadQuickTableTextCell(row.AddCell(GetAttribute("Content")));
 									break;
 								}
 								case 3: {
-									string attribute = GetAttribute("Source");
+									string source = GetAttribute("Source");
 									Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter")));
 									Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor")));
-									Obmevel.Graphics.Image image = GetImage(attribute, converter, compressor);
+									Obmevel.Graphics.Image image = GetImage(source, converter, compressor);
 									LoadQuickTableImageCell(row.AddCell(image));
 									break;
 								}
@@ -631,7 +631,7 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
+							if (symbol == 1) {
 								reading = false;
 							}
 							break;
@@ -669,10 +669,10 @@ namespace Obmevel.Report.IO.XML {
 					if (!_quickTableTextCellSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickTableTextCellSymbols[_reader.Name];
+					short symbol = _quickTableTextCellSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							switch (num) {
+							switch (symbol) {
 								case 2: {
 									LoadFont("Font", "", properties);
 									break;
@@ -705,7 +705,7 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
+							if (symbol == 1) {
 								reading = false;
 							}
 							break;
@@ -745,9 +745,9 @@ namespace Obmevel.Report.IO.XML {
 
 		private void LoadQuickTableImageCell(IImageCell cell) {
 			cell.ColSpan = GetAttribute("ColSpan", cell.ColSpan);
-			string attribute = GetAttribute("TransparentColor");
-			if (attribute != null) {
-				cell.SetTransparentColor(attribute);
+			string transparentColor = GetAttribute("TransparentColor");
+			if (transparentColor != null) {
+				cell.SetTransparentColor(transparentColor);
 			}
 			cell.Alpha = GetAttribute("Alpha", cell.Alpha);
 			PropertyCollection properties = new PropertyCollection();
@@ -770,10 +770,10 @@ namespace Obmevel.Report.IO.XML {
 					if (!_quickTableImageCellSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickTableImageCellSymbols[_reader.Name];
+					short symbol = _quickTableImageCellSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							switch (num) {
+							switch (symbol) {
 								case 2: {
 									LoadAlignment("Alignment", "", properties);
 									break;
@@ -798,7 +798,7 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
+							if (symbol == 1) {
 								reading = false;
 							}
 							break;
