@@ -752,7 +752,7 @@ namespace Obmevel.Report.Grid
 									if (cell.Measured == false)
 									{
 										cell.ActiveWidth = active_width;
-										int _old_count = composition.Content.Count;
+										int beforeCount = composition.Content.Count;
 										if (mode == MeasureMode.MasterFlush || cell.RowSpan == 1)
 										{
 											cell.Measure(composition, graphics, MeasureMode.MasterFlush);
@@ -761,8 +761,8 @@ namespace Obmevel.Report.Grid
 										{
 											cell.Measure(composition, graphics, MeasureMode.Normal);
 										}
-										int _new_count = composition.Content.Count;
-										if (_old_count < _new_count)
+										int afterCount = composition.Content.Count;
+										if (beforeCount < afterCount)
 										{
 											area = composition.Content[composition.Content.Count - 1];
 											if (area.Empty == false)

@@ -469,8 +469,8 @@ namespace Obmevel.Report.IO.XML
 			LoadBackground("Background", "Background", properties);
 			if (!_reader.IsEmptyElement)
 			{
-				bool _isWorking = true;
-				while (_isWorking)
+				bool reading = true;
+				while (reading)
 				{
 					if (!Next()) return;
 					if (_textPatternSymbols.ContainsKey(_reader.Name))
@@ -491,7 +491,7 @@ namespace Obmevel.Report.IO.XML
 								}
 								break;
 							case XmlNodeType.EndElement:
-								if (tag == 1) _isWorking = false;
+								if (tag == 1) reading = false;
 								break;
 						}
 					}
