@@ -198,8 +198,8 @@ namespace Obmevel.Report {
         public override MeasureResult Measure(
             Composition composition, IGraphics graphics, MeasureMode mode) {
             
-            Composition composition2 = null;
-            Composition composition3 = null;
+            Composition local = null;
+            Composition rotated = null;
             float maximum = 0;
 
             // Вычисляем ширину
@@ -326,58 +326,58 @@ namespace Obmevel.Report {
                         }
                     }
                     case MeasureState.Create: {
-                        composition2 = new Composition();
-                        composition2.Parent = composition;
-                        composition2.Left = composition.Scene.Left + _spacings.Left;
-                        composition2.Top = composition.Scene.Top + composition.ActiveHeight + _spacings.Top;
-                        composition2.Width = maximum;
-                        composition2.Height = height;
-                        composition2.Borders = _borders;
-                        composition2.Spacings = _spacings;
-                        composition2.Paddings = _paddings;
-                        composition2.Background = _background;
-                        composition2.ResetScene();
-                        composition3 = new Composition();
-                        composition3.Fake = true;
-                        composition3.Parent = composition2;
-                        composition3.Width = composition2.Scene.Height;
-                        composition3.Height = composition2.Scene.Width;
-                        composition3.ResetScene();
+                        local = new Composition();
+                        local.Parent = composition;
+                        local.Left = composition.Scene.Left + _spacings.Left;
+                        local.Top = composition.Scene.Top + composition.ActiveHeight + _spacings.Top;
+                        local.Width = maximum;
+                        local.Height = height;
+                        local.Borders = _borders;
+                        local.Spacings = _spacings;
+                        local.Paddings = _paddings;
+                        local.Background = _background;
+                        local.ResetScene();
+                        rotated = new Composition();
+                        rotated.Fake = true;
+                        rotated.Parent = local;
+                        rotated.Width = local.Scene.Height;
+                        rotated.Height = local.Scene.Width;
+                        rotated.ResetScene();
                         _state = MeasureState.Layout;
                         continue;
                     }
                     case MeasureState.Layout: {
                         foreach (Element element in _content) {
-                            element.Measure(composition3, graphics, MeasureMode.MasterFlush);
+                            element.Measure(rotated, graphics, MeasureMode.MasterFlush);
                         }
                         if (_width.Type == WidthType.Auto) {
-                            if (composition3.ResidualHeight > 0f) {
-                                // Воссоздаем composition3 с учетом ResidualHeight
-                                composition3.Height -= composition3.ResidualHeight;
-                                composition3.ResetScene();
+                            if (rotated.ResidualHeight > 0f) {
+                                // Воссоздаем rotated с учетом ResidualHeight
+                                rotated.Height -= rotated.ResidualHeight;
+                                rotated.ResetScene();
                             }
-                            composition2.Width = composition3.Height +
+                            local.Width = rotated.Height +
                                 _paddings.Left + _paddings.Right;
                             if (_borders.Left.Pen != null) {
-                                composition2.Width += _borders.Left.Pen.Width / 2;
+                                local.Width += _borders.Left.Pen.Width / 2;
                             }
                             if (_borders.Right.Pen != null) {
-                                composition2.Width += _borders.Right.Pen.Width / 2;
+                                local.Width += _borders.Right.Pen.Width / 2;
                             }
-                            composition2.ResetScene();
+                            local.ResetScene();
                         }
-                        composition2.Content.Add(composition3);
-                        composition.Content.Add(composition2);
-                        composition.ActiveHeight += composition2.Height +
+                        local.Content.Add(rotated);
+                        composition.Content.Add(local);
+                        composition.ActiveHeight += local.Height +
                             _spacings.Top + _spacings.Bottom;
                         if (_backward) {
-                            composition3.Left = composition2.Scene.Left + composition2.Scene.Width;
-                            composition3.Top = composition2.Scene.Top;
-                            composition3.RotationAngle = 90f;
+                            rotated.Left = local.Scene.Left + local.Scene.Width;
+                            rotated.Top = local.Scene.Top;
+                            rotated.RotationAngle = 90f;
                         } else {
-                            composition3.Left = composition2.Scene.Left;
-                            composition3.Top =  composition2.Scene.Top + composition2.Scene.Height;
-                            composition3.RotationAngle = -90f;
+                            rotated.Left = local.Scene.Left;
+                            rotated.Top =  local.Scene.Top + local.Scene.Height;
+                            rotated.RotationAngle = -90f;
                         }
                         ContentAlignment alignment = new ContentAlignment();
                         switch (_alignment.Vertical) {
@@ -416,8 +416,8 @@ namespace Obmevel.Report {
                                 break;
                             }
                         }
-                        Composition.AlignHorizontal(composition3, alignment, Layout.Vertical);
-                        Composition.AlignVertical(composition3, alignment, Layout.Vertical);
+                        Composition.AlignHorizontal(rotated, alignment, Layout.Vertical);
+                        Composition.AlignVertical(rotated, alignment, Layout.Vertical);
                         _state = MeasureState.End;
                         break;
                     }

@@ -127,7 +127,7 @@ namespace Obmevel.Report {
         public override MeasureResult Measure(
             Composition composition, IGraphics graphics, MeasureMode mode) {
             
-            Composition composition2 = null;
+            Composition local = null;
             float maximum = 0;
             
             switch (_width.Type) {
@@ -241,34 +241,34 @@ namespace Obmevel.Report {
                         }
                     }
                     case MeasureState.Create: {
-                        composition2 = new Composition();
-                        composition2.Parent = composition;
-                        composition2.Left = composition.Scene.Left;
-                        composition2.Top = composition.Scene.Top;
-                        composition2.Width = maximum;
-                        composition2.Height = height;
-                        composition2.Borders = _borders;
-                        composition2.Spacings = _spacings;
-                        composition2.Paddings = _paddings;
-                        composition2.Background = _background;
+                        local = new Composition();
+                        local.Parent = composition;
+                        local.Left = composition.Scene.Left;
+                        local.Top = composition.Scene.Top;
+                        local.Width = maximum;
+                        local.Height = height;
+                        local.Borders = _borders;
+                        local.Spacings = _spacings;
+                        local.Paddings = _paddings;
+                        local.Background = _background;
                         if (_panel == null) {
-                            composition2.Left += _spacings.Left;
-                            composition2.Top += composition.ActiveHeight + _spacings.Top;
+                            local.Left += _spacings.Left;
+                            local.Top += composition.ActiveHeight + _spacings.Top;
                         } else {
                             PropertyCollection properties = _panel.AttachedProperties[this];
-                            composition2.Left += properties.GetValue<float>("Left", 0f);
-                            composition2.Top += properties.GetValue<float>("Top", 0f);
-                            composition2.RotationAngle = properties.GetValue<float>("Angle", 0f);
+                            local.Left += properties.GetValue<float>("Left", 0f);
+                            local.Top += properties.GetValue<float>("Top", 0f);
+                            local.RotationAngle = properties.GetValue<float>("Angle", 0f);
                         }
-                        composition2.ResetScene();
+                        local.ResetScene();
                         _state = MeasureState.Layout;
                         continue;
                     }
                     case MeasureState.Layout: {
                         foreach (Element element in _content) {
-                            element.Measure(composition2, graphics, MeasureMode.MasterFlush);
+                            element.Measure(local, graphics, MeasureMode.MasterFlush);
                         }
-                        composition.Content.Add(composition2);
+                        composition.Content.Add(local);
                         if (_panel == null) {
                             composition.ActiveHeight += height + _spacings.Top + _spacings.Bottom;
                         }

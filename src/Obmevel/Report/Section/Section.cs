@@ -287,16 +287,16 @@ namespace Obmevel.Report.Section {
         public IImage AddImage(Obmevel.Graphics.Image image) {
             if (image == null)
                 throw new ArgumentNullException("image");
-            Image image1 = new Image(_report, image);
-            _content.Add(image1);
-            return image1;
+            Image element = new Image(_report, image);
+            _content.Add(element);
+            return element;
         }
         public IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile) {
             if (metafile == null)
                 throw new ArgumentNullException("metafile");
-            Metafile metafile1 = new Metafile(_report, metafile);
-            _content.Add(metafile1);
-            return metafile1;
+            Metafile element = new Metafile(_report, metafile);
+            _content.Add(element);
+            return element;
         }
         public IRule AddRule() {
             Rule rule = new Rule(_report);
@@ -446,13 +446,13 @@ namespace Obmevel.Report.Section {
             for (elementIndex = 0; elementIndex < count; ) {
                 Element element = _content[elementIndex];
                 if (element.Type == ElementType.Page) {
-                    Page page1 = (Page)element;
+                    Page pageElement = (Page)element;
                     _lastPageNumber++;
                     if (first) {
                         Obmevel.Report.Projection.Composition.AlignHorizontal(page, _pageAlignment, Layout.Vertical);
                         Obmevel.Report.Projection.Composition.AlignVertical(page, _pageAlignment, Layout.Vertical);
                     }
-                    page = AddPage(this, projection, graphics, headers, footers, stationaries, pageIndex, page1.Width, page1.Height, page1.Borders, page1.Spacings, page1.Paddings, page1.Background, page1.Blank);
+                    page = AddPage(this, projection, graphics, headers, footers, stationaries, pageIndex, pageElement.Width, pageElement.Height, pageElement.Borders, pageElement.Spacings, pageElement.Paddings, pageElement.Background, pageElement.Blank);
                     first = false;
                     pageIndex++;
                     element.Measure(page, graphics, MeasureMode.MasterFlush);

@@ -158,9 +158,9 @@ namespace Obmevel.Report.Segment
 			{
 				throw new ArgumentNullException("image");
 			}
-			Image image2 = new Obmevel.Report.Image(this._report, image);
-			this._content.Add(image2);
-			return image2;
+			Image element = new Obmevel.Report.Image(this._report, image);
+			this._content.Add(element);
+			return element;
 		}
 
 		public IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile)
@@ -169,9 +169,9 @@ namespace Obmevel.Report.Segment
 			{
 				throw new ArgumentNullException("metafile");
 			}
-			Metafile metafile2 = new Obmevel.Report.Metafile(this._report, metafile);
-			this._content.Add(metafile2);
-			return metafile2;
+			Metafile element = new Obmevel.Report.Metafile(this._report, metafile);
+			this._content.Add(element);
+			return element;
 		}
 
 		public IRule AddRule()

@@ -239,17 +239,17 @@ namespace Obmevel.Report.Table
         public IImage AddImage(Obmevel.Graphics.Image image)
         {
             if (image == null) throw new ArgumentNullException("image");
-            Image image2 = new Image(_report, image);
-            _content.Add(image2);
-            return image2;
+            Image element = new Image(_report, image);
+            _content.Add(element);
+            return element;
         }
 
         public IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile)
         {
             if (metafile == null) throw new ArgumentNullException("metafile");
-            Metafile metafile2 = new Metafile(_report, metafile);
-            _content.Add(metafile2);
-            return metafile2;
+            Metafile element = new Metafile(_report, metafile);
+            _content.Add(element);
+            return element;
         }
 
         public IRule AddRule()
