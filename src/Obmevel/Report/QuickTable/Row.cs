@@ -269,10 +269,10 @@ namespace Obmevel.Report.QuickTable
 							if (!result)
 							{
 								// Add to cells
-								Area internalHeight = composition.Content[composition.Content.Count - 1];
-								if (!internalHeight.Empty)
+								Area cellArea = composition.Content[composition.Content.Count - 1];
+								if (!cellArea.Empty)
 								{
-									float height2 = internalHeight.Height + internalHeight.Spacings.Top + internalHeight.Spacings.Bottom;
+									float height2 = cellArea.Height + cellArea.Spacings.Top + cellArea.Spacings.Bottom;
 									if (measuredHeight < height2)
 									{
 										measuredHeight = height2;
@@ -383,10 +383,10 @@ namespace Obmevel.Report.QuickTable
 							if (beforeCount < afterCount)
 							{
 								// Add to cells
-								Area internalHeight = composition.Content[composition.Content.Count - 1];
-								if (!internalHeight.Empty)
+								Area cellArea = composition.Content[composition.Content.Count - 1];
+								if (!cellArea.Empty)
 								{
-									float height2 = internalHeight.Height + internalHeight.Spacings.Top + internalHeight.Spacings.Bottom;
+									float height2 = cellArea.Height + cellArea.Spacings.Top + cellArea.Spacings.Bottom;
 									if (measuredHeight2 < height2)
 									{
 										measuredHeight2 = height2;

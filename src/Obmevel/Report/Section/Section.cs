@@ -391,12 +391,12 @@ namespace Obmevel.Report.Section {
             _content.Add(pageBreak);
         }
         public Obmevel.Report.TOC.ITOC AddTOC() {
-            Obmevel.Report.TOC.TOC tOC = new Obmevel.Report.TOC.TOC(_report);
+            Obmevel.Report.TOC.TOC toc = new Obmevel.Report.TOC.TOC(_report);
             if (_report.TOC == null) {
-                _content.Add(tOC);
-                _report.TOC = tOC;
+                _content.Add(toc);
+                _report.TOC = toc;
             }
-            return tOC;
+            return toc;
         }
         public Obmevel.Report.Index.IIndex AddIndex() {
             Obmevel.Report.Index.Index index = new Obmevel.Report.Index.Index(_report);

@@ -2365,9 +2365,9 @@ internal partial class Writer : Visitor
 				if (reader.ReadBoolean())
 				{
 					Obmevel.Graphics.Color color = reader.ReadColor();
-					string name2 = color.Name;
-					if (name2 == null) this._writer.WriteLine(name + ".DrawImage(image" + this._gc.Images[simage] + ", " + this.FormatValue(simsrcx) + ", " + this.FormatValue(simsrcy) + ", " + this.FormatValue(simsrccx) + ", " + this.FormatValue(simsrccy) + ", New Obmevel.Graphics.Color(" + this.FormatColor(color) + "), " + this.FormatValue(reader.ReadFloat()) + ")");
-					else this._writer.WriteLine(name + ".DrawImage(image" + this._gc.Images[simage] + ", " + this.FormatValue(simsrcx) + ", " + this.FormatValue(simsrcy) + ", " + this.FormatValue(simsrccx) + ", " + this.FormatValue(simsrccy) + ", Obmevel.Graphics.Colors." + name2 + ", " + this.FormatValue(reader.ReadFloat()) + ")");
+					string colorName = color.Name;
+					if (colorName == null) this._writer.WriteLine(name + ".DrawImage(image" + this._gc.Images[simage] + ", " + this.FormatValue(simsrcx) + ", " + this.FormatValue(simsrcy) + ", " + this.FormatValue(simsrccx) + ", " + this.FormatValue(simsrccy) + ", New Obmevel.Graphics.Color(" + this.FormatColor(color) + "), " + this.FormatValue(reader.ReadFloat()) + ")");
+					else this._writer.WriteLine(name + ".DrawImage(image" + this._gc.Images[simage] + ", " + this.FormatValue(simsrcx) + ", " + this.FormatValue(simsrcy) + ", " + this.FormatValue(simsrccx) + ", " + this.FormatValue(simsrccy) + ", Obmevel.Graphics.Colors." + colorName + ", " + this.FormatValue(reader.ReadFloat()) + ")");
 				}
 				else
 				{
@@ -2879,37 +2879,37 @@ internal partial class Writer : Visitor
 
 	private string FormatFont(Obmevel.Graphics.Font font)
 	{
-		string str = this.FormatValue(font.Name) + ", " + this.FormatValue(font.Size);
-		if (font.Style == Obmevel.Graphics.FontStyle.Regular) return str;
-		str += ", ";
+		string result = this.FormatValue(font.Name) + ", " + this.FormatValue(font.Size);
+		if (font.Style == Obmevel.Graphics.FontStyle.Regular) return result;
+		result += ", ";
 		string separator = "";
 		if (font.Bold)
 		{
-			str += separator + "Obmevel.Graphics.FontStyle.Bold";
+			result += separator + "Obmevel.Graphics.FontStyle.Bold";
 			separator = " Or ";
 		}
 		if (font.Italic)
 		{
-			str += separator + "Obmevel.Graphics.FontStyle.Italic";
+			result += separator + "Obmevel.Graphics.FontStyle.Italic";
 			separator = " Or ";
 		}
 		if (font.Strikeout)
 		{
-			str += separator + "Obmevel.Graphics.FontStyle.Strikeout";
+			result += separator + "Obmevel.Graphics.FontStyle.Strikeout";
 			separator = " Or ";
 		}
 		if (font.DoubleStrikeout)
 		{
-			str += separator + "Obmevel.Graphics.FontStyle.DoubleStrikeout";
+			result += separator + "Obmevel.Graphics.FontStyle.DoubleStrikeout";
 			separator = " Or ";
 		}
 		if (font.Underline)
 		{
-			str += separator + "Obmevel.Graphics.FontStyle.Underline";
+			result += separator + "Obmevel.Graphics.FontStyle.Underline";
 			separator = " Or ";
 		}
-		if (font.DoubleUnderline) str += separator + "Obmevel.Graphics.FontStyle.DoubleUnderline";
-		return str;
+		if (font.DoubleUnderline) result += separator + "Obmevel.Graphics.FontStyle.DoubleUnderline";
+		return result;
 	}
 
 	private string EscapeString(string text)
