@@ -81,7 +81,7 @@ namespace Obmevel.Report
 					{
 						if (_report.FontIndexes.ContainsKey(_font))
 						{
-							_writer.Write((byte)1);
+							_writer.Write((byte)Instruction.SetFont);
 							_writer.Write(_report.FontIndexes[_font]);
 						}
 						else
@@ -90,7 +90,7 @@ namespace Obmevel.Report
 							_report.FontIndexes.Add(_font, index);
 							_report.Fonts.Add(_font);
 
-							_writer.Write((byte)1);
+							_writer.Write((byte)Instruction.SetFont);
 							_writer.Write(index);
 						}
 
@@ -123,7 +123,7 @@ namespace Obmevel.Report
 					}
 					else
 					{
-						_writer.Write((byte)2);
+						_writer.Write((byte)Instruction.ResetFont);
 						_ttFont = null;
 					}
 				}
@@ -150,7 +150,7 @@ namespace Obmevel.Report
 					{
 						if (_report.BrushIndexes.ContainsKey(_brush))
 						{
-							_writer.Write((byte)3);
+							_writer.Write((byte)Instruction.SetBrush);
 							_writer.Write(_report.BrushIndexes[_brush]);
 						}
 						else
@@ -159,13 +159,13 @@ namespace Obmevel.Report
 							_report.BrushIndexes.Add(_brush, index);
 							_report.Brushes.Add(_brush);
 
-							_writer.Write((byte)3);
+							_writer.Write((byte)Instruction.SetBrush);
 							_writer.Write(index);
 						}
 					}
 					else
 					{
-						_writer.Write((byte)4);
+						_writer.Write((byte)Instruction.ResetBrush);
 					}
 				}
 			}
@@ -191,7 +191,7 @@ namespace Obmevel.Report
 					{
 						if (_report.PenIndexes.ContainsKey(_pen))
 						{
-							_writer.Write((byte)5);
+							_writer.Write((byte)Instruction.SetPen);
 							_writer.Write(_report.PenIndexes[_pen]);
 						}
 						else
@@ -200,13 +200,13 @@ namespace Obmevel.Report
 							_report.PenIndexes.Add(_pen, index);
 							_report.Pens.Add(_pen);
 
-							_writer.Write((byte)5);
+							_writer.Write((byte)Instruction.SetPen);
 							_writer.Write(index);
 						}
 					}
 					else
 					{
-						_writer.Write((byte)6);
+						_writer.Write((byte)Instruction.ResetPen);
 					}
 				}
 			}
@@ -259,7 +259,7 @@ namespace Obmevel.Report
 					throw (new ArgumentNullException());
 				}
 
-				_writer.Write((byte)7);
+				_writer.Write((byte)Instruction.SetTextPosition);
 				_writer.Write(value.X);
 				_writer.Write(value.Y);
 				SetTextPosition(value.X, value.Y);
@@ -290,7 +290,7 @@ namespace Obmevel.Report
 				if (_charSpacing != value)
 				{
 					_charSpacing = value;
-					_writer.Write((byte)8);
+					_writer.Write((byte)Instruction.SetCharSpacing);
 					_writer.Write(_charSpacing);
 				}
 			} 
@@ -312,7 +312,7 @@ namespace Obmevel.Report
 				if (_alternateFill != value)
 				{
 					_alternateFill = value;
-					_writer.Write((byte)9);
+					_writer.Write((byte)Instruction.SetAlternateFill);
 					_writer.Write(_alternateFill);
 				}
 			}
@@ -327,7 +327,7 @@ namespace Obmevel.Report
 		/// <param name="height"> Высота прямоугольного буфера отсечения. </param>
 		public void SaveClip(float x, float y, float width, float height)
 		{
-			_writer.Write((byte)10);
+			_writer.Write((byte)Instruction.Clip);
 			_writer.Write(x);
 			_writer.Write(y);
 			_writer.Write(width);
@@ -343,7 +343,7 @@ namespace Obmevel.Report
 		{
 			if (_states.Count > 0)
 			{
-				_writer.Write((byte)11);
+				_writer.Write((byte)Instruction.ResetClip);
 				PopState();
 			}
 		}
@@ -353,7 +353,7 @@ namespace Obmevel.Report
 		/// </summary>
 		public void SaveState()
 		{
-			_writer.Write((byte)12);
+			_writer.Write((byte)Instruction.SaveState);
 			PushState();
 		}
 
@@ -364,7 +364,7 @@ namespace Obmevel.Report
 		{
 			if (_states.Count > 0)
 			{
-				_writer.Write((byte)13);
+				_writer.Write((byte)Instruction.RestoreState);
 				PopState();
 			}
 		}
@@ -408,7 +408,7 @@ namespace Obmevel.Report
 				throw (new ArgumentNullException("matrix"));
 			}
 
-			_writer.Write((byte)14);
+			_writer.Write((byte)Instruction.Transform);
 			_writer.Write(matrix);
 			_matrix.Multiply(matrix, Obmevel.Graphics.MatrixOrder.Prepend);
 		}
@@ -495,7 +495,7 @@ namespace Obmevel.Report
 		{
 			if (reference != null)
 			{
-				_writer.Write((byte)15);
+				_writer.Write((byte)Instruction.Anchor);
 				_writer.Write(reference);
 				_hyperlinkStarted = true;
 			}
@@ -513,7 +513,7 @@ namespace Obmevel.Report
 		/// </remarks>
 		public void StartHyperlink(int pageIndex, float x, float y)
 		{
-			_writer.Write((byte)16);
+			_writer.Write((byte)Instruction.PageAnchor);
 			_writer.Write(pageIndex);
 			_writer.Write(x);
 			_writer.Write(y);
@@ -525,7 +525,7 @@ namespace Obmevel.Report
 		/// </summary>
 		public void PauseHyperlink()
 		{
-			_writer.Write((byte)17);
+			_writer.Write((byte)Instruction.PauseAnchor);
 			_hyperlinkPaused = true;
 		}
 
@@ -534,7 +534,7 @@ namespace Obmevel.Report
 		/// </summary>
 		public void ResumeHyperlink()
 		{
-			_writer.Write((byte)18);
+			_writer.Write((byte)Instruction.ResumeAnchor);
 			_hyperlinkPaused = false;
 		}
 
@@ -546,7 +546,7 @@ namespace Obmevel.Report
 		/// </remarks>
 		public void EndHyperlink()
 		{
-			_writer.Write((byte)19);
+			_writer.Write((byte)Instruction.EndAnchor);
 			_hyperlinkStarted = false;
 		}
 
@@ -559,7 +559,7 @@ namespace Obmevel.Report
 		/// <param name="height"> Высота альтернативной области. </param>
 		public void HyperlinkArea(float x, float y, float width, float height)
 		{
-			_writer.Write((byte)20);
+			_writer.Write((byte)Instruction.HyperlinkArea);
 			_writer.Write(x);
 			_writer.Write(y);
 			_writer.Write(width);
@@ -620,7 +620,7 @@ namespace Obmevel.Report
 				throw new ArgumentNullException("text");
 			}
 
-			_writer.Write((byte)21);
+			_writer.Write((byte)Instruction.String);
 			_writer.Write(x);
 			_writer.Write(y);
 			_writer.Write(text);
@@ -642,7 +642,7 @@ namespace Obmevel.Report
 		/// <param name="width"> Ширина области. </param>
 		public void DrawSpacing(float width)
 		{
-			_writer.Write((byte)22);
+			_writer.Write((byte)Instruction.Spacing);
 			_writer.Write(width);
 			_posX += width;
 		}
@@ -704,7 +704,7 @@ namespace Obmevel.Report
 		/// </remarks>
 		public void DrawRectangle(float x, float y, float width, float height, Obmevel.Graphics.PaintMode mode)
 		{
-			_writer.Write((byte)23);
+			_writer.Write((byte)Instruction.Rectangle);
 			_writer.Write(x);
 			_writer.Write(y);
 			_writer.Write(width);
@@ -777,7 +777,7 @@ namespace Obmevel.Report
 		/// </remarks>
 		public void DrawRoundRect(float x, float y, float width, float height, float ew, float eh, Obmevel.Graphics.PaintMode mode)
 		{
-			_writer.Write((byte)24);
+			_writer.Write((byte)Instruction.RoundRect);
 			_writer.Write(x);
 			_writer.Write(y);
 			_writer.Write(width);
@@ -799,7 +799,7 @@ namespace Obmevel.Report
 		/// </remarks>
 		public void DrawLine(float x1, float y1, float x2, float y2)
 		{
-			_writer.Write((byte)25);
+			_writer.Write((byte)Instruction.Line);
 			_writer.Write(x1);
 			_writer.Write(y1);
 			_writer.Write(x2);
@@ -825,7 +825,7 @@ namespace Obmevel.Report
 				throw (new ArgumentOutOfRangeException("points", "[2, ...]"));
 			}
 
-			_writer.Write((byte)26);
+			_writer.Write((byte)Instruction.Lines);
 			_writer.Write(points);
 		}
 
@@ -884,7 +884,7 @@ namespace Obmevel.Report
 				throw (new ArgumentOutOfRangeException("points", "[3, ...]"));
 			}
 			
-			_writer.Write((byte)27);
+			_writer.Write((byte)Instruction.Polygon);
 			_writer.Write(points);
 			_writer.Write((byte)mode);
 		}
@@ -946,7 +946,7 @@ namespace Obmevel.Report
 		/// </remarks>
 		public void DrawEllipse(float x, float y, float width, float height, Obmevel.Graphics.PaintMode mode)
 		{
-			_writer.Write((byte)28);
+			_writer.Write((byte)Instruction.Ellipse);
 			_writer.Write(x);
 			_writer.Write(y);
 			_writer.Write(width);
@@ -1019,7 +1019,7 @@ namespace Obmevel.Report
 		/// </remarks>
 		public void DrawArc(float x, float y, float width, float height, float startAngle, float endAngle, Obmevel.Graphics.PaintMode mode)
 		{
-			_writer.Write((byte)29);
+			_writer.Write((byte)Instruction.Arc);
 			_writer.Write(x);
 			_writer.Write(y);
 			_writer.Write(width);
@@ -1094,7 +1094,7 @@ namespace Obmevel.Report
 		/// </remarks>
 		public void DrawPie(float x, float y, float width, float height, float startAngle, float endAngle, Obmevel.Graphics.PaintMode mode)
 		{
-			_writer.Write((byte)30);
+			_writer.Write((byte)Instruction.Pie);
 			_writer.Write(x);
 			_writer.Write(y);
 			_writer.Write(width);
@@ -1169,7 +1169,7 @@ namespace Obmevel.Report
 		/// </remarks>
 		public void DrawChord(float x, float y, float width, float height, float startAngle, float endAngle, Obmevel.Graphics.PaintMode mode)
 		{
-			_writer.Write((byte)31);
+			_writer.Write((byte)Instruction.Chord);
 			_writer.Write(x);
 			_writer.Write(y);
 			_writer.Write(width);
@@ -1199,7 +1199,7 @@ namespace Obmevel.Report
 				throw (new ArgumentOutOfRangeException("points", "[4, ...]"));
 			}
 
-			_writer.Write((byte)32);
+			_writer.Write((byte)Instruction.Curve);
 			_writer.Write(points);
 			_writer.Write(tension);
 		}
@@ -1263,7 +1263,7 @@ namespace Obmevel.Report
 				throw (new ArgumentOutOfRangeException("points", "[4, ...]"));
 			}
 			
-			_writer.Write((byte)33);
+			_writer.Write((byte)Instruction.ClosedCurve);
 			_writer.Write(points);
 			_writer.Write(tension);
 			_writer.Write((byte)mode);
@@ -1285,7 +1285,7 @@ namespace Obmevel.Report
 		/// </remarks>
 		public void DrawBezier(float x1, float y1, float x2, float y2, float x3, float y3, float x4, float y4)
 		{
-			_writer.Write((byte)34);
+			_writer.Write((byte)Instruction.Bezier);
 			_writer.Write(x1);
 			_writer.Write(y1);
 			_writer.Write(x2);
@@ -1351,7 +1351,7 @@ namespace Obmevel.Report
 		/// </remarks>
 		public void DrawBeziers(Obmevel.Graphics.Point[] points, Obmevel.Graphics.PaintMode mode)
 		{
-			_writer.Write((byte)35);
+			_writer.Write((byte)Instruction.Beziers);
 			_writer.Write(points);
 			_writer.Write((byte)mode);
 		}
@@ -1366,7 +1366,7 @@ namespace Obmevel.Report
 		/// </remarks>
 		public void StartShape(Obmevel.Graphics.PaintMode mode)
 		{
-			_writer.Write((byte)36);
+			_writer.Write((byte)Instruction.StartShape);
 			_writer.Write((byte)mode);
 		}
 
@@ -1377,7 +1377,7 @@ namespace Obmevel.Report
 		/// <param name="y"> Координата Y точки, в которую перемещается курсор. </param>
 		public void MoveTo(float x, float y)
 		{
-			_writer.Write((byte)37);
+			_writer.Write((byte)Instruction.MoveTo);
 			_writer.Write(x);
 			_writer.Write(y);
 		}
@@ -1392,7 +1392,7 @@ namespace Obmevel.Report
 		/// </remarks>
 		public void LineTo(float x, float y)
 		{
-			_writer.Write((byte)38);
+			_writer.Write((byte)Instruction.LineTo);
 			_writer.Write(x);
 			_writer.Write(y);
 		}
@@ -1411,7 +1411,7 @@ namespace Obmevel.Report
 		/// </remarks>
 		public void CurveTo(float x1, float y1, float x2, float y2, float x3, float y3)
 		{
-			_writer.Write((byte)39);
+			_writer.Write((byte)Instruction.CurveTo);
 			_writer.Write(x1);
 			_writer.Write(y1);
 			_writer.Write(x2);
@@ -1429,7 +1429,7 @@ namespace Obmevel.Report
 		/// </remarks>
 		public void ClosePath()
 		{
-			_writer.Write((byte)40);
+			_writer.Write((byte)Instruction.ClosePath);
 		}
 
 		/// <summary>
@@ -1437,7 +1437,7 @@ namespace Obmevel.Report
 		/// </summary>
 		public void EndShape()
 		{
-			_writer.Write((byte)41);
+			_writer.Write((byte)Instruction.EndShape);
 		}
 
 		/// <summary>
@@ -1503,7 +1503,7 @@ namespace Obmevel.Report
 				return;
 			}
 			
-			_writer.Write((byte)42);
+			_writer.Write((byte)Instruction.Image);
 			if (_report.ImageIndexes.ContainsKey(image))
 			{
 				_writer.Write(_report.ImageIndexes[image]);

@@ -2192,171 +2192,171 @@ internal partial class Writer : Visitor
 			if (value == -1) return;
 			switch (value)
 			{
-			case 1:
+			case (int)Canvas.Instruction.SetFont:
 				this._writer.WriteLine(name + ".Font = font" + this._gc.Fonts[this._report.Fonts[reader.ReadInt()]]);
 				break;
 
-			case 2:
+			case (int)Canvas.Instruction.ResetFont:
 				this._writer.WriteLine(name + ".Font = Nothing");
 				break;
 
-			case 3:
+			case (int)Canvas.Instruction.SetBrush:
 				this._writer.WriteLine(name + ".Brush = brush" + this._gc.Brushes[this._report.Brushes[reader.ReadInt()]]);
 				break;
 
-			case 4:
+			case (int)Canvas.Instruction.ResetBrush:
 				this._writer.WriteLine(name + ".Brush = Nothing");
 				break;
 
-			case 5:
+			case (int)Canvas.Instruction.SetPen:
 				this._writer.WriteLine(name + ".Pen = pen" + this._gc.Pens[this._report.Pens[reader.ReadInt()]]);
 				break;
 
-			case 6:
+			case (int)Canvas.Instruction.ResetPen:
 				this._writer.WriteLine(name + ".Pen = Nothing");
 				break;
 
-			case 7:
+			case (int)Canvas.Instruction.SetTextPosition:
 				this._writer.WriteLine(name + ".TextPosition = New Obmevel.Graphics.Point(" + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ")");
 				break;
 
-			case 8:
+			case (int)Canvas.Instruction.SetCharSpacing:
 				this._writer.WriteLine(name + ".CharSpacing = " + this.FormatValue(reader.ReadFloat()));
 				break;
 
-			case 9:
+			case (int)Canvas.Instruction.SetAlternateFill:
 				this._writer.WriteLine(name + ".AlternateFill = " + this.FormatValue(reader.ReadBoolean()));
 				break;
 
-			case 10:
+			case (int)Canvas.Instruction.Clip:
 				this._writer.WriteLine(name + ".SaveClip(" + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ")");
 				break;
 
-			case 11:
+			case (int)Canvas.Instruction.ResetClip:
 				this._writer.WriteLine(name + ".RestoreClip()");
 				break;
 
-			case 12:
+			case (int)Canvas.Instruction.SaveState:
 				this._writer.WriteLine(name + ".SaveState()");
 				break;
 
-			case 13:
+			case (int)Canvas.Instruction.RestoreState:
 				this._writer.WriteLine(name + ".RestoreState()");
 				break;
 
-			case 14:
+			case (int)Canvas.Instruction.Transform:
 				this._writer.WriteLine(name + ".Transform(New Obmevel.Graphics.Matrix(" + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ")");
 				break;
 
-			case 15:
+			case (int)Canvas.Instruction.Anchor:
 				this._writer.WriteLine(name + ".StartHyperlink(" + this.FormatValue(this.EscapeString(reader.ReadString())) + ")");
 				break;
 
-			case 16:
+			case (int)Canvas.Instruction.PageAnchor:
 				this._writer.WriteLine(name + ".StartHyperlink(" + this.FormatValue(reader.ReadInt()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ")");
 				break;
 
-			case 17:
+			case (int)Canvas.Instruction.PauseAnchor:
 				this._writer.WriteLine(name + ".PauseHyperlink()");
 				break;
 
-			case 18:
+			case (int)Canvas.Instruction.ResumeAnchor:
 				this._writer.WriteLine(name + ".ResumeHyperlink()");
 				break;
 
-			case 19:
+			case (int)Canvas.Instruction.EndAnchor:
 				this._writer.WriteLine(name + ".EndHyperlink()");
 				break;
 
-			case 20:
+			case (int)Canvas.Instruction.HyperlinkArea:
 				this._writer.WriteLine(name + ".HyperlinkArea(" + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ")");
 				break;
 
-			case 21:
+			case (int)Canvas.Instruction.String:
 				this._writer.WriteLine(name + ".DrawString(" + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(this.EscapeString(reader.ReadString())) + ")");
 				break;
 
-			case 22:
+			case (int)Canvas.Instruction.Spacing:
 				this._writer.WriteLine(name + ".DrawSpacing(" + this.FormatValue(reader.ReadFloat()) + ")");
 				break;
 
-			case 23:
+			case (int)Canvas.Instruction.Rectangle:
 				this._writer.WriteLine(name + ".DrawRectangle(" + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", Obmevel.Graphics.PaintMode." + ((PaintMode) reader.ReadByte()).ToString() + ")");
 				break;
 
-			case 24:
+			case (int)Canvas.Instruction.RoundRect:
 				this._writer.WriteLine(name + ".DrawRoundRect(" + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", Obmevel.Graphics.PaintMode." + ((PaintMode) reader.ReadByte()).ToString() + ")");
 				break;
 
-			case 25:
+			case (int)Canvas.Instruction.Line:
 				this._writer.WriteLine(name + ".DrawLine(" + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ")");
 				break;
 
-			case 26:
+			case (int)Canvas.Instruction.Lines:
 				this._writer.WriteLine(name + ".DrawLines(" + this.FormatPoints(reader.ReadPoints()) + ")");
 				break;
 
-			case 27:
+			case (int)Canvas.Instruction.Polygon:
 				this._writer.WriteLine(name + ".DrawPolygon(" + this.FormatPoints(reader.ReadPoints()) + ", Obmevel.Graphics.PaintMode." + ((PaintMode) reader.ReadByte()).ToString() + ")");
 				break;
 
-			case 28:
+			case (int)Canvas.Instruction.Ellipse:
 				this._writer.WriteLine(name + ".DrawEllipse(" + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", Obmevel.Graphics.PaintMode." + ((PaintMode) reader.ReadByte()).ToString() + ")");
 				break;
 
-			case 29:
+			case (int)Canvas.Instruction.Arc:
 				this._writer.WriteLine(name + ".DrawArc(" + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", Obmevel.Graphics.PaintMode." + ((PaintMode) reader.ReadByte()).ToString() + ")");
 				break;
 
-			case 30:
+			case (int)Canvas.Instruction.Pie:
 				this._writer.WriteLine(name + ".DrawPie(" + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", Obmevel.Graphics.PaintMode." + ((PaintMode) reader.ReadByte()).ToString() + ")");
 				break;
 
-			case 31:
+			case (int)Canvas.Instruction.Chord:
 				this._writer.WriteLine(name + ".DrawChord(" + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", Obmevel.Graphics.PaintMode." + ((PaintMode) reader.ReadByte()).ToString() + ")");
 				break;
 
-			case 32:
+			case (int)Canvas.Instruction.Curve:
 				this._writer.WriteLine(name + ".DrawCurve(" + this.FormatPoints(reader.ReadPoints()) + ", " + this.FormatValue(reader.ReadFloat()) + ")");
 				break;
 
-			case 33:
+			case (int)Canvas.Instruction.ClosedCurve:
 				this._writer.WriteLine(name + ".DrawClosedCurve(" + this.FormatPoints(reader.ReadPoints()) + ", " + this.FormatValue(reader.ReadFloat()) + ", Obmevel.Graphics.PaintMode." + ((PaintMode) reader.ReadByte()).ToString() + ")");
 				break;
 
-			case 34:
+			case (int)Canvas.Instruction.Bezier:
 				this._writer.WriteLine(name + ".DrawBezier(" + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ")");
 				break;
 
-			case 35:
+			case (int)Canvas.Instruction.Beziers:
 				this._writer.WriteLine(name + ".DrawBeziers(" + this.FormatPoints(reader.ReadPoints()) + ", Obmevel.Graphics.PaintMode." + ((PaintMode) reader.ReadByte()).ToString() + ")");
 				break;
 
-			case 36:
+			case (int)Canvas.Instruction.StartShape:
 				this._writer.WriteLine(name + ".StartShape(Obmevel.Graphics.PaintMode." + ((PaintMode) reader.ReadByte()).ToString() + ")");
 				break;
 
-			case 37:
+			case (int)Canvas.Instruction.MoveTo:
 				this._writer.WriteLine(name + ".MoveTo(" + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ")");
 				break;
 
-			case 38:
+			case (int)Canvas.Instruction.LineTo:
 				this._writer.WriteLine(name + ".LineTo(" + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ")");
 				break;
 
-			case 39:
+			case (int)Canvas.Instruction.CurveTo:
 				this._writer.WriteLine(name + ".CurveTo(" + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ", " + this.FormatValue(reader.ReadFloat()) + ")");
 				break;
 
-			case 40:
+			case (int)Canvas.Instruction.ClosePath:
 				this._writer.WriteLine(name + ".ClosePath()");
 				break;
 
-			case 41:
+			case (int)Canvas.Instruction.EndShape:
 				this._writer.WriteLine(name + ".EndShape()");
 				break;
 
-			case 42:
+			case (int)Canvas.Instruction.Image:
 				Obmevel.Graphics.Image simage = this._report.Images[reader.ReadInt()];
 				float simsrcx = reader.ReadFloat();
 				float simsrcy = reader.ReadFloat();
