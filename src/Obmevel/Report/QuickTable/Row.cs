@@ -378,9 +378,8 @@ namespace Obmevel.Report.QuickTable
 							int cellOffset = composition.Content.Count;
 							cell.Measure(composition, graphics, MeasureMode.MasterFlush);
 
-							int beforeCount = cellOffset;
 							int afterCount = composition.Content.Count;
-							if (beforeCount < afterCount)
+							if (cellOffset < afterCount)
 							{
 								// Add to cells
 								Area cellArea = composition.Content[composition.Content.Count - 1];
