@@ -160,7 +160,7 @@ namespace Obmevel.Graphics
 			if(count == 0) return new SolidColorBrush(Colors.Black);
 			else if(count == 1) return new SolidColorBrush(_blend[0].Color);
 
-			double angle = _angle * (Math.PI / 180.0);
+			double angle = _angle * Obmevel.Utils.Defs.RadianFactor;
 			float cos = (float)Math.Cos(angle);
 			float sin = (float)Math.Sin(angle);
 			float w = (float)(width * Math.Abs(cos) + height * Math.Abs(sin));
@@ -180,14 +180,14 @@ namespace Obmevel.Graphics
 			float rr = r * ratio;
 
 			ColorBlend blend = new ColorBlend();
-			var _blend1 = _blend.Complete();
-			int i = _blend1.Count - 1;
-			blend.Add(_blend1[i].Color, 0.0F);
+			var completeBlend = _blend.Complete();
+			int i = completeBlend.Count - 1;
+			blend.Add(completeBlend[i].Color, 0.0F);
 			float ratio1 = ww / r;
 			float ratio2 = 1.0F - ratio1;
 			for(; i >= 0; i--)
 			{
-				ColorBlend.Entry entry = _blend1[i];
+				ColorBlend.Entry entry = completeBlend[i];
 				blend.Add(entry.Color, (1.0F - entry.Offset) * ratio1 + ratio2);
 			}
 

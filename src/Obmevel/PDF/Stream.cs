@@ -34,9 +34,9 @@ namespace Obmevel.PDF
   {
    if(fb==null||_marker!=null) return;
    Utils.FileBuffer.IWriter w=fb.GetWriter();
-   byte[] temp=_content.ToArray();
-   w.WriteInt(temp.Length);
-   w.WriteBlock(temp);
+   byte[] content=_content.ToArray();
+   w.WriteInt(content.Length);
+   w.WriteBlock(content);
    _content=null;
    _marker=w.Close();
   }
@@ -46,8 +46,7 @@ namespace Obmevel.PDF
    if(_marker==null) return;
    Utils.FileBuffer.IReader r=_marker.FileBuffer.GetReader(_marker);
    int length=r.ReadInt();
-   byte[] temp=r.ReadBlock(length);
-   _content=new MemoryStream(temp);
+   _content=new MemoryStream(r.ReadBlock(length));
    _marker=null;
   }
 
@@ -56,9 +55,9 @@ namespace Obmevel.PDF
    writer.Write(_id);
    writer.Write(" 0 obj");
    writer.Write((byte)0x0A);
-   Dictionary d1=new Dictionary();
-   d1.WrapBound=1;
-   Write(writer,d1);
+   Dictionary dictionary=new Dictionary();
+   dictionary.WrapBound=1;
+   Write(writer,dictionary);
    writer.Write((byte)0x0A);
    writer.Write("endobj");
    writer.Write((byte)0x0A);

@@ -95,20 +95,20 @@ namespace Obmevel.XPS {
                         _xpsFont.Size = _fontSize;
                         _xpsFont.Style = _font.Style;
                         {
-                            bool x = (_xpsFont.Style & FontStyle.Bold) == FontStyle.Bold;
-                            bool y = (_xpsFont.InternalStyle & FontStyle.Bold) == FontStyle.Bold;
-                            if(x && !y) {
-                                _boldFactor = 1.15f;
+                            bool hardBold = (_xpsFont.Style & FontStyle.Bold) == FontStyle.Bold;
+                            bool metricBold = (_xpsFont.InternalStyle & FontStyle.Bold) == FontStyle.Bold;
+                            if(hardBold && !metricBold) {
+                                _boldFactor = Defs.BoldFactor;
                             }
                             else {
                                 _boldFactor = 1.0f;
                             }
                         }
                         {
-                            bool x = (_xpsFont.Style & FontStyle.Italic) == FontStyle.Italic;
-                            bool y = (_xpsFont.InternalStyle & FontStyle.Italic) == FontStyle.Italic;
-                            if(x && !y) {
-                                _italicFactor = 0.35f;
+                            bool hardItalic = (_xpsFont.Style & FontStyle.Italic) == FontStyle.Italic;
+                            bool metricItalic = (_xpsFont.InternalStyle & FontStyle.Italic) == FontStyle.Italic;
+                            if(hardItalic && !metricItalic) {
+                                _italicFactor = Defs.ItalicFactor;
                             }
                             else {
                                 _italicFactor = 0.0f;
@@ -629,7 +629,7 @@ namespace Obmevel.XPS {
         public void StartHyperlink(int pageIndex, float x, float y) {
             FlushText();
 
-            Page page = (Page)_page.Document.Pages[pageIndex];
+            Page page = _page.Document.Pages[pageIndex];
 
             _hyperlinkStarted = true;
 
@@ -1280,8 +1280,8 @@ namespace Obmevel.XPS {
                     beta = alpha + 90.0f;
                 }
 
-                alpha *= (float)(Math.PI / 180.0);
-                beta *= (float)(Math.PI / 180.0);
+                alpha *= (float)Defs.RadianFactor;
+                beta *= (float)Defs.RadianFactor;
 
                 float sinAlpha = (float)Math.Sin(alpha);
                 float cosAlpha = (float)Math.Cos(alpha);
@@ -1380,8 +1380,8 @@ namespace Obmevel.XPS {
                     beta = alpha + 90.0f;
                 }
 
-                alpha *= (float)(Math.PI / 180.0);
-                beta *= (float)(Math.PI / 180.0);
+                alpha *= (float)Defs.RadianFactor;
+                beta *= (float)Defs.RadianFactor;
 
                 float sinAlpha = (float)Math.Sin(alpha);
                 float cosAlpha = (float)Math.Cos(alpha);
@@ -1484,8 +1484,8 @@ namespace Obmevel.XPS {
                     beta = alpha + 90.0f;
                 }
 
-                alpha *= (float)(Math.PI / 180.0);
-                beta *= (float)(Math.PI / 180.0);
+                alpha *= (float)Defs.RadianFactor;
+                beta *= (float)Defs.RadianFactor;
 
                 float sinAlpha = (float)Math.Sin(alpha);
                 float cosAlpha = (float)Math.Cos(alpha);
@@ -1580,8 +1580,8 @@ namespace Obmevel.XPS {
                     beta = alpha + 90.0f;
                 }
 
-                alpha *= (float)(Math.PI / 180.0);
-                beta *= (float)(Math.PI / 180.0);
+                alpha *= (float)Defs.RadianFactor;
+                beta *= (float)Defs.RadianFactor;
 
                 float sinAlpha = (float)Math.Sin(alpha);
                 float cosAlpha = (float)Math.Cos(alpha);
@@ -1936,13 +1936,13 @@ namespace Obmevel.XPS {
         #endregion
         #region Image Drawing Implementation
         public void DrawImage(Obmevel.Graphics.Image image, float x, float y, float width, float height) {
-            this.DrawImage(image, x, y, width, height, (Obmevel.Graphics.Color)null, 1.0f);
+            this.DrawImage(image, x, y, width, height, null, 1.0f);
         }
         public void DrawImage(Obmevel.Graphics.Image image, float x, float y, float width, float height, Obmevel.Graphics.Color transparentColor) {
             this.DrawImage(image, x, y, width, height, transparentColor, 1.0f);
         }
         public void DrawImage(Obmevel.Graphics.Image image, float x, float y, float width, float height, float alpha) {
-            this.DrawImage(image, x, y, width, height, (Obmevel.Graphics.Color)null, alpha);
+            this.DrawImage(image, x, y, width, height, null, alpha);
         }
         public void DrawImage(Obmevel.Graphics.Image image, float x, float y, float width, float height, Obmevel.Graphics.Color transparentColor, float alpha) {
             if(image == null)

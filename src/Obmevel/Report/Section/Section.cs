@@ -287,16 +287,16 @@ namespace Obmevel.Report.Section {
         public IImage AddImage(Obmevel.Graphics.Image image) {
             if (image == null)
                 throw new ArgumentNullException("image");
-            Image image1 = new Image(_report, image);
-            _content.Add(image1);
-            return image1;
+            Image element = new Image(_report, image);
+            _content.Add(element);
+            return element;
         }
         public IMetafile AddMetafile(Obmevel.Graphics.Metafile metafile) {
             if (metafile == null)
                 throw new ArgumentNullException("metafile");
-            Metafile metafile1 = new Metafile(_report, metafile);
-            _content.Add(metafile1);
-            return metafile1;
+            Metafile element = new Metafile(_report, metafile);
+            _content.Add(element);
+            return element;
         }
         public IRule AddRule() {
             Rule rule = new Rule(_report);
@@ -371,9 +371,9 @@ namespace Obmevel.Report.Section {
         public ICondition AddCondition(IContainer container, bool fit) {
             if (container == null)
                 throw new ArgumentNullException("container");
-            Container container1 = (Container)container;
-            Condition condition = new Condition(_report, container1, fit);
-            container1.Conditions.Add(condition);
+            Container target = (Container)container;
+            Condition condition = new Condition(_report, target, fit);
+            target.Conditions.Add(condition);
             _content.Add(condition);
             return condition;
         }
@@ -391,12 +391,12 @@ namespace Obmevel.Report.Section {
             _content.Add(pageBreak);
         }
         public Obmevel.Report.TOC.ITOC AddTOC() {
-            Obmevel.Report.TOC.TOC tOC = new Obmevel.Report.TOC.TOC(_report);
+            Obmevel.Report.TOC.TOC toc = new Obmevel.Report.TOC.TOC(_report);
             if (_report.TOC == null) {
-                _content.Add(tOC);
-                _report.TOC = tOC;
+                _content.Add(toc);
+                _report.TOC = toc;
             }
-            return tOC;
+            return toc;
         }
         public Obmevel.Report.Index.IIndex AddIndex() {
             Obmevel.Report.Index.Index index = new Obmevel.Report.Index.Index(_report);
@@ -446,13 +446,13 @@ namespace Obmevel.Report.Section {
             for (elementIndex = 0; elementIndex < count; ) {
                 Element element = _content[elementIndex];
                 if (element.Type == ElementType.Page) {
-                    Page page1 = (Page)element;
+                    Page pageElement = (Page)element;
                     _lastPageNumber++;
                     if (first) {
                         Obmevel.Report.Projection.Composition.AlignHorizontal(page, _pageAlignment, Layout.Vertical);
                         Obmevel.Report.Projection.Composition.AlignVertical(page, _pageAlignment, Layout.Vertical);
                     }
-                    page = AddPage(this, projection, graphics, headers, footers, stationaries, pageIndex, page1.Width, page1.Height, page1.Borders, page1.Spacings, page1.Paddings, page1.Background, page1.Blank);
+                    page = AddPage(this, projection, graphics, headers, footers, stationaries, pageIndex, pageElement.Width, pageElement.Height, pageElement.Borders, pageElement.Spacings, pageElement.Paddings, pageElement.Background, pageElement.Blank);
                     first = false;
                     pageIndex++;
                     element.Measure(page, graphics, MeasureMode.MasterFlush);

@@ -20,31 +20,31 @@ namespace Obmevel.Report.IO.XML
 
         private void LoadTablePattern()
         {
-            string id = GetAttribute("Id", (string)null);
+            string id = GetAttribute("Id", null);
 
             Table.Pattern pattern = new Table.Pattern();
             PropertyCollection properties = new PropertyCollection();
 
             LoadBorders("Borders", properties,
-                Converter.Split(GetAttribute("Borders", (string)null)));
+                Converter.Split(GetAttribute("Borders", null)));
             LoadBorders("Borders", "Borders", properties);
 
             LoadSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadSpacings("Spacings", "Spacings", properties);
 
             LoadPaddings("Paddings", properties,
-                Converter.Split(GetAttribute("Paddings", (string)null)));
+                Converter.Split(GetAttribute("Paddings", null)));
             LoadPaddings("Paddings", "Paddings", properties);
 
             LoadBackground("Background", properties,
-                Converter.Split(GetAttribute("Background", (string)null)));
+                Converter.Split(GetAttribute("Background", null)));
             LoadBackground("Background", "Background", properties);
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -87,7 +87,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -116,13 +116,13 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadVerticalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -147,7 +147,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -167,13 +167,13 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadVerticalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -198,7 +198,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -218,13 +218,13 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadVerticalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -249,7 +249,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -267,13 +267,13 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadVerticalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -298,7 +298,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -316,29 +316,29 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadAlignment("Alignment", properties,
-                Converter.Split(GetAttribute("Alignment", (string)null)));
+                Converter.Split(GetAttribute("Alignment", null)));
             LoadAlignment("Alignment", "Alignment", properties);
 
             LoadBorders("Borders", properties,
-                Converter.Split(GetAttribute("Borders", (string)null)));
+                Converter.Split(GetAttribute("Borders", null)));
             LoadBorders("Borders", "Borders", properties);
 
             LoadHorizontalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadHorizontalSpacings("Spacings", "Spacings", properties);
 
             LoadPaddings("Paddings", properties,
-                Converter.Split(GetAttribute("Paddings", (string)null)));
+                Converter.Split(GetAttribute("Paddings", null)));
             LoadPaddings("Paddings", "Paddings", properties);
 
             LoadBackground("Background", properties,
-                Converter.Split(GetAttribute("Background", (string)null)));
+                Converter.Split(GetAttribute("Background", null)));
             LoadBackground("Background", "Background", properties);
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -372,7 +372,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -401,31 +401,31 @@ namespace Obmevel.Report.IO.XML
 
         private void LoadGridPattern()
         {
-            string id = GetAttribute("Id", (string)null);
+            string id = GetAttribute("Id", null);
 
             Grid.Pattern pattern = new Grid.Pattern();
             PropertyCollection properties = new PropertyCollection();
 
             LoadBorders("Borders", properties,
-                Converter.Split(GetAttribute("Borders", (string)null)));
+                Converter.Split(GetAttribute("Borders", null)));
             LoadBorders("Borders", "Borders", properties);
 
             LoadSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadSpacings("Spacings", "Spacings", properties);
 
             LoadPaddings("Paddings", properties,
-                Converter.Split(GetAttribute("Paddings", (string)null)));
+                Converter.Split(GetAttribute("Paddings", null)));
             LoadPaddings("Paddings", "Paddings", properties);
 
             LoadBackground("Background", properties,
-                Converter.Split(GetAttribute("Background", (string)null)));
+                Converter.Split(GetAttribute("Background", null)));
             LoadBackground("Background", "Background", properties);
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -471,7 +471,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -500,13 +500,13 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadVerticalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -531,7 +531,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -551,13 +551,13 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadVerticalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -582,7 +582,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -602,13 +602,13 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadVerticalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -633,7 +633,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -651,13 +651,13 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadHorizontalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadHorizontalSpacings("Spacings", "Spacings", properties);
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -679,7 +679,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -697,13 +697,13 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadVerticalSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadVerticalSpacings("Spacings", "Spacings", properties);
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -728,7 +728,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -746,25 +746,25 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadAlignment("Alignment", properties,
-                Converter.Split(GetAttribute("Alignment", (string)null)));
+                Converter.Split(GetAttribute("Alignment", null)));
             LoadAlignment("Alignment", "Alignment", properties);
 
             LoadBorders("Borders", properties,
-                Converter.Split(GetAttribute("Borders", (string)null)));
+                Converter.Split(GetAttribute("Borders", null)));
             LoadBorders("Borders", "Borders", properties);
 
             LoadPaddings("Paddings", properties,
-                Converter.Split(GetAttribute("Paddings", (string)null)));
+                Converter.Split(GetAttribute("Paddings", null)));
             LoadPaddings("Paddings", "Paddings", properties);
 
             LoadBackground("Background", properties,
-                Converter.Split(GetAttribute("Background", (string)null)));
+                Converter.Split(GetAttribute("Background", null)));
             LoadBackground("Background", "Background", properties);
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -795,7 +795,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -822,35 +822,35 @@ namespace Obmevel.Report.IO.XML
 
         private void LoadFlowPattern()
         {
-            string id = GetAttribute("Id", (string)null);
+            string id = GetAttribute("Id", null);
 
             Flow.Pattern pattern = new Flow.Pattern();
             PropertyCollection properties = new PropertyCollection();
 
             LoadAlignment("Alignment", properties,
-                Converter.Split(GetAttribute("Alignment", (string)null)));
+                Converter.Split(GetAttribute("Alignment", null)));
             LoadAlignment("Alignment", "Alignment", properties);
 
             LoadBorders("Borders", properties,
-                Converter.Split(GetAttribute("Borders", (string)null)));
+                Converter.Split(GetAttribute("Borders", null)));
             LoadBorders("Borders", "Borders", properties);
 
             LoadSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadSpacings("Spacings", "Spacings", properties);
 
             LoadPaddings("Paddings", properties,
-                Converter.Split(GetAttribute("Paddings", (string)null)));
+                Converter.Split(GetAttribute("Paddings", null)));
             LoadPaddings("Paddings", "Paddings", properties);
 
             LoadBackground("Background", properties,
-                Converter.Split(GetAttribute("Background", (string)null)));
+                Converter.Split(GetAttribute("Background", null)));
             LoadBackground("Background", "Background", properties);
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -887,7 +887,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -916,29 +916,29 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadAlignment("Alignment", properties,
-                Converter.Split(GetAttribute("Alignment", (string)null)));
+                Converter.Split(GetAttribute("Alignment", null)));
             LoadAlignment("Alignment", "Alignment", properties);
 
             LoadBorders("Borders", properties,
-                Converter.Split(GetAttribute("Borders", (string)null)));
+                Converter.Split(GetAttribute("Borders", null)));
             LoadBorders("Borders", "Borders", properties);
 
             LoadSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadSpacings("Spacings", "Spacings", properties);
 
             LoadPaddings("Paddings", properties,
-                Converter.Split(GetAttribute("Paddings", (string)null)));
+                Converter.Split(GetAttribute("Paddings", null)));
             LoadPaddings("Paddings", "Paddings", properties);
 
             LoadBackground("Background", properties,
-                Converter.Split(GetAttribute("Background", (string)null)));
+                Converter.Split(GetAttribute("Background", null)));
             LoadBackground("Background", "Background", properties);
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -972,7 +972,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:
@@ -1001,7 +1001,7 @@ namespace Obmevel.Report.IO.XML
 
         private void LoadListPattern()
         {
-            string id = GetAttribute("Id", (string)null);
+            string id = GetAttribute("Id", null);
 
             List.Pattern pattern = new List.Pattern();
             pattern.StartNumber = GetAttribute("StartNumber", 1);
@@ -1010,29 +1010,29 @@ namespace Obmevel.Report.IO.XML
             PropertyCollection properties = new PropertyCollection();
 
             LoadListBullets("Bullets", properties,
-                Converter.Split(GetAttribute("Bullets", (string)null)));
+                Converter.Split(GetAttribute("Bullets", null)));
             LoadListBullets("Bullets", "Bullets", properties);
 
             LoadBorders("Borders", properties,
-                Converter.Split(GetAttribute("Borders", (string)null)));
+                Converter.Split(GetAttribute("Borders", null)));
             LoadBorders("Borders", "Borders", properties);
 
             LoadSpacings("Spacings", properties,
-                Converter.Split(GetAttribute("Spacings", (string)null)));
+                Converter.Split(GetAttribute("Spacings", null)));
             LoadSpacings("Spacings", "Spacings", properties);
 
             LoadPaddings("Paddings", properties,
-                Converter.Split(GetAttribute("Paddings", (string)null)));
+                Converter.Split(GetAttribute("Paddings", null)));
             LoadPaddings("Paddings", "Paddings", properties);
 
             LoadBackground("Background", properties,
-                Converter.Split(GetAttribute("Background", (string)null)));
+                Converter.Split(GetAttribute("Background", null)));
             LoadBackground("Background", "Background", properties);
 
             if (!_reader.IsEmptyElement)
             {
-                bool flag = true;
-                while (flag)
+                bool reading = true;
+                while (reading)
                 {
                     if (false == this.Next()) { return; } // unfinished
 
@@ -1066,7 +1066,7 @@ namespace Obmevel.Report.IO.XML
                             case XmlNodeType.EndElement:
                                 if (symbol == 1)
                                 {
-                                    flag = false;
+                                    reading = false;
                                 }
                                 break;
                             default:

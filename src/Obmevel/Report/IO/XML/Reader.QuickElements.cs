@@ -28,19 +28,18 @@ namespace Obmevel.Report.IO.XML {
 			LoadBackground("Background", properties, Converter.Split(GetAttribute("Background")));
 			LoadBackground("Background", "Background", properties);
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
 					if (!_segmentFooterSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _segmentFooterSymbols[_reader.Name];
+					short symbol = _segmentFooterSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (symbol) {
 								case 2: {
 									LoadAlignment("Alignment", "", properties);
 									break;
@@ -66,10 +65,10 @@ namespace Obmevel.Report.IO.XML {
 									break;
 								}
 								case 8: {
-									string attribute = GetAttribute("Source");
+									string source = GetAttribute("Source");
 									Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter")));
 									Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor")));
-									Obmevel.Graphics.Image image = GetImage(attribute, converter, compressor);
+									Obmevel.Graphics.Image image = GetImage(source, converter, compressor);
 									LoadQuickImage(footer.AddQuickImage(image));
 									break;
 								}
@@ -86,11 +85,11 @@ namespace Obmevel.Report.IO.XML {
 									break;
 								}
 								case 12: {
-									string str = GetAttribute("Source");
-									Obmevel.Graphics.Image.Converters.Converter converter1 = LoadImageConverter(Converter.Split(GetAttribute("Converter")));
-									Obmevel.Graphics.Image.Compressors.Compressor compressor1 = LoadImageCompressor(Converter.Split(GetAttribute("Compressor")));
-									Obmevel.Graphics.Image image1 = GetImage(str, converter1, compressor1);
-									LoadImage(footer.AddImage(image1));
+									string source = GetAttribute("Source");
+									Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter")));
+									Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor")));
+									Obmevel.Graphics.Image image = GetImage(source, converter, compressor);
+									LoadImage(footer.AddImage(image));
 									break;
 								}
 								case 13: {
@@ -153,8 +152,8 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
-								flag = false;
+							if (symbol == 1) {
+								reading = false;
 							}
 							break;
 						}
@@ -197,19 +196,18 @@ namespace Obmevel.Report.IO.XML {
 			LoadSpacings("Spacings", properties, Converter.Split(GetAttribute("Spacings")));
 			LoadSpacings("Spacings", "Spacings", properties);
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
 					if (!_quickTextSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickTextSymbols[_reader.Name];
+					short symbol = _quickTextSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (symbol) {
 								case 2: {
 									LoadFont("Font", "", properties);
 									break;
@@ -230,8 +228,8 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
-								flag = false;
+							if (symbol == 1) {
+								reading = false;
 							}
 							break;
 						}
@@ -257,9 +255,9 @@ namespace Obmevel.Report.IO.XML {
 		}
 
 		private void LoadQuickImage(IQuickImage image) {
-			string attribute = GetAttribute("TransparentColor");
-			if (attribute != null) {
-				image.SetTransparentColor(attribute);
+			string transparentColor = GetAttribute("TransparentColor");
+			if (transparentColor != null) {
+				image.SetTransparentColor(transparentColor);
 			}
 			image.Alpha = GetAttribute("Alpha", image.Alpha);
 			image.Stretch = GetAttribute("Stretch", image.Stretch);
@@ -267,23 +265,22 @@ namespace Obmevel.Report.IO.XML {
 			LoadSpacings("Spacings", properties, Converter.Split(GetAttribute("Spacings")));
 			LoadSpacings("Spacings", "Spacings", properties);
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
 					if (!_quickImageSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickImageSymbols[_reader.Name];
-					bool nodeType = _reader.NodeType == XmlNodeType.Element;
-					if (nodeType) {
-						if (num == 2) {
+					short symbol = _quickImageSymbols[_reader.Name];
+					if (_reader.NodeType == XmlNodeType.Element) {
+						if (symbol == 2) {
 							LoadSpacings("Spacings", "", properties);
 						}
 					}
-					else if (_reader.NodeType == XmlNodeType.EndElement && num == 1) {
-						flag = false;
+					else if (_reader.NodeType == XmlNodeType.EndElement && symbol == 1) {
+						reading = false;
 					}
 				}
 			}
@@ -305,19 +302,18 @@ namespace Obmevel.Report.IO.XML {
 			LoadSpacings("Spacings", properties, Converter.Split(GetAttribute("Spacings")));
 			LoadSpacings("Spacings", "Spacings", properties);
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
 					if (!_quickListSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickListSymbols[_reader.Name];
+					short symbol = _quickListSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (symbol) {
 								case 2: {
 									LoadFont("Font", "", properties);
 									break;
@@ -338,8 +334,8 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
-								flag = false;
+							if (symbol == 1) {
+								reading = false;
 							}
 							break;
 						}
@@ -378,19 +374,18 @@ namespace Obmevel.Report.IO.XML {
 			LoadBackground("Background", properties, Converter.Split(GetAttribute("Background")));
 			LoadBackground("Background", "Background", properties);
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
 					if (!_quickTableSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickTableSymbols[_reader.Name];
+					short symbol = _quickTableSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (symbol) {
 								case 2: {
 									LoadQuickTableHeader(table.Header);
 									break;
@@ -431,8 +426,8 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
-								flag = false;
+							if (symbol == 1) {
+								reading = false;
 							}
 							break;
 						}
@@ -462,28 +457,27 @@ namespace Obmevel.Report.IO.XML {
 			header.Height = LoadHeight(header.Height);
 			PropertyCollection properties = new PropertyCollection();
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
 					if (!_quickTableHeaderSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickTableHeaderSymbols[_reader.Name];
+					short symbol = _quickTableHeaderSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (symbol) {
 								case 2: {
 									LoadQuickTableTextCell(header.AddCell(GetAttribute("Content")));
 									break;
 								}
 								case 3: {
-									string attribute = GetAttribute("Source");
+									string source = GetAttribute("Source");
 									Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter")));
 									Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor")));
-									Obmevel.Graphics.Image image = GetImage(attribute, converter, compressor);
+									Obmevel.Graphics.Image image = GetImage(source, converter, compressor);
 									LoadQuickTableImageCell(header.AddCell(image));
 									break;
 								}
@@ -495,8 +489,8 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
-								flag = false;
+							if (symbol == 1) {
+								reading = false;
 							}
 							break;
 						}
@@ -510,28 +504,27 @@ namespace Obmevel.Report.IO.XML {
 			footer.Height = LoadHeight(footer.Height);
 			PropertyCollection properties = new PropertyCollection();
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
 					if (!_quickTableFooterSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickTableFooterSymbols[_reader.Name];
+					short symbol = _quickTableFooterSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (symbol) {
 								case 2: {
 									LoadQuickTableTextCell(footer.AddCell(GetAttribute("Content")));
 									break;
 								}
 								case 3: {
-									string attribute = GetAttribute("Source");
+									string source = GetAttribute("Source");
 									Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter")));
 									Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor")));
-									Obmevel.Graphics.Image image = GetImage(attribute, converter, compressor);
+									Obmevel.Graphics.Image image = GetImage(source, converter, compressor);
 									LoadQuickTableImageCell(footer.AddCell(image));
 									break;
 								}
@@ -543,8 +536,8 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
-								flag = false;
+							if (symbol == 1) {
+								reading = false;
 							}
 							break;
 						}
@@ -558,28 +551,27 @@ namespace Obmevel.Report.IO.XML {
 			divider.Height = LoadHeight(divider.Height);
 			PropertyCollection properties = new PropertyCollection();
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
 					if (!_quickTableDividerSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickTableDividerSymbols[_reader.Name];
+					short symbol = _quickTableDividerSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (symbol) {
 								case 2: {
 									LoadQuickTableTextCell(divider.AddCell(GetAttribute("Content")));
 									break;
 								}
 								case 3: {
-									string attribute = GetAttribute("Source");
+									string source = GetAttribute("Source");
 									Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter")));
 									Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor")));
-									Obmevel.Graphics.Image image = GetImage(attribute, converter, compressor);
+									Obmevel.Graphics.Image image = GetImage(source, converter, compressor);
 									LoadQuickTableImageCell(divider.AddCell(image));
 									break;
 								}
@@ -591,8 +583,8 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
-								flag = false;
+							if (symbol == 1) {
+								reading = false;
 							}
 							break;
 						}
@@ -607,28 +599,27 @@ namespace Obmevel.Report.IO.XML {
 			row.KeepWithNext = GetAttribute("KeepWithNext", row.KeepWithNext);
 			PropertyCollection properties = new PropertyCollection();
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
 					if (!_quickTableRowSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickTableRowSymbols[_reader.Name];
+					short symbol = _quickTableRowSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (symbol) {
 								case 2: {
 									LoadQuickTableTextCell(row.AddCell(GetAttribute("Content")));
 									break;
 								}
 								case 3: {
-									string attribute = GetAttribute("Source");
+									string source = GetAttribute("Source");
 									Obmevel.Graphics.Image.Converters.Converter converter = LoadImageConverter(Converter.Split(GetAttribute("Converter")));
 									Obmevel.Graphics.Image.Compressors.Compressor compressor = LoadImageCompressor(Converter.Split(GetAttribute("Compressor")));
-									Obmevel.Graphics.Image image = GetImage(attribute, converter, compressor);
+									Obmevel.Graphics.Image image = GetImage(source, converter, compressor);
 									LoadQuickTableImageCell(row.AddCell(image));
 									break;
 								}
@@ -640,8 +631,8 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
-								flag = false;
+							if (symbol == 1) {
+								reading = false;
 							}
 							break;
 						}
@@ -670,19 +661,18 @@ namespace Obmevel.Report.IO.XML {
 			LoadBackground("Background", properties, Converter.Split(GetAttribute("Background")));
 			LoadBackground("Background", "Background", properties);
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
 					if (!_quickTableTextCellSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickTableTextCellSymbols[_reader.Name];
+					short symbol = _quickTableTextCellSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (symbol) {
 								case 2: {
 									LoadFont("Font", "", properties);
 									break;
@@ -715,8 +705,8 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
-								flag = false;
+							if (symbol == 1) {
+								reading = false;
 							}
 							break;
 						}
@@ -755,9 +745,9 @@ namespace Obmevel.Report.IO.XML {
 
 		private void LoadQuickTableImageCell(IImageCell cell) {
 			cell.ColSpan = GetAttribute("ColSpan", cell.ColSpan);
-			string attribute = GetAttribute("TransparentColor");
-			if (attribute != null) {
-				cell.SetTransparentColor(attribute);
+			string transparentColor = GetAttribute("TransparentColor");
+			if (transparentColor != null) {
+				cell.SetTransparentColor(transparentColor);
 			}
 			cell.Alpha = GetAttribute("Alpha", cell.Alpha);
 			PropertyCollection properties = new PropertyCollection();
@@ -772,19 +762,18 @@ namespace Obmevel.Report.IO.XML {
 			LoadBackground("Background", properties, Converter.Split(GetAttribute("Background")));
 			LoadBackground("Background", "Background", properties);
 			if (!_reader.IsEmptyElement) {
-				bool flag = true;
-				while (flag) {
+				bool reading = true;
+				while (reading) {
 					if (!Next()) {
 						return;
 					}
 					if (!_quickTableImageCellSymbols.ContainsKey(_reader.Name)) {
 						continue;
 					}
-					short num = _quickTableImageCellSymbols[_reader.Name];
+					short symbol = _quickTableImageCellSymbols[_reader.Name];
 					switch (_reader.NodeType) {
 						case XmlNodeType.Element: {
-							short num1 = num;
-							switch (num1) {
+							switch (symbol) {
 								case 2: {
 									LoadAlignment("Alignment", "", properties);
 									break;
@@ -809,8 +798,8 @@ namespace Obmevel.Report.IO.XML {
 							break;
 						}
 						case XmlNodeType.EndElement: {
-							if (num == 1) {
-								flag = false;
+							if (symbol == 1) {
+								reading = false;
 							}
 							break;
 						}
