@@ -72,8 +72,6 @@ namespace Jaltetor.TechWriter
             if (mOriginalHeight == 0)
                 return;
 
-            int ht = Height;
-
             int widthOffset = Width - mOriginalWidth;
             mDataSource.Width = mOriginalDataSourceWidth + widthOffset;
             mFolderBrowseButton.Left = mOriginalBrowseButtonLeft + widthOffset;
