@@ -180,6 +180,8 @@ namespace TechWriter.Tests
     {
       string xml = Save(Build());
       Assert.Equal(xml, Save(Load(xml)));
+      string shortEncryptor = System.Text.RegularExpressions.Regex.Replace(xml, "<Encryptor .*?</Encryptor>", "<Encryptor Cipher=\"AES\" />", System.Text.RegularExpressions.RegexOptions.Singleline);
+      Assert.Equal(Obmevel.Report.Preferences.PDF.Cipher.AES, Load(shortEncryptor).Preferences.PDF.Encryptor.Cipher);
       foreach (string kind in ("Header Footer Stationery Decoration Page Segment QuickText QuickImage QuickList QuickTable TextCell ImageCell " +
         "ContainerCell Text Image Metafile Rule Gap Group Dummy Chain Band Table Grid Flow ColumnBreak RowBreak List Tree Site Canvas Rotator " +
         "Container Condition Stretcher PageBreak TOC Index Label Line Polyline Polygon Rectangle Ellipse Arc Pie Path").Split(' '))

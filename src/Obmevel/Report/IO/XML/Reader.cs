@@ -203,8 +203,8 @@ namespace Obmevel.Report.IO.XML
 
 		private void LoadEncryptor(Obmevel.Report.Preferences.PDF.IEncryptor encryptor)
 		{
-			if (_reader.IsEmptyElement) return;
 			encryptor.Cipher = (Obmevel.Report.Preferences.PDF.Cipher)Enum.Parse(typeof(Obmevel.Report.Preferences.PDF.Cipher), GetAttribute("Cipher", "Default"));
+			if (_reader.IsEmptyElement) return;
 			while (true)
 			{
 				if (!Next()) break;
